@@ -1,0 +1,14 @@
+using System;
+
+namespace RallaLia.Extensibility.KnowledgeObject.Tasks
+{
+	/// <summary>
+	/// Serializable because it is stored with task data.
+	/// </summary>
+	[Serializable]
+	public enum StepStateType
+	{
+		StartState,
+		EndState
+	}
+}

@@ -1,0 +1,15 @@
+#pragma warning disable 1591
+
+namespace RallaLia.PKM.InsertExpress.My
+{
+
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("MyTemplate", "8.0.0.0")]
+    [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
+    internal class MyApplication : global::Microsoft.VisualBasic.ApplicationServices.ApplicationBase
+    {
+        public MyApplication() : 
+                base()
+        {
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace RallaLia.PKM.InsertExpress
+{
+    /// <summary>
+    /// Derives from AxHost only to reach its protected static GetIPictureDispFromPicture; it is
+    /// never hosted as a control.
+    /// </summary>
+    internal class PictureHelper : AxHost
+    {
+
+        // for normal Image files convert Image to OLE classes
+        public static stdole.IPictureDisp ImageToIPictureDisp(ref System.Drawing.Image image)
+        {
+            stdole.IPictureDisp tempPictureDisp = default(stdole.IPictureDisp);
+            tempPictureDisp = (stdole.IPictureDisp)GetIPictureDispFromPicture(image);
+            return tempPictureDisp;
+        }
+
+
+    }
+
+}

@@ -1,0 +1,36 @@
+using System;
+
+namespace Quaranor.DataProvider
+{
+	internal class WinfileIStream : IStream, IDisposable
+	{
+		private void ReleaseManaged()
+		{
+		}
+
+		/// <summary>
+		/// True releases managed state; false is the finalizer path, which chains to the base
+		/// finalizer.
+		/// </summary>
+		protected virtual void Dispose(bool A_0)
+		{
+			if (A_0)
+			{
+				this.ReleaseManaged();
+			}
+			else
+			{
+				base.Finalize();
+			}
+		}
+
+		public void Dispose()
+		{
+			this.Dispose(true);
+			// Suppress finalization so the finalizer path never runs after an explicit Dispose.
+			GC.SuppressFinalize(this);
+		}
+
+		private unsafe NativeInterop.Record280Bytes* m_stream;
+	}
+}

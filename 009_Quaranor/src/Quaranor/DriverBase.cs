@@ -1,0 +1,83 @@
+using System;
+using System.Drawing;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace Quaranor
+{
+	/// <summary>
+	/// Backend that creates surfaces and image impls and copies them to a window.
+	/// </summary>
+	public abstract class DriverBase : IDisposable
+	{
+		public abstract Surface CreateSurface();
+
+		internal abstract void Finalizer(bool isDisposing);
+
+		internal abstract void Initialize(ref DriverInfo reqInfo);
+
+		internal abstract void Release();
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		internal abstract bool UpdateScreenImpl(IWin32Window screen, ref Rect2D destArea, ref Rect2D srcArea);
+
+		/// <summary>
+		/// Three ways to create an image: a region of a Bitmap, a region of an existing impl, or a
+		/// blank impl of the given size.
+		/// </summary>
+		internal abstract ImageImplBase CreateImage(Bitmap Src, ref Rect2D SrcArea);
+
+		internal abstract ImageImplBase CreateImage(ImageImplBase Another, ref Rect2D SrcArea);
+
+		internal abstract ImageImplBase CreateImage(int Width, int Height);
+
+		[return: MarshalAs(UnmanagedType.U1)]
+		internal abstract bool IsValid_get();
+
+		internal abstract string Name_get();
+
+		internal abstract DriverInfo Info_get();
+
+		internal abstract int Rate_get();
+
+		public virtual bool IsValid
+		{
+			[return: MarshalAs(UnmanagedType.U1)]
+			get
+			{
+				return IsValid_get();
+			}
+		}
+
+		public virtual string Name => Name_get();
+
+		public virtual DriverInfo Info => Info_get();
+
+		private void FinalizeInstance()
+		{
+			Finalizer(isDisposing: true);
+		}
+
+		internal virtual int Rate => Rate_get();
+
+		public DriverBase()
+		{
+		}
+
+		[HandleProcessCorruptedStateExceptions]
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		{
+			if (!A_0)
+			{
+				FinalizeInstance();
+			}
+		}
+
+		public void Dispose()
+		{
+			Dispose(A_0: true);
+			GC.SuppressFinalize(this);
+		}
+	}
+}

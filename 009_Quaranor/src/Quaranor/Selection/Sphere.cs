@@ -1,0 +1,86 @@
+using System;
+using System.Runtime.ExceptionServices;
+
+namespace Quaranor.Selection
+{
+	/// <summary>A solid or hollow sphere.</summary>
+	public partial class Sphere : NoVSpaceSelectionBase, IDisposable
+	{
+		private unsafe boost.GeometricBaseHolder* currentPrim;
+
+		private unsafe SphereIterator* m_pIterator;
+
+		private PointInt3D m_CurrentPosition;
+
+		private int m_Radius;
+
+		private PointInt3D m_Center;
+
+		/// <summary>Create an idle sphere object.</summary>
+		public unsafe Sphere()
+		{
+			// Both native pointers stay null until Set is called.
+			this.m_pIterator = null;
+			this.currentPrim = null;
+		}
+
+		/// <summary>Create a spherical selection around given center.</summary>
+		/// <param name="radius">The sphere’s radius  around given to find the selection around.</param>
+		/// <param name="center">The position of the sphere’s center point.</param>
+		public unsafe Sphere(int radius, PointInt3D center)
+		{
+			this.m_pIterator = null;
+			this.currentPrim = null;
+			this.Set(radius, center);
+		}
+
+		private void ReleaseManaged()
+		{
+			this.Finalizer(true);
+		}
+
+		private void ReleaseUnmanaged()
+		{
+			this.Finalizer(true);
+		}
+
+		/// <summary>
+		/// Scales the radius by x, truncating toward zero, and keeps the centre. Radius 10 with x
+		/// 0.55 gives 5. Always reports success.
+		/// </summary>
+		public override bool Resize(double x)
+		{
+			SelectionBase.s_DontCollectMeTarget = base.m_DontCollectMeSource;
+			this.Set((int)((double)this.m_Radius * x), this.m_Center);
+			return true;
+		}
+
+		[HandleProcessCorruptedStateExceptions]
+		protected virtual void Dispose(bool A_0)
+		{
+			if (A_0)
+			{
+				this.Finalizer(true);
+			}
+			else
+			{
+				// On the finalizer path, try/finally runs the base finalizer even if native
+				// cleanup throws.
+				try
+				{
+					this.Finalizer(true);
+				}
+				finally
+				{
+					base.Finalize();
+				}
+			}
+		}
+
+		public void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+	}
+}

@@ -1,0 +1,196 @@
+using Utilities;
+
+namespace Quaranor
+{
+	public struct VectorOps
+	{
+		/// <summary>
+		/// The determinant must lie outside ±1e-10 to count as invertible. For example, a uniform
+		/// scale of 1e-4 gives det 1e-12 and is reported as not invertible.
+		/// </summary>
+		public static bool IsInvertible(ref Matrix4x4 matrix)
+		{
+			double det = VectorOps.Determinant(matrix[0][0], matrix[0][1], matrix[0][2], matrix[0][3], matrix[1][0], matrix[1][1], matrix[1][2], matrix[1][3], matrix[2][0], matrix[2][1], matrix[2][2], matrix[2][3], matrix[3][0], matrix[3][1], matrix[3][2], matrix[3][3]);
+			return (det < -.0000000001 || det > .0000000001);
+		}
+
+		// Negate operator
+		public static Vector4 Negate(ref Vector4 v1)
+		{
+			Vector4 ret = new Vector4((-v1.X), (-v1.Y), (-v1.Z), (-v1.W));
+			return ret;
+		}
+
+		// Addition operator
+		public static Vector4 Addition(ref Vector4 v1, ref Vector4 v2)
+		{
+			Vector4 ret = new Vector4((v1.X + v2.X), (v1.Y + v2.Y), (v1.Z + v2.Z), (v1.W + v2.W));
+			return ret;
+		}
+
+		// Substraction operator
+		public static Vector4 Substraction(ref Vector4 v1, ref Vector4 v2)
+		{
+			Vector4 ret = new Vector4((v1.X - v2.X), (v1.Y - v2.Y), (v1.Z - v2.Z), (v1.W - v2.W));
+			return ret;
+		}
+		// dot product operator
+		public static double Multiply(ref Vector4 v1,ref Vector4 v2)
+		{
+		  return (double)(v1.Y * v2.Y + v1.X * v2.X + v1.Z * v2.Z + v1.W * v2.W);
+		}
+		// Multiply operator. Point3D, Matrix4x4
+		public static Point3D Multiply(ref Matrix4x4 m1,ref Point3D p1)
+		{
+			Point3D ret;
+			Point3D p3D2 = p1;
+			Vector4 v4 = new Vector4(p3D2.X_get(), p3D2.Y_get(), p3D2.Z_get(), (double)1.0);
+			v4 = VectorOps.Multiply(ref m1, ref v4);
+			ret = new Point3D(v4.X, v4.Y, v4.Z);
+			return ret;
+		}
+		// Multiply operator. Matrix4x4, Matrix4x4
+		public static Matrix4x4 Multiply(ref Matrix4x4 m1,ref Matrix4x4 m2)
+		{
+			Matrix4x4 ret;
+			Vector4 r0 = new Vector4(VectorOps.RowCol(ref m1, ref m2, (ulong)3, (ulong)0), VectorOps.RowCol(ref m1, ref m2, (ulong)3, (ulong)1), VectorOps.RowCol(ref m1, ref m2, (ulong)3, (ulong)2), VectorOps.RowCol(ref m1, ref m2, (ulong)3, (ulong)3));
+			Vector4 r1 = new Vector4(VectorOps.RowCol(ref m1, ref m2, (ulong)2, (ulong)0), VectorOps.RowCol(ref m1, ref m2, (ulong)2, (ulong)1), VectorOps.RowCol(ref m1, ref m2, (ulong)2, (ulong)2), VectorOps.RowCol(ref m1, ref m2, (ulong)2, (ulong)3));
+			Vector4 r2 = new Vector4(VectorOps.RowCol(ref m1, ref m2, (ulong)1, (ulong)0), VectorOps.RowCol(ref m1, ref m2, (ulong)1, (ulong)1), VectorOps.RowCol(ref m1, ref m2, (ulong)1, (ulong)2), VectorOps.RowCol(ref m1, ref m2, (ulong)1, (ulong)3));
+			Vector4 r3 = new Vector4(VectorOps.RowCol(ref m1, ref m2, (ulong)0, (ulong)0), VectorOps.RowCol(ref m1, ref m2, (ulong)0, (ulong)1), VectorOps.RowCol(ref m1, ref m2, (ulong)0, (ulong)2), VectorOps.RowCol(ref m1, ref m2, (ulong)0, (ulong)3));
+			// Each element (i, j) is row i of m1 dotted with column j of m2, so the result is m1 *
+			// m2.
+			ret = new Matrix4x4(r3, r2, r1, r0);
+			return ret;
+		}
+		// Multiply operator. Matrix4x4, Vector4
+		public static Vector4 Multiply(ref Matrix4x4 m1,ref Vector4 v1)
+		{
+			Vector4 ret = new Vector4(VectorOps.RowCol(ref m1, ref v1, (ulong)0), VectorOps.RowCol(ref m1, ref v1, (ulong)1), VectorOps.RowCol(ref m1, ref v1, (ulong)2), VectorOps.RowCol(ref m1, ref v1, (ulong)3));
+			return ret;
+		}
+		// Multiply operator. Vector4 * double
+		public static Vector4 Multiply(ref Vector4 v1,double d)
+		{
+			Vector4 ret = new Vector4(((double)v1.X * (double)d), ((double)v1.Y * (double)d), ((double)v1.Z * (double)d), ((double)v1.W * (double)d));
+			return ret;
+		}
+		//left side scale m is the Mod Matrix, not inverted
+		public static Matrix4x4 MultScaleMatrixRight(ref Matrix4x4 m,double scaleX,double scaleY,double scaleZ)
+		{
+			Matrix4x4 ret;
+			Matrix4x4 matrix4x4 = m;
+			Vector4 row4 = new Vector4(matrix4x4[(ulong)3][(ulong)0] * scaleX, matrix4x4[(ulong)3][(ulong)1] * scaleY, matrix4x4[(ulong)3][(ulong)2] * scaleZ, matrix4x4[(ulong)3][(ulong)3]);
+			matrix4x4 = m;
+			Vector4 row3 = new Vector4(matrix4x4[(ulong)2][(ulong)0] * scaleX, matrix4x4[(ulong)2][(ulong)1] * scaleY, matrix4x4[(ulong)2][(ulong)2] * scaleZ, matrix4x4[(ulong)2][(ulong)3]);
+			matrix4x4 = m;
+			Vector4 row2 = new Vector4(matrix4x4[(ulong)1][(ulong)0] * scaleX, matrix4x4[(ulong)1][(ulong)1] * scaleY, matrix4x4[(ulong)1][(ulong)2] * scaleZ, matrix4x4[(ulong)1][(ulong)3]);
+			matrix4x4 = m;
+			Vector4 row1 = new Vector4(matrix4x4[(ulong)0][(ulong)0] * scaleX, matrix4x4[(ulong)0][(ulong)1] * scaleY, matrix4x4[(ulong)0][(ulong)2] * scaleZ, matrix4x4[(ulong)0][(ulong)3]);
+			ret = new Matrix4x4(row1, row2, row3, row4);
+			return ret;
+		}
+		//Rotation matrix is r, the transformation matrix is m
+		public static Matrix4x4 MultRotationMatrixLeft(ref Matrix4x4 m,ref Matrix4x4 r)
+		{
+			Matrix4x4 ret;
+			Vector4 row1 = new Vector4(r[0][0] * m[0][0] + r[0][1] * m[1][0] + r[0][2] * m[2][0], r[0][0] * m[0][1] + r[0][1] * m[1][1] + r[0][2] * m[2][1], r[0][0] * m[0][2] + r[0][1] * m[1][2] + r[0][2] * m[2][2], r[0][0] * m[0][3] + r[0][1] * m[1][3] + r[0][2] * m[2][3]);
+			Vector4 row2 = new Vector4(r[1][0] * m[0][0] + r[1][1] * m[1][0] + r[1][2] * m[2][0], r[1][0] * m[0][1] + r[1][1] * m[1][1] + r[1][2] * m[2][1], r[1][0] * m[0][2] + r[1][1] * m[1][2] + r[1][2] * m[2][2], r[1][0] * m[0][3] + r[1][1] * m[1][3] + r[1][2] * m[2][3]);
+			Vector4 row3 = new Vector4(r[2][0] * m[0][0] + r[2][1] * m[1][0] + r[2][2] * m[2][0], r[2][0] * m[0][1] + r[2][1] * m[1][1] + r[2][2] * m[2][1], r[2][0] * m[0][2] + r[2][1] * m[1][2] + r[2][2] * m[2][2], r[2][0] * m[0][3] + r[2][1] * m[1][3] + r[2][2] * m[2][3]);
+			// the last component of the last row is the sum of the last row of m
+			Vector4 row4 = new Vector4(r[3][0] * m[0][0] + r[3][1] * m[1][0] + r[3][2] * m[2][0], r[3][0] * m[0][1] + r[3][1] * m[1][1] + r[3][2] * m[2][1], r[3][0] * m[0][2] + r[3][1] * m[1][2] + r[3][2] * m[2][2], m[3][0] + m[3][1] + m[3][2] + m[3][3]);
+			ret = new Matrix4x4(row1, row2, row3, row4);
+			return ret;
+		}
+
+		
+		//return the min between v1 and v2 for each component
+		public static Vector4 VectorMin(ref Vector4 v1,ref Vector4 v2)
+		{
+			if(v2.W < v1.W) { return new Vector4(v2.X < v1.X ? v2.X : v1.X, v2.Y < v1.Y ? v2.Y : v1.Y, v2.Z < v1.Z ? v2.Z : v1.Z, v2.W); } else { return new Vector4(v2.X < v1.X ? v2.X : v1.X, v2.Y < v1.Y ? v2.Y : v1.Y, v2.Z < v1.Z ? v2.Z : v1.Z, v1.W); }
+		}
+		
+		//return the max between v1 and v2 for each component
+		public static Vector4 VectorMax(ref Vector4 v1,ref Vector4 v2)
+		{
+			if(v1.W < v2.W) { return new Vector4((v1.X < v2.X ? v2.X : v1.X), (v1.Y < v2.Y ? v2.Y : v1.Y), (v1.Z < v2.Z ? v2.Z : v1.Z), v2.W); } else { return new Vector4((v1.X < v2.X ? v2.X : v1.X), (v1.Y < v2.Y ? v2.Y : v1.Y), (v1.Z < v2.Z ? v2.Z : v1.Z), v1.W); }
+		}
+		
+		//a vector product is the component-wise product of the vectors
+		public static Vector4 VectorProduct(ref Vector4 v1,ref Vector4 v2)
+		{
+			return (new Vector4((double)v1.X * (double)v2.X, (double)v1.Y * (double)v2.Y, (double)v1.Z * (double)v2.Z, (double)v1.W * (double)v2.W));
+		}
+
+		
+		// Calculate the i element of m1 * v1 where i is [0-3] for the row.
+		public static double RowCol(ref Matrix4x4 m1,ref Vector4 v1,ulong i)
+		{
+			return (double)(m1[i][(ulong)0] * (double)v1[(ulong)0]) + (double)(m1[i][(ulong)1] * (double)v1[(ulong)1]) + (double)(m1[i][(ulong)2] * (double)v1[(ulong)2]) + (double)(m1[i][(ulong)3] * (double)v1[(ulong)3]);
+		}
+		
+		
+		// Calculate the i * j element of m1 * m2 where i is [0-3] for the row and j is [0-3] for the column.
+		public static double RowCol(ref Matrix4x4 m1,ref Matrix4x4 m2,ulong i,ulong j)
+		{
+			return (double)(m1[i][(ulong)0] * (double)m2[(ulong)0][(ulong)j]) + (double)(m1[i][(ulong)1] * (double)m2[(ulong)1][(ulong)j]) + (double)(m1[i][(ulong)2] * (double)m2[(ulong)2][(ulong)j]) + (double)(m1[i][(ulong)3] * (double)m2[(ulong)3][(ulong)j]);
+		}
+		
+		/// <summary>
+		/// A d of 0 yields infinite or NaN components under IEEE double rules rather than throwing.
+		/// </summary>
+		public static Vector4 Division(ref Vector4 v1,double d)
+		{
+		  return VectorOps.Multiply(ref v1, ((double)1/(double)d));
+		}
+		/// <summary>
+		/// v1 is copied before it is overwritten so that v2 can still receive its old value.
+		/// </summary>
+		public static unsafe void Swap(ref Vector4 v1,ref Vector4 v2)
+		{
+			unsafe
+			{
+				Vector4 v = v1;
+				v1.Assignment(v2);
+				v2.Assignment(v);
+			}
+		}
+
+		// Cofactor expansion
+		// [i00 i01 i02]
+		// [i10 i11 i12]-> return the determinant
+		// [i20 i21 i22]
+		public static double Determinant(double i00,double i01,double i02,double i10,double i11,double i12,double i20,double i21,double i22)
+		{
+			double det = i00 * (double)(i11 * (double)i22 - i12 * (double)i21) - i01 * (double)(i10 * (double)i22 - i12 * (double)i20) + i02 * (double)(i10 * (double)i21 - i11 * (double)i20);
+			return det;
+		}
+
+		// Cofactor expansion
+		// [i00 i01 i02 i03]
+		// [i10 i11 i12 i13]
+		// [i20 i21 i22 i23]-> return the determinant
+		// [i30 i31 i32 i33]	
+		public static double Determinant(double i00,double i01,double i02,double i03,double i10,double i11,double i12,double i13,double i20,double i21,double i22,double i23,double i30,double i31,double i32,double i33)
+		{
+			// v1..v6 are the 2x2 minors of the bottom two rows. Each is shared by two of the four
+			// 3x3 cofactors, so it is computed once. For the identity, v1 = 1, the rest are 0, and
+			// det = 1.
+			double v1 = i22 * (double)i33 - i23 * (double)i32;
+			double v2 = i21 * (double)i33 - i23 * (double)i31;
+			double v3 = i21 * (double)i32 - i22 * (double)i31;
+			double v4 = i20 * (double)i33 - i23 * (double)i30;
+			double v5 = i20 * (double)i32 - i22 * (double)i30;
+			double v6 = i20 * (double)i31 - i21 * (double)i30;
+			double det = i00 * (double)(v1 * (double)i11 - v2 * (double)i12 + v3 * (double)i13) - i01 * (double)(v1 * (double)i10 - v4 * (double)i12 + v5 * (double)i13) + i02 * (double)(v2 * (double)i10 - v4 * (double)i11 + v6 * (double)i13) - i03 * (double)(v3 * (double)i10 - v5 * (double)i11 + v6 * (double)i12);
+			return det;
+		}
+
+		// det[i00 i01]
+		//    [i10 i11]
+		public static double Determinant(double i00,double i01,double i10,double i11)
+		{
+			double det = (double)(i00 * (double)i11 - i01 * (double)i10);
+			return det;
+		}
+	}
+}

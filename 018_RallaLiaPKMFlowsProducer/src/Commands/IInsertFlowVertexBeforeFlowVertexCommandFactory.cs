@@ -1,0 +1,13 @@
+using RallaLia.Extensibility;
+using RallaLia.Extensibility.KnowledgeObject.Flows;
+
+namespace RallaLia.PKM.Flows.Producer.Commands
+{
+	/// <summary>
+	/// Builds a command that inserts a new vertex directly before the given vertex.
+	/// </summary>
+	public interface IInsertFlowVertexBeforeFlowVertexCommandFactory
+	{
+		IUndoableCommand Create(IFlow flow, IFlowVertex flowVertex);
+	}
+}

@@ -1,0 +1,132 @@
+using System;
+using RallaLia.PKM.Events;
+
+namespace RallaLia.PKM.Framework.Events
+{
+	/// <summary>
+	/// Defines the definition of the ApplyPreferences event.
+	/// </summary>
+	/// <remarks>
+	/// Preferences arguments changed. All preferences values changes go through this event.
+	/// </remarks>
+	public class ApplyPreferences : IEvent
+	{
+		#region Event Arguments Definition
+		/// <summary>
+		/// Defines the arguments of the ApplyPreferences event.
+		/// </summary>
+		/// <remarks>
+		/// See RallaLia.PKM.Framework.Events.ApplyPreferences for details.
+		/// </remarks>
+		public class Arguments : RallaLia.PKM.Events.IEventArgument
+		{
+			#region Constructors
+			public Arguments(Values values)
+			{
+				m_Values = values;
+			}
+			#endregion
+
+			#region IEventArgument Members
+
+			#region ValueObject
+            /// <summary>
+            /// Explicit definition of the ValueObject declared by the IEventArgument interface.
+            /// </summary>
+            object IEventArgument.ValueObject
+            {
+                get { return ValueObject; }
+            }
+
+            /// <summary>
+            /// Gets the argument's values object.
+            /// </summary>
+			public Values ValueObject {get {return m_Values;}}
+			#endregion
+
+			#endregion
+
+			#region Properties
+            #endregion
+
+            #region Private Fields
+			private	Values m_Values;
+			#endregion
+
+			#region Argument values definition
+			/// <summary>
+			/// Defines the values (if any) of the event's arguments.
+			/// </summary>
+			public class Values
+			{
+                #region Constructors
+				public Values() 
+				{
+                }
+                #endregion
+			}
+			#endregion
+		}
+		#endregion
+
+		#region Methods
+
+		#region IEvent Members
+
+		/// <summary>
+		/// Dispatches the ApplyPreferences event.
+		/// </summary>
+		/// <param name="sender">The object that dispatches the event.</param>
+		/// <param name="arguments">The arguments of the event.</param>
+		public void Invoke(object sender, IEventArgument arguments)
+		{			
+			try
+			{                
+                // With no subscribers the event is a no-op; arguments of another event's type
+                // raise InvalidCastException.
+                if (m_MethodPointers != null) m_MethodPointers((Object)sender, (Arguments)arguments);
+            }
+            catch (InvalidCastException)
+            {
+                throw;
+            }
+		}
+		#endregion
+
+		#endregion
+
+		#region Delegate methods
+		public delegate void Delegate(object sender, Arguments arguments);
+		private Delegate m_MethodPointers;		
+		#endregion
+
+		#region IEvent Members
+
+		public void AddListener(System.Delegate delegateObject)
+		{
+			try
+			{
+				// Listeners accumulate; each one added is called on every Invoke.
+				m_MethodPointers += (Delegate) delegateObject;
+			}
+			catch (InvalidCastException)
+			{
+				throw;
+			}
+		}
+
+		public void RemoveListener(System.Delegate delegateObject)
+		{
+			try
+			{
+				// Removing a delegate that is not subscribed has no effect.
+				if (m_MethodPointers != null) m_MethodPointers -= (Delegate) delegateObject;
+			}
+			catch (InvalidCastException)
+			{
+				throw;
+			}
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,120 @@
+using System;
+using RallaLia.PKM.Events;
+using RallaLia.PKM.Diagnostics;
+using RallaLia.Extensibility.KnowledgeObject;
+
+namespace RallaLia.PKM.Framework.Events
+{
+	public class BranchUngrouped : IEvent
+	{
+        #region // IEvent Members
+
+		public void Invoke(object sender, IEventArgument arguments)
+		{
+			// Does nothing when no one is subscribed.
+			if (m_MethodPointers != null) m_MethodPointers((Object)sender, (Arguments)arguments);
+		}
+
+		#endregion
+
+		#region Delegate methods
+		public delegate void Delegate(object sender, Arguments arguments);
+		private Delegate m_MethodPointers;		
+		#endregion
+
+		#region // IEvent Members
+
+		public void AddListener(System.Delegate delegateObject)
+		{
+			// Listeners accumulate and run in subscription order.
+			m_MethodPointers += (Delegate) delegateObject;
+		}
+
+		public void RemoveListener(System.Delegate delegateObject)
+		{
+			if (m_MethodPointers != null) m_MethodPointers -= (Delegate) delegateObject;
+		}
+		#endregion
+
+        public class Arguments : RallaLia.PKM.Events.IEventArgument
+        {
+            #region Constructors
+            public Arguments(Values values)
+            {
+                m_Values = values;
+            }
+            #endregion
+
+            #region IEventArgument Members
+
+            #region ValueObject
+            /// <summary>
+            /// Explicit definition of the ValueObject declared by the IEventArgument interface.
+            /// </summary>
+            object IEventArgument.ValueObject
+            {
+                get { return ValueObject; }
+            }
+
+            /// <summary>
+            /// Gets the argument's values object.
+            /// </summary>
+            public Values ValueObject { get { return m_Values; } }
+            #endregion
+
+            #endregion
+
+            #region Properties
+            #endregion
+
+            #region Private Fields
+            private Values m_Values;
+            #endregion
+
+            #region Argument values definition
+            /// <summary>
+            /// Defines the values (if any) of the event's arguments.
+            /// </summary>
+            public class Values
+            {
+                #region Properties
+                /// <summary>
+                /// The context where the change was applied.
+                /// </summary>
+                public IKnowledgeObjectContext Context
+                {
+                    get { return m_Context; }
+                }
+
+                /// <summary>
+                /// The branches which have been ungrouped in the given context.
+                /// </summary>
+                public IHierarchyNodeCollection BranchesUngrouped
+                {
+                    get { return m_BranchesUngrouped; }
+                }
+                #endregion
+
+                #region Constructors
+                public Values(IKnowledgeObjectContext context, IHierarchyNodeCollection branchesUngrouped)
+                {
+                    // Context and branches are required; the messages name BranchGrouped even
+                    // though this is the ungroup event.
+                    Precondition.Check(context != null, "BranchGrouped: context cannot be null.");
+                    Precondition.Check(branchesUngrouped != null, "BranchGrouped: ungrouped branches collection cannot be null.");
+                    
+                    // The collection is kept by reference, not copied.
+                    m_Context = context;
+                    m_BranchesUngrouped = branchesUngrouped;
+                }               
+                #endregion
+
+                #region Private Fields
+                private IKnowledgeObjectContext m_Context;
+                private IHierarchyNodeCollection m_BranchesUngrouped;
+                #endregion
+            }
+            #endregion
+        }
+	}
+}

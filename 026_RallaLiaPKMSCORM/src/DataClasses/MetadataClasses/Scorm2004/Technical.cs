@@ -1,0 +1,29 @@
+using System.Xml.Serialization;
+
+using RallaLia.PKM.Diagnostics;
+
+namespace RallaLia.PKM.SCORM.DataClasses.MetadataClasses.Scorm2004 {
+  public class Technical {
+    private string m_Format = string.Empty;
+
+    [XmlElement(ElementName = "format")]
+    public string Format {
+      get { return m_Format; }
+      // Rejects null and empty; only the initial value is empty.
+      set { 
+        Precondition.Check(!(value == null), "SCORM.DataClasses.MetadataClasses.Technical.Format: The format cannot be null.");
+        Precondition.Check(value.Length > 0,"SCORM.DataClasses.MetadataClasses.Technical.Format: The format cannot be empty.");
+        m_Format = value;
+      }
+    }
+    /// <summary>
+    /// Optional; a null location is not written.
+    /// </summary>
+    [XmlElement(ElementName = "location", IsNullable = false)]
+    public string Location { get; set; }
+
+    public Technical() {
+      Location = null;
+    }
+  }
+}
