@@ -497,7 +497,7 @@ namespace RallaLia.PKM.InsertExpress
 				{
 					zipFile = new ZipFile(filePath);
 				}
-				catch (ICSharpCode.SharpZipLib.ZipException ex)
+				catch (ICSharpCode.SharpZipLib.Zip.ZipException ex)
 				{
 					ProjectData.SetProjectError(ex);
 					DisplayError(ResourceKeys.INVALID_3KO_ERROR);

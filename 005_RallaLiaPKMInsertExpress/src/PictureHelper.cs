@@ -9,6 +9,9 @@ namespace RallaLia.PKM.InsertExpress
     /// </summary>
     internal class PictureHelper : AxHost
     {
+        public PictureHelper() : base("")
+        {
+        }
 
         // for normal Image files convert Image to OLE classes
         public static stdole.IPictureDisp ImageToIPictureDisp(ref System.Drawing.Image image)

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using RallaLia.Extensibility.Events;
 using RallaLia.Extensibility.KnowledgeObject.Flows;
-using RallaLia.PKM.Flows.Core.IO;
 using RallaLia.PKM.Flows.Core.Utilities;
 
 namespace RallaLia.PKM.Flows.Core

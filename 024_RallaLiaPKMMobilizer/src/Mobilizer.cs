@@ -81,10 +81,6 @@ using RallaLia.PKM.Extensibility.Workstream.Layout.ListViews;
 
 namespace RallaLia.PKM.Mobilizer
 {
-	[Guid( "8B7B6259-6D20-4c1e-A4F6-DF7B3DBC6E9B" )]
-	[ProgId( "RallaLia.PKM.Mobilizer.MobilizerControl" )]
-	[ClassInterface( ClassInterfaceType.None )]
-	[ComSourceInterfaces( typeof ( IMobilizerEvents ) )]
 	public partial class Mobilizer : System.Windows.Forms.UserControl, IMobilizer
 	{
 		#region Event Declarations

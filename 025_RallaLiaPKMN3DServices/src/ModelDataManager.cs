@@ -4,12 +4,9 @@ using System.Collections;
 using RallaLia.Extensibility.N3DServices;
 using NG = RallaLia.Extensibility.N3D;
 using Quaranor;
-using RallaLia.PKM.N3DServices.DlsFileHandling;
-using RallaLia.PKM.N3DServices.VpcContainerHandling;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.N3DServices.Utilities;
 using System.Runtime.InteropServices;
-using RallaLia.Extensibility.N3DServices.Extensions;
 using RallaLia.PKM.N3DServices.KnowledgeFolder;
 using RallaLia.PKM.N3DServices.N3DProxies;
 using Quaranor.Exceptions;
@@ -590,7 +587,7 @@ namespace RallaLia.PKM.N3DServices
 
             // Splits the single vpc into one new vpc per part descriptor, each with its own
             // geometry.
-            IList descendantList = mainVpc.DetachParts(partInfo, DetachActionType.CreateNewVSpace);
+            IList descendantList = mainVpc.DetachParts(partInfo, DetachActionType.ACTION_COPYONLY);
             foreach (VPixelCube vpc in descendantList)
             {
                 ModelData modelDataItem = new ModelData(vpc);
@@ -698,7 +695,7 @@ namespace RallaLia.PKM.N3DServices
 
         private static Quaranor.DataProvider.Directory GetDirectory(IKnowledgeFolder knowledgeFolder)
         {
-            KnowledgeFolder knowledgeFolderImpl = knowledgeFolder as KnowledgeFolder;
+            KnowledgeFolder.KnowledgeFolder knowledgeFolderImpl = knowledgeFolder as KnowledgeFolder.KnowledgeFolder;
             // Only KnowledgeFolder instances are supported, since the raw directory is read from
             // them.
             Invariant.ObjectNotNull(knowledgeFolderImpl, "knowledgeFolder must be based on KnowledgeFolder");

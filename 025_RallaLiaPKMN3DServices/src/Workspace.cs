@@ -257,7 +257,7 @@ namespace RallaLia.PKM.N3DServices
 
 			// Picks both voxels and polylines, but only voxel cubes registered in the table map to
 			// a workspace object.
-			pickedObject.Filter = PickedObjectFilter.Voxel | PickedObjectFilter.Polyline;
+			pickedObject.Filter = PickedObjectFilter.Voxels | PickedObjectFilter.Polylines;
 			pickedObject.Set( new ClientProxy( m_Client ), screenLocation.X, screenLocation.Y );
 
 			if( !pickedObject.PointsToAVoxel() && !pickedObject.PointsToAPolyline() )

@@ -18,7 +18,7 @@ namespace RallaLia.Extensibility.KnowledgeObject
 	public interface IViewport: IDisposable
 	{
 		/// <summary>Gets the active camera in use by this viewport.</summary>
-		ICamera ActiveCamera { get; }
+		Camera.ICamera ActiveCamera { get; }
 
 		///<summary>Gets or sets the size of the viewport.</summary>
 		IRect2D Size { get; set;}

@@ -3,7 +3,6 @@ using System.CodeDom;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using RallaLia.Extensibility.KnowledgeObject.Batch;
 
 namespace RallaLia.Extensibility.N3DServices
 {

@@ -153,6 +153,11 @@ namespace Quaranor
             {
                 return (float)m_NearClip;
             }
+            set
+            {
+                m_NearClip = value;
+                m_needUpdate = true;
+            }
         }
 
         public float FarClipPlane
@@ -160,6 +165,11 @@ namespace Quaranor
             get
             {
                 return (float)m_FarClip;
+            }
+            set
+            {
+                m_FarClip = value;
+                m_needUpdate = true;
             }
         }
 

@@ -105,6 +105,17 @@ public static bool op_Inequality(ref Cube3D lhs, ref Cube3D rhs) {
 }
 
 /// <summary>
+/// Smallest box holding both; an invalid box adds nothing, so the other one is returned.
+/// </summary>
+public Cube3D Union(Cube3D other) {
+	if (!IsValid_get()) return other;
+	if (!other.IsValid_get()) return this;
+	Point3D min = new Point3D(System.Math.Min(m_minPoint.X_get(), other.m_minPoint.X_get()), System.Math.Min(m_minPoint.Y_get(), other.m_minPoint.Y_get()), System.Math.Min(m_minPoint.Z_get(), other.m_minPoint.Z_get()));
+	Point3D max = new Point3D(System.Math.Max(m_maxPoint.X_get(), other.m_maxPoint.X_get()), System.Math.Max(m_maxPoint.Y_get(), other.m_maxPoint.Y_get()), System.Math.Max(m_maxPoint.Z_get(), other.m_maxPoint.Z_get()));
+	return new Cube3D(min, max);
+}
+
+/// <summary>
 /// Valid when no max coordinate is below its min; equal coordinates give a flat but valid box.
 /// </summary>
 internal bool IsValid_get() {

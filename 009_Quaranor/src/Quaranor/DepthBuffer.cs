@@ -1,6 +1,4 @@
 using System;
-using Quaranor.Property;
-using Quaranor.Animation;
 
 namespace Quaranor
 {

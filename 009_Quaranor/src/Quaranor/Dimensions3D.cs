@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 /// <summary>
 /// Read-only extent; the fields are never set in the shown code, so a default value is 0 by 0 by 0.
 /// </summary>
-public struct Dimensions3D 
+public partial struct Dimensions3D 
 {
 	private Int32 m_width;
 	private Int32 m_height;

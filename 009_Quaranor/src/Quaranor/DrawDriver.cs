@@ -27,6 +27,16 @@ namespace Quaranor
 	public class ColorBackground : ViewportBackgroundBase
 	{
 		internal Color m_Color;
+
+		public ColorBackground()
+		{
+		}
+
+		public ColorBackground(Color backColor)
+		{
+			m_Color = backColor;
+		}
+
 		public Color BackColor
 		{
 			get
@@ -145,7 +155,7 @@ namespace Quaranor
 	/// The composed background is cached in m_buffer; any change to the colour or the items drops
 	/// the cache through Invalidate, and IsValid stays false until the buffer is built again.
 	/// </summary>
-	public class ImageBackground : ColorBackground
+	public partial class ImageBackground : ColorBackground
 	{
 		/// Image background by design exposes 
 

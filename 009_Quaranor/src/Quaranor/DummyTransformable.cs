@@ -8,5 +8,15 @@ namespace Quaranor
 		public DummyTransformable()
 		{
 		}
+
+		internal override DoubleVector3 GetScalingMaximum()
+		{
+			return new DoubleVector3(0.0, 0.0, 0.0);
+		}
+
+		internal override bool Accept(TransformableVisitor visitor)
+		{
+			return true;
+		}
 	}
 }

@@ -83,12 +83,12 @@ namespace Quaranor
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		internal unsafe bool LockImpl(ref Rect2D Area, Internal.ImageData* Data)
+		internal unsafe bool LockImpl(ref Rect2D Area, ImageData* Data)
 		{
 			return Instance().LockImpl(ref Area, Data);
 		}
 
-		internal unsafe void UnlockImpl(Internal.ImageData* data)
+		internal unsafe void UnlockImpl(ImageData* data)
 		{
 			Instance().UnlockImpl(data);
 		}

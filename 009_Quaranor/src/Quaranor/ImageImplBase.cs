@@ -15,9 +15,9 @@ namespace Quaranor
 		public abstract void Save(Bitmap Dest, ref Rect2D SrcArea);
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		public abstract unsafe bool LockImpl(ref Rect2D Area, Internal.ImageData* Data);
+		public abstract unsafe bool LockImpl(ref Rect2D Area, ImageData* Data);
 
-		public abstract unsafe void UnlockImpl(Internal.ImageData* data);
+		public abstract unsafe void UnlockImpl(ImageData* data);
 
 		public virtual int Width => Width_get();
 

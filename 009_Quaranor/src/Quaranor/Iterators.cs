@@ -24,12 +24,12 @@ internal struct IteratorAdapter {
 		#endregion
 	}
 	
-	public object get_Current() {
+	public object Current { get {
 		#region cs source
 		return mEnumerator.Current;
 
 		#endregion
-	}
+	} }
 	
 	[return: MarshalAs(UnmanagedType.U1)]
 	public bool MoveNext() {

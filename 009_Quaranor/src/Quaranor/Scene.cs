@@ -8,7 +8,7 @@ using Utilities;
 
 namespace Quaranor
 {
-	public class Scene : Transformable
+	public partial class Scene : Transformable
 	{
 		public Scene()
 		{
@@ -138,7 +138,7 @@ namespace Quaranor
 					{
 						do
 						{
-							VPixelCube o = (VPixelCube)enumerator.get_Current();
+							VPixelCube o = (VPixelCube)enumerator.Current;
 							result.Add(o);
 						}
 						while (enumerator.MoveNext());

@@ -9,7 +9,7 @@ namespace Quaranor
 	/// Drawing target with a stack of states. The bottom state is never popped, so m_states must be
 	/// given at least one state before any member that calls Peek is used.
 	/// </summary>
-	public abstract class Surface : IDisposable
+	public abstract partial class Surface : IDisposable
 	{
 		/// <summary>
 		/// One level of the state stack. Copies share the same AlphaMask Image reference, not a
@@ -31,6 +31,15 @@ namespace Quaranor
 			/// </summary>
 			internal ScreenPoint AmOrigin;
 
+			/// <summary>
+			/// The state a surface starts with: origin 0, the given clip, copy blending, no mask.
+			/// </summary>
+			public SurfaceState(Rect2D clipBounds)
+			{
+				this.ClipBounds = clipBounds;
+				this.BlendMode = SurfaceBlendMode.BlendModeCopy;
+			}
+
 			public SurfaceState(ref SurfaceState Another)
 			{
 				SurfaceState surfaceState = Another;
@@ -51,10 +60,10 @@ namespace Quaranor
 
 		public abstract void EndRender();
 
-		internal abstract void UnlockImpl(ref Internal.ImageData data);
+		internal abstract void UnlockImpl(ref ImageData data);
 
 		[return: MarshalAs(UnmanagedType.U1)]
-		internal abstract unsafe bool LockImpl(ref Rect2D Area, Internal.ImageData* Data);
+		internal abstract unsafe bool LockImpl(ref Rect2D Area, ImageData* Data);
 
 		internal abstract void FillRectangleImpl(ref Color color, ref Rect2D destArea);
 

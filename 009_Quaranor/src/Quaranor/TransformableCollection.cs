@@ -53,6 +53,11 @@ namespace Quaranor
 			return collectionContainsO;
 		}
 		
+		public Transformable Get(int index)
+		{
+			return m_Collection[index];
+		}
+
 		public void Clear()
 		{
 			if(m_Collection != null)

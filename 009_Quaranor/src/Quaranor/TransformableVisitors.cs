@@ -28,7 +28,7 @@ namespace Quaranor
             string id = scene.Id_get();
             if ((id == null) || (id.Length == 0))
             {
-                Quaranor.Utilities.UniqueId uniqueId = Quaranor.Utilities.UniqueId.NewUniqueId();
+                Utilities.UniqueId uniqueId = Utilities.UniqueId.NewUniqueId();
                 scene.Id_set(uniqueId.Id_get());
             }
             return true;
@@ -40,7 +40,7 @@ namespace Quaranor
             string id = vpc.Id_get();
             if ((id == null) || (id.Length == 0))
             {
-                Quaranor.Utilities.UniqueId uniqueId = Quaranor.Utilities.UniqueId.NewUniqueId();
+                Utilities.UniqueId uniqueId = Utilities.UniqueId.NewUniqueId();
                 vpc.Id_set(uniqueId.Id_get());
             }
             return true;

@@ -36,15 +36,15 @@ namespace RallaLia.Extensibility.Producer.UserInterfaces
         public string ParentMenuName
         {
             get { return m_ParentMenuName; }
-            // An empty or whitespace value is first set to null, but the next line then stores the
-            // value as given, so a blank string stays blank.
+            // An empty or whitespace value is stored as null, so the item merges at the top level.
             set
             {
                 if (value == null || value.Trim() == String.Empty)
                 {
                     m_ParentMenuName = null;
                 }
-                m_ParentMenuName = value;
+                else
+                    m_ParentMenuName = value;
             }
         }
 

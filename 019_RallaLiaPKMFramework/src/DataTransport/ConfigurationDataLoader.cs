@@ -13,10 +13,8 @@ using RallaLia.Extensibility;
 using RallaLia.Extensibility.N3DServices;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Configuration;
-using RallaLia.Extensibility.KnowledgeObject.MetaObject;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.ObjectManagement;
-using RallaLia.PKM.Framework.ObjectManagement.MetaObject.Callout;
 using RallaLia.PKM.Framework.FileManagement;
 using Mvp.Xml.Common.XPath;
 

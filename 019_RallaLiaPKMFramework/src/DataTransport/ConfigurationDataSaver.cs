@@ -9,8 +9,6 @@ using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.FileManagement;
 using RallaLia.Extensibility.N3DServices;
 using RallaLia.PKM.Framework.ObjectManagement;
-using RallaLia.PKM.Framework.ObjectManagement.MetaObject.Guide;
-using RallaLia.PKM.Framework.ObjectManagement.KnowledgeObjectSharedServices;
 using RallaLia.PKM.Framework.Events;
 using System.Windows.Forms;
 

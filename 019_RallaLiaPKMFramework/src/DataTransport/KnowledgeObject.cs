@@ -2,7 +2,6 @@
 
 using System;
 using System.Windows.Forms;
-using RallaLia.Extensibility.Drawing;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
@@ -12,7 +11,7 @@ using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.ObjectManagement.ModelManagement;
 using RallaLia.PKM.N3DServices;
-using RallaLia.PKM.N3DServices.N3DFactory;
+using static RallaLia.PKM.N3DServices.N3DFactory;
 
 #endregion
 

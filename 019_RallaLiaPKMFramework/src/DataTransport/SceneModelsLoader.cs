@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.IO;
 
-using RallaLia.Extensibility.FileManager;
 using RallaLia.Extensibility.N3DServices;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Configuration;

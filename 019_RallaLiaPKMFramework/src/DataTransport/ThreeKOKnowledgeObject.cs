@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.XPath;
 using Mvp.Xml.Common.XPath;
-using Mvp.Xml.XInclude;
 using Mvp.Xml.Common;
 
 using RallaLia.PKM.Events;

@@ -1,6 +1,7 @@
 using RallaLia.PKM.Events;
 using RallaLia.Extensibility.N3D;
 using RallaLia.Extensibility.KnowledgeObject.Camera;
+using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
 
 namespace RallaLia.PKM.Framework.Events
 {

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Tasks;
-using RallaLia.Extensibility.KnowledgeObject.N3D;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
-using RallaLia.Extensibility.KnowledgeObject.Instructions;
 
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Diagnostics;

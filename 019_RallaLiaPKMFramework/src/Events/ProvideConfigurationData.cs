@@ -1,6 +1,4 @@
 using System;
-using RallaLia.Extensibility.KnowledgeObject.Contacts;
-using RallaLia.Extensibility.KnowledgeObject.Data;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.ObjectManagement;

@@ -83,6 +83,8 @@ namespace RallaLia.PKM.Framework.Events
 		/// </summary>
 		public class Arguments : IEventArgument
 		{
+			private Values m_Values;
+
 			object IEventArgument.ValueObject
 			{
 				get

@@ -5,6 +5,7 @@ using System;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.N3D;
 using RallaLia.PKM.Events;
+using IViewport = RallaLia.Extensibility.KnowledgeObject.IViewport;
 
 #endregion
 

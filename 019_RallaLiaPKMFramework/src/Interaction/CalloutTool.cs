@@ -17,13 +17,8 @@ using RallaLia.PKM.N3DServices;
 using RallaLia.Extensibility.N3D;
 using RallaLia.Extensibility.KnowledgeObject.Camera;
 using RallaLia.Extensibility.N3DServices;
-using RallaLia.Extensibility.KnowledgeObject.Selection;
 using RallaLia.PKM.UserInterface.Controls;
-using RallaLia.PKM.UserInterface.Controls.TreeViews;
-using RallaLia.Extensibility.UserInterface.Controls;
-using RallaLia.Extensibility.UIEvents;
-using RallaLia.PKM.UserInterface.GUI;
-using RallaLia.Extensibility.Controls.KnowledgeObject;
+using IViewport = RallaLia.Extensibility.KnowledgeObject.IViewport;
 
 namespace RallaLia.PKM.Framework.Interaction
 {

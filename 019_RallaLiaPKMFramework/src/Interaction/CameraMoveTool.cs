@@ -11,6 +11,9 @@ using RallaLia.PKM.Framework.UndoRedo;
 using RallaLia.PKM.Framework.ObjectManagement.CameraManagement;
 using RallaLia.PKM.N3DServices;
 using System.Drawing;
+using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
+using LockDisplay = RallaLia.PKM.Framework.Events.LockDisplay;
+using UnlockDisplay = RallaLia.PKM.Framework.Events.UnlockDisplay;
 
 namespace RallaLia.PKM.Framework.Interaction
 {

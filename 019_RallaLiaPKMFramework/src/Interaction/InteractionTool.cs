@@ -5,21 +5,16 @@ using System.Windows.Forms;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
 using RallaLia.Extensibility.KnowledgeObject;
-using RallaLia.Extensibility.PartsLibrary;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.Events;
-using RallaLia.PKM.Framework.ObjectManagement.PartsCollection;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.UndoRedo;
 using RallaLia.PKM.N3DServices;
 using RallaLia.PKM.Framework.ObjectManagement.CalloutManagement;
 using RallaLia.Extensibility.N3D;
-using RallaLia.Extensibility.Commands;
 using RallaLia.Extensibility.KnowledgeObject.Camera;
 using RallaLia.Extensibility.N3DServices;
-using RallaLia.Extensibility.UIEvents;
-using RallaLia.Extensibility.UserInterface.Controls.Docking;
 using RallaLia.PKM.Framework.ObjectManagement.CameraManagement;
 
 namespace RallaLia.PKM.Framework.Interaction

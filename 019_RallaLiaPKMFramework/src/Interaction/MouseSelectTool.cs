@@ -11,6 +11,8 @@ using RallaLia.Extensibility.N3DServices;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.UndoRedo;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using IViewport = RallaLia.Extensibility.KnowledgeObject.IViewport;
 
 namespace RallaLia.PKM.Framework.Interaction
 {

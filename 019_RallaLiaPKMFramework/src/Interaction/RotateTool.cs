@@ -19,6 +19,9 @@ using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
 using RallaLia.Extensibility.N3D;
 using RallaLia.Extensibility.N3DServices;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
+using IViewport = RallaLia.Extensibility.KnowledgeObject.IViewport;
 
 namespace RallaLia.PKM.Framework.Interaction
 {

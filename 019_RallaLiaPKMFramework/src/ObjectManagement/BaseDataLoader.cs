@@ -6,9 +6,6 @@ using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.DataTransport;
-using RallaLia.PKM.Framework.EventArchitecture;
-using RallaLia.PKM.Framework.EventArchitecture.EventArguments;
-using RallaLia.PKM.Framework.Serialization;
 
 namespace RallaLia.PKM.Framework.ObjectManagement
 {

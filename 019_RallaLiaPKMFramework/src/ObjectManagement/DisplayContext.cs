@@ -7,11 +7,11 @@ using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.N3DServices;
 using RallaLia.PKM.Framework.ObjectManagement;
-using RallaLia.PKM.Framework.Extensibility.KnowledgeObject;
 using RallaLia.PKM.Sound;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.Extensibility;
 using RallaLia.PKM.UserInterface.Controls;
+using IViewport = RallaLia.Extensibility.KnowledgeObject.IViewport;
 
 namespace RallaLia.PKM.Framework.ObjectManagement
 {

@@ -15,8 +15,8 @@ using RallaLia.PKM.Diagnostics;
 
 using RallaLia.PKM.Framework.ObjectManagement.Attachments;
 using RallaLia.PKM.Framework.ObjectManagement.PartClassification;
-using RallaLia.PKM.Framework.ObjectManagement.Parts;
 using RallaLia.PKM.N3DServices;
+using IViewport = RallaLia.Extensibility.N3D.IViewport;
 
 namespace RallaLia.PKM.Framework.ObjectManagement
 {

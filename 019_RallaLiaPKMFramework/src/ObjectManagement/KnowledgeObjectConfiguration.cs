@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Mvp.Xml.Exslt;
-using Mvp.Xml.XInclude;
 using Mvp.Xml.Common.XPath;
 
 using RallaLia.Extensibility.N3DServices;
@@ -249,7 +247,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
                 return;
 
             EventHub eventHub = GetEventHub();
-            EventHub.EventBundle bundle = eventHub.Events[typeof(ConfigurationClosing)];
+            IEvent bundle = eventHub.Events[typeof(ConfigurationClosing)];
             bundle.Invoke(this, new ConfigurationClosing.Arguments
                  (new ConfigurationClosing.Arguments.Values(this)));
 

@@ -34,6 +34,8 @@ using RallaLia.PKM.Framework.FileManagement;
 using RallaLia.PKM.Framework.ObjectManagement.FileInfoManagement;
 using RallaLia.Extensibility.Events;
 using RallaLia.PKM.Framework.ObjectManagement.SecurityManagement;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using NodeModifier = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeModifier;
 
 namespace RallaLia.PKM.Framework.ObjectManagement
 {
@@ -415,7 +417,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 				{
 					// fire ContextStateChanging event
 					ContextStateChanging.Arguments arguments = new ContextStateChanging.Arguments(new ContextStateChanging.Arguments.Values(this, value, oldState));
-					hub.Events[typeof(ContextStateChanging)](this, arguments);
+					hub.Events[typeof(ContextStateChanging)].Invoke(this, arguments);
 				}
                 
 				// The guide indicator is hidden in X-ray view, while an animation is playing, or
@@ -455,7 +457,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 				{
 					// fire ContextStateChanged event
 					ContextStateChanged.Arguments arguments = new ContextStateChanged.Arguments(new ContextStateChanged.Arguments.Values(this, value, oldState));
-					hub.Events[typeof(ContextStateChanged)](this, arguments);
+					hub.Events[typeof(ContextStateChanged)].Invoke(this, arguments);
 				}
 
 				FireUnlockDisplayEvent();
@@ -532,7 +534,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
                     // this notification needs to happen.
 					EventHub hub = EventHubController.Instance[this.EventHubKey];
 					Invariant.ObjectNotNull(hub, "hub");
-					hub.Events[typeof(ContextActivated)](this, new ContextActivated.Arguments(new ContextActivated.Arguments.Values(this, null)));
+					hub.Events[typeof(ContextActivated)].Invoke(this, new ContextActivated.Arguments(new ContextActivated.Arguments.Values(this, null)));
 				}
 			}
         }
@@ -1304,7 +1306,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 				EventHub hub = EventHubController.Instance[this.EventHubKey];
 				if(hub != null && arguments.ValueObject.UpdateViewport)
 				{
-					hub.Events[typeof(InvalidateRegion)](this, InvalidateRegion.InvalidateAll);
+					hub.Events[typeof(InvalidateRegion)].Invoke(this, InvalidateRegion.InvalidateAll);
 				}
 			}
 		}
@@ -1439,7 +1441,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 					EventHub hub = EventHubController.Instance[this.EventHubKey];
 					if(hub != null)
 					{
-						hub.Events[typeof(ConfigurationActivated)](this, new ConfigurationActivated.Arguments(new ConfigurationActivated.Arguments.Values(this.m_ActiveConfiguration, this)));
+						hub.Events[typeof(ConfigurationActivated)].Invoke(this, new ConfigurationActivated.Arguments(new ConfigurationActivated.Arguments.Values(this.m_ActiveConfiguration, this)));
 					}
 
 					this.OnConfigurationInitialized(EventArgs.Empty);
@@ -1490,7 +1492,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 
 			if(hub != null)
 			{
-				hub.Events[typeof(InvalidateRegion)](this, InvalidateRegion.InvalidateAll);
+				hub.Events[typeof(InvalidateRegion)].Invoke(this, InvalidateRegion.InvalidateAll);
 			}
 		}
 
@@ -1515,7 +1517,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 			{
 				ConfigurationChanged.Arguments.Values values = new ConfigurationChanged.Arguments.Values(m_ActiveConfiguration);
 				ConfigurationChanged.Arguments arguments = new ConfigurationChanged.Arguments(values);
-				hub.Events[typeof(ConfigurationChanged)](this, arguments);
+				hub.Events[typeof(ConfigurationChanged)].Invoke(this, arguments);
 			}
 		}
 
@@ -1526,7 +1528,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 			{
 				ContextChanged.Arguments.Values values = new ContextChanged.Arguments.Values(this);
 				ContextChanged.Arguments arguments = new ContextChanged.Arguments(values);
-				hub.Events[typeof(ContextChanged)](this, arguments);
+				hub.Events[typeof(ContextChanged)].Invoke(this, arguments);
 			}
 		}
 
@@ -1537,7 +1539,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 			{
 				Opened3KOFile.Arguments.Values values = new Opened3KOFile.Arguments.Values(KnowledgeObject.KnowledgeObjectFilePath);
 				Opened3KOFile.Arguments arguments = new Opened3KOFile.Arguments(values);
-				hub.Events[typeof(Opened3KOFile)](this, arguments);
+				hub.Events[typeof(Opened3KOFile)].Invoke(this, arguments);
 			}
 		}
 
@@ -1548,7 +1550,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 			{
 				ContextCreated.Arguments.Values values = new ContextCreated.Arguments.Values(this);
 				ContextCreated.Arguments arguments = new ContextCreated.Arguments(values);
-				hub.Events[typeof(ContextCreated)](this, arguments);
+				hub.Events[typeof(ContextCreated)].Invoke(this, arguments);
 			}
 		}
 
@@ -1576,7 +1578,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 			{
 				SetUndoBeforeAction.Arguments.Values values = new SetUndoBeforeAction.Arguments.Values(undoActionType, undoableActionArguments);
 				SetUndoBeforeAction.Arguments arguments = new SetUndoBeforeAction.Arguments(values);
-				hub.Events[typeof(SetUndoBeforeAction)](this, arguments);
+				hub.Events[typeof(SetUndoBeforeAction)].Invoke(this, arguments);
 			}
 		}
 
@@ -1587,7 +1589,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 			{
 				SetUndoAfterAction.Arguments.Values values = new SetUndoAfterAction.Arguments.Values(undoActionType, undoableActionArguments);
 				SetUndoAfterAction.Arguments arguments = new SetUndoAfterAction.Arguments(values);
-				hub.Events[typeof(SetUndoAfterAction)](this, arguments);
+				hub.Events[typeof(SetUndoAfterAction)].Invoke(this, arguments);
 			}
 		}
 
@@ -1618,12 +1620,12 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 			EventHub eventHub = EventHubController.Instance[this.EventHubKey];
 			if(eventHub != null)
 			{
-				eventHub.Events[typeof(SuspendHandling)](this, null);
+				eventHub.Events[typeof(SuspendHandling)].Invoke(this, null);
 			}
 			m_ActiveConfiguration.HierarchyDataManager.SetNodesVisibility((this.HierarchyRoot.Collect(NodeCollector.Selector.PartNodes & NodeCollector.Selector.SelectedNodes).Values), visible, true, true);
 			if(eventHub != null)
 			{
-				eventHub.Events[typeof(ResumeHandling)](this, null);
+				eventHub.Events[typeof(ResumeHandling)].Invoke(this, null);
 			}
 
 			FireContextModifiedEvent(true);
@@ -1701,7 +1703,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 			EventHub hub = EventHubController.Instance[this.EventHubKey];
 			if(hub != null)
 			{
-				hub.Events[typeof(ContextModified)](this, new ContextModified.Arguments(new ContextModified.Arguments.Values(this, modified)));
+				hub.Events[typeof(ContextModified)].Invoke(this, new ContextModified.Arguments(new ContextModified.Arguments.Values(this, modified)));
 			}
 		}
 
@@ -1714,7 +1716,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 			EventHub hub = EventHubController.Instance[this.EventHubKey];
 			if(hub != null)
 			{
-				hub.Events[typeof(LockDisplay)](this, null);
+				hub.Events[typeof(LockDisplay)].Invoke(this, null);
 			}
 		}
 
@@ -1723,7 +1725,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 			EventHub hub = EventHubController.Instance[this.EventHubKey];
 			if(hub != null)
 			{
-				hub.Events[typeof(UnlockDisplay)](this, null);
+				hub.Events[typeof(UnlockDisplay)].Invoke(this, null);
 			}
 		}
 
@@ -1732,7 +1734,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 			EventHub hub = EventHubController.Instance[this.EventHubKey];
 			if(hub != null)
 			{
-				hub.Events[typeof(UpdateLeftIcons)](this, null);
+				hub.Events[typeof(UpdateLeftIcons)].Invoke(this, null);
 			}
 		}
 
@@ -1741,7 +1743,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 			EventHub hub = EventHubController.Instance[this.EventHubKey];
 			if(hub != null)
 			{
-				hub.Events[typeof(RefreshUserInterface)](this, new RefreshUserInterface.Arguments(new RefreshUserInterface.Arguments.Values()));
+				hub.Events[typeof(RefreshUserInterface)].Invoke(this, new RefreshUserInterface.Arguments(new RefreshUserInterface.Arguments.Values()));
 			}
 		}
 

@@ -26,6 +26,9 @@ using RallaLia.PKM.N3DServices;
 using Quaranor.Exceptions;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.ObjectManagement.GraphicDrawingManagement;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
+using IViewport = RallaLia.Extensibility.KnowledgeObject.IViewport;
 
 namespace RallaLia.PKM.Framework.ObjectManagement
 {

@@ -6,12 +6,12 @@ using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.N3DServices;
 using RallaLia.Extensibility.KnowledgeObject.Configuration;
-using RallaLia.Extensibility.KnowledgeObject.Viewport;
 using RallaLia.Extensibility.N3D;
 
-using DisplayContext;
+using static RallaLia.PKM.Framework.ObjectManagement.DisplayContext;
 using RallaLia.Extensibility.KnowledgeObject.Camera;
 using RallaLia.PKM.Framework.Events;
+using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
 
 namespace RallaLia.PKM.Framework.ObjectManagement
 {
@@ -283,7 +283,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
                     }
                     catch (OutOfMemoryException)
                     {
-                        RallaLia.Extensibility.KnowledgeObject.IViewerPrimaryContext viewerContext = m_ContextTag.Context;
+                        RallaLia.Extensibility.KnowledgeObject.IKnowledgeObjectContext viewerContext = m_ContextTag.Context;
                         ICamera camera = viewerContext.PrimaryViewport.ActiveCamera;
                         if (keepGoing == false && camera.Filter != CameraFilterType.AllDispatchesOn)
                         {

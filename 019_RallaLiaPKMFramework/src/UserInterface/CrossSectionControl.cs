@@ -15,6 +15,7 @@ using RallaLia.PKM.Framework.ObjectManagement.ClippingManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.Resources.Strings;
 using RallaLia.PKM.N3DServices;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 #endregion
 

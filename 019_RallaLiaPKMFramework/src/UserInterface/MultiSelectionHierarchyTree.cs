@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Collections;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.Framework.Serialization;
 
 namespace RallaLia.PKM.Framework.UserInterface {
 	/// <summary>

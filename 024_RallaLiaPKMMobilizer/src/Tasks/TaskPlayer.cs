@@ -6,6 +6,7 @@ using System.Linq;
 using System.Security.Permissions;
 using System.Windows.Forms;
 using RallaLia.Extensibility;
+using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
 using RallaLia.Extensibility.KnowledgeObject.Configuration;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using Quaranor.DataProvider;
 using RallaLia.Extensibility.N3DServices;
-using RallaLia.Extensibility.Utility;
 
 using RallaLia.PKM.Diagnostics;
 

@@ -3,7 +3,6 @@ using System.IO;
 
 using Quaranor.DataProvider;
 
-using RallaLia.Extensibility.Utility;
 using RallaLia.PKM.Diagnostics;
 
 namespace RallaLia.PKM.N3DServices.KnowledgeFolder

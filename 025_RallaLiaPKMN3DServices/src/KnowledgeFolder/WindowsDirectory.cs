@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Quaranor.DataProvider;
-using RallaLia.Extensibility.Utility;
 using RallaLia.PKM.Diagnostics;
 
 namespace RallaLia.PKM.N3DServices.KnowledgeFolder {

@@ -262,7 +262,7 @@ namespace RallaLia.PKM.N3DServices.N3DProxies
 		/// </summary>
 		public static explicit operator Matrix4x4Proxy(Matrix4x4 matrix)
 		{
-			matrix = new Matrix4x4(Identity.Identity);
+			matrix = new Matrix4x4(Identity.identity);
 			return new Matrix4x4Proxy(matrix);
 		}
 

@@ -47,11 +47,11 @@ namespace RallaLia.PKM.N3DServices.N3DProxies
 		{
 			get
 			{
-				return m_WrappedObject.BlendMode;
+				return (SurfaceBlendMode)m_WrappedObject.BlendMode;
 			}
 			set
 			{
-				m_WrappedObject.BlendMode = value;
+				m_WrappedObject.BlendMode = (Quaranor.SurfaceBlendMode)value;
 			}
 		}
 

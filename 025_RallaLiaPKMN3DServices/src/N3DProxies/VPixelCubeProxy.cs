@@ -138,11 +138,11 @@ namespace RallaLia.PKM.N3DServices.N3DProxies
 		{
 			set
 			{
-				m_WrappedObject.LightProcedure = value;
+				m_WrappedObject.LightProcedure = (Quaranor.LightProcedureId)value;
 			}
 			get
 			{
-				return m_WrappedObject.LightProcedure;
+				return (LightProcedureId)m_WrappedObject.LightProcedure;
 			}
 		}
 
@@ -356,7 +356,7 @@ namespace RallaLia.PKM.N3DServices.N3DProxies
 		/// </summary>
 		public IList DetachParts(IDictionary layerToPartMap, DetachActionType action)
 		{
-			return ConvertVPCProxyList(m_WrappedObject.DetachParts(layerToPartMap, action));
+			return ConvertVPCProxyList(m_WrappedObject.DetachParts(layerToPartMap, (Quaranor.DetachActionType)action));
 		}
 		
 		/// <summary>
@@ -379,7 +379,7 @@ namespace RallaLia.PKM.N3DServices.N3DProxies
 				descriptors.Add(descriptor.Key, ((PartDescriptorProxy)descriptor.Value).WrappedObject);
 			}
 
-			return ConvertVPCProxyList(m_WrappedObject.DetachParts(layerToPartMap, action, descriptors, ((PointInt3DProxy)baseOffset).WrappedObject));
+			return ConvertVPCProxyList(m_WrappedObject.DetachParts(layerToPartMap, (Quaranor.DetachActionType)action, descriptors, ((PointInt3DProxy)baseOffset).WrappedObject));
 		}
 		
 		public bool HasInvisibleLayers()

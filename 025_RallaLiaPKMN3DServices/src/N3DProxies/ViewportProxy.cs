@@ -5,6 +5,7 @@ using RallaLia.Extensibility.N3D;
 using RallaLia.Extensibility.N3DServices;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.Extensibility.KnowledgeObject;
+using IViewport = RallaLia.Extensibility.N3D.IViewport;
 
 namespace RallaLia.PKM.N3DServices.N3DProxies
 {

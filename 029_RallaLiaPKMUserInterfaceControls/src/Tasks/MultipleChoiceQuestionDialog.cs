@@ -134,7 +134,7 @@ namespace RallaLia.PKM.UserInterface.Controls.Tasks
       m_FeedbackMode = mode;
       // Setting Checked raises CheckedChanged when the value changes, so this also fires
       // ShowInlineFeedbackChanged.
-      m_ShowInlineFeedbackCheckBox.Checked = m_FeedbackMode == InlineFeedbackMode.ShowAll;
+      m_ShowInlineFeedbackCheckBox.Checked = m_FeedbackMode == InlineFeedbackMode.All;
     }
     public void SetAnswerFeedbackMode(RallaLia.Extensibility.KnowledgeObject.Tasks.MultipleChoiceQuestionStep.AnswerFeedbackMode mode)
     {
@@ -193,7 +193,7 @@ namespace RallaLia.PKM.UserInterface.Controls.Tasks
       UpdateSubmitButtonEnabledState();
       // In playback with NotCorrectOnly the count hint is replaced by a bold red prompt. The
       // enabled state was already set from the count above, so only the label differs.
-      if (m_DisplayMode == RallaLia.Extensibility.KnowledgeObject.Tasks.MultipleChoiceQuestionStep.DialogDisplayMode.TaskPlayback && m_AnswerFeedbackMode == RallaLia.Extensibility.KnowledgeObject.Tasks.MultipleChoiceQuestionStep.AnswerFeedbackMode.NotCorrectOnly) {
+      if (m_DisplayMode == RallaLia.Extensibility.KnowledgeObject.Tasks.MultipleChoiceQuestionStep.DialogDisplayMode.TaskPlayback && m_AnswerFeedbackMode == RallaLia.Extensibility.KnowledgeObject.Tasks.MultipleChoiceQuestionStep.AnswerFeedbackMode.Incorrect) {
         m_SubmitButtonLabel.Font = new Font(m_SubmitButtonLabel.Font, FontStyle.Bold);
         m_SubmitButtonLabel.ForeColor = RedFontColor;
         m_SubmitButtonLabel.Text = TryAgainNumberNotSpecifiedSubmitButtonLabelText;
@@ -237,8 +237,8 @@ namespace RallaLia.PKM.UserInterface.Controls.Tasks
         // With ShowAll every answer gets a feedback row beneath it, and with ShowSelected only
         // selected ones do. Rows therefore advance by one or two per answer: under ShowAll, answer
         // B lands on row 2 and its feedback on row 3.
-        if(m_FeedbackMode == InlineFeedbackMode.ShowAll ||
-            (m_FeedbackMode == InlineFeedbackMode.ShowSelected && selected != false)) {
+        if(m_FeedbackMode == InlineFeedbackMode.All ||
+            (m_FeedbackMode == InlineFeedbackMode.OnlySelected && selected != false)) {
           ++rowIndex;
           AddFeedbackRow(answer.FeedbackText, selected, answer.Checked, rowIndex);
         }
@@ -544,7 +544,7 @@ namespace RallaLia.PKM.UserInterface.Controls.Tasks
     {
       // The colour is reset first because only the correct and incorrect branches set one.
       m_AnswerPanelLabel.ResetForeColor();
-      if(m_AnswerFeedbackMode == RallaLia.Extensibility.KnowledgeObject.Tasks.MultipleChoiceQuestionStep.AnswerFeedbackMode.Hide) {
+      if(m_AnswerFeedbackMode == RallaLia.Extensibility.KnowledgeObject.Tasks.MultipleChoiceQuestionStep.AnswerFeedbackMode.None) {
         m_ResultPictureBox.Visible = false;
         m_AnswerPanelLabel.Location = new Point(12, 6);
         m_AnswerPanelLabel.Font = new Font(m_AnswerPanelLabel.Font, FontStyle.Regular);
@@ -561,7 +561,7 @@ namespace RallaLia.PKM.UserInterface.Controls.Tasks
         // Moves the label right of the 24-pixel result icon at x = 12 (12 + 24 = 36).
         m_AnswerPanelLabel.Location = new Point(37, 6);
         m_AnswerPanelLabel.Font = new Font(m_AnswerPanelLabel.Font, FontStyle.Bold);
-        if(m_AnswerFeedbackMode == RallaLia.Extensibility.KnowledgeObject.Tasks.MultipleChoiceQuestionStep.AnswerFeedbackMode.CorrectOnly) {
+        if(m_AnswerFeedbackMode == RallaLia.Extensibility.KnowledgeObject.Tasks.MultipleChoiceQuestionStep.AnswerFeedbackMode.Correct) {
           Image correctImage = m_LargeImageList.Images[CorrectIconKey];
           m_ResultPictureBox.Image = correctImage;
 

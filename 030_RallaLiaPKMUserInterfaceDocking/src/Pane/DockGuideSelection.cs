@@ -1,6 +1,5 @@
 using System;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.UserInterface.Controls.Framework;
 
 namespace RallaLia.PKM.UserInterface.Docking.Pane
 {

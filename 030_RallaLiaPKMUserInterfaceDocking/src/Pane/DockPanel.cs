@@ -1,4 +1,3 @@
-using RallaLia.PKM.UserInterface.Controls.Framework;
 using RallaLia.PKM.Diagnostics;
 using System.Windows.Forms;
 

@@ -1,4 +1,3 @@
-using RallaLia.PKM.UserInterface.Controls.Framework;
 
 namespace RallaLia.PKM.UserInterface.Docking.Pane
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using RallaLia.PKM.Extensibility;
 using RallaLia.PKM.UserInterface.Controls;
 using RallaLia.PKM.UserInterface.Docking.Framework;
 using RallaLia.PKM.UserInterface.Docking;

@@ -6,7 +6,7 @@ namespace RallaLia.Extensibility.KnowledgeObject.Constraint
 	/// <summary>
 	/// A transform driven by an orbital rotation angle.
 	/// </summary>
-	public interface IRotationTransform
+	public interface IRotationTransform : IBaseTransform
 	{		
 		/// <summary>
 		/// Used to compute a constrained transform based on an orbital rotation angle

@@ -15,7 +15,7 @@ namespace RallaLia.Extensibility.KnowledgeObject.Tasks
     /// that actually creates the task step as well as the way that the ITaskStepCreator would retain
     /// information about the ITask step.
     /// </summary>
-    public interface ITaskStepCreator : IPlugin
+    public interface ITaskStepCreator : IPlugin, System.IDisposable
     {
         /// <summary>
         /// Builds a step from the given start and end states, plus the start and end parts-bin

@@ -10,7 +10,7 @@ namespace Quaranor.DataProvider
 	* \sa Folder 
 	* \brief a class for use of zipped files
 	**/
-	public class ZipfileFolder : Directory
+	public partial class ZipfileFolder : Directory
 	{
 		/// <summary>
 		/// Archive path passed to every Zip call along with the archive handle.

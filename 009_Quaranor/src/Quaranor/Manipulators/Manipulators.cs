@@ -21,7 +21,7 @@ namespace Quaranor.Manipulators
 	/// <summary>
 	/// Implements image alignment manipulator
 	/// </summary>
-	public class Alignment : ManipulatorBase
+	public partial class Alignment : ManipulatorBase
 	{
 		/// <summary>
 		/// Kept as uint and cast each way, so any ImageAlignment value round-trips unchanged.
@@ -51,7 +51,7 @@ namespace Quaranor.Manipulators
 	/// <summary>
 	/// Implements image tiling manipulator
 	/// </summary>
-	public class Tile : ManipulatorBase
+	public partial class Tile : ManipulatorBase
 	{
 		/// <summary>
 		/// Stored unsigned: a negative count set through TimesByX becomes a large uint, and reading
@@ -102,7 +102,7 @@ namespace Quaranor.Manipulators
 	/// <summary>
 	/// Implements image stretch manipulator
 	/// </summary>
-	public class Stretch : ManipulatorBase
+	public partial class Stretch : ManipulatorBase
     {
 		/// <summary>
 		/// Scale factors per axis; 1.0 keeps the size along that axis.

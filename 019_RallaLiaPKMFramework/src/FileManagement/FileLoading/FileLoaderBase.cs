@@ -21,7 +21,6 @@ using RallaLia.PKM.ErrorManagement;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework;
 using RallaLia.PKM.Framework.DataTransport;
-using RallaLia.PKM.Framework.FileManagement.FileLoading.Resources.Strings;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransport;
@@ -38,7 +37,6 @@ using RallaLia.PKM.Framework.ObjectManagement.SecurityManagement.DataTransport;
 using RallaLia.PKM.Framework.ObjectManagement.SnapshotManagement;
 using RallaLia.PKM.Framework.ObjectManagement.StartUpManagement;
 using RallaLia.PKM.Framework.ObjectManagement.TaskManagement;
-using RallaLia.PKM.Framework.ObjectManagement.StartUpManagement.DataTransport;
 using RallaLia.PKM.Framework.Resources.Strings;
 
 namespace RallaLia.PKM.Framework.FileManagement.FileLoading

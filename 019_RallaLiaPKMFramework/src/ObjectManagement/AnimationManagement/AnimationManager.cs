@@ -19,6 +19,7 @@ using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.ObjectManagement.LinkManagement;
 using RallaLia.PKM.Framework.Utility;
 using RallaLia.PKM.Sound;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement
 {
@@ -166,7 +167,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement
 
             ChangePlayerTime.Arguments.Values eventValues = new ChangePlayerTime.Arguments.Values(newTime);
             ChangePlayerTime.Arguments eventArgument = new ChangePlayerTime.Arguments(eventValues);
-            eventHub.Events[typeof(ChangePlayerTime)](this, eventArgument);
+            eventHub.Events[typeof(ChangePlayerTime)].Invoke(this, eventArgument);
         }
 
         /// <summary>
@@ -780,7 +781,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement
 
                 // AnimationsLoaded is raised only after the engine, player, ID list and handlers
                 // are in place, so listeners see a consistent state.
-                eventHub.Events[typeof(AnimationsLoaded)](
+                eventHub.Events[typeof(AnimationsLoaded)].Invoke(
                     this,
                     new AnimationsLoaded.Arguments(
                         new AnimationsLoaded.Arguments.Values(

@@ -114,7 +114,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.Attachments
             xsdList.Add(SCHEMA_LOCATION);
 
             XPathDocument document = MetadataTranslator.RetrieveReadOnlyMetadata(
-                                            fileFinder.GetStream(Extensibility.N3DServices.KOFiles.Metadata),
+                                            fileFinder.GetStream(RallaLia.Extensibility.N3DServices.KOFiles.Metadata),
                                             "hierarchy",
                                             new Version(ThreeKOKnowledgeObject.CurrentDataVersion),
                                             (Assembly)null,

@@ -2,10 +2,10 @@ namespace RallaLia.PKM.Framework.ObjectManagement.Attachments
 {
 	#region Using Directives
 
-	using Extensibility.KnowledgeObject.PartClassification;
-	using Extensibility.N3D;
-	using Extensibility.N3DServices;
-	using Extensibility.KnowledgeObject.Parts;
+	using RallaLia.Extensibility.KnowledgeObject.PartClassification;
+	using RallaLia.Extensibility.N3D;
+	using RallaLia.Extensibility.N3DServices;
+	using RallaLia.Extensibility.KnowledgeObject.Parts;
 	using N3DServices;
 	using Diagnostics;
 	using System.Collections.Generic;

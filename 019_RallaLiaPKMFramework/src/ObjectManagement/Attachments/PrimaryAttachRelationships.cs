@@ -2,10 +2,10 @@ namespace RallaLia.PKM.Framework.ObjectManagement.Attachments
 {
 	#region Using Directives
 
-  using Extensibility.KnowledgeObject.Attachments;
-  using Extensibility.N3D;
-  using Extensibility.KnowledgeObject.Parts;
-  using Extensibility.N3DServices;
+  using RallaLia.Extensibility.KnowledgeObject.Attachments;
+  using RallaLia.Extensibility.N3D;
+  using RallaLia.Extensibility.KnowledgeObject.Parts;
+  using RallaLia.Extensibility.N3DServices;
 	using N3DServices;
 	using Diagnostics;
   using System.Collections.Generic;

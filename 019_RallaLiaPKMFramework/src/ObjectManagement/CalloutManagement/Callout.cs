@@ -5,41 +5,24 @@ using System.Windows.Forms;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.Events;
-using RallaLia.PKM.Framework.Events.ConfigurationManagement;
 using RallaLia.PKM.Framework.ObjectManagement.GraphicDrawingManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.ObjectManagement.LinkManagement;
-using RallaLia.PKM.Framework.UserInterface.Forms;
-using RallaLia.PKM.Framework.UserInterface.KeyboardManagement;
-using RallaLia.PKM.Framework.UserInterface.MenuManagement;
 using RallaLia.PKM.Framework.Utility;
 using RallaLia.PKM.N3DServices;
-using RallaLia.PKM.UserInterface.Controls.KnowledgeObject;
 using RallaLia.Extensibility.N3DServices;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Camera;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
-using RallaLia.Extensibility.KnowledgeObject.Layers;
 using RallaLia.Extensibility.N3D;
-using RallaLia.Extensibility.UserInterface.Ribbon;
-using RallaLia.Extensibility.Events.ConfigurationManagement;
-using RallaLia.Extensibility.Events.StateManagement;
-using RallaLia.Extensibility.Events.ObjectManagement;
-using RallaLia.Extensibility.Events.InformationManagement;
-using RallaLia.Extensibility.Events.UserInterface.Input;
-using RallaLia.Extensibility.Rendering;
-using RallaLia.Extensibility.N3DHosting.Rendering;
-using RallaLia.Extensibility.UserInterface;
-using RallaLia.Extensibility.N3DServices.External;
-using RallaLia.Extensibility.ExecutionEnviroment;
-using RallaLia.PKM.Framework.Services.External;
-using RallaLia.PKM.Framework.Services;
 using RallaLia.PKM.Framework.Resources;
-using RallaLia.PKM.Framework.UserInterface.DialogControl;
-using RallaLia.PKM.Framework.UserInterface.TreeManagement;
 
 using RallaLia.Extensibility.Events;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using NodeModifier = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeModifier;
+using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
+using IViewport = RallaLia.Extensibility.KnowledgeObject.IViewport;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
 {

@@ -17,24 +17,19 @@ using System.Xml;
 using System.Xml.XPath;
 using Mvp.Xml.Common.XPath;
 using RallaLia.PKM.Events;
-using RallaLia.PKM.Framework.CanvasManagement;
 using RallaLia.PKM.Framework.DataTransport;
-using RallaLia.PKM.Framework.Delegates;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.FileManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.ObjectManagement.LinkManagement;
-using RallaLia.PKM.Framework.Reporting.FileOutput;
-using RallaLia.PKM.Framework.UserManagement;
-using RallaLia.PKM.Framework.Utilities;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
-using RallaLia.Extensibility.KnowledgeObject.TickerTape;
 using RallaLia.Extensibility.N3D;
 using RallaLia.Extensibility.N3DServices;
 using RallaLia.PKM.N3DServices;
 using RallaLia.PKM.Diagnostics;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
 {

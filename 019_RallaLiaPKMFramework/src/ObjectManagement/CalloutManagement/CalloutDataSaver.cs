@@ -9,7 +9,6 @@ using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.FileManagement;
 using RallaLia.PKM.Framework.ObjectManagement.CalloutManagement.Xml;
-using RallaLia.PKM.Framework.ObjectManagement.ViewportManagement.Xml;
 using RallaLia.PKM.Framework.Utility;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement

@@ -15,33 +15,22 @@ using RallaLia.PKM.Events;
 using RallaLia.Extensibility.Events;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
-using RallaLia.Extensibility.KnowledgeObject.Mediacommands;
 using RallaLia.Extensibility.KnowledgeObject.Tasks;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Camera;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
 using RallaLia.Extensibility.N3D;
-using RallaLia.Extensibility.VolumetricDataSet;
 using RallaLia.Extensibility.Plugins;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.Framework.AssemblyManagement;
-using RallaLia.PKM.Framework.AssemblyManagement.Factories;
-using RallaLia.PKM.Framework.MediaTask.Controller;
-using RallaLia.PKM.Framework.MediaTask.Task;
-using RallaLia.PKM.UserInterface.UserControls;
-using RallaLia.PKM.Framework.RenderEngine;
-using RallaLia.PKM.Framework.Utilities;
-using RallaLia.PKM.Framework.Windows.Forms;
-using RallaLia.PKM.Framework.ObjectManagement.ContextManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Events;
 using RallaLia.PKM.Framework.ObjectManagement.TaskManagement;
 using RallaLia.PKM.Framework.ObjectManagement.CameraManagement;
-using RallaLia.PKM.Framework.Configurations;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.Extensibility.Plugins.Tasks;
 using RallaLia.PKM.Framework.Resources;
+using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
 
 #endregion Namespace Using Directives
 

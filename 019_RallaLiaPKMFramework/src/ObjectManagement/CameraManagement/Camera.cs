@@ -5,18 +5,17 @@ using RallaLia.Extensibility.N3DServices;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.Events;
-using RallaLia.PKM.Framework.Events.Arguments;
 using RallaLia.PKM.Framework.Exceptions;
 using RallaLia.PKM.Framework.ObjectManagement.ClippingManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.UndoRedo;
-using RallaLia.PKM.Framework.Utilities;
 using RallaLia.PKM.N3DServices;
 using System;
 using System.Collections;
 using System.Drawing;
 using CameraViewProperties = RallaLia.Extensibility.KnowledgeObject.Camera.CameraViewProperties;
 using PresetViews = RallaLia.Extensibility.KnowledgeObject.Camera.PresetViews;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.CameraManagement
 {
@@ -674,7 +673,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CameraManagement
 
         #region Public Methods of Camera
 
-        public void ScaleScene(double scale, Point center, Extensibility.KnowledgeObject.IKnowledgeObjectContext context)
+        public void ScaleScene(double scale, Point center, RallaLia.Extensibility.KnowledgeObject.IKnowledgeObjectContext context)
         {
             if (scale != 1.0)
             {

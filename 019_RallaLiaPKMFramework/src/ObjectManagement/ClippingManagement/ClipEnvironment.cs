@@ -5,10 +5,10 @@ using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Clipping;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
 using RallaLia.Extensibility.KnowledgeObject.Camera;
-using RallaLia.Extensibility.KnowledgeObject.Viewport;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.N3D;
 using RallaLia.Extensibility.N3DServices;
+using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.ClippingManagement
 {

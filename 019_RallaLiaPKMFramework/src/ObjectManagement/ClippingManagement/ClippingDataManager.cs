@@ -15,6 +15,7 @@ using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Clipping;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Configuration;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.ClippingManagement
 {

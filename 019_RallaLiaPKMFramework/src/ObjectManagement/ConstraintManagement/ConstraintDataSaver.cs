@@ -1,5 +1,4 @@
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
-using RallaLia.Extensibility.KnowledgeObject.Constraint.StandardConstraints.Transforms;
 using RallaLia.Extensibility.N3D;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.DataTransport;

@@ -1,6 +1,5 @@
 #region using statement
 
-using RallaLia.Extensibility.Exceptions;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Camera;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
@@ -10,6 +9,7 @@ using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement.GuideManagement;
 using RallaLia.PKM.N3DServices;
 using System.Drawing;
+using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
 
 #endregion
 

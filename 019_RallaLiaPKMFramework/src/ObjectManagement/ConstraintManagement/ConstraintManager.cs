@@ -14,7 +14,6 @@ using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
 using RallaLia.Extensibility.KnowledgeObject.Configuration;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
-using RallaLia.Extensibility.KnowledgeObject.CustomDataReferenceHandling;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
 using RallaLia.Extensibility.N3D;
@@ -26,6 +25,7 @@ using RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement.Tools;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.Resources.Strings;
 using RallaLia.PKM.Framework.Utility;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 using PartNodeSelection = System.Collections.Generic.Dictionary<RallaLia.Extensibility.KnowledgeObject.Hierarchy.IHierarchyPartNode, bool>;
 #endregion Using Directives
 

@@ -8,13 +8,7 @@ using RallaLia.PKM.Sound;
 using RallaLia.PKM.N3DServices;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.Utility;
-using RallaLia.PKM.Resource;
-using RallaLia.PKM.Framework.ObjectManagement.UndoRedo;
-using RallaLia.PKM.Framework.ObjectManagement.UndoRedo.Actions;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
-using RallaLia.PKM.Framework.ObjectManagement.VisualBodyManagement;
-using Mvp.Xml.Common.Xsl;
-using RallaLia.PKM.N3DServices.Utility;
 using MathUtility = RallaLia.PKM.Framework.Utility.MathLibrary;
 using System.Collections;
 using RallaLia.Extensibility.N3D;
@@ -25,6 +19,8 @@ using RallaLia.Extensibility.KnowledgeObject.Attachments;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using TimeSpan = System.TimeSpan;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using IViewport = RallaLia.Extensibility.N3D.IViewport;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
 {
@@ -535,7 +531,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
 
 			// Only Change actions drop cache entries; additions are found lazily and removals
 			// leave entries that are only cleared by a membership change.
-			if (valueObject.Action != ModelEditAction.Change)
+			if (valueObject.Action != ConstraintChanged.Action.Changed)
 				return;
 
 			foreach (IConstraint constraint in valueObject.Constraints)

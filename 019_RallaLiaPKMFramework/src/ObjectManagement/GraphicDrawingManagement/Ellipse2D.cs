@@ -3,9 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using RallaLia.Extensibility.Configurability;
 using RallaLia.Extensibility.KnowledgeObject;
-using RallaLia.Extensibility.KnowledgeObject.RenderCanvas;
 
 
 namespace RallaLia.PKM.Framework.ObjectManagement.GraphicDrawingManagement

@@ -9,7 +9,6 @@ using System.Xml.XPath;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
-using RallaLia.PKM.Framework.ObjectManagement.Common;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.GraphicDrawingManagement
 {

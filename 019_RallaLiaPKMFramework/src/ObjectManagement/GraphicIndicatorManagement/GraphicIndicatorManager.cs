@@ -8,8 +8,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.GraphicIndicatorManagement
     using RallaLia.PKM.Framework.Events;
     using RallaLia.Extensibility.N3D;
     using RallaLia.Extensibility.KnowledgeObject;
-    using RallaLia.PKM.Workspace;
     using RallaLia.PKM.N3DServices;
+    using IViewport = RallaLia.Extensibility.N3D.IViewport;
 
     /// <summary>
     /// Connects mouse input on the primary canvas to the active indicator and shows the result as
@@ -157,8 +157,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.GraphicIndicatorManagement
             ContextStateChanged.Arguments contextStateChangedArguments)
         {
             // Drawing is enabled only while the DrawingActive flag is set in the new state.
-            this.m_DrawingEnabled = (contextStateChangedArguments.ValueObject.NewState & ContextState.DrawingActive)
-                == ContextState.DrawingActive;
+            this.m_DrawingEnabled = (contextStateChangedArguments.ValueObject.NewState & KnowledgeObjectContextState.stateDrawing)
+                == KnowledgeObjectContextState.stateDrawing;
         }
 
         private void UpdateGraphicIndicatorViewportHandler(

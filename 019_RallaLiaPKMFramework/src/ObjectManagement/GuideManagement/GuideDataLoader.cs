@@ -8,7 +8,6 @@ using System.Xml;
 using System.Xml.XPath;
 
 using Mvp.Xml.Common.XPath;
-using Mvp.Xml.XPointer;
 
 using RallaLia.Extensibility.KnowledgeObject;
 

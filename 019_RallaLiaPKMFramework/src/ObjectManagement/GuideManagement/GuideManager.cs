@@ -5,11 +5,9 @@ using System.Windows.Forms; // For MessageBox.
 using System.Xml.XPath;
 
 using Mvp.Xml.Common.XPath;
-using Mvp.Xml.XPointer;
 
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Configuration;
-using RallaLia.Extensibility.Persistence;
 
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.DataTransport;

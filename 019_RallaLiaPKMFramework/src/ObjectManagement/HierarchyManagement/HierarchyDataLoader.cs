@@ -12,7 +12,6 @@ using RallaLia.Extensibility.N3D;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.DataTransport;
-using RallaLia.PKM.Framework.Execution;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.FileManagement;
 using RallaLia.PKM.N3DServices;

@@ -8,7 +8,7 @@ using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.ObjectManagement.ClippingManagement;
 using RallaLia.PKM.N3DServices;
-using RallaLia.PKM.N3DServices.N3DFactory;
+using static RallaLia.PKM.N3DServices.N3DFactory;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement
 {

@@ -15,16 +15,12 @@ using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
 using RallaLia.Extensibility.N3D;
 using RallaLia.Extensibility.N3DServices;
-using RallaLia.Extensibility.PKMGroups;
 using RallaLia.PKM.Framework.Utility;
 using RallaLia.PKM.N3DServices;
-using RallaLia.PKM.Framework.UserInterface.GroupWindow;
 using RallaLia.PKM.Flows.Core;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.Xml;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.Events;
-using RallaLia.PKM.Framework.Data.UpgradeFormats;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement
 {

@@ -9,6 +9,7 @@ using RallaLia.Extensibility.KnowledgeObject.Configuration;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.LabelManagement
 {

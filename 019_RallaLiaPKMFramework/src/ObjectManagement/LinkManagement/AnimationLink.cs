@@ -2,10 +2,7 @@ using System;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.PKM.Framework;
-using RallaLia.PKM.Framework.ObjectManagement.ResourceManager;
-using RallaLia.PKM.Framework.ObjectManagement.PluginManager;
 using RallaLia.PKM.AssemblyManagement;
-using LayerType=RallaLia.PKM.Framework.ObjectManagement.PluginManager.LayerType;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.LinkManagement
 {

@@ -6,6 +6,7 @@ using System.Globalization;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.DataTransport;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.LinkManagement
 {

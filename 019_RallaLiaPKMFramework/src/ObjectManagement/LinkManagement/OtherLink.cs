@@ -3,8 +3,6 @@ using System;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.Framework.ErrorManagement;
-using RallaLia.PKM.Events.Entities;
 
 using RallaLia.PKM.AssemblyManagement;
 using RallaLia.PKM.ErrorManagement;

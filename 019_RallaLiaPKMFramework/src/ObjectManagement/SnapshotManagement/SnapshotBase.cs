@@ -1,10 +1,8 @@
 using System;
 using RallaLia.Extensibility.KnowledgeObject;
-using RallaLia.Extensibility.KnowledgeObject.ConfigTree;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Snapshot;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.Framework.ObjectManagement.ConfigTreeManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.Utility;
 

@@ -8,10 +8,8 @@ using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Snapshot;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
-using RallaLia.PKM.Events.Objects;
 using RallaLia.PKM.Framework.DataTransport;
 using RallaLia.PKM.Framework.FileManagement;
-using RallaLia.PKM.Framework.ObjectManagement.ConfigTreeManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.Utility;
 

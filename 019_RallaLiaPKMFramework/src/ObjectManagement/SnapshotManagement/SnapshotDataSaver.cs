@@ -11,9 +11,6 @@ namespace RallaLia.PKM.Framework.ObjectManagement.SnapshotManagement
     using RallaLia.PKM.Diagnostics;
     using RallaLia.PKM.Framework.DataTransport;
     using RallaLia.PKM.Framework.FileManagement;
-    using RallaLia.PKM.Framework.KnowledgeObject.Animations;
-    using RallaLia.PKM.Framework.KnowledgeObject.Hierarchy;
-    using RallaLia.PKM.Framework.KnowledgeObject.Snapshot;
     using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransport;
     using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine;
     using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
@@ -23,6 +20,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.SnapshotManagement
     using RallaLia.Extensibility.KnowledgeObject.Constraint;
     using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
     using RallaLia.Extensibility.KnowledgeObject.Snapshot;
+    using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
     /// <summary>
     /// Defines how to save 3KO snapshots as an XML file.

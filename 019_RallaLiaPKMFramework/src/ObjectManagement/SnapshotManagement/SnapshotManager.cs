@@ -6,7 +6,6 @@ using System.IO;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Snapshot;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.Framework.Configuration;
 using RallaLia.PKM.Framework.DataTransport;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.FileManagement;

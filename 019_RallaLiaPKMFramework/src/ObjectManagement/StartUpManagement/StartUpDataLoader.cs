@@ -18,7 +18,6 @@ using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
 
-using RallaLia.PKM.Common;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.N3DServices;
@@ -28,18 +27,14 @@ using RallaLia.PKM.Framework.DataTransport;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
-using RallaLia.PKM.Framework.ObjectManagement.ViewingManagement;
-using RallaLia.PKM.Framework.ObjectManagement.PluginManagement;
 using RallaLia.PKM.Framework.ObjectManagement.ClippingManagement;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransport;
 using RallaLia.PKM.Framework.Utility;
-using RallaLia.PKM.Framework.Modes;
 using RallaLia.PKM.Framework.FileManagement;
 
 using RallaLia.PKM.ErrorManagement;
-using RallaLia.PKM.ErrorManagement.ErrorInfoCollection;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
-using RallaLia.PKM.Framework.Errors.ThrowErrors;
 namespace RallaLia.PKM.Framework.ObjectManagement.StartUpManagement
 {
 

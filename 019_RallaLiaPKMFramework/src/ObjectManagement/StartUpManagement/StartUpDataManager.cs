@@ -6,34 +6,15 @@ using System.Xml.Serialization;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Configuration;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
-using RallaLia.Extensibility.KnowledgeObject.Feedback;
-using RallaLia.Extensibility.KnowledgeObject.Graphics.Drawings;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
-using RallaLia.Extensibility.KnowledgeObject.KnowledgeObject;
-using RallaLia.Extensibility.KnowledgeObject.Logic;
-using RallaLia.Extensibility.KnowledgeObject.Visual;
-using RallaLia.PKM.Core;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Flows.Core;
 using RallaLia.PKM.Framework.Events;
-using RallaLia.PKM.Framework.Framework;
 
 using Mvp.Xml.Common;
 
-using RallaLia.PKM.Framework.ObjectReferences.ValueObjectReferences;
-using RallaLia.PKM.Framework.ObjectReferences.ValueObjectReferences.States;
-using RallaLia.PKM.Framework.ObjectReferences.ValueObjectReferences.States.ConfigurationStates;
-using RallaLia.PKM.Framework.ObjectReferences.ValueObjectReferences.States.DrawingStates;
-using RallaLia.PKM.Framework.ObjectReferences.ValueObjectReferences.States.DrawingStates.BasicDrawingStates;
-using RallaLia.PKM.Framework.ObjectReferences.ValueObjectReferences.States.DrawingStates.Drawing;
-using RallaLia.PKM.Framework.ObjectReferences.ValueObjectReferences.States.DrawingStates.Drawing.DrawingStates;
-using RallaLia.PKM.Framework.ObjectReferences.ValueObjectReferences.States.VisualState;
-using RallaLia.PKM.Framework.ObjectReferences.ValueObjectReferences.States.VisualState.Drawings;
-using RallaLia.PKM.Framework.ObjectReferences.ValueObjectReferences.States.VisualState.Feedback;
-using RallaLia.PKM.Framework.Utilities;
 
-using Renderer2 = RallaLia.PKM.Framework.N3DServices.Renderer.Renderer2;
 using System.Collections;
 using System.Drawing.Imaging;
 using System.Reflection;

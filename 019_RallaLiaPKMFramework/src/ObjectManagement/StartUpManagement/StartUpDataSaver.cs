@@ -7,24 +7,17 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Xml;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.Framework.Camera;
 using RallaLia.PKM.Framework.DataTransport;
 using RallaLia.PKM.Framework.FileManagement;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransport;
 using RallaLia.PKM.Framework.ObjectManagement.ClippingManagement;
 using RallaLia.PKM.Framework.ObjectManagement.FlowManagement;
-using RallaLia.PKM.Framework.ObjectManagement.FlowManagement.DataTransport.HotspotsData;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
-using RallaLia.PKM.Framework.ObjectManagement.VisualDataManagement;
-using RallaLia.PKM.Framework.ScreenManagement;
-using RallaLia.PKM.Framework.View;
 using RallaLia.PKM.Framework.XML;
-using RallaLia.PKM.N3DServices.N3D;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
 using RallaLia.Extensibility.KnowledgeObject.Flows.StateReferences;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
-using RallaLia.Extensibility.KnowledgeObject.RenderStates;
 using RallaLia.Extensibility.N3D;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.StartUpManagement

@@ -8,7 +8,6 @@ using RallaLia.Extensibility.Plugins;
 using RallaLia.Extensibility.Plugins.Tasks;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.AssemblyManagement;
-using RallaLia.Extensibility.KnowledgeObject.ObjectManagement;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.TaskManagement
 {

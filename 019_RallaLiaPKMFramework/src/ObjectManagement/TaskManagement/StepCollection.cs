@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using RallaLia.Extensibility.Plugins.Tasks;
 using RallaLia.Extensibility.Plugins;
 using RallaLia.Extensibility.KnowledgeObject;
-using RallaLia.Extensibility.KnowledgeObject.ObjectManagement;
-using RallaLia.PKM.ObjectManagement;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.TaskManagement
 {

@@ -6,13 +6,6 @@ using RallaLia.PKM.Diagnostics;
 namespace RallaLia.PKM.Framework.ObjectManagement.TaskManagement {
     
     /// <summary>
-    /// The sender is typed as TaskCollection rather than object, so handlers can reach it without a
-    /// cast.
-    /// </summary>
-    internal delegate void TaskCollectionEventHandler(
-        TaskCollection sender, TaskCollectionEventArgs args);
-
-    /// <summary>
     /// Provides data for the
     /// <see cref="TaskCollection.CollectionChanged"/>.
     /// </summary>

@@ -25,6 +25,7 @@ using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.Resources.Strings;
 using RallaLia.PKM.Framework.Utility;
 using RallaLia.PKM.N3DServices;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.TaskManagement
 {

@@ -529,7 +529,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.TaskManagement
         #region Public properties
 
         [Browsable(false)]
-        [XmlElement(TypeName = "task", ElementName = "taskItem", IsNullable = false)]
+        [XmlElement(ElementName = "taskItem", IsNullable = false)]
         public ITaskCollection Tasks => this.m_TaskCollection;
 
         [Browsable(false)]

@@ -23,6 +23,7 @@ using RallaLia.PKM.Framework.Extensibility.Plugins.Tasks.Constraints;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine;
 using RallaLia.Extensibility.N3D;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 
 namespace RallaLia.PKM.Framework.ObjectManagement.TaskManagement

@@ -14,11 +14,11 @@ namespace RallaLia.PKM.Framework.UserInterface.PartsExplosion
    {
       private readonly Dictionary<string, IPart> m_UnlockedParts = new Dictionary<string, IPart>();
       private readonly Dictionary<string, LockedAssembly> m_LockedAssemblies = new Dictionary<string, LockedAssembly>();
-      private readonly Dictionary<string, Extensibility.N3D.IPoint3D> m_InitialPartPositions = new Dictionary<string, Extensibility.N3D.IPoint3D>();
+      private readonly Dictionary<string, RallaLia.Extensibility.N3D.IPoint3D> m_InitialPartPositions = new Dictionary<string, RallaLia.Extensibility.N3D.IPoint3D>();
       /// <summary>
       /// One shared origin point is reused by the constructor and by Clear.
       /// </summary>
-      private readonly Extensibility.N3D.IPoint3D m_DefaultCollectionCenterPoint = N3DServices.N3DFactory.PrimitivesFactory.CreatePoint3D(0, 0, 0);
+      private readonly RallaLia.Extensibility.N3D.IPoint3D m_DefaultCollectionCenterPoint = N3DServices.N3DFactory.PrimitivesFactory.CreatePoint3D(0, 0, 0);
 
       /// <summary>
       /// Initializes a new instance.
@@ -62,13 +62,13 @@ namespace RallaLia.PKM.Framework.UserInterface.PartsExplosion
       /// <summary>
       /// Gets the initial part positions that are stored as cache.
       /// </summary>
-      public Dictionary<string, Extensibility.N3D.IPoint3D> InitialPartPositions
+      public Dictionary<string, RallaLia.Extensibility.N3D.IPoint3D> InitialPartPositions
       {
          get { return m_InitialPartPositions; }
       }
       /// <summary>Gets or sets the center point of the part collection that was
       /// used to explode this collection. </summary>
-      public Extensibility.N3D.IPoint3D InitialCollectionCenterPoint
+      public RallaLia.Extensibility.N3D.IPoint3D InitialCollectionCenterPoint
       {
          get; set;
       }

@@ -9,6 +9,7 @@ using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement.ClippingManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.N3DServices;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.Framework.UserInterface.PartsExplosion
 {

@@ -16,6 +16,6 @@ namespace RallaLia.PKM.Framework.UserInterface.PartsExplosion
       }
 
       public Dictionary<string, IPart> Parts { get; set; }
-      public Extensibility.N3D.IPoint3D InitialCenterPoint { get; set; }
+      public RallaLia.Extensibility.N3D.IPoint3D InitialCenterPoint { get; set; }
    }
 }

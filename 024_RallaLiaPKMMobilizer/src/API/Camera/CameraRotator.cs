@@ -36,13 +36,13 @@ namespace RallaLia.PKM.Mobilizer.API.Camera
 		/// Cleared while a tick is being handled, so a tick arriving during that work is skipped.
 		/// </summary>
 		private bool m_HandlingTicks;
-		private Extensibility.KnowledgeObject.IKnowledgeObjectContext m_Context;
+		private global::RallaLia.Extensibility.KnowledgeObject.IKnowledgeObjectContext m_Context;
 
 		/// <summary>
 		/// A branch node is aimed at the centre of its world bounding box. Any other node is cast
 		/// to IHierarchyPartNode, and the cast throws if the node is not one.
 		/// </summary>
-		public void OrbitToLookAt(API.Hierarchy.HierarchyNodeProperties node, Extensibility.KnowledgeObject.IKnowledgeObjectContext context)
+		public void OrbitToLookAt(API.Hierarchy.HierarchyNodeProperties node, global::RallaLia.Extensibility.KnowledgeObject.IKnowledgeObjectContext context)
 		{
 			Precondition.ArgumentNotNull(node, "node");
 			Precondition.ArgumentNotNull(context, "context");
@@ -62,7 +62,7 @@ namespace RallaLia.PKM.Mobilizer.API.Camera
 			}
 		}
 
-		public void OrbitToLookAt(IPoint3D targetPoint, Extensibility.KnowledgeObject.IKnowledgeObjectContext context)
+		public void OrbitToLookAt(IPoint3D targetPoint, global::RallaLia.Extensibility.KnowledgeObject.IKnowledgeObjectContext context)
 		{
 			Precondition.ArgumentNotNull(targetPoint, "targetPoint");
 			Precondition.ArgumentNotNull(context, "context");

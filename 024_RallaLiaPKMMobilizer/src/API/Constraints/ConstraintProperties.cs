@@ -39,7 +39,7 @@ namespace RallaLia.PKM.Mobilizer.API.Constraints
 				Precondition.ObjectNotNull(m_Constraint, "m_Constraint");
 				Precondition.ObjectNotNull(m_Mobilizer, "m_Mobilizer");
 
-				if (m_Constraint.Type == Extensibility.KnowledgeObject.Constraint.ConstraintType.Animated)
+				if (m_Constraint.Type == global::RallaLia.Extensibility.KnowledgeObject.Constraint.ConstraintType.Animated)
 					return null;
 
 				IPhysicalConstraint physicalConstraint = m_Constraint as IPhysicalConstraint;
@@ -59,11 +59,11 @@ namespace RallaLia.PKM.Mobilizer.API.Constraints
 
 				ArrayList parts = new ArrayList();
 
-				if(m_Constraint.Type == Extensibility.KnowledgeObject.Constraint.ConstraintType.Animated)
+				if(m_Constraint.Type == global::RallaLia.Extensibility.KnowledgeObject.Constraint.ConstraintType.Animated)
 				{
 					IAnimatedConstraint animatedConstraint = m_Constraint as IAnimatedConstraint;
 					Invariant.ObjectNotNull(animatedConstraint, "animatedConstraint");
-					foreach (Extensibility.KnowledgeObject.Hierarchy.IHierarchyPartNode constrainedPart
+					foreach (global::RallaLia.Extensibility.KnowledgeObject.Hierarchy.IHierarchyPartNode constrainedPart
 						in animatedConstraint.Animation.GetMovingAndConstrainedParts())
 					{
 						Hierarchy.HierarchyNodeProperties newConstrainedPart = new Hierarchy.HierarchyNodeProperties(constrainedPart, m_Mobilizer);
@@ -96,7 +96,7 @@ namespace RallaLia.PKM.Mobilizer.API.Constraints
 				Precondition.ObjectNotNull(m_Constraint, "m_Constraint");
 				Precondition.ObjectNotNull(m_Mobilizer, "m_Mobilizer");
 
-                if (m_Constraint.Type == Extensibility.KnowledgeObject.Constraint.ConstraintType.Animated)
+                if (m_Constraint.Type == global::RallaLia.Extensibility.KnowledgeObject.Constraint.ConstraintType.Animated)
 					return null;
 
 				IPhysicalConstraint physicalConstraint = m_Constraint as IPhysicalConstraint;
@@ -173,19 +173,19 @@ namespace RallaLia.PKM.Mobilizer.API.Constraints
 				ConstraintType returnType = ConstraintType.Bolt;
                 switch (m_Constraint.Type)
 				{
-                    case Extensibility.KnowledgeObject.Constraint.ConstraintType.Animated:
+                    case global::RallaLia.Extensibility.KnowledgeObject.Constraint.ConstraintType.Animated:
 						returnType = ConstraintType.Animated;
 						break;
-                    case Extensibility.KnowledgeObject.Constraint.ConstraintType.Bolt:
+                    case global::RallaLia.Extensibility.KnowledgeObject.Constraint.ConstraintType.Bolt:
 						returnType = ConstraintType.Bolt;
 						break;
-                    case Extensibility.KnowledgeObject.Constraint.ConstraintType.Hinge:
+                    case global::RallaLia.Extensibility.KnowledgeObject.Constraint.ConstraintType.Hinge:
 						returnType = ConstraintType.Hinge;
 						break;
-                    case Extensibility.KnowledgeObject.Constraint.ConstraintType.Movement:
+                    case global::RallaLia.Extensibility.KnowledgeObject.Constraint.ConstraintType.Movement:
 						returnType = ConstraintType.Movement;
 						break;
-                    case Extensibility.KnowledgeObject.Constraint.ConstraintType.Custom:
+                    case global::RallaLia.Extensibility.KnowledgeObject.Constraint.ConstraintType.Custom:
 						returnType = ConstraintType.Custom;
 						break;
 					default:

@@ -33,7 +33,7 @@ using RallaLia.PKM.Mobilizer.UserInterface.FileLoading;
 using RallaLia.PKM.Mobilizer.UserInterface.Tasks;
 using RallaLia.PKM.Mobilizer.UserInterface.Toolbar;
 using RallaLia.PKM.MobilizerTemplate;
-using RallaLia.PKM.MobilizerTemplate.VisualEffect;
+using static RallaLia.PKM.MobilizerTemplate.VisualEffect;
 using RallaLia.PKM.N3DServices.Utilities;
 using RallaLia.PKM.UserInterface.Controls;
 

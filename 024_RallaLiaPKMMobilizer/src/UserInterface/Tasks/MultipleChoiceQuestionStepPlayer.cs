@@ -92,7 +92,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
                 taskManagerDialogController.Step = multipleChoiceStep;
                 // Inline feedback is turned off. This player reports correctness itself through
                 // OnStepCompleted or OnStepFailed once a result arrives.
-                taskManagerDialogController.FeedbackMode = RallaLia.Extensibility.KnowledgeObject.Tasks.MultipleChoiceQuestionStep.InlineFeedbackMode.NoFeedback;
+                taskManagerDialogController.FeedbackMode = RallaLia.Extensibility.KnowledgeObject.Tasks.MultipleChoiceQuestionStep.InlineFeedbackMode.None;
             }
 
             // Attached on every play. It is detached either in OnShowModelessResult or in Stop,

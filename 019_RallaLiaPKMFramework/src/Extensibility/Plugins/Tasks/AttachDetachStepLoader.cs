@@ -11,6 +11,7 @@ using RallaLia.Extensibility.Plugins;
 using RallaLia.Extensibility.Plugins.Tasks;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 
 namespace RallaLia.PKM.Framework.Extensibility.Plugins.Tasks

@@ -8,7 +8,7 @@ namespace RallaLia.PKM.Framework.Extensibility.Plugins.Tasks
 	using RallaLia.Extensibility.Plugins;
 	using RallaLia.Extensibility.Plugins.Tasks;
 	using RallaLia.PKM.Diagnostics;
-	using RallaLia.PKM.Framework.Extensibility.KnowledgeObject;
+	using RallaLia.Extensibility.KnowledgeObject;
 
 	#endregion
 

@@ -79,7 +79,7 @@ namespace RallaLia.PKM.Framework.Extensibility.Plugins.Tasks
 		public MultipleChoiceQuestionDialogController()
 		{
 			this.StepCompletionState = QuestionCompletionState.Unattempted;
-			this.FeedbackMode = StepContract.InlineFeedbackMode.Never;
+			this.FeedbackMode = StepContract.InlineFeedbackMode.None;
 		}
 		public MultipleChoiceQuestionDialogController(StepContract.IMultipleChoiceQuestionDialog dialog, MultipleChoiceQuestionStep step)
 			: this()
@@ -137,13 +137,13 @@ namespace RallaLia.PKM.Framework.Extensibility.Plugins.Tasks
 			// No correct or incorrect marking before any attempt or while previewing the question;
 			// otherwise the result of comparing the dialog's current selections is shown.
 			StepContract.AnswerFeedbackMode answerMode = ((StepCompletionState == QuestionCompletionState.Unattempted) || (mode == StepContract.DialogDisplayMode.PreviewQuestion))
-				? StepContract.AnswerFeedbackMode.Never
+				? StepContract.AnswerFeedbackMode.None
 				: (correct ? StepContract.AnswerFeedbackMode.Correct : StepContract.AnswerFeedbackMode.Incorrect);
 
 			m_Dialog.SetAnswerFeedbackMode(answerMode);
 
 			StepContract.InlineFeedbackMode inlineMode = (mode == StepContract.DialogDisplayMode.PreviewQuestion)
-																	   ? StepContract.InlineFeedbackMode.Never
+																	   ? StepContract.InlineFeedbackMode.None
 																	   : FeedbackMode;
 
 			m_Dialog.SetInlineFeedbackMode(inlineMode);
@@ -175,8 +175,8 @@ namespace RallaLia.PKM.Framework.Extensibility.Plugins.Tasks
 		private void OnShowInlineFeedbackChanged(object sender, EventArgs<bool> e)
 		{
 			m_Dialog.SetInlineFeedbackMode(e.Value
-										   ? StepContract.InlineFeedbackMode.Always
-										   : StepContract.InlineFeedbackMode.Never);
+										   ? StepContract.InlineFeedbackMode.All
+										   : StepContract.InlineFeedbackMode.None);
 
 			m_Dialog.SetAnswers(m_Step.Answers, false);
 		}

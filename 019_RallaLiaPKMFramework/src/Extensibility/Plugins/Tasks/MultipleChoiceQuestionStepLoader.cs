@@ -8,10 +8,9 @@ namespace RallaLia.PKM.Framework.Extensibility.Plugins.Tasks
 	using System.Xml.XPath;
 	using RallaLia.Extensibility.KnowledgeObject.Tasks;
 	using RallaLia.Extensibility.Plugins;
-	using RallaLia.Extensibility.Plugins.KnowledgeObject;
 	using RallaLia.Extensibility.Plugins.Tasks;
 	using RallaLia.PKM.Diagnostics;
-	using RallaLia.PKM.Framework.Extensibility.KnowledgeObject;
+	using RallaLia.Extensibility.KnowledgeObject;
 	using System.Drawing;
 
 	#endregion

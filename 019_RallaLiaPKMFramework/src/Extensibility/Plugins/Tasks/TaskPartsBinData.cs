@@ -5,7 +5,6 @@ using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.Plugins.Tasks;
 using RallaLia.Extensibility.N3D;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.Extensibility.KnowledgeObject.Tension;
 
 namespace RallaLia.PKM.Framework.Extensibility.Plugins.Tasks
 {

@@ -4,6 +4,7 @@ using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransport
 {

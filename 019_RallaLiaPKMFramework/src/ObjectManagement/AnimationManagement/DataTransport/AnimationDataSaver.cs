@@ -7,8 +7,6 @@ using RallaLia.PKM.Framework.FileManagement;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
-using RallaLia.Extensibility.KnowledgeObject.Hierarchy.Parts;
-using RallaLia.Extensibility.KnowledgeObject.Hierarchy.Parts.Filtering;
 using System.Collections;
 using System.Collections.Specialized;
 using RallaLia.PKM.Diagnostics;

@@ -16,7 +16,6 @@ using RallaLia.Extensibility.KnowledgeObject.Camera;
 using RallaLia.Extensibility.KnowledgeObject.Clipping;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
-using RallaLia.Extensibility.KnowledgeObject.Workflows;
 using RallaLia.Extensibility.N3D;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
@@ -25,7 +24,6 @@ using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Events;
 using RallaLia.PKM.Framework.ObjectManagement.ClippingManagement;
-using RallaLia.PKM.Framework.ObjectManagement.Commands;
 using RallaLia.PKM.Framework.ObjectManagement.FlowManagement;
 using RallaLia.PKM.Framework.ObjectManagement.GraphicDrawingManagement;
 using RallaLia.PKM.Framework.ObjectManagement.GraphicIndicatorManagement;
@@ -34,6 +32,8 @@ using RallaLia.PKM.Framework.Resources.Strings;
 using RallaLia.PKM.Framework.Utility;
 using RallaLia.PKM.Framework.XML;
 using RallaLia.PKM.N3DServices;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransport
 {

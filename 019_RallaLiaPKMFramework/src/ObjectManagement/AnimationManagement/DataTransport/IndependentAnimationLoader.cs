@@ -3,7 +3,6 @@ using System.Collections;
 using RallaLia.Extensibility;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
-using RallaLia.Extensibility.KnowledgeObject.Nodes;
 using RallaLia.PKM.Framework.DataTransport;
 using RallaLia.PKM.Framework.FileManagement;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine;

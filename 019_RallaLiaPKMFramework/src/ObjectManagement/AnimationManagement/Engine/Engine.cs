@@ -21,7 +21,6 @@ using RallaLia.PKM.N3DServices;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Sound;
 using RallaLia.PKM.Sound.Events;
-using RallaLia.PKM.SystemTools;
 using RallaLia.PKM.Framework.FileManagement;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Events;
@@ -29,6 +28,7 @@ using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransport;
 using RallaLia.PKM.Framework.ObjectManagement.CameraManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.ObjectManagement.Attachments;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
 {

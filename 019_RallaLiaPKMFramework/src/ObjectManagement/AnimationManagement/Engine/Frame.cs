@@ -2,12 +2,10 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
-using RallaLia.Extensibility.KnowledgeObject.Sound;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 
 using RallaLia.PKM.Framework.Events;
-using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.ScriptClasses;
 using RallaLia.PKM.Sound;
 
 

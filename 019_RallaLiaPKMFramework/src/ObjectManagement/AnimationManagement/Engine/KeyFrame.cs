@@ -44,6 +44,7 @@ using RallaLia.PKM.Flows.Core.StateReferences;
 
 using DrawingColor = System.Drawing.Color;
 using DrawingSize = System.Drawing.Size;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 #endregion
 
 namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine

@@ -11,7 +11,6 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Player
     using RallaLia.PKM.Events;
     using RallaLia.PKM.Framework.Events;
     using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine;
-    using RallaLia.PKM.N3DServices.KnowledgeObject.ContextManagement;
     using RallaLia.Extensibility.KnowledgeObject;
     using RallaLia.Extensibility.KnowledgeObject.Animations;
     using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Events;

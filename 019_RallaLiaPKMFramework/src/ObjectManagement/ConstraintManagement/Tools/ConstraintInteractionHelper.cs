@@ -19,7 +19,7 @@ using RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.Utility;
 using RallaLia.PKM.N3DServices;
-using RallaLia.PKM.N3DServices.RenderModel;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement.Tools
 {

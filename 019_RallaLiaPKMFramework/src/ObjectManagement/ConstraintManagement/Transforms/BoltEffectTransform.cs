@@ -7,6 +7,7 @@ using RallaLia.Extensibility.N3DServices;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.Utility;
 using RallaLia.PKM.N3DServices;
+using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement.Transforms
 {

@@ -1,6 +1,5 @@
 using System;
 using RallaLia.PKM.Framework;
-using RallaLia.PKM.Framework.Extensibility.KnowledgeObject.Constraint;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.N3DServices;
 using RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement;
@@ -8,7 +7,6 @@ using RallaLia.PKM.Framework.Utility;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
 using RallaLia.Extensibility.N3DServices;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
-using RallaLia.Extensibility.KnowledgeObject.Kinematics;
 using RallaLia.Extensibility.N3D;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement.Transforms

@@ -1,7 +1,6 @@
 using System;
 using RallaLia.PKM.Framework;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
-using RallaLia.PKM.Framework.Extensibility.KnowledgeObject.Constraint;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.Extensibility.N3D;
 using RallaLia.PKM.Framework.Utility;
@@ -10,6 +9,7 @@ using RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Camera;
 using RallaLia.Extensibility.N3DServices;
+using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement.Transforms
 {

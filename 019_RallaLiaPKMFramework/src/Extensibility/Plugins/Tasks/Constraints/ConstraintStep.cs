@@ -51,7 +51,7 @@ namespace RallaLia.PKM.Framework.Extensibility.Plugins.Tasks.Constraints
                     throw new ObjectDisposedException(string.Empty);
                 }
 
-                return ConstraintStep.GetEmbeddedImage(ConstraintStep.ConstraintIconResourcePath);
+                return GetEmbeddedImage(ConstraintStep.ConstraintIconResourcePath);
             }
         }
         public override string Verb

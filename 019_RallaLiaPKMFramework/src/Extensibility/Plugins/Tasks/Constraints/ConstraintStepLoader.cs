@@ -8,7 +8,6 @@ namespace RallaLia.PKM.Framework.Extensibility.Plugins.Tasks.Constraints
 	using RallaLia.Extensibility.Plugins;
 	using RallaLia.Extensibility.Plugins.Tasks;
 	using RallaLia.PKM.Diagnostics;
-	using RallaLia.PKM.Framework.ObjectManagement.Tasks;
 	using RallaLia.Extensibility.KnowledgeObject.Constraint;
 
 	/// <summary>

@@ -1,0 +1,175 @@
+namespace Quaranor
+{
+	/// <summary>
+	/// Component setters of Color: each refuses a value outside 0 to 255.
+	/// </summary>
+	public partial struct Color
+	{
+		/// <summary>
+		/// Color from alpha, red, green and blue, each 0 to 255.
+		/// </summary>
+		public static Color FromArgb(int alpha, int red, int green, int blue)
+		{
+			Color color = new Color(red, green, blue);
+			color.Alpha_set(alpha);
+			return color;
+		}
+
+		internal void Alpha_set(int value)
+		{
+			CheckComponent(isValidAlpha(value), "Alpha");
+			m_Alpha = value;
+		}
+
+		internal void Red_set(int value)
+		{
+			CheckComponent(isValidRed(value), "Red");
+			m_Red = value;
+		}
+
+		internal void Green_set(int value)
+		{
+			CheckComponent(isValidGreen(value), "Green");
+			m_Green = value;
+		}
+
+		internal void Blue_set(int value)
+		{
+			CheckComponent(isValidBlue(value), "Blue");
+			m_Blue = value;
+		}
+
+		private static void CheckComponent(bool valid, string name)
+		{
+			if (!valid)
+			{
+				throw new System.ArgumentOutOfRangeException(name, "A color component lies between 0 and 255.");
+			}
+		}
+	}
+
+	public partial struct VPCMaterial
+	{
+		/// <summary>
+		/// Material with the given lighting constants and an index of refraction of 1.
+		/// </summary>
+		public VPCMaterial(double ambient, double diffuse, double specular, double highlightSize)
+		{
+			m_Ambient = ambient;
+			m_DiffuseConstant_k = diffuse;
+			m_SpecularConstant_k = specular;
+			m_SpecularConstant_n = highlightSize;
+			m_IndexOfRefraction = 1.0;
+		}
+
+		public void Ambient_set(double value)
+		{
+			m_Ambient = value;
+		}
+
+		public void Diffuse_set(double value)
+		{
+			m_DiffuseConstant_k = value;
+		}
+
+		public void Specular_set(double value)
+		{
+			m_SpecularConstant_k = value;
+		}
+
+		public void HighlightSize_set(double value)
+		{
+			m_SpecularConstant_n = value;
+		}
+
+		public void IndexOfRefraction_set(double value)
+		{
+			m_IndexOfRefraction = value;
+		}
+	}
+
+	/// <summary>
+	/// The light's own state: its direction and the intensity of each colour channel.
+	/// </summary>
+	public partial class Light
+	{
+		private Point3D m_Direction;
+		private double m_IntensityRed;
+		private double m_IntensityGrn;
+		private double m_IntensityBlu;
+
+		/// <summary>
+		/// A white light, switched on, shining along the z axis.
+		/// </summary>
+		public Light()
+		{
+			m_Direction = new Point3D(0, 0, 1);
+			m_IntensityRed = 1.0;
+			m_IntensityGrn = 1.0;
+			m_IntensityBlu = 1.0;
+			m_On = true;
+		}
+
+		internal Point3D Direction_get()
+		{
+			return m_Direction;
+		}
+
+		/// <summary>
+		/// The direction is kept normalized; a zero vector stays zero.
+		/// </summary>
+		internal void Direction_set(Point3D value)
+		{
+			value.Normalize();
+			m_Direction = value;
+		}
+
+		/// <summary>
+		/// The mean of the three channels.
+		/// </summary>
+		internal double Intensity_get()
+		{
+			return (m_IntensityRed + m_IntensityGrn + m_IntensityBlu) / 3.0;
+		}
+
+		/// <summary>
+		/// Sets all three channels to the same intensity.
+		/// </summary>
+		internal void Intensity_set(double value)
+		{
+			m_IntensityRed = value;
+			m_IntensityGrn = value;
+			m_IntensityBlu = value;
+		}
+
+		internal double Intensity_Red_get()
+		{
+			return m_IntensityRed;
+		}
+
+		internal void Intensity_Red_set(double value)
+		{
+			m_IntensityRed = value;
+		}
+
+		internal double Intensity_Grn_get()
+		{
+			return m_IntensityGrn;
+		}
+
+		internal void Intensity_Grn_set(double value)
+		{
+			m_IntensityGrn = value;
+		}
+
+		internal double Intensity_Blu_get()
+		{
+			return m_IntensityBlu;
+		}
+
+		internal void Intensity_Blu_set(double value)
+		{
+			m_IntensityBlu = value;
+		}
+	}
+}

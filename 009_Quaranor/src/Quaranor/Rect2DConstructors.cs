@@ -1,0 +1,37 @@
+namespace Quaranor
+{
+	/// <summary>
+	/// Constructors of the screen-space rectangle and of the 3D extents, both given by corners.
+	/// </summary>
+	public partial struct Rect2D
+	{
+		/// <summary>
+		/// Corners are inclusive; corners in the wrong order give an empty rectangle (see Set).
+		/// </summary>
+		public Rect2D(ScreenPoint leftTop, ScreenPoint rightBottom)
+		{
+			m_location = default(ScreenPoint);
+			m_size = default(ScreenPoint);
+			Set(leftTop, rightBottom);
+		}
+
+		public Rect2D(int left, int top, int right, int bottom)
+			: this(new ScreenPoint(left, top), new ScreenPoint(right, bottom))
+		{
+		}
+	}
+
+	public partial struct Dimensions3D
+	{
+		/// <summary>
+		/// Extents reach from the node's origin to the far corner of a box placed at origin with
+		/// the given size, so a box of width 4 at x 2 gives a width of 6.
+		/// </summary>
+		public Dimensions3D(PointInt3D origin, int width, int height, int depth)
+		{
+			m_width = origin.X + width;
+			m_height = origin.Y + height;
+			m_depth = origin.Z + depth;
+		}
+	}
+}

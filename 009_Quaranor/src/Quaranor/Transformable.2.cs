@@ -1,0 +1,107 @@
+using System.Collections.Generic;
+
+namespace Quaranor
+{
+	/// <summary>
+	/// Construction, parenting, scale and visiting of a transformable.
+	/// </summary>
+	public abstract partial class Transformable
+	{
+		/// <summary>
+		/// Name of the transform trait a new transformable starts with.
+		/// </summary>
+		internal const string DefaultTransformId = "default";
+
+		/// <summary>
+		/// Starts with one absolute identity transform, no parent, no children and a scale of 1.
+		/// </summary>
+		protected Transformable()
+		{
+			m_Transforms = new Dictionary<string, TransformableTrait>();
+			m_CurrentTransform = new TransformableTrait(null, new Matrix4x4(Identity.identity), false);
+			m_CurrentTransformId = DefaultTransformId;
+			AddTransformTrait(DefaultTransformId, m_CurrentTransform);
+			m_ScalingFactor = new DoubleVector3(1.0, 1.0, 1.0);
+			m_ScalingInTransform = new Point3D(1.0, 1.0, 1.0);
+			m_DirtyScalingInTransform = true;
+		}
+
+		/// <summary>
+		/// Stores a copy of trait under id, replacing one stored before under the same id.
+		/// </summary>
+		internal void AddTransformTrait(string id, TransformableTrait trait)
+		{
+			m_Transforms[id] = trait;
+		}
+
+		/// <summary>
+		/// Moves this object under newParent (or detaches it for null); the stored matrix is kept.
+		/// </summary>
+		internal void Parent_set(Transformable newParent)
+		{
+			SetNewParentWithCycleCheck(newParent);
+		}
+
+		internal void LocalScale_set(Point3D value)
+		{
+			m_ScalingFactor = new DoubleVector3(value.X_get(), value.Y_get(), value.Z_get());
+			m_DirtyScalingInTransform = true;
+		}
+
+		/// <summary>
+		/// Lets visitor process this object and then its children, depth first; a visitor that
+		/// returns false ends the whole walk.
+		/// </summary>
+		public bool accept(TransformableVisitor visitor)
+		{
+			if (!Accept(visitor))
+			{
+				return false;
+			}
+			int count = m_Transformables.Count();
+			for (int i = 0; i < count; i++)
+			{
+				if (!m_Transformables.Get(i).accept(visitor))
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+	}
+
+	/// <summary>
+	/// Base of the visitors that walk a transformable hierarchy. By default a pixel cube is passed
+	/// over and the walk goes on.
+	/// </summary>
+	public abstract class TransformableVisitor : IVisitorContract
+	{
+		public virtual bool Process(VPixelCube vpc)
+		{
+			return true;
+		}
+	}
+
+	/// <summary>
+	/// A visitor that processes pixel cubes.
+	/// </summary>
+	public interface IVisitorContract
+	{
+		bool Process(VPixelCube vpc);
+	}
+
+	/// <summary>
+	/// Marks the visitors whose own Process is called for pixel cubes.
+	/// </summary>
+	public interface IVisitorMarker : IVisitorContract
+	{
+	}
+
+	/// <summary>
+	/// A visitor that processes scenes too.
+	/// </summary>
+	public interface SceneVisitor
+	{
+		bool Process(Scene scene);
+	}
+}

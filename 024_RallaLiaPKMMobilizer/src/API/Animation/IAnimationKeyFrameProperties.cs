@@ -1,0 +1,19 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Xml;
+
+namespace RallaLia.PKM.Mobilizer.API.Animation
+{
+    /// <summary>
+    /// The automation interface of AnimationKeyFrameProperties: the members COM and plug-in clients reach through it.
+    /// </summary>
+    [InterfaceType(ComInterfaceType.InterfaceIsDual)]
+    public interface IAnimationKeyFrameProperties
+    {
+        double Time { get; }
+        Image Snapshot { get; }
+        ArrayList Callouts { get; }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Xml;
+
+namespace RallaLia.PKM.Mobilizer.API.Animation
+{
+    /// <summary>
+    /// The automation interface of AnimationSectionProperties: the members COM and plug-in clients reach through it.
+    /// </summary>
+    [InterfaceType(ComInterfaceType.InterfaceIsDual)]
+    public interface IAnimationSectionProperties
+    {
+        double Time { get; }
+        string Name { get; }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+
+namespace RallaLia.PKM.UserInterface.PropertyGrid
+{
+	/// <summary>
+	/// A file name editor whose open-file dialog takes its filter and title from the property's
+	/// FileDialogFilter attribute.
+	/// </summary>
+	public class CustomFilterFileNameEditor : FileNameEditor
+	{
+		private FileDialogFilterAttribute m_Filter;
+
+		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
+		{
+			if (context != null && context.PropertyDescriptor != null)
+				m_Filter = context.PropertyDescriptor.Attributes[typeof(FileDialogFilterAttribute)] as FileDialogFilterAttribute;
+			return base.EditValue(context, provider, value);
+		}
+
+		protected override void InitializeDialog(OpenFileDialog openFileDialog)
+		{
+			base.InitializeDialog(openFileDialog);
+			if (m_Filter == null)
+				return;
+			openFileDialog.Filter = m_Filter.Filter;
+			openFileDialog.Title = m_Filter.Title;
+		}
+	}
+}
