@@ -14,7 +14,12 @@ namespace RallaLia.PKM.Flows.Common
         /// </summary>
         Unavailable = 0,
         Inactive = 1,
-        Active = 2
+        Active = 2,
+        // The names the producer's controllers and tools give the same states.
+        None = Unavailable,
+        Editing = Active,
+        PaletteAndPath = Active,
+        FlowManipulation = Active
     }
 
     /// <summary>

@@ -123,7 +123,7 @@ namespace RallaLia.PKM.Flows.Producer
         {
             // Rename is delegated to whoever listens on RenameRequested; with no listener the
             // click has no effect.
-            Utilities.Event.Raise(this, RenameRequested);
+            Core.Utilities.Event.Raise(this, RenameRequested);
         }
 
         private void HandleViewReverseClicked(Object sender, EventArgs e)

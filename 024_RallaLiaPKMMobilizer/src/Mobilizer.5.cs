@@ -10,9 +10,7 @@ using System.Timers;
 using System.Web;
 using System.Windows.Forms;
 
-using log4net;
 
-using ICSharpCode.SharpZipLib.Zip;
 
 using RallaLia.Extensibility;
 using RallaLia.Extensibility.ColorManagement;
@@ -25,6 +23,8 @@ using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Tasks;
 using RallaLia.Extensibility.KnowledgeObject.Viewports;
 using RallaLia.Extensibility.N3D;
+using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
+using IViewport = RallaLia.Extensibility.KnowledgeObject.IViewport;
 using RallaLia.Extensibility.N3DServices;
 using RallaLia.Extensibility.KnowledgeObject.Tasks.Conditional;
 using RallaLia.Extensibility.GermExtensions;

@@ -61,8 +61,6 @@ using RallaLia.PKM.Mobilizer.Extensibility.PartsExplosion;
 using RallaLia.PKM.Mobilizer.API.Flows;
 using RallaLia.PKM.Mobilizer.Conditions;
 
-using AsyncOperation=RallaLia.PKM.Mobilizer.FileLoading.AsyncOperation;
-using ErrorManager=RallaLia.PKM.Mobilizer.UserInterface.Errors.ErrorManager;
 
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.UserInterface.Controls;

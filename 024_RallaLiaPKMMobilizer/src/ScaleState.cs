@@ -8,6 +8,8 @@ using RallaLia.Extensibility.KnowledgeObject.Animations;
 using RallaLia.Extensibility.KnowledgeObject.Camera;
 using RallaLia.Extensibility.KnowledgeObject.Tasks;
 using RallaLia.Extensibility.N3D;
+using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
+using IViewport = RallaLia.Extensibility.KnowledgeObject.IViewport;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.Events;

@@ -12,7 +12,6 @@ namespace Quaranor
 	{
 		private DriverBase m_Driver;
 		private ViewportCollection m_Viewports;
-		private Rect2D m_RecentUpdateArea;
 		private string m_ActivationKey;
 
 		public bool Initialized
@@ -171,11 +170,6 @@ namespace Quaranor
 			return result;
 		}
 
-		public Rect2D GetRecentUpdateArea()
-		{
-			return m_RecentUpdateArea;
-		}
-
 		/// <summary>
 		/// Draws the visible viewports into the driver's buffer and that onto the window.
 		/// </summary>
@@ -204,7 +198,6 @@ namespace Quaranor
 				}
 			}
 			driver.UpdateScreenImpl(screen, ref destArea, ref srcArea);
-			m_RecentUpdateArea = destArea;
 		}
 
 		public void Dispose()

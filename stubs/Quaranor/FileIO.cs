@@ -279,6 +279,8 @@ namespace Quaranor
 			{
 				writer.WriteAttributeString("vspace", vpc.VSpaceLink_get() ?? string.Empty);
 				writer.WriteAttributeString("visible", vpc.Visibility ? "1" : "0");
+				VPCMaterial m = vpc.Material;
+				writer.WriteAttributeString("material", string.Format(CultureInfo.InvariantCulture, "{0:R} {1:R} {2:R} {3:R} {4:R}", m.Ambient, m.Diffuse, m.Specular, m.HighlightSize, m.IndexOfRefraction));
 			}
 			for (int i = 0; i < t.GetTransformablesCount(); i++)
 			{
@@ -338,6 +340,13 @@ namespace Quaranor
 			{
 				vpc.VSpaceLink_set(element.GetAttribute("vspace"));
 				vpc.Visibility = element.GetAttribute("visible") != "0";
+				string[] material = element.GetAttribute("material").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+				if (material.Length == 5)
+				{
+					VPCMaterial m = new VPCMaterial(double.Parse(material[0], CultureInfo.InvariantCulture), double.Parse(material[1], CultureInfo.InvariantCulture), double.Parse(material[2], CultureInfo.InvariantCulture), double.Parse(material[3], CultureInfo.InvariantCulture));
+					m.IndexOfRefraction = double.Parse(material[4], CultureInfo.InvariantCulture);
+					vpc.Material = m;
+				}
 			}
 			foreach (XmlNode node in element.ChildNodes)
 			{

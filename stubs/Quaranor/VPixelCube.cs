@@ -191,6 +191,25 @@ namespace Quaranor
 			m_vspace.SetOverlayColor(newOverlayAttribute, opacity);
 		}
 
+		/// <summary>
+		/// Tints the whole cube with color at opacity (0 none, 1 full).
+		/// </summary>
+		public void SetOverlayColor(ref Color color, double opacity)
+		{
+			OverlayColor = color;
+			OverlayOpacity = opacity;
+		}
+
+		public void RemoveOverlayColor()
+		{
+			OverlayColor = new Color(0, 0, 0);
+			OverlayOpacity = 0.0;
+		}
+
+		internal Color OverlayColor { get; private set; }
+
+		internal double OverlayOpacity { get; private set; }
+
 		public void SetLayerVisibility(short id, bool visible)
 		{
 			m_vspace.SetLayerVisibility(id, visible);

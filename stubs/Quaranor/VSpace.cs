@@ -68,6 +68,13 @@ namespace Quaranor
 		private PointInt3D m_Point;
 		private bool m_AtEnd = true;
 
+		/// <summary>
+		/// An iterator not yet on any space.
+		/// </summary>
+		public AttributeIterator()
+		{
+		}
+
 		internal AttributeIterator(VSpace vspace)
 		{
 			m_VSpace = vspace;
@@ -93,8 +100,7 @@ namespace Quaranor
 		/// </summary>
 		public bool MoveTo(PointInt3D p)
 		{
-			CubeInt3D size = m_VSpace.Size;
-			m_AtEnd = !size.Contains(p);
+			m_AtEnd = m_VSpace != null && !m_VSpace.Size.Contains(p);
 			m_Point = p;
 			return !m_AtEnd;
 		}
@@ -280,6 +286,21 @@ namespace Quaranor
 		public void PutNormal(AttributeIterator i, AttributeHandle ah, Point3D normal) { Put(Key(i, ah), normal); }
 		public void PutDependentColor(int i, AttributeHandle ah, Color color) { Put(Key(i, ah), color); }
 		public void PutDependentShort(int i, AttributeHandle ah, short data) { Put(Key(i, ah), data); }
+
+		/// <summary>
+		/// Forgets every attribute value written at p.
+		/// </summary>
+		internal void Clear(PointInt3D p)
+		{
+			string prefix = p.X + "," + p.Y + "," + p.Z + "/";
+			foreach (string key in new List<string>(m_Values.Keys))
+			{
+				if (key.StartsWith(prefix, StringComparison.Ordinal))
+				{
+					m_Values.Remove(key);
+				}
+			}
+		}
 
 		/// <summary>
 		/// Adds part 1 when the space has no part yet.

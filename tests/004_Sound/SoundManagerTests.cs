@@ -50,7 +50,7 @@ namespace RallaLia.Tests.Sound
         {
             var players = (IDictionary)typeof(SoundManager)
                 .GetField("m_MediaPlayers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
-            dynamic player = players[startTime];
+            var player = (QuartzInterop.FilgraphManagerClass)players[startTime];
             int state = 0;
             player.GetState(0, ref state);
             position = player.CurrentPosition;

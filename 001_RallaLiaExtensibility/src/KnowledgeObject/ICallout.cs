@@ -105,6 +105,10 @@ namespace RallaLia.Extensibility.KnowledgeObject
 		/// <summary>The node of the part the callout is attached to.</summary>
 		IHierarchyNode Node {get;}
 
+		new string ImageName {get; set;}
+
+		new Guid ImageGuid {get; set;}
+
 		ContentAlignment ImageAlignment {get; set;}
 
 		bool IsVisible {get; set;}

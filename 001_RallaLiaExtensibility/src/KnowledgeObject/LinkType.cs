@@ -19,7 +19,24 @@ namespace RallaLia.Extensibility.KnowledgeObject
 		Animation,
 
 		/// <summary>Snapshot</summary>
-		Snapshot
+		Snapshot,
+
+		// Names other parts use for the types above.
+		ModelLink = RALLALIA,
+		N3DService = RALLALIA,
+		MPC = RALLALIA,
+		EmailLink = Email,
+		EMAIL = Email,
+		HtmlLink = Html,
+		HTML = Html,
+		WEB = Html,
+		Web = Html,
+		OtherLink = Other,
+		OTHER = Other,
+		AnimationLink = Animation,
+		ANIMATION = Animation,
+		SnapshotLink = Snapshot,
+		SNAPSHOT = Snapshot
 
 	}//LinkType
 }//namespace RallaLia.Extensibility.KnowledgeObject

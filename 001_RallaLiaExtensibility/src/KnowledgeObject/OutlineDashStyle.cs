@@ -28,5 +28,8 @@ namespace RallaLia.Extensibility.KnowledgeObject
 		/// <summary> Dash-dot</summary>
 		[XmlEnum(Name="DashDot")]
 		DashDot = 0x3,
+
+		/// <summary> No style given (the default of the callout file classes)</summary>
+		NULL = 0x4,
 	}//OutlineDashStyle
 }//namespace RallaLia.Extensibility.KnowledgeObject

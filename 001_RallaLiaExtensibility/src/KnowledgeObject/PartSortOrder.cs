@@ -10,6 +10,15 @@ namespace RallaLia.Extensibility.KnowledgeObject
 		/// <summary> Smallest to largest </summary>
 		SmallestToLargest,
 		/// <summary> None </summary>
-		None
+		None,
+
+		// Names other parts use for the orders above.
+		ById = PartId,
+		ByVoxelCountDescending = LargestToSmallest,
+		Large = LargestToSmallest,
+		ByVoxelCountAscending = SmallestToLargest,
+		Small = SmallestToLargest,
+		Unsorted = None,
+		AsAdded = None
 	}//PartSortOrder
 }//namespace RallaLia.Extensibility.KnowledgeObject

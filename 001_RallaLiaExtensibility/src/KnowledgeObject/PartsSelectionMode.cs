@@ -6,7 +6,10 @@ namespace  RallaLia.Extensibility.KnowledgeObject
 		/// <summary>Selections select only one part</summary>
 		SelectPartOnly = 0,
 		/// <summary>Selections select Locked Assemblies. </summary>
-		SelectLockedAssemblies
+		SelectLockedAssemblies,
 
+		// Names other parts use for the modes above.
+		PartSelection = SelectPartOnly,
+		AssemblySelection = SelectLockedAssemblies
 	}//PartsSelectionMode
 }//namespace RallaLia.Extensibility.KnowledgeObject

@@ -10,6 +10,17 @@ namespace RallaLia.Extensibility.KnowledgeObject
 		/// Selection where the specified part is selected along with the parts to which the
 		/// specified part is attached and all the parts to which those attach.
 		/// </summary>
-		AttachedAndConstrainedParts
+		AttachedAndConstrainedParts,
+
+		/// <summary>Clicks select nothing (while an animation plays).</summary>
+		Ignore,
+
+		/// <summary>Selection while the model is being edited.</summary>
+		EditStyle,
+
+		// Names other parts use for the styles above.
+		NodeSelection = Normal,
+		IncludeConstrainedAndAttachedParts = AttachedAndConstrainedParts,
+		SelectAttachedAndConstrainedParts = AttachedAndConstrainedParts
 	}//SelectionStyle
 }//namespace RallaLia.Extensibility.KnowledgeObject

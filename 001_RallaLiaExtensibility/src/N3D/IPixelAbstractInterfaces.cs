@@ -139,7 +139,22 @@ namespace RallaLia.Extensibility.N3D
         ENHANCEDQUALITY,
         XRAYPROJECTION,
         ARTISTIC_OUTLINE,
-        OUTLINE
+        OUTLINE,
+
+        // Names other parts use for the filters above: no smoothing (fastest), one level of
+        // anti-aliasing, the best level.
+        HighSpeed = HIGHSPEED,
+        Disabled = HIGHSPEED,
+        Low = HIGHSPEED,
+        AllDispatchesOn = HIGHSPEED,
+        LinearA = HIGHQUALITY,
+        Medium = HIGHQUALITY,
+        FilterX2Antialiasing = HIGHQUALITY,
+        EnhancedQuality = ENHANCEDQUALITY,
+        EnhancedA = ENHANCEDQUALITY,
+        High = ENHANCEDQUALITY,
+        FilterX2AntialiasingHighQuality = ENHANCEDQUALITY,
+        FilterX3Antialiasing = ENHANCEDQUALITY
     };
 
     /// <summary>
@@ -2829,6 +2844,20 @@ namespace RallaLia.Extensibility.N3D
 		/// merge two flags.
 		/// </summary>
 		Penetrate = 64,
+		/// <summary>The voxel cube of the node being picked.</summary>
+		ThisNodeVpc = 128,
+		/// <summary>The voxel cubes of the parts being moved.</summary>
+		MovingPartsVpc = 256,
+		/// <summary>The voxel cube of the base unit.</summary>
+		BaseUnitVpc = 512,
+		/// <summary>The voxels of callouts.</summary>
+		CalloutVoxels = 1024,
+		OpaqueNurbsSurfaces = 2048,
+		TransparentNurbsSurfaces = 4096,
+		OpaqueMesh = 8192,
+		TransparentMesh = 16384,
+		AnyNurbsSurfaces = OpaqueNurbsSurfaces | TransparentNurbsSurfaces,
+		Invisible = NotVisible,
 	}
 
 	/// <summary>

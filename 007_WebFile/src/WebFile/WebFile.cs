@@ -191,7 +191,10 @@ namespace WebFile
                     // connection in the process that has no user info.
                     if (IsCredentialCacheEmpty())
                     {
-                        passwordCache.Add(lreq.RequestUri, NEGOTIATE, (NetworkCredential)CredentialCache.DefaultCredentials);
+                        // Mono refuses default credentials for Negotiate; the request then goes
+                        // without them until a challenge prompts for a password.
+                        try { passwordCache.Add(lreq.RequestUri, NEGOTIATE, (NetworkCredential)CredentialCache.DefaultCredentials); }
+                        catch (ArgumentException) { }
                         PasswordForm.Authentication = frmPassword.AuthenticationType.Domain;
                         PasswordForm.Title = ResourceAddress.Host;
                         PasswordForm.Realm = ResourceAddress.Host;

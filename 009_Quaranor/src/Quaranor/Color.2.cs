@@ -110,6 +110,17 @@ namespace Quaranor
 			m_On = true;
 		}
 
+		/// <summary>
+		/// Turns the direction by angleDeg degrees about axis.
+		/// </summary>
+		public void AddRotation(Point3D axis, double angleDeg)
+		{
+			Matrix4x4 rotation = Matrix4x4.Rotation3D(axis.X_get(), axis.Y_get(), axis.Z_get(), angleDeg);
+			Vector4 direction = new Vector4(m_Direction.X_get(), m_Direction.Y_get(), m_Direction.Z_get(), 0.0);
+			Vector4 turned = rotation.Multiply(direction);
+			Direction_set(new Point3D(turned.X, turned.Y, turned.Z));
+		}
+
 		internal Point3D Direction_get()
 		{
 			return m_Direction;

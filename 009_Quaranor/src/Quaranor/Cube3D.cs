@@ -116,6 +116,15 @@ public Cube3D Union(Cube3D other) {
 }
 
 /// <summary>
+/// The box both hold; boxes that do not overlap give an invalid box.
+/// </summary>
+public Cube3D Intersection(Cube3D other) {
+	Point3D min = new Point3D(System.Math.Max(m_minPoint.X_get(), other.m_minPoint.X_get()), System.Math.Max(m_minPoint.Y_get(), other.m_minPoint.Y_get()), System.Math.Max(m_minPoint.Z_get(), other.m_minPoint.Z_get()));
+	Point3D max = new Point3D(System.Math.Min(m_maxPoint.X_get(), other.m_maxPoint.X_get()), System.Math.Min(m_maxPoint.Y_get(), other.m_maxPoint.Y_get()), System.Math.Min(m_maxPoint.Z_get(), other.m_maxPoint.Z_get()));
+	return new Cube3D(min, max);
+}
+
+/// <summary>
 /// Valid when no max coordinate is below its min; equal coordinates give a flat but valid box.
 /// </summary>
 internal bool IsValid_get() {

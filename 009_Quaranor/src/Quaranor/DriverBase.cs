@@ -41,6 +41,28 @@ namespace Quaranor
 
 		internal abstract int Rate_get();
 
+		/// <summary>
+		/// Copies srcArea of what was drawn to destArea of the window.
+		/// </summary>
+		public bool UpdateScreenArea(IWin32Window screen, Rect2D destArea, Rect2D srcArea)
+		{
+			return UpdateScreenImpl(screen, ref destArea, ref srcArea);
+		}
+
+		/// <summary>
+		/// Copies what was drawn to the whole client area of the window.
+		/// </summary>
+		public bool UpdateScreen(IWin32Window screen)
+		{
+			Control control = Control.FromHandle(screen.Handle);
+			if (control == null)
+			{
+				return false;
+			}
+			Rect2D area = new Rect2D(0, 0, control.ClientSize.Width - 1, control.ClientSize.Height - 1);
+			return UpdateScreenImpl(screen, ref area, ref area);
+		}
+
 		public virtual bool IsValid
 		{
 			[return: MarshalAs(UnmanagedType.U1)]

@@ -72,17 +72,6 @@ namespace Quaranor
 		UT_LONG = 7,
 		UT_DOUBLE = 8
 	}
-
-	/// <summary>
-	/// Type of a profile value.
-	/// </summary>
-	public enum PVType
-	{
-		PVT_UNDEFINED = 0,
-		PVT_INT,
-		PVT_DOUBLE,
-		PVT_STRING
-	}
 }
 
 namespace Quaranor.DataProvider
@@ -108,6 +97,6 @@ namespace Quaranor.Manipulators
 		ClientTopRight,
 		ClientBottomLeft,
 		ClientBottomRight,
-		ClientCenter
+		CenterCenter
 	}
 }

@@ -33,5 +33,18 @@ namespace Quaranor
 			m_height = origin.Y + height;
 			m_depth = origin.Z + depth;
 		}
+
+		public void Set(int width, int height, int depth)
+		{
+			m_width = width;
+			m_height = height;
+			m_depth = depth;
+		}
+
+		public void Width_set(int value) => m_width = value;
+
+		public void Height_set(int value) => m_height = value;
+
+		public void Depth_set(int value) => m_depth = value;
 	}
 }

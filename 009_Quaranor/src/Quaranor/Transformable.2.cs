@@ -35,6 +35,46 @@ namespace Quaranor
 		}
 
 		/// <summary>
+		/// Id of the transform trait at index (in the order they were added).
+		/// </summary>
+		public string TransformId(int index)
+		{
+			int i = 0;
+			foreach (string id in m_Transforms.Keys)
+			{
+				if (i++ == index)
+				{
+					return id;
+				}
+			}
+			throw new System.ArgumentOutOfRangeException("index");
+		}
+
+		/// <summary>
+		/// The trait stored under id; for the current one, its present state.
+		/// </summary>
+		public TransformableTrait TransformTrait(string id)
+		{
+			return (id == m_CurrentTransformId) ? m_CurrentTransform : m_Transforms[id];
+		}
+
+		/// <summary>
+		/// Makes the trait stored under id the current one; the state of the one left is stored
+		/// under its id first.
+		/// </summary>
+		public void SetTransformById(string id)
+		{
+			TransformableTrait next = m_Transforms[id];
+			if (m_CurrentTransformId != null && m_Transforms.ContainsKey(m_CurrentTransformId))
+			{
+				m_Transforms[m_CurrentTransformId] = m_CurrentTransform;
+			}
+			SwapTransforms(next);
+			m_CurrentTransformId = id;
+			m_DirtyScalingInTransform = true;
+		}
+
+		/// <summary>
 		/// Moves this object under newParent (or detaches it for null); the stored matrix is kept.
 		/// </summary>
 		internal void Parent_set(Transformable newParent)

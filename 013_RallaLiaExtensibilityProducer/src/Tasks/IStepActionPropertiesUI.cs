@@ -79,7 +79,18 @@ namespace RallaLia.Extensibility.Producer.Tasks
         /// Action run when the step is completed correctly; Failure is the one for a wrong attempt.
         /// </summary>
         Success,
-        Failure
+        Failure,
+        /// <summary>
+        /// No action list.
+        /// </summary>
+        None,
+
+        // Names other parts use for the lists above.
+        BeforePrimaryAction = Start,
+        PrimaryAction = Success,
+        OnFailure = Failure,
+        OnFail = Failure,
+        Negative = Failure
     }
 
 }

@@ -39,6 +39,7 @@ namespace RallaLia.Extensibility.Producer.UserInterfaces
         Right,
         Top,
         Bottom,
-        Fill
+        Fill,
+        Center = Fill
     }
 }

@@ -10,6 +10,10 @@ namespace RallaLia.PKM.Flows.Core.Selections {
         Normal = 0x0,
         Discontinuous = 0x1,
         Extension = 0x2,
-        DiscontinuousExtension = 0x3
+        DiscontinuousExtension = 0x3,
+        // The names the vertex tool gives the same kinds (no key, Ctrl, Shift).
+        None = Normal,
+        Invert = Discontinuous,
+        Retain = Extension
     }
 }

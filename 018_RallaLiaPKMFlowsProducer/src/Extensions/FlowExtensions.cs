@@ -6,7 +6,7 @@ namespace RallaLia.PKM.Flows.Producer.Extensions
 {
     public static class FlowExtensions
     {
-        public static int GetFlowVertexIndex(IFlow self, IFlowVertex flowVertex)
+        public static int GetFlowVertexIndex(this IFlow self, IFlowVertex flowVertex)
         {
             // Copies the vertices on every call, so each lookup costs a full pass over the flow;
             // returns -1 when the vertex is absent.
@@ -14,13 +14,13 @@ namespace RallaLia.PKM.Flows.Producer.Extensions
             return vertices.IndexOf(flowVertex);
         }
 
-        public static IFlowVertex GetFlowVertex(IFlow self, int flowVertexIndex)
+        public static IFlowVertex GetFlowVertex(this IFlow self, int flowVertexIndex)
         {
             var vertices = new List<IFlowVertex>(self.Vertices);
             return vertices[flowVertexIndex];
         }
 
-        public static IEnumerable<IFlowVertex> SortIntoPathOrder(IFlow self, IEnumerable<IFlowVertex> flowVertices)
+        public static IEnumerable<IFlowVertex> SortIntoPathOrder(this IFlow self, IEnumerable<IFlowVertex> flowVertices)
         {
             var vertices = new Dictionary<IFlowVertex, IFlowVertex>();
 

@@ -72,7 +72,7 @@ namespace RallaLia.PKM.Framework.DataTransport
 						{
 							case (".3KO"):
 								{
-									KnowledgeObject kObj = m_KnowledgeObjectContext.KnowledgeObject;
+									KnowledgeObject kObj = (KnowledgeObject)m_KnowledgeObjectContext.KnowledgeObject;
 									break;
 								}
 							default:

@@ -19,7 +19,7 @@ namespace RallaLia.PKM.Framework.Extensions
         /// <param name="other">the other point</param>
         /// <param name="distance">the distance to compare against</param>
         /// <returns>true if the distance is exceeded, and false otherwise</returns>
-        public static bool IsDistanceGreaterThan(Point self, Point other, int distance)
+        public static bool IsDistanceGreaterThan(this Point self, Point other, int distance)
         {
             //calculate the distance between the two points using the distance formula
             double actualPointDistance = Math.Sqrt(Math.Pow(other.X - self.X, 2) +

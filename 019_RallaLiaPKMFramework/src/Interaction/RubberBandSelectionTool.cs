@@ -350,7 +350,7 @@ namespace RallaLia.PKM.Framework.Interaction
 			double top = double.MaxValue;
 
 			// Inverting the camera matrix maps the box corners into view coordinates.
-			IMatrix4x4 transformation = viewport.ActiveCamera.TransformationMatrix.Inverse();
+			IMatrix4x4 transformation = viewport.ActiveCamera.Transformation.Inverse();
 
 			GetMinMaxCoordinates( minX, minY, minZ, transformation, ref left, ref bottom, ref right, ref top );
 			GetMinMaxCoordinates( maxX, minY, minZ, transformation, ref left, ref bottom, ref right, ref top );

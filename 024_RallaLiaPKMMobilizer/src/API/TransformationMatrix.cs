@@ -80,6 +80,37 @@ namespace RallaLia.PKM.Mobilizer.API
 		}
 
 		/// <summary>
+		/// A copy of this matrix with a rotation of angle degrees about the axis added.
+		/// </summary>
+		public TransformationMatrix AddRotation(double axisX, double axisY, double axisZ, double angle)
+		{
+			IMatrix4x4 matrix = ConvertToPixel3Matrix();
+			matrix.AddRotation(m_N3DFactory.PrimitivesFactory.CreatePoint3D(axisX, axisY, axisZ), angle);
+			return new TransformationMatrix(matrix);
+		}
+
+		/// <summary>
+		/// A copy of this matrix moved by (x, y, z).
+		/// </summary>
+		public TransformationMatrix AddTranslation(double x, double y, double z)
+		{
+			IMatrix4x4 matrix = ConvertToPixel3Matrix();
+			matrix.AddTranslation(m_N3DFactory.PrimitivesFactory.CreatePoint3D(x, y, z));
+			return new TransformationMatrix(matrix);
+		}
+
+		/// <summary>
+		/// A copy of this matrix with its translation set to (x, y, z), the rotation kept.
+		/// </summary>
+		public TransformationMatrix SetLocation(double x, double y, double z)
+		{
+			IMatrix4x4 matrix = ConvertToPixel3Matrix();
+			IPoint3D location = matrix.Translation;
+			matrix.AddTranslation(m_N3DFactory.PrimitivesFactory.CreatePoint3D(x - location.X, y - location.Y, z - location.Z));
+			return new TransformationMatrix(matrix);
+		}
+
+		/// <summary>
 		/// The sixteen values row by row, separated by commas, in invariant culture; for example
 		/// the identity gives "1,0,0,0,0,1,0,0,0,0,1,0,0,0,0,1".
 		/// </summary>

@@ -597,7 +597,7 @@ namespace RallaLia.PKM.Mobilizer.FileLoading
 
                         // Only auto size if we actually performed the load...
                         // N.B.: we can't do this until we know all the data has been loaded.
-                        if (m_MobilizerControl.UserInterfaceController.AutoScaleEnabled)
+                        if (m_UIController.AutoScaleEnabled)
                         {
                             // Auto-scale reads the start-up zoom and the base region size, so it
                             // has to stay after all data is loaded.
@@ -854,7 +854,7 @@ namespace RallaLia.PKM.Mobilizer.FileLoading
                 // tree appears only after the model; auto-scale comes last.
                 this.LoadPreModelMetadata(context, fileVersion);
 
-                if (m_MobilizerControl.UserInterfaceController.AutoScaleEnabled)
+                if (m_UIController.AutoScaleEnabled)
                 {
                     AutoScaleCamera(context);
                 }
@@ -1116,7 +1116,7 @@ namespace RallaLia.PKM.Mobilizer.FileLoading
             // auto scale camera properly. This method is new added since this bug, so keep the order of SetConfiguration
             // and AutoScaleCamera uncharged.
             // Auto scale the camera if user had it turned on
-            if (m_MobilizerControl.UserInterfaceController.AutoScaleEnabled)
+            if (m_UIController.AutoScaleEnabled)
             {
                 AutoScaleCamera(context);
             }

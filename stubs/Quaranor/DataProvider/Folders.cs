@@ -129,12 +129,17 @@ namespace Quaranor.DataProvider
 		}
 
 		/// <summary>
-		/// The archive at path; with store set, new files go in uncompressed.
+		/// The archive at path, created empty when there is none; with store set, new files go in
+		/// uncompressed.
 		/// </summary>
 		public ZipfileFolder(string path, bool store)
 		{
 			m_Path = path;
 			m_store = store;
+			if (!File.Exists(path))
+			{
+				ZipStore.CreateEmpty(path);
+			}
 		}
 
 		public override void Path_set(string value)

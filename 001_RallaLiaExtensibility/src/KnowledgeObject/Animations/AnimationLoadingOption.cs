@@ -10,6 +10,21 @@ namespace RallaLia.Extensibility.KnowledgeObject.Animations
 		FirstTimePlayed,
 
 		/// <summary>Load animations when requested.</summary>
-		LoadedOnDemand
+		LoadedOnDemand,
+		/// <summary>Loaded by the animated constraint that uses the animation.</summary>
+		Forward,
+
+		// Names other parts use for the options above.
+		Default = AlwaysLoaded,
+		None = AlwaysLoaded,
+		Immediate = AlwaysLoaded,
+		ImmediateLoading = AlwaysLoaded,
+		EagerLoad = AlwaysLoaded,
+		LoadOnAppLaunch = AlwaysLoaded,
+		PERSISTENT = AlwaysLoaded,
+		OnDemand = LoadedOnDemand,
+		ONDEMAND = LoadedOnDemand,
+		LoadOnDemand = LoadedOnDemand,
+		Lazy = LoadedOnDemand
 	}//AnimationLoadingOption
 }//namespace RallaLia.Extensibility.KnowledgeObject.Animations

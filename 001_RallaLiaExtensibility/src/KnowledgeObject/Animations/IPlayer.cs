@@ -11,7 +11,25 @@ namespace RallaLia.Extensibility.KnowledgeObject.Animations
 		Stopped,
 		Playing,
 		Paused,
-		Invalid
+		Invalid,
+		/// <summary>Keyframes are being recorded.</summary>
+		Recording,
+		/// <summary>The changing scene is being recorded (hotspots and callouts can be made).</summary>
+		DynamicSceneRecording,
+		/// <summary>An animation is being opened.</summary>
+		Opening,
+		/// <summary>Playback is held (for example until callouts are acknowledged).</summary>
+		ForcedPausePlaying,
+
+		// Names other parts use for the states above.
+		Stoped = Stopped,
+		Stop = Stopped,
+		Ready = Stopped,
+		Play = Playing,
+		Running = Playing,
+		Pausing = Paused,
+		Unknown = Invalid,
+		Record = Recording
 	}
 
 	/// <summary>

@@ -14,7 +14,11 @@ namespace RallaLia.Extensibility.KnowledgeObject.Camera
 		Right,
 		Top,
 		Bottom,
-		Max
+		/// <summary>Isometric view from the right front.</summary>
+		IsoRightFront,
+		Max,
+		/// <summary>Any view that is not a preset one.</summary>
+		User = Max
 	}
 
     /// <summary>

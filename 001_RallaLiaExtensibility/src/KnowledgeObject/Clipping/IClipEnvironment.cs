@@ -14,7 +14,13 @@ namespace RallaLia.Extensibility.KnowledgeObject.Clipping
         Top,
         Bottom,
         Front,
-        Rear
+        Rear,
+
+        // Names other parts use for the orientations above.
+        Back = Rear,
+        Normal = Unspecified,
+        ViewDependendent = Unspecified,
+        GeometryNormalOrientation = Unspecified
     };
 
     /// <summary>
@@ -23,7 +29,10 @@ namespace RallaLia.Extensibility.KnowledgeObject.Clipping
     public enum ClippingMode
     {
         ModelBased,
-        ViewBased
+        ViewBased,
+        /// <summary>The environment of clipping sets that carry none of their own.</summary>
+        Volume,
+        Model = ModelBased
     }
 
     /// <summary>

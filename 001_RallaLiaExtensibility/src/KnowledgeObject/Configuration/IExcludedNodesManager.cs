@@ -10,7 +10,12 @@ namespace RallaLia.Extensibility.KnowledgeObject.Configuration
     public enum ExcludedNodeType
     {
         Part,
-        Branch
+        Branch,
+        // Saved by name: each of these keeps its own value so that its name is written back.
+        Hidden,
+        Selectable,
+        Mapped,
+        Assembly = Branch
     }
 
     /// <summary>

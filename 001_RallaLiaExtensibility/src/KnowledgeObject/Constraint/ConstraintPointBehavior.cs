@@ -16,6 +16,30 @@ namespace RallaLia.Extensibility.KnowledgeObject.Constraint
 		/// <summary>
 		/// No movement along constraint line.
 		/// </summary>
-		CannotMove
+		CannotMove,
+
+		/// <summary>The part snaps to the point.</summary>
+		Snap,
+
+		/// <summary>The constraint point takes precedence over animations.</summary>
+		AboveAnimations,
+
+		/// <summary>Animations take precedence over the constraint point.</summary>
+		BelowAnimations,
+
+		// Names other parts use for the behaviours above.
+		Free = FreeMovement,
+		MoveFreely = FreeMovement,
+		Mobile = FreeMovement,
+		Movable = FreeMovement,
+		Unlimited = FreeMovement,
+		StickAndMove = FreeMovement,
+		AcceptsUserInput = FreeMovement,
+		Fixed = CannotMove,
+		DisableMotion = CannotMove,
+		Static = CannotMove,
+		Stay = CannotMove,
+		Limited = CannotMove,
+		StickAndStay = CannotMove
 	};
 }

@@ -10,6 +10,14 @@ namespace RallaLia.Extensibility.KnowledgeObject.Constraint
 	{
 		None,
 		ConstrainedPart,
-		StaticPart
+		StaticPart,
+
+		// Names other parts use for the alignments above.
+		Neither = None,
+		NotAligned = None,
+		Part = ConstrainedPart,
+		OriginalConstrainedPart = ConstrainedPart,
+		ConstrainedPartIsNonStatic = ConstrainedPart,
+		ConstrainedPartIsStatic = StaticPart
 	}
 }

@@ -20,7 +20,14 @@ namespace RallaLia.Extensibility.KnowledgeObject.Tasks
 		/// <summary>
 		/// The learner can advance to the next task when all steps have been completed.
 		/// </summary>
-		AllSteps
+		AllSteps,
+
+		// Names other parts use for the options above: the task ends on the last listed step
+		// (024 TaskPlayer waits for every step unless the option is None), or waits for all
+		// steps (019 TaskDataLoader sets Disabled for legacy tasks that could not end early).
+		LastStep = TheLastStep,
+		None = TheLastStep,
+		Disabled = AllSteps
 	}
 
 	/// <summary>

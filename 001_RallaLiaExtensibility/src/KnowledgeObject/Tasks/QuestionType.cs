@@ -6,6 +6,7 @@ namespace RallaLia.Extensibility.KnowledgeObject.Tasks
 	public enum QuestionType
 	{
 		MultipleChoice,
-		ShortAnswer
+		ShortAnswer,
+		Input = ShortAnswer
 	}
 }

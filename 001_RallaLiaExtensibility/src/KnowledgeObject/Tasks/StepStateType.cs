@@ -9,6 +9,11 @@ namespace RallaLia.Extensibility.KnowledgeObject.Tasks
 	public enum StepStateType
 	{
 		StartState,
-		EndState
+		EndState,
+
+		// Names other parts use for the states above.
+		Start = StartState,
+		TaskStart = StartState,
+		End = EndState
 	}
 }

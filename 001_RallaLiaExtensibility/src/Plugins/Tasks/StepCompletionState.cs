@@ -24,5 +24,12 @@ namespace RallaLia.Extensibility.Plugins.Tasks
         /// The step has been succeeded to perform its criteria
         /// </summary>
         Passed = 4,
+
+        // Names other parts use for the states above.
+        NotCompleted = None,
+        InCompleted = Active,
+        UnSuccessful = Failed,
+        Successful = Passed,
+        Completed = Passed,
     }
 }

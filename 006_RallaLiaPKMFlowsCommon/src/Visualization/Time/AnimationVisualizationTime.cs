@@ -25,6 +25,21 @@ namespace RallaLia.PKM.Flows.Common.Visualization.Time
                    (animationPlayer.CurrentState == PlayerState.Playing || animationPlayer.CurrentState == PlayerState.Paused);
         }
 
+        /// <summary>
+        /// Follows the player's time through the hub's ChangingPlayerTime notifications.
+        /// </summary>
+        public AnimationVisualizationTime(EventHub eventHub, IPlayer animationPlayer, RallaLia.Extensibility.Action invalidate)
+        {
+            RallaLia.PKM.Diagnostics.Precondition.ArgumentNotNull(eventHub, "eventHub");
+            RallaLia.PKM.Diagnostics.Precondition.ArgumentNotNull(animationPlayer, "animationPlayer");
+            RallaLia.PKM.Diagnostics.Precondition.ArgumentNotNull(invalidate, "invalidate");
+
+            m_AnimationPlayer = animationPlayer;
+            m_Invalidate = invalidate;
+            m_EventHubSubscriptions = new EventHubSubscriptions();
+            m_EventHubSubscriptions.Subscribe(eventHub, new ChangingPlayerTime.Delegate(HandleChangingPlayerTime));
+        }
+
         private readonly RallaLia.Extensibility.Action m_Invalidate;
         private readonly EventHubSubscriptions m_EventHubSubscriptions;
         private readonly IPlayer m_AnimationPlayer;

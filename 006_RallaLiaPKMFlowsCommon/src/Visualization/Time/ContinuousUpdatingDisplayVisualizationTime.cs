@@ -4,7 +4,6 @@ using RallaLia.Extensibility.Events;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
-using RallaLia.PKM.Events.Extensibility;
 using RallaLia.PKM.Flows.Common.N3DServices;
 using RallaLia.PKM.Flows.Core.Utilities;
 using RallaLia.PKM.Framework;

@@ -5,7 +5,6 @@ using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
-using RallaLia.PKM.Events.Extensibility;
 using RallaLia.PKM.Flows.Common.N3DServices;
 using RallaLia.PKM.Framework;
 using RallaLia.PKM.Framework.Events;

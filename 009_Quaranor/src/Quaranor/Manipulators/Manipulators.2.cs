@@ -34,7 +34,7 @@ namespace Quaranor.Manipulators
 			{
 				top = dstRect.Bottom_get() - height + 1;
 			}
-			if (align == ImageAlignment.ClientCenter)
+			if (align == ImageAlignment.CenterCenter)
 			{
 				left += (dstRect.Width_get() - width) / 2;
 				top += (dstRect.Height_get() - height) / 2;

@@ -883,7 +883,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement
 
             // Removing the animation from tasks, part links, callouts and constraints keeps
             // references to the deleted ID from remaining in the active configuration.
-            IConfiguration activeConfiguration = this.m_KnowledgeObjectContext.ActiveConfiguration;
+            IKnowledgeObjectConfiguration activeConfiguration = this.m_KnowledgeObjectContext.ActiveConfiguration;
             activeConfiguration.TaskDataManager.RemoveAnimationFromTask(animationID);
             EventHub eventHub = EventHubController.Instance[this.EventHubKey];
             Invariant.ObjectNotNull(eventHub, "event hub");

@@ -1093,8 +1093,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CameraManagement
                    maxX = double.MinValue, maxY = double.MinValue, maxZ = double.MinValue;
             foreach (IHierarchyPartNode node in targetParts.Values)
             {
-                ICubeInt3D vpc = node.Part.GetVpc();
-                IVector4[] corners = ClippingDataManager.GetBoundingCornerPoints(vpc);
+                IVPixelCube vpc = Hack.GetVpc(node.Part);
+                IVector4[] corners = ClippingDataManager.GetBoundingCornerPoints(vpc).ToArray();
 
                 foreach (IVector4 corner in corners)
                 {

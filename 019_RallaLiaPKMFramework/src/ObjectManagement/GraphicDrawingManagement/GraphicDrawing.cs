@@ -286,9 +286,9 @@ namespace RallaLia.PKM.Framework.ObjectManagement.GraphicDrawingManagement
 			}
 		}
 
-		void IGraphicDrawing.set_Bounds(System.Drawing.Rectangle a)
+		System.Drawing.Rectangle IGraphicDrawing.Bounds
 		{
-			Bounds = a;
+			set { Bounds = value; }
 		}
 
 		WinFormControl IGraphicDrawing.Parent

@@ -73,7 +73,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement
 			// elements sit inside its assembly children.
 			XmlNode nodesRootNode = hierarchyDocument.SelectSingleNode(HierarchyNodesSearchString, nameSpaceManager);
 
-			IHierarchyPartNodeCollection hierarchyPartNodes = context.KnowledgeObject.AvailableParts;
+			IHierarchyNodeCollection hierarchyPartNodes = context.KnowledgeObject.AvailableParts;
 
 			// Every available part is appended as a flat PartNode entry, without regard to where
 			// it sits in the tree.

@@ -190,7 +190,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement
 
                 var xForm = Hack.GetVpc(m_Part);
 
-                IVector4[] boundingBoxList = ClippingDataManager.GetBoundingCornerPoints(xForm);
+                IVector4[] boundingBoxList = ClippingDataManager.GetBoundingCornerPoints(xForm).ToArray();
 
                 foreach (IVector4 corner in boundingBoxList)
                 {

@@ -12,6 +12,7 @@ namespace RallaLia.PKM.Mobilizer.API.Animation
     [InterfaceType(ComInterfaceType.InterfaceIsDual)]
     public interface IAnimationKeyFrameProperties
     {
+        int Index { get; }
         double Time { get; }
         Image Snapshot { get; }
         ArrayList Callouts { get; }

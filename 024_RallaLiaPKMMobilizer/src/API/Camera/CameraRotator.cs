@@ -1,6 +1,8 @@
 using System;
 using RallaLia.Extensibility.KnowledgeObject.Camera;
 using RallaLia.Extensibility.N3D;
+using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
+using IViewport = RallaLia.Extensibility.KnowledgeObject.IViewport;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.Events;

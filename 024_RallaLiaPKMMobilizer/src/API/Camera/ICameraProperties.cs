@@ -15,6 +15,7 @@ namespace RallaLia.PKM.Mobilizer.API.Camera
         event CameraProperties.CameraTransformChangedDelegate CameraTransformChanged;
         event CameraProperties.CameraScaleChangedDelegate CameraScaleChanged;
         event CameraProperties.CameraRotationCompletedDelegate CameraRotationCompleted;
+        TransformationMatrix Transform { get; set; }
         double Scale { get; set; }
         bool RenderNearPartsFirst { get; set; }
         HomogenousVector Target { get; set; }

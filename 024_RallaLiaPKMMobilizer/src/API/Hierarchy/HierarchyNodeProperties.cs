@@ -11,6 +11,7 @@ using RallaLia.PKM.LinkingManager;
 using RallaLia.PKM.Mobilizer.API.Callout;
 using RallaLia.PKM.Mobilizer.API.Link;
 using RallaLia.PKM.Mobilizer.Parts;
+using Part = RallaLia.PKM.Mobilizer.Parts.Part;
 
 
 using RallaLia.PKM.Framework.ObjectManagement;

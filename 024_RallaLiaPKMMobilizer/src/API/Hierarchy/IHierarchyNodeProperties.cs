@@ -17,6 +17,7 @@ namespace RallaLia.PKM.Mobilizer.API.Hierarchy
         event HierarchyNodeProperties.NodeTransformChangedDelegate NodeTransformChanged;
         event HierarchyNodeProperties.NodeVisibilityChangedDelegate NodeVisibilityChanged;
         event HierarchyNodeProperties.NodeHighlightChangedDelegate NodeHighlightChanged;
+        string ID { get; }
         string Name { get; set; }
         IHierarchyNodeProperties AnchorNode { get; }
         bool HasChildren { get; }

@@ -176,7 +176,7 @@ namespace RallaLia.PKM.Mobilizer.API.Tasks
 				ArrayList ids = new ArrayList();
 				if (m_Step.Parts != null)
 				{
-					foreach (IHierarchyNode node in m_Step.Parts)
+					foreach (IHierarchyNode node in m_Step.Parts.Values)
 					{
 						ids.Add(node.ID);
 					}

@@ -1035,7 +1035,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Explorers
             this.m_Slider.BarOuterColor = SystemColors.ControlDark;
             this.m_Slider.BarPenColor = SystemColors.Control;
             this.m_Slider.BorderRoundRectSize = new Size(1, 1);
-            this.m_Slider.Cursor = Cursors.Hand;
+            this.m_Slider.Cursor = System.Windows.Forms.Cursors.Hand;
             this.m_Slider.Dock = DockStyle.Bottom;
             this.m_Slider.ElapsedInnerColor = SystemColors.Control;
             this.m_Slider.ElapsedOuterColor = SystemColors.ControlDarkDark;

@@ -28,7 +28,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Explorers
             this.m_StepsLabel = new System.Windows.Forms.ToolStripLabel();
             this.m_StepListSeparator = new System.Windows.Forms.ToolStripSeparator();
             this.m_StepListDropDown = new System.Windows.Forms.ToolStripDropDownButton();
-            this.m_TitleBar = new RallaLia.PKM.Mobilizer.UserInterface.Explorers.ExplorerTitleBar();
+            this.m_TitleBar = new RallaLia.PKM.Mobilizer.UserInterface.ExplorerTitleBar();
             this.toolStripContainer1.ContentPanel.SuspendLayout();
             this.toolStripContainer1.TopToolStripPanel.SuspendLayout();
             this.toolStripContainer1.SuspendLayout();

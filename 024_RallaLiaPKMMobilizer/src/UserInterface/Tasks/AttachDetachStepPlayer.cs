@@ -22,6 +22,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
     using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
     using RallaLia.PKM.Framework.Utility;
     using RallaLia.PKM.Mobilizer.Parts;
+    using Part = RallaLia.PKM.Mobilizer.Parts.Part;
     using RallaLia.PKM.Mobilizer.Tasks;
     using RallaLia.Viewer.Extensibility;
     using RallaLia.Viewer.Extensibility.Tasks;
@@ -345,7 +346,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
 
                 // The response lists every part moved since the last evaluation and is rewritten
                 // on each move.
-                m_Step.LearnerResponse = string.Format(LearnerResponseFormat, ((AttachDetachStep)m_Step).ActionType == StepType.Detach ? LearnerDetached : LearnerAttached, GetNodeList(m_MovingParts));
+                m_Step.LearnerResponse = string.Format(LearnerResponseFormat, ((AttachDetachStep)m_Step).ActionType == RallaLia.Extensibility.KnowledgeObject.Tasks.StepType.Detach ? LearnerDetached : LearnerAttached, GetNodeList(m_MovingParts));
             }
 
             /// <summary>
@@ -588,7 +589,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
                 Precondition.ArgumentNotNull(movedParts, "movedParts");
                 // Only attach steps split moves this way. Detach steps classify by workspace
                 // membership in AttachmentCompletedHandler.
-                Precondition.Check(((AttachDetachStep)m_Step).ActionType == StepType.Attach, "Method should only be called for attach step types.");
+                Precondition.Check(((AttachDetachStep)m_Step).ActionType == RallaLia.Extensibility.KnowledgeObject.Tasks.StepType.Attach, "Method should only be called for attach step types.");
 
                 attachedParts = new List<IHierarchyNode>();
                 detachedParts = new List<IHierarchyNode>();
@@ -674,7 +675,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
                     return;
                 }
 
-                if (((AttachDetachStep)m_Step).ActionType == StepType.Attach)
+                if (((AttachDetachStep)m_Step).ActionType == RallaLia.Extensibility.KnowledgeObject.Tasks.StepType.Attach)
                 {
                     // get attached and detached parts
                     List<IHierarchyNode> attachedNodes, detachedNodes;
@@ -1008,7 +1009,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
                 Precondition.ObjectNotNull(m_Step, "m_Step");
 
                 // On completion the response lists all the step's parts instead of the moved ones.
-                m_Step.LearnerResponse = string.Format(LearnerResponseFormat, ((AttachDetachStep)m_Step).ActionType == StepType.Detach ? LearnerDetached : LearnerAttached, GetNodeList(m_Step.Parts));
+                m_Step.LearnerResponse = string.Format(LearnerResponseFormat, ((AttachDetachStep)m_Step).ActionType == RallaLia.Extensibility.KnowledgeObject.Tasks.StepType.Detach ? LearnerDetached : LearnerAttached, GetNodeList(m_Step.Parts));
 
                 // State is reset before the handlers and the base event run, so the detach loop in
                 // AttachmentCompletedHandler sees m_IsStepInProgress as false and stops.
@@ -1039,7 +1040,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
                 // For part ID P1 named Bolt on an attach step this gives "Part P1, Bolt Attached
                 // incorrectly."
                 OnStepFailed(new TaskStepPlayerEventArgs(string.Format(FailureMessageFormat, part.ID, part.Name,
-                ((AttachDetachStep)m_Step).ActionType == StepType.Attach ? AttachedString : DetachedString)));
+                ((AttachDetachStep)m_Step).ActionType == RallaLia.Extensibility.KnowledgeObject.Tasks.StepType.Attach ? AttachedString : DetachedString)));
 
                 m_MovingParts.Clear();
             }
@@ -1052,7 +1053,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
             {
                 // Reports a single part's result; the step stays in progress.
                 OnStepOperationSucceeded(new TaskStepPlayerEventArgs(string.Format(SuccessMessageFormat, part.ID, part.Name,
-                ((AttachDetachStep)m_Step).ActionType == StepType.Attach ? AttachedString : DetachedString)));
+                ((AttachDetachStep)m_Step).ActionType == RallaLia.Extensibility.KnowledgeObject.Tasks.StepType.Attach ? AttachedString : DetachedString)));
             }
 
             /// <summary>
@@ -1062,7 +1063,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
             private void OnStepOperationUnsucceeded(ITaskPart part)
             {
                 OnStepOperationUnsucceeded(new TaskStepPlayerEventArgs(string.Format(UnsuccessMessageFormat, part.ID, part.Name,
-                    ((AttachDetachStep)m_Step).ActionType == StepType.Attach ? AttachedString : DetachedString)));
+                    ((AttachDetachStep)m_Step).ActionType == RallaLia.Extensibility.KnowledgeObject.Tasks.StepType.Attach ? AttachedString : DetachedString)));
             }
 
             /// <summary>

@@ -23,7 +23,18 @@ namespace RallaLia.Extensibility.KnowledgeObject.Tasks.MultipleChoiceQuestionSte
 		/// Displays the question in a manner that is both appropriate for task playback mode and gives immediate user
 		/// feedback through inline dialog boxes.
 		/// </summary>
-		InlineFeedback
+		InlineFeedback,
+
+		/// <summary>
+		/// Lets the author preview the question alone: no answer is marked and no feedback is shown.
+		/// </summary>
+		PreviewQuestion,
+
+		// Names other parts use for the modes above.
+		PreviewFeedback = Preview,
+		Initial = PreviewQuestion,
+		ShowOnAllPages = TaskPlayback,
+		AsSubmissionResponseSingleAnswer = InlineFeedback
     }
 
 }

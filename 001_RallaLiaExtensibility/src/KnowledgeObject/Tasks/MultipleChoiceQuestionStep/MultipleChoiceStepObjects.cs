@@ -222,5 +222,7 @@ namespace RallaLia.Extensibility.KnowledgeObject.Tasks.MultipleChoiceQuestionSte
         /// Inline feedback should be displayed for all answers.
         /// </summary>
         All, 
+
+        NoFeedback = None,
     };
 }

@@ -197,7 +197,7 @@ namespace RallaLia.PKM.Framework.Extensibility.Plugins.Tasks
 
             // basePart and baseNode are not read later in this method.
             IPart basePart = m_Host.Context.GetBasePart() as IPart;
-            IHierarchyBranchNode baseNode = basePart.AssociatedHierarchyNode;
+            IHierarchyBranchNode baseNode = basePart.AssociatedHierarchyNode as IHierarchyBranchNode;
 
             /// search the IHierarchyNodeCollection for each part node id
             IHierarchyNodeCollection allNodes = m_Host.Context.HierarchyRoot.Collect(NodeCollector.Selector.BranchNodes);    // we need all branches including the excluded parts

@@ -100,7 +100,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransp
             // Collects every node below the hierarchy root except the root itself, so the root
             // node never appears in AllNodes or in the part sorting that follows.
             m_AllNodes = m_Context.HierarchyRoot.Collect(NodeCollector.Selector.AllNodes &
-                                                       ~NodeCollector.Selector.Root);
+                                                       !NodeCollector.Selector.Root);
             // Parts come only from the collected nodes and are ordered by their attachments once,
             // at construction; later changes to the hierarchy are not reflected here.
             m_SortedParts = HierarchyDataManager.SortPartsUsingAttachments(m_AllNodes.Collect(NodeCollector.Selector.PartNodes));            

@@ -1,0 +1,13 @@
+/* Stand-in for user32.dll, the Windows window-manager library that 030 RallaLia.PKM.UserInterface.Docking
+ * calls through P/Invoke (Framework/NativeWin32.cs) while a floating dock window is dragged. There is
+ * no Windows window manager here: windows are not shown through it and no mouse hook is installed
+ * (SetWindowsHookEx answers "no hook"), so the drag falls back to plain window moves. Only the
+ * functions callers reach are here. Built by 030's project into bin/ as libuser32.so. */
+#include <stddef.h>
+
+typedef int (*HookProc)(int code, void *wParam, void *lParam);
+
+int ShowWindow(void *hWnd, int showCommand) { return 0; }
+void *SetWindowsHookEx(int hookType, HookProc handler, void *hInstance, int threadId) { return NULL; }
+int UnhookWindowsHookEx(void *hookHandle) { return 0; }
+int CallNextHookEx(void *hookHandle, int code, void *wParam, void *lParam) { return 0; }
