@@ -180,7 +180,7 @@ namespace RallaLia.PKM.MobilizerTemplate
 				string configurationFilePath = ConfigurationsManager.GetConfigurationFilePath(
 					fileFinder,
 					configurationID);
-				ConfigurationProperties configurationProperties = ConfigurationsManager.GetConfigurationData(
+				XmlDocument configurationProperties = ConfigurationsManager.GetConfigurationData(
 					fileFinder,
 					configurationID);
 
@@ -190,7 +190,7 @@ namespace RallaLia.PKM.MobilizerTemplate
 				// the configuration file.
 				configurationDataDocument.XmlResolver = null;
 				int unused = 0;
-				using (Stream inputStream = fileFinder.GetStream(configurationFilePath, out unused))
+				using (Stream inputStream = fileFinder.GetStream(configurationFilePath, ref unused))
 				{
 					// Update metadata.
 					configurationDataDocument.Load(inputStream);

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using RallaLia.Extensibility.KnowledgeObject.Flows;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.Flows.Core.Operations;
 using RallaLia.PKM.Flows.Core.Extensions;
 using RallaLia.Extensibility.Events;
 using RallaLia.PKM.Flows.Core.Utilities;

@@ -1,11 +1,6 @@
-using RallaLia.AssemblyManagement;
-using RallaLia.Extensibility.InversionOfControl;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.N3DServices;
-using RallaLia.PKM.N3DServices.ReportingServices;
-using RallaLia.PKM.NetworkManagement;
-using RallaLia.PKM.ResourceProxy;
 using RallaLia.PKM.UserInterface.Controls;
 using System;
 using System.Windows.Forms;

@@ -40,7 +40,6 @@ using RallaLia.PKM.Mobilizer.API.Snapshots;
 using RallaLia.PKM.Mobilizer.API.Tasks;
 using RallaLia.PKM.Mobilizer.API.UserInterface;
 using RallaLia.PKM.Mobilizer.FileLoading;
-using RallaLia.PKM.Mobilizer.Labels;
 using RallaLia.PKM.Mobilizer.Resources.Strings;
 using RallaLia.PKM.Mobilizer.Tasks;
 using Quaranor.Exceptions;
@@ -48,13 +47,8 @@ using RallaLia.PKM.MobilizerTemplate;
 using Microsoft.Win32;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.N3DServices.Source.Exceptions;
-using PersistentKeyValueCollection=RallaLia.PKM.Framework.Patterns.PersistentKeyValueCollection;
 using View = RallaLia.PKM.Mobilizer.API.UserInterface.View;
-using RallaLia.PKM.Framework.ObjectManagement.SelectionManagement;
-using RallaLia.PKM.Mobilizer.Registry;
 using RallaLia.Extensibility.KnowledgeObject;
-using RallaLia.PKM.Flows.Common.Execution;
-using RallaLia.PKM.HierarchyTaskLinking.PartsBin.Hierarchy;
 using RallaLia.PKM.Extensibility.InversionOfControl;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
 using RallaLia.PKM.Extensibility;
@@ -63,7 +57,6 @@ using RallaLia.PKM.N3DServices.Source.InversionOfControl;
 using RallaLia.PKM.AssemblyManagement;
 using RallaLia.PKM.Flows.Core.InversionOfControl;
 using RallaLia.PKM.Flows.Common.InversionOfControl;
-using RallaLia.PKM.Extensibility.KnowledgeObject;
 
 namespace RallaLia.PKM.Mobilizer
 {
@@ -1022,10 +1015,10 @@ namespace RallaLia.PKM.Mobilizer
             {
                 // When several interaction flags are set, the cursor follows this order of
                 // precedence: Move, WorldMove, Rotate, then WorldRotate.
-                bool testFlag = (m_KnowledgeObjectContext.CurrentState & N3D.ObjectInteractionStates.Move) > 0;
-                bool worldFlag = (m_KnowledgeObjectContext.CurrentState & N3D.ObjectInteractionStates.WorldMove) > 0;
-                bool rotationFlag = (m_KnowledgeObjectContext.CurrentState & N3D.ObjectInteractionStates.Rotate) > 0;
-                bool worldRotationFlag = (m_KnowledgeObjectContext.CurrentState & N3D.ObjectInteractionStates.WorldRotate) > 0;
+                bool testFlag = (m_KnowledgeObjectContext.CurrentState & KnowledgeObjectContextState.stateManipulation) > 0;
+                bool worldFlag = (m_KnowledgeObjectContext.CurrentState & KnowledgeObjectContextState.stateMoveCamera) > 0;
+                bool rotationFlag = (m_KnowledgeObjectContext.CurrentState & KnowledgeObjectContextState.stateRotation) > 0;
+                bool worldRotationFlag = (m_KnowledgeObjectContext.CurrentState & KnowledgeObjectContextState.stateRotateCamera) > 0;
                 if (testFlag)
                 {
                     m_RenderCanvas.Cursor = m_MoveCursor;

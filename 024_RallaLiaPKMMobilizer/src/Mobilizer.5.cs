@@ -13,45 +13,25 @@ using System.Windows.Forms;
 
 
 using RallaLia.Extensibility;
-using RallaLia.Extensibility.ColorManagement;
-using RallaLia.Extensibility.CompressionAndImageUtilities;
-using RallaLia.Extensibility.ErrorManagement;
 using RallaLia.Extensibility.KnowledgeObject;
-using RallaLia.Extensibility.KnowledgeObject.API.GraphicIndicators;
-using RallaLia.Extensibility.KnowledgeObject.API.GraphicIndicators.Arrows;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Tasks;
-using RallaLia.Extensibility.KnowledgeObject.Viewports;
 using RallaLia.Extensibility.N3D;
 using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
 using IViewport = RallaLia.Extensibility.KnowledgeObject.IViewport;
 using RallaLia.Extensibility.N3DServices;
-using RallaLia.Extensibility.KnowledgeObject.Tasks.Conditional;
-using RallaLia.Extensibility.GermExtensions;
-using RallaLia.Extensibility.KnowledgeObject.Widgets.DialogBox;
-using RallaLia.Extensibility.KnowledgeObject.Animation;
-using RallaLia.Extensibility.KnowledgeObject.Bookmarks;
-using RallaLia.Extensibility.KnowledgeObject.Bookmarks.Views;
-using RallaLia.Extensibility.KnowledgeObject.SafeTravelTool;
 using RallaLia.PKM.AssemblyManagement;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.ErrorManagement;
-using RallaLia.PKM.ErrorManagement.Exceptions;
-using RallaLia.PKM.ErrorManagement.GermCodes;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Extensibility.InversionOfControl;
 using RallaLia.PKM.Framework;
 using RallaLia.PKM.Framework.Events;
-using RallaLia.PKM.Framework.KnowledgeObject.Content;
-using RallaLia.PKM.Framework.KnowledgeObject.Content.API;
-using RallaLia.PKM.Framework.KnowledgeObject.Content.API.Callouts;
 using RallaLia.PKM.N3DServices;
 using RallaLia.PKM.UserInterface;
 using RallaLia.PKM.UserInterface.Controls;
 
 using KeyValuePair = System.Collections.Generic.KeyValuePair<string, object>;
-using KOCalloutRuntimeTreatment = RallaLia.PKM.Framework.KnowledgeObject.Content.API.Callouts.CalloutRuntimeTreatment;
-using KOCalloutValueObject = RallaLia.PKM.Framework.KnowledgeObject.Content.API.Callouts.CalloutValueObject;
 using ListView = System.Windows.Forms.ListView;
 
 using API = RallaLia.PKM.Mobilizer.API;
@@ -651,7 +631,7 @@ namespace RallaLia.PKM.Mobilizer
 
         #region Task Event Handling
 
-        private void OnTaskStepActionCompleted(object Sender, RallaLia.PKM.Mobilizer.API.Tasks.TaskStepEventArgs args)
+        private void OnTaskStepActionCompleted(object Sender, RallaLia.Viewer.Extensibility.Tasks.TaskStepEventArgs args)
         {
             Invariant.ObjectNotNull(m_SidePanel, "m_SidePanel");
             m_SidePanel.TaskExplorer.Refresh();
@@ -675,7 +655,7 @@ namespace RallaLia.PKM.Mobilizer
             }
         }
 
-        private void OnTaskStepOperationSucceeded(object sender, RallaLia.PKM.Mobilizer.API.Tasks.TaskStepEventArgs args)
+        private void OnTaskStepOperationSucceeded(object sender, RallaLia.Viewer.Extensibility.Tasks.TaskStepEventArgs args)
         {
             Precondition.ArgumentNotNull(args, "args");
 
@@ -685,7 +665,7 @@ namespace RallaLia.PKM.Mobilizer
             }
         }
 
-        private void OnTaskStepOperationUnsucceeded(object sender, RallaLia.PKM.Mobilizer.API.Tasks.TaskStepEventArgs args)
+        private void OnTaskStepOperationUnsucceeded(object sender, RallaLia.Viewer.Extensibility.Tasks.TaskStepEventArgs args)
         {
             Precondition.ArgumentNotNull(args, "args");
 
@@ -719,7 +699,7 @@ namespace RallaLia.PKM.Mobilizer
             }
         }
 
-        private void OnTaskStepFailed(object sender, RallaLia.PKM.Mobilizer.API.Tasks.TaskStepEventArgs args)
+        private void OnTaskStepFailed(object sender, RallaLia.Viewer.Extensibility.Tasks.TaskStepEventArgs args)
         {
             Precondition.ArgumentNotNull(args, "args");
 
@@ -732,12 +712,12 @@ namespace RallaLia.PKM.Mobilizer
             // ID is sent.
             if(StepFailed != null)
             {
-                StepFailed(this, args.Task.ID, args.Task.StepPlaylist.IndexOf(args.Step),
-                       (int)args.Step.Type, string.Empty, args.Message);
+                StepFailed(this, args.Task.ID, args.Task.StepPlaylist.GetIndexOf(args.Step),
+                       (int)new API.Tasks.StepProperties(args.Step).Type, string.Empty, args.Message);
             }
         }
 
-        private void OnTaskStepProceededOnFailure(object sender, RallaLia.PKM.Mobilizer.API.Tasks.TaskStepEventArgs args)
+        private void OnTaskStepProceededOnFailure(object sender, RallaLia.Viewer.Extensibility.Tasks.TaskStepEventArgs args)
         {
             if(StepProceededOnFailure != null)
             {

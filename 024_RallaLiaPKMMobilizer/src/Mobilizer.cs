@@ -11,22 +11,12 @@ using System.Windows.Forms;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
 using RallaLia.Extensibility.N3D;
-using RallaLia.Extensibility.WelcomeScreen;
-using RallaLia.N3DServices;
-using RallaLia.PKM.Extensibility.Workstream;
-using RallaLia.PKM.Extensibility.Workstream.Data;
-using RallaLia.PKM.Extensibility.Workstream.Tasks;
-using RallaLia.PKM.Extensibility.Workstream.Tasks.Animations;
-using RallaLia.PKM.Extensibility.Workstream.AssetBundlerFlow;
 using RallaLia.PKM.Extensibility.InversionOfControl;
 using RallaLia.PKM.Framework;
-using RallaLia.PKM.Framework.KnowledgeObject;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.ScreenTipManagement;
 using RallaLia.PKM.Framework.UserInterface;
-using RallaLia.PKM.Framework.UserInterface.HierarchyToolbox;
 using RallaLia.PKM.Framework.UserInterface.PartsExplosion;
-using RallaLia.PKM.Framework.UserInterface.ScreenTips;
 using RallaLia.PKM.Mobilizer.Animations;
 using RallaLia.PKM.Mobilizer.API;
 using RallaLia.PKM.Mobilizer.API.Animation;
@@ -43,38 +33,22 @@ using RallaLia.PKM.Mobilizer.API.Tasks;
 using RallaLia.PKM.Mobilizer.API.UserInterface;
 using RallaLia.PKM.Mobilizer.API.Snapshots;
 using RallaLia.PKM.Mobilizer.FileLoading;
-using RallaLia.PKM.Mobilizer.NavigationKeys;
-using RallaLia.PKM.Mobilizer.PartsExplosion;
 using RallaLia.PKM.Mobilizer.Tasks;
 using RallaLia.PKM.Mobilizer.UserInterface;
 using RallaLia.PKM.Mobilizer.UserInterface.Animations;
-using RallaLia.PKM.Mobilizer.UserInterface.Compare;
-using RallaLia.PKM.Mobilizer.UserInterface.Errors;
 using RallaLia.PKM.Mobilizer.UserInterface.Explorers;
 using RallaLia.PKM.Mobilizer.UserInterface.FileLoading;
 using RallaLia.PKM.Mobilizer.UserInterface.Toolbar;
 using RallaLia.PKM.Mobilizer.UserInterface.Tasks;
-using RallaLia.PKM.Mobilizer.Views;
-using RallaLia.PKM.Mobilizer.VisualQuality;
 using RallaLia.PKM.Mobilizer.Links;
-using RallaLia.PKM.Mobilizer.Extensibility.PartsExplosion;
 using RallaLia.PKM.Mobilizer.API.Flows;
-using RallaLia.PKM.Mobilizer.Conditions;
 
 
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.UserInterface.Controls;
 
 using RallaLia.PKM.Flows.Common;
-using RallaLia.PKM.Extensibility.Workstream.AssetBundlerFlow.Parameters;
-using Point=RallaLia.Extensibility.N3D.Point;
-using RallaLia.PKM.Mobilizer.UserInterface.Snapshots;
-using RallaLia.PKM.Mobilizer.API.Snapshots.Events;
-using RallaLia.PKM.N3DServices.Extensibility;
-using RallaLia.PKM.Extensibility.Workstream.Threading;
 using RallaLia.PKM.Flows.Core;
-using RallaLia.PKM.Mobilizer.Support.Threading;
-using RallaLia.PKM.Extensibility.Workstream.Layout.ListViews;
 
 
 namespace RallaLia.PKM.Mobilizer

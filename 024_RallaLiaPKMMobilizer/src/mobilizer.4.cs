@@ -10,7 +10,6 @@ using RallaLia.PKM.N3DServices;
 using System.Threading;
 using RallaLia.PKM;
 using System.Drawing;
-using RallaLia.PKM.Mobilizer.Templating;
 using System.ComponentModel;
 using RallaLia.PKM.Extensibility;
 using RallaLia.PKM.Framework;

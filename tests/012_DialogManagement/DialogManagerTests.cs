@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Reflection.Emit;
+using System.Windows.Forms;
 using RallaLia.PKM.DialogManagement;
 using Xunit;
 
@@ -34,6 +35,7 @@ namespace RallaLia.Tests.DialogManagement
                 domain.ExecuteAssembly(Path.Combine(folder, "DialogHost.exe"));
                 domain.DoCallBack(HideSaveAndReload);
                 Assert.Equal(true, domain.GetData("keptAcrossReload"));
+                Assert.Equal(DialogResult.Yes, domain.GetData("answerWhileHidden"));
                 Assert.Equal(false, domain.GetData("keptAfterRemoval"));
             }
             finally
@@ -51,6 +53,9 @@ namespace RallaLia.Tests.DialogManagement
 
             DialogManager reloaded = new DialogManager();
             AppDomain.CurrentDomain.SetData("keptAcrossReload", reloaded.Contains(HiddenId));
+            // A hidden dialog is not shown; the caller gets its default answer at once.
+            AppDomain.CurrentDomain.SetData("answerWhileHidden", DoNotShowAgainDialog.Show("Message", "Caption",
+                MessageBoxButtons.YesNo, MessageBoxIcon.Warning, DialogResult.Yes, HiddenId));
 
             reloaded.Remove(HiddenId);
             reloaded.SaveDialogPreferences();

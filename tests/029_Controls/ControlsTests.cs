@@ -12,6 +12,14 @@ using Xunit;
 
 namespace RallaLia.Tests.Controls
 {
+    // WinForms text measuring (libgdiplus/pango) is not thread-safe: UI tests share this collection,
+    // which runs on its own, after the parallel ones.
+    [CollectionDefinition("WinForms", DisableParallelization = true)]
+    public class WinFormsCollection
+    {
+    }
+
+    [Collection("WinForms")]
     public class ControlsTests
     {
         private class Answer : IMultipleChoiceAnswer

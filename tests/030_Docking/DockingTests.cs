@@ -5,6 +5,8 @@ using Xunit;
 
 namespace RallaLia.Tests.Docking
 {
+    // WinForms text measuring (libgdiplus/pango) is not thread-safe: UI tests share one collection.
+    [Collection("WinForms")]
     public class DockingTests
     {
         // The dock panel that hosts a docked control (tab page → tab control → panel).

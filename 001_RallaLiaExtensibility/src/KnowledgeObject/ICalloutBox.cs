@@ -26,6 +26,9 @@ namespace RallaLia.Extensibility.KnowledgeObject
 
 		event EventHandler<EventArgs<IHotspot>> HotspotDeleted;
 
+		/// <summary>Occurs when a hotspot of the box is selected (null when none is).</summary>
+		event EventHandler<EventArgs<IHotspot>> HotspotSelected;
+
 		/// <summary>The callout the box belongs to.</summary>
 		ICallout ParentCallout {get;}
 

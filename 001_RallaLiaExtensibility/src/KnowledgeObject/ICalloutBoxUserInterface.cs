@@ -13,5 +13,8 @@ namespace RallaLia.Extensibility.KnowledgeObject
 		ICallout ParentCallout {get;}
 
 		CalloutMode CurrentMode {get; set;}
+
+		/// <summary>The editor of the box's text.</summary>
+		IRichTextEditor RichTextEditor {get;}
 	}
 }

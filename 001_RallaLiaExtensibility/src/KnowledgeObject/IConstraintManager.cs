@@ -68,6 +68,9 @@ namespace RallaLia.Extensibility.KnowledgeObject
 
 		void RemoveAnimatedConstraintsFromConfigurationWithAnimationId(string configurationId, string animationId);
 
+		/// <summary>Removes the animated constraints of a configuration (when it is deleted).</summary>
+		void RemoveAnimatedConstraintsWithConfigId(string configurationId);
+
 		void SaveEnabledConstraints(IConstraint changingState);
 
 		void RestoreEnabledConstraints();

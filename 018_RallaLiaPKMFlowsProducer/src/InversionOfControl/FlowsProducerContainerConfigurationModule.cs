@@ -1,8 +1,6 @@
 using RallaLia.Extensibility.KnowledgeObject.Flows;
 using RallaLia.Extensibility.Producer;
-using RallaLia.PKM.Extensibility.Diagnostics;
 using RallaLia.PKM.Extensibility.InversionOfControl;
-using RallaLia.PKM.Extensibility.Producer;
 using RallaLia.PKM.Flows.Common;
 using RallaLia.PKM.Flows.Core;
 using RallaLia.PKM.Flows.Core.Handles;

@@ -13,6 +13,9 @@ namespace RallaLia.PKM.Framework.FileManagement
     ZipArchive,
     ExpandedForDL,
     ArchiveTempFile,
-    Invalid
+    Invalid,
+    m_3KOSINGLEFILE,
+    m_SNAPSHOT,
+    m_3KO = ZipArchive
   }
 }

@@ -4,6 +4,8 @@ using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.N3DServices;
 using RallaLia.PKM.Diagnostics;
+using RallaLia.PKM.Events;
+using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 
 namespace RallaLia.PKM.Framework.Selection
@@ -11,9 +13,10 @@ namespace RallaLia.PKM.Framework.Selection
     /// <summary>
     /// Shared part of the viewer's and the Producer's selection controllers: batching of selection
     /// updates (SelectionChanged once the outermost update ends), the selection style, and the
-    /// growing of a selection by the parts attached to it.
+    /// growing of a selection by the parts attached to it. Once registered with an event hub it
+    /// follows the context that hub activates.
     /// </summary>
-    public abstract class SelectionControllerBase : IDisposable
+    public abstract class SelectionControllerBase : SimpleEventAwareBase, IDisposable
     {
         private int m_UpdateDepth;
         private SelectionStyle m_SelectionStyle = SelectionStyle.Normal;
@@ -23,7 +26,8 @@ namespace RallaLia.PKM.Framework.Selection
         public event EventHandler SelectionCompleted;
 
         /// <summary>
-        /// The context whose hierarchy is selected in; set by the program that opens the document.
+        /// The context whose hierarchy is selected in: the one last activated on the event hub, or
+        /// the one the program sets.
         /// </summary>
         public IKnowledgeObjectContext KnowledgeObjectContext { get; set; }
 
@@ -108,12 +112,33 @@ namespace RallaLia.PKM.Framework.Selection
             return extension;
         }
 
-        public virtual void Dispose()
+        public override void Dispose()
         {
+            if (IsDisposed)
+                return;
+
             SelectionChanged = null;
             SelectionStyleChanged = null;
             SelectionCompleted = null;
             KnowledgeObjectContext = null;
+            base.Dispose();
+        }
+
+        protected override void OnRegisterEvents(EventHub eventHub)
+        {
+            base.OnRegisterEvents(eventHub);
+            eventHub.RegisterAsListenerForEvent(typeof(ContextActivated), new ContextActivated.Delegate(OnContextActivated));
+        }
+
+        protected override void OnUnregisterEvents(EventHub eventHub)
+        {
+            base.OnUnregisterEvents(eventHub);
+            eventHub.UnRegisterAsListenerForEvent(typeof(ContextActivated), new ContextActivated.Delegate(OnContextActivated));
+        }
+
+        private void OnContextActivated(object sender, ContextActivated.Arguments arguments)
+        {
+            KnowledgeObjectContext = arguments.ValueObject.NewContext;
         }
     }
 }

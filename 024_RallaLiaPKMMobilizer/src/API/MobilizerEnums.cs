@@ -9,7 +9,10 @@ namespace RallaLia.PKM.Mobilizer.API
 		Medium = 1,
 		High = 2,
 	}
+}
 
+namespace RallaLia.PKM.Mobilizer
+{
 	/// <summary>
 	/// Rendering quality the control keeps internally; the values match VisualQuality, and
 	/// VisualQualityChanged reports them as int.

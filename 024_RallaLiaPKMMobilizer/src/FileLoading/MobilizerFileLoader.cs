@@ -15,9 +15,6 @@ using RallaLia.PKM.ErrorManagement;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Extensibility.InversionOfControl;
 using RallaLia.PKM.Framework.DataTransport;
-using RallaLia.PKM.Framework.USE;
-using RallaLia.PKM.Framework.KnowledgeObject;
-using RallaLia.PKM.Framework.UI.Controls;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.FileManagement;
 using RallaLia.PKM.Framework.FileManagement.FileLoading;
@@ -25,8 +22,8 @@ using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.Attachments;
 using RallaLia.PKM.Mobilizer.API.UserInterface;
 using RallaLia.PKM.Mobilizer.Host;
-using RallaLia.PKM.Mobilizer.Messages;
 using RallaLia.PKM.Mobilizer.Resources;
+using Strings = RallaLia.PKM.Mobilizer.Resources.Strings;
 using RallaLia.PKM.N3DServices;
 
 namespace RallaLia.PKM.Mobilizer.FileLoading

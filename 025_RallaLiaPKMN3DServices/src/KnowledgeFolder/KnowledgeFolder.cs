@@ -23,6 +23,8 @@ namespace RallaLia.PKM.N3DServices.KnowledgeFolder {
 			WindowsFolder,
 			ZipFolder,
 			WebFolder,
+			Regular = WindowsFolder,
+			ZipArchive = ZipFolder,
 		}
 
 		public string Path {

@@ -99,7 +99,7 @@ namespace RallaLia.PKM.N3DServices.N3DProxies
         /// <param name="type">The type.</param>
         public void AddAttribute(string attrName, UserType type)
         {
-            m_WrappedObject.AddAttribute(attrName, type);
+            m_WrappedObject.AddAttribute(attrName, (Quaranor.UserType)type);
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace RallaLia.PKM.N3DServices.N3DProxies
         /// <param name="lookup">The lookup.</param>
         public void AddDependentAttribute(string attrName, UserType type, int size, string lookup)
         {
-            m_WrappedObject.AddDependentAttribute(attrName, type, size, lookup);
+            m_WrappedObject.AddDependentAttribute(attrName, (Quaranor.UserType)type, size, lookup);
         }
 
         /// <summary>

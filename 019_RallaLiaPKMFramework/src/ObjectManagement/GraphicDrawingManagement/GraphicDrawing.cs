@@ -288,6 +288,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.GraphicDrawingManagement
 
 		System.Drawing.Rectangle IGraphicDrawing.Bounds
 		{
+			get { return Bounds; }
 			set { Bounds = value; }
 		}
 

@@ -742,6 +742,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.GraphicDrawingManagement {
         }
 
         Rectangle IGraphicDrawing.Bounds {
+            get { return this.Bounds; }
             set {
                 this.Bounds = value;
             }

@@ -302,7 +302,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.StartUpManagement
         {
             // Only manual snap-to changes rewrite the stored relative transforms; changes from any
             // other cause leave the saved state unchanged.
-            if (SnapToNodeChanged.Cause.Manual == arguments.ValueObject.EventCause)
+            if (SnapToNodeChanged.EventCause.AnchorNodeChange == arguments.ValueObject.EventCause)
             {
                 this.m_StartUpState.UpdateRelativeTransformBasedOnNewSnapToNode(arguments.ValueObject.AffectedNodesToOldSnapToNodes);
             }

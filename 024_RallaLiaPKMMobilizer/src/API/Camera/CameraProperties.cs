@@ -8,7 +8,6 @@ using RallaLia.Extensibility.N3D;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Camera;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
-using RallaLia.Extensibility.MobilizerTemplate;
 
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
@@ -19,6 +18,7 @@ using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Mobilizer.API.Hierarchy;
 using RallaLia.PKM.N3DServices;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 
 namespace RallaLia.PKM.Mobilizer.API.Camera

@@ -5,13 +5,9 @@ using RallaLia.Extensibility.N3D;
 using RallaLia.Extensibility.Plugins;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement;
-using RallaLia.PKM.Framework.Debugging;
 
 using RallaLia.Viewer.Extensibility;
-using RallaLia.Viewer.Extensibility.Documents;
-using RallaLia.Viewer.Extensibility.Selection;
 using RallaLia.Viewer.Extensibility.Tasks;
-using RallaLia.Viewer.Extensibility.Utility;
 
 namespace RallaLia.PKM.Mobilizer.API.Extensibility
 {

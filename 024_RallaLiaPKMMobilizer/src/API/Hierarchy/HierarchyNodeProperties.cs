@@ -7,7 +7,6 @@ using RallaLia.Extensibility.N3DServices;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.ObjectManagement.LinkManagement;
-using RallaLia.PKM.LinkingManager;
 using RallaLia.PKM.Mobilizer.API.Callout;
 using RallaLia.PKM.Mobilizer.API.Link;
 using RallaLia.PKM.Mobilizer.Parts;
@@ -17,6 +16,7 @@ using Part = RallaLia.PKM.Mobilizer.Parts.Part;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
 using RallaLia.PKM.N3DServices;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.Mobilizer.API.Hierarchy
 {

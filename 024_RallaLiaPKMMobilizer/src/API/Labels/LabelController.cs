@@ -7,6 +7,7 @@ using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Mobilizer.API.Hierarchy;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.Mobilizer.API.Labels
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Runtime.InteropServices;
 using RallaLia.Extensibility.KnowledgeObject;
+using RallaLia.Extensibility.KnowledgeObject.Configuration;
 using RallaLia.Extensibility.KnowledgeObject.Tasks;
 using RallaLia.Extensibility.Plugins.Tasks;
 using RallaLia.PKM.Diagnostics;
@@ -77,6 +78,14 @@ namespace RallaLia.PKM.Mobilizer.API.Tasks
 		internal TaskManager TaskManager
 		{
 			get { return m_TaskManager; }
+		}
+
+		/// <summary>
+		/// The task data of the loaded configuration.
+		/// </summary>
+		internal ITaskDataManager TaskDataManager
+		{
+			get { return m_Context.ActiveConfiguration.TaskDataManager; }
 		}
 
 		/// <summary>

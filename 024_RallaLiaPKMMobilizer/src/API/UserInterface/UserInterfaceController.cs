@@ -6,15 +6,10 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using RallaLia.Extensibility;
-using RallaLia.Extensibility.Diagnostics;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
-using RallaLia.Extensibility.UserInterface.QuickHelp;
-using RallaLia.Extensibility.UserInterface.StatusBar;
-using RallaLia.Extensibility.UserInterface.ScreenTips;
 using RallaLia.Extensibility.N3DServices;
-using RallaLia.Extensibility.N3DServices.Geometry;
 
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.HierarchyTaskLinking.PartsBin;
@@ -24,8 +19,6 @@ using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.ObjectManagement.ScreenTipManagement;
 using RallaLia.PKM.Framework.UserInterface;
-using RallaLia.PKM.Framework.UserInterface.QuickHelp;
-using RallaLia.PKM.Framework.UserInterface.StatusBar;
 using RallaLia.PKM.Mobilizer.Resources;
 using RallaLia.PKM.Mobilizer.UserInterface;
 using RallaLia.PKM.Mobilizer.UserInterface.Explorers;

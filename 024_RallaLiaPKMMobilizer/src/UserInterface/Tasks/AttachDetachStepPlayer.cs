@@ -26,6 +26,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
     using RallaLia.PKM.Mobilizer.Tasks;
     using RallaLia.Viewer.Extensibility;
     using RallaLia.Viewer.Extensibility.Tasks;
+    using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
     /// <summary>
     /// A task step player for attach parts and detach parts steps

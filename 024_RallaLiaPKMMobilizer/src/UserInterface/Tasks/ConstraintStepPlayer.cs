@@ -7,7 +7,6 @@ using RallaLia.Extensibility.KnowledgeObject.Constraint;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Tasks;
 using RallaLia.Extensibility.N3D;
-using RallaLia.Extensibility.N3DServices.Tasks;
 using RallaLia.Extensibility.Plugins;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
@@ -17,6 +16,7 @@ using RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.Utility;
 using RallaLia.Viewer.Extensibility.Tasks;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
 {

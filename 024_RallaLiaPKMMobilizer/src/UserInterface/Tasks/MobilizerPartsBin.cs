@@ -8,12 +8,9 @@ using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI;
 using RallaLia.Viewer.Extensibility.Tasks;
-using RallaLia.PKM.Framework.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject;
-using RallaLia.PKM.Framework.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.N3D;
-using RallaLia.PKM.Framework.Extensibility.ObjectManagement.N3DServices;
 using RallaLia.Extensibility.N3DServices;
 
 namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks

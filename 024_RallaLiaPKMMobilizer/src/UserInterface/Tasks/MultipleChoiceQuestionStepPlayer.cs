@@ -82,7 +82,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
             MultipleChoiceQuestionDialogController taskManagerDialogController = taskManager.DialogController;
 
             // If the dialog is not already active with some other step, create it
-            if ((taskManagerDialogController.Step != multipleChoiceStep) || (taskManagerDialogController.StepCompletionState != QuestionCompletionState.Active))
+            if ((taskManagerDialogController.Step != multipleChoiceStep) || (taskManagerDialogController.StepCompletionState != QuestionCompletionState.Attempted))
             {
                 // A new dialog is built unless the shared controller already holds this same step
                 // in the Active state. A different or finished step always gets a fresh dialog,

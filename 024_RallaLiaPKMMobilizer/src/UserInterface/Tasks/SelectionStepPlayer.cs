@@ -9,6 +9,7 @@ using RallaLia.Viewer.Extensibility;
 using RallaLia.Viewer.Extensibility.Tasks;
 using System;
 using System.Collections.Generic;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
 {
