@@ -58,12 +58,7 @@ namespace RallaLia.PKM.Flows.Core
         public bool IsPathVisible
         {
             get { return m_IsPathVisible; }
-            set
-            {
-                if (m_IsPathVisible == value) return;
-                m_IsPathVisible = value;
-                Event.Raise(this, IsPathVisibleChanged, value);
-            }
+            set { SetAndRaise(value, ref m_IsPathVisible, IsPathVisibleChanged); }
         }
 
         public string Name
@@ -79,12 +74,7 @@ namespace RallaLia.PKM.Flows.Core
         public bool Visible
         {
             get { return m_Visible; }
-            set
-            {
-                if (m_Visible == value) return;
-                m_Visible = value;
-                Event.Raise(this, VisibleChanged, value);
-            }
+            set { SetAndRaise(value, ref m_Visible, VisibleChanged); }
         }
 
         #endregion

@@ -3,7 +3,6 @@ using RallaLia.Extensibility.Events;
 using RallaLia.Extensibility.KnowledgeObject.Flows;
 using RallaLia.Extensibility.N3D;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.Flows.Core.Utilities;
 
 namespace RallaLia.PKM.Flows.Core
 {
@@ -35,12 +34,7 @@ namespace RallaLia.PKM.Flows.Core
         public bool IsSelected
         {
             get { return m_IsSelected; }
-            set
-            {
-                if (m_IsSelected == value) return;
-                m_IsSelected = value;
-                Event.Raise(this, IsSelectedChanged, value);
-            }
+            set { SetAndRaise(value, ref m_IsSelected, IsSelectedChanged); }
         }
 
         public IPoint3D Location

@@ -37,6 +37,20 @@ namespace RallaLia.PKM.Flows.Core
         }
 
         /// <summary>
+        /// Sets the field and raises changed with the new value, only when the value differs.
+        /// </summary>
+        protected bool SetAndRaise<T>(T value, ref T field, EventHandler<EventArgs<T>> changed)
+        {
+            if (EqualityComparer<T>.Default.Equals(field, value))
+            {
+                return false;
+            }
+            field = value;
+            Event.Raise(this, changed, value);
+            return true;
+        }
+
+        /// <summary>
         /// As SetAndRaise, with no changing event, followed by Modified when the value changed.
         /// </summary>
         protected bool SetAndRaiseWithModified<T>(T value, ref T field, EventHandler<EventArgs<T, T>> changed)

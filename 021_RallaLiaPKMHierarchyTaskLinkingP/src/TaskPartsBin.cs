@@ -23,6 +23,9 @@ using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.ObjectManagement.ScreenTipManagement;
 using RallaLia.PKM.Framework.Extensibility.Plugins.Tasks;
 using RallaLia.PKM.Framework.Utility;
+using IViewport = RallaLia.Extensibility.KnowledgeObject.IViewport;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using NodeModifier = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeModifier;
 
 
 namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI

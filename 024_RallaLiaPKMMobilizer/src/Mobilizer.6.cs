@@ -410,10 +410,12 @@ namespace RallaLia.PKM.Mobilizer
 			m_PartsExplosionToolStripDropDownButton.DropDown = dropDown;
 		}
 
+		/// <summary>
+		/// Until a configuration loads, the progress indicator stays hidden.
+		/// </summary>
 		private void InitializeToolsController()
 		{
-			m_SidePanel.TaskExplorer.Refresh();
-			m_ToolsController.CurrentTool = Tool.WorldRotate;
+			m_ToolsController.SetProgressBarVisibility(false);
 		}
 
 		/// <summary>
@@ -604,10 +606,12 @@ namespace RallaLia.PKM.Mobilizer
 			m_SelectionController = new RallaLia.PKM.Mobilizer.API.Selection.SelectionController(this);
 			m_SelectionController.NodesSelected += OnNodeSelected;
 			m_SelectionController.NodeSelectionChanged += OnSelectionChanged;
+			m_SelectionController.RegisterForEventNotification(m_EventHubKey);
 
 			ThreeKOKnowledgeObject knowledgeObject = new ThreeKOKnowledgeObject(m_FileLoader.FileFinder, m_FileLoader.LocalKOPath, m_EventHubKey);
 			m_KnowledgeObjectContext = new KnowledgeObjectContext(m_RenderCanvas, m_PartManager, m_SelectionController,
 				m_EventHubKey, m_Host, knowledgeObject, true, true);
+			m_SelectionController.KnowledgeObjectContext = m_KnowledgeObjectContext;
 			m_RenderCanvas.Client.RenderingNumThreads = m_NumberThreadCount;
 			m_Host.Context = m_KnowledgeObjectContext;
 		}
@@ -640,6 +644,7 @@ namespace RallaLia.PKM.Mobilizer
 			{
 				m_SelectionController.NodesSelected -= OnNodeSelected;
 				m_SelectionController.NodeSelectionChanged -= OnSelectionChanged;
+				m_SelectionController.Dispose();
 				m_SelectionController = null;
 			}
 			if (m_RenderCanvas != null)

@@ -31,7 +31,7 @@ namespace Quaranor
 			context.m_closeStream = true;
 			if (context.m_VSpaceGeometry.Id == null)
 			{
-				context.m_VSpaceGeometry.Id = Path.GetFileNameWithoutExtension(vspacePath);
+				context.m_VSpaceGeometry.Id = Path.GetFileName(vspacePath);
 			}
 			return context;
 		}
@@ -128,7 +128,7 @@ namespace Quaranor
 		}
 
 		/// <summary>
-		/// Writes vspace to vspacePath in the directory (by default its id with .ngn); a space
+		/// Writes vspace to vspacePath in the directory (by default its file name); a space
 		/// without an id is given one.
 		/// </summary>
 		public void SaveVSpace(VSpace vspace, string vspacePath, BasicProgressMonitor monitor)
@@ -142,7 +142,7 @@ namespace Quaranor
 			{
 				monitor.ReportSize(data.Length);
 			}
-			FileIO.Write(m_RootDirectory, vspacePath ?? (vspace.Id + ".ngn"), data);
+			FileIO.Write(m_RootDirectory, vspacePath ?? vspace.FileName, data);
 			if (monitor != null)
 			{
 				monitor.ReportProgress(data.Length);

@@ -45,8 +45,8 @@ namespace Quaranor
 		}
 
 		/// <summary>
-		/// Name of the file the voxel space is kept in: the one it was loaded from, else its id
-		/// with the .ngn extension.
+		/// Name of the file the voxel space is kept in: the one it was loaded from, else the
+		/// space's file name.
 		/// </summary>
 		public string VSpaceLink
 		{
@@ -59,7 +59,7 @@ namespace Quaranor
 			{
 				return m_vspaceLink;
 			}
-			return m_vspace.Id + ".ngn";
+			return m_vspace.FileName;
 		}
 
 		internal void VSpaceLink_set(string link)

@@ -170,6 +170,15 @@ namespace Quaranor
 		public string Id { get; set; }
 
 		/// <summary>
+		/// Name of the file the space is kept in: its id, with the .ngn extension added when the
+		/// id does not end in it.
+		/// </summary>
+		internal string FileName
+		{
+			get { return Id.EndsWith(".ngn", StringComparison.OrdinalIgnoreCase) ? Id : Id + ".ngn"; }
+		}
+
+		/// <summary>
 		/// Voxel bounds: from the origin to dimensions - 1.
 		/// </summary>
 		public CubeInt3D Size

@@ -18,24 +18,24 @@ namespace RallaLia.Tests.FlowsCore
 {
     public class FlowsCoreTests
     {
-        private static readonly I3DPrimitivesFactory Primitives = Fake<I3DPrimitivesFactory>.Create((name, args) =>
+        internal static readonly I3DPrimitivesFactory Primitives = Fake<I3DPrimitivesFactory>.Create((name, args) =>
             name == "CreatePoint3D" ? Point((double)args[0], (double)args[1], (double)args[2])
             : name == "Clone" ? Point(((IPoint3D)args[0]).X, ((IPoint3D)args[0]).Y, ((IPoint3D)args[0]).Z)
             : null);
 
-        private static IPoint3D Point(double x, double y, double z)
+        internal static IPoint3D Point(double x, double y, double z)
         {
             IPoint3D point = Fake<IPoint3D>.Create();
             point.X = x; point.Y = y; point.Z = z;
             return point;
         }
 
-        private static string Path(IFlow flow)
+        internal static string Path(IFlow flow)
         {
             return string.Join(" ", flow.Vertices.Select(v => v.Location.X + "," + v.Location.Y + "," + v.Location.Z));
         }
 
-        private static IFlow NewFlow(FlowManager manager, params double[] xs)
+        internal static IFlow NewFlow(FlowManager manager, params double[] xs)
         {
             manager.CreateFlow();
             IFlow flow = manager.Flows.Last();

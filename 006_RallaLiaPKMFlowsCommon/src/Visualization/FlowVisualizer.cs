@@ -35,6 +35,7 @@ namespace RallaLia.PKM.Flows.Common.Visualization
         private readonly Dictionary<Guid, FlowVisualizationController> m_Controllers = new Dictionary<Guid, FlowVisualizationController>();
 
         private bool m_Enabled = true;
+        private bool m_Shown;
         private IKnowledgeObjectConfiguration m_Configuration;
         private I3DFactory m_Factory;
         private WorkspaceObjectPool m_VertexHandlePool;
@@ -152,7 +153,8 @@ namespace RallaLia.PKM.Flows.Common.Visualization
 
         private void Show()
         {
-            if (!m_Enabled || m_Configuration == null || m_Controllers.Count != 0) return;
+            if (!m_Enabled || m_Configuration == null || m_Shown) return;
+            m_Shown = true;
             IFlowManager flowManager = m_Configuration.FlowManager;
             flowManager.FlowCreated += HandleFlowCreated;
             flowManager.FlowDeleted += HandleFlowDeleted;
@@ -164,7 +166,8 @@ namespace RallaLia.PKM.Flows.Common.Visualization
 
         private void Hide()
         {
-            if (m_Configuration == null) return;
+            if (!m_Shown) return;
+            m_Shown = false;
             IFlowManager flowManager = m_Configuration.FlowManager;
             flowManager.FlowCreated -= HandleFlowCreated;
             flowManager.FlowDeleted -= HandleFlowDeleted;

@@ -29,7 +29,7 @@ namespace Quaranor
 		/// <summary>
 		/// Stores a copy of trait under id, replacing one stored before under the same id.
 		/// </summary>
-		internal void AddTransformTrait(string id, TransformableTrait trait)
+		public void AddTransformTrait(string id, TransformableTrait trait)
 		{
 			m_Transforms[id] = trait;
 		}

@@ -48,6 +48,7 @@ namespace RallaLia.PKM.Mobilizer.Host {
             // The interface is looked up by name, ignoring case. The control must implement an
             // interface named IOleObject.
             System.Type clientSiteInterface = mobilizerControl.GetType().GetInterface("IOleObject", true);
+            if (clientSiteInterface == null) return null;
 
             Guid SID_STopLevelBrowser = new Guid("{4C96BE40-915C-11CF-99D3-00AA004AE837}");
             Guid SID_SHlinkFrame = new Guid("{0002df05-0000-0000-c000-000000000046}");
@@ -106,6 +107,8 @@ namespace RallaLia.PKM.Mobilizer.Host {
         /// <param name="mobilizerControl">mobilizer control hosted in the browser</param>
         public static IWebBrowser GetContainer(Mobilizer mobilizerControl) {
             System.Type clientSiteInterface = mobilizerControl.GetType().GetInterface("IOleObject", true);
+            // A control that is no OLE object (as under Mono) has no site, so no browser hosts it.
+            if (clientSiteInterface == null) return null;
 
             Guid SID_SHlinkFrame = new Guid("{0002df05-0000-0000-c000-000000000046}");
             Guid guidIWebBrowser = typeof(IWebBrowser).GUID;
@@ -142,6 +145,7 @@ namespace RallaLia.PKM.Mobilizer.Host {
         /// </summary>
         public static IntPtr GetCurrentTabHandle(Mobilizer mobilizerControl) {
             System.Type clientSiteInterface = mobilizerControl.GetType().GetInterface("IOleObject", true);
+            if (clientSiteInterface == null) return IntPtr.Zero;
 
             Guid SID_SShellBrowser = new Guid("{000214E2-0000-0000-C000-000000000046}");
             Guid guidIOleWindow = typeof(IOleWindow).GUID;

@@ -10,7 +10,7 @@ namespace RallaLia.PKM.JulietApplication.Extensions
 		/// The modifier keys come from the current keyboard state when this runs, not from the
 		/// event.
 		/// </summary>
-		public static MouseState ToMouseState(MouseEventArgs self)
+		public static MouseState ToMouseState(this MouseEventArgs self)
 		{
 			return new MouseState(self.Location, Control.ModifierKeys, self.Button);
 		}

@@ -66,7 +66,7 @@ namespace RallaLia.PKM.JulietApplication.FileManager
         /// Created once in the constructor and never replaced, unlike the undo stack wrapper, which
         /// is rebuilt for each opened file.
         /// </summary>
-        internal UndoRedo.UndoRedoController UndoRedoController
+        internal RallaLia.PKM.UndoRedo.UndoRedoController UndoRedoController
         {
             get { return this.m_UndoRedoController; }
         }

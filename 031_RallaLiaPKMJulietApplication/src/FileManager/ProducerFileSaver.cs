@@ -1,3 +1,4 @@
+using RallaLia.PKM.JulietApplication.Resources.Strings;
 namespace RallaLia.PKM.JulietApplication.FileManager
 {
 	using System;
@@ -113,7 +114,7 @@ namespace RallaLia.PKM.JulietApplication.FileManager
 			Precondition.ArgumentNotNull(fileFinder, "fileFinder");
 			Precondition.ArgumentNotNull(context, "context");
 
-			return this.SaveSecurityData(fileFinder, context);
+			return this.SaveSecurityData(fileFinder, context, UserInterface.Windows.Producer.ApplicationGuid().ToString());
 		}
 		/// <summary>
 		/// Saves knowledge object information.

@@ -10,9 +10,6 @@ using RallaLia.Extensibility;
 using RallaLia.Extensibility.N3D;
 using RallaLia.Extensibility.N3DServices;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
-using RallaLia.Extensibility.KnowledgeObject.OverlayTemplates;
-using RallaLia.Extensibility.PropertyManagement;
-using RallaLia.Extensibility.KnowledgeObject.Configurations;
 
 using RallaLia.PKM.Framework;
 using RallaLia.PKM.Framework.DataTransport;
@@ -20,7 +17,6 @@ using RallaLia.PKM.Framework.FileManagement;
 
 using RallaLia.PKM.N3DServices;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.Diagnostics.ErrorManagement;
 
 namespace RallaLia.PKM.JulietApplication.FileManager
 {

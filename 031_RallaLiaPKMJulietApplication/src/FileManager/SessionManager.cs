@@ -1,3 +1,4 @@
+using RallaLia.PKM.JulietApplication.Resources.Strings;
 namespace RallaLia.PKM.JulietApplication.FileManager
 {
 
@@ -183,7 +184,7 @@ namespace RallaLia.PKM.JulietApplication.FileManager
 		/// <summary>
 		/// Stores the undo redo controller of this session.
 		/// </summary>
-		private readonly UndoRedo.UndoRedoController m_UndoRedoController;
+		private readonly RallaLia.PKM.UndoRedo.UndoRedoController m_UndoRedoController;
 
 		/// <summary>
 		/// Stores the stream that keeps the open file locked.
@@ -239,7 +240,7 @@ namespace RallaLia.PKM.JulietApplication.FileManager
 		public SessionManager(object eventHubKey, IProducerHost producer)         
         {
 			// Initialize the undo controller
-			this.m_UndoRedoController = new UndoRedo.UndoRedoController(eventHubKey);
+			this.m_UndoRedoController = new RallaLia.PKM.UndoRedo.UndoRedoController(eventHubKey);
 
 			// Set the producer host.
 			this.m_HostProducer = producer;
@@ -1162,8 +1163,8 @@ namespace RallaLia.PKM.JulietApplication.FileManager
                                         // saved file, and undo and redo are cleared because the
                                         // saved data no longer matches them.
                                         configManager = new Framework.DataTransport.ConfigurationsManager(fileFinder);    
-                                        UndoRedo.UndoRedoManager.Instance(context.ID).ClearUndo();
-                                        UndoRedo.UndoRedoManager.Instance(context.ID).ClearRedo();
+                                        RallaLia.PKM.UndoRedo.UndoRedoManager.Instance(context.ID).ClearUndo();
+                                        RallaLia.PKM.UndoRedo.UndoRedoManager.Instance(context.ID).ClearRedo();
                                         m_EventFiringManager.ContextModified(context, false);
                                         bShowSavePrompt = true;
                                         // One save covers all rows, so the scan stops here. Copy
@@ -1188,8 +1189,8 @@ namespace RallaLia.PKM.JulietApplication.FileManager
                                 if (this.SaveWithChecking(context, fileFinder))
                                 {
                                     configManager = new Framework.DataTransport.ConfigurationsManager(fileFinder);
-                                    UndoRedo.UndoRedoManager.Instance(context.ID).ClearUndo();
-                                    UndoRedo.UndoRedoManager.Instance(context.ID).ClearRedo();
+                                    RallaLia.PKM.UndoRedo.UndoRedoManager.Instance(context.ID).ClearUndo();
+                                    RallaLia.PKM.UndoRedo.UndoRedoManager.Instance(context.ID).ClearRedo();
 									m_EventFiringManager.ContextModified(context, false);
                                 }
                                 else

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using RallaLia.PKM.JulietApplication.Resources.Strings;
 
 namespace RallaLia.PKM.JulietApplication.Installation
 {

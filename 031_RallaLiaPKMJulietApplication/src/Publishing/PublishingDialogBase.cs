@@ -323,7 +323,7 @@ namespace RallaLia.PKM.JulietApplication.Publishing {
 			// 
 			// m_BrowseCommandButton
 			// 
-			this.m_BrowseCommandButton.Image = Resources.Folder_Open;
+			this.m_BrowseCommandButton.Image = Properties.Resources.Folder_Open;
 			this.m_BrowseCommandButton.ImageAlign = System.Drawing.ContentAlignment.TopCenter;
 			this.m_BrowseCommandButton.Location = new System.Drawing.Point(334, 21);
 			this.m_BrowseCommandButton.Name = "m_BrowseCommandButton";

@@ -7,6 +7,7 @@ using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.JulietApplication.Resources;
 using RallaLia.PKM.JulietApplication.Events;
 using RallaLia.PKM.Framework.FileManagement;
+using RallaLia.PKM.JulietApplication.Resources.Strings;
 
 namespace RallaLia.PKM.JulietApplication.Publishing
 {

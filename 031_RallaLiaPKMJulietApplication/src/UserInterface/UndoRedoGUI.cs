@@ -2,6 +2,7 @@ using System;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.JulietApplication.UserInterface.Windows;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility;
+using RallaLia.PKM.JulietApplication.UserInterface.Components;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface
 {

@@ -1,7 +1,6 @@
 using System.Text;
 using RallaLia.PKM.Extensibility;
 using RallaLia.PKM.Flows.Common;
-using RallaLia.PKM.Flows.Producer.Strings;
 using RallaLia.PKM.JulietApplication.Resources.Strings;
 
 namespace RallaLia.PKM.JulietApplication.Resources.Strings

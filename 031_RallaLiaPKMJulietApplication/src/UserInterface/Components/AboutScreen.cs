@@ -12,7 +12,6 @@ using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.JulietApplication.Resources.Strings;
 using RallaLia.PKM.JulietApplication.UserInterface.Windows;
 using RallaLia.PKM.JulietApplication.Properties;
-using RallaLia.PKM.Support;
 using Microsoft.Win32;
 using System.Security;
 using System.ComponentModel;

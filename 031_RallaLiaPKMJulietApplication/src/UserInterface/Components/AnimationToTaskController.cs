@@ -11,7 +11,6 @@ using RallaLia.PKM.Framework.Extensibility.Plugins.Tasks;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine;
 using RallaLia.PKM.HierarchyTaskLinking.Task.GUI;
 using RallaLia.PKM.JulietApplication.Resources.Strings;
-using RallaLia.PKM.ApplicationManagement.Workspaces;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 {

@@ -2,23 +2,12 @@ using System;
 using System.Windows;
 using System.ComponentModel;
 using System.Windows.Forms;
-using RallaLia.Diagnostics.Debugging;
-using RallaLia.Diagnostics.Tracing.ETW;
-using N3D;
-using N3D.Shared.Resource;
-using N3D.Shared.Camera;
-using N3D.Shared.Batching;
-using N3D.MathEx;
-using N3D.Support.Persistence;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.Diagnostics.Preconditions;
-using RallaLia.PKM.Extensibility.ProcessMap.Data;
-using RallaLia.PKM.Extensibility.ProcessMap.KnowledgeObject;
 using RallaLia.PKM.JulietApplication;
-using RallaLia.PKM.JulietApplication.ModelServices.Visualization;
 using RallaLia.PKM.JulietApplication.Resources.Strings;
-using RallaLia.PKM.JulietApplication.UserInterface.Components.UserControls;
+using MessageBox = System.Windows.Forms.MessageBox;
+using Application = System.Windows.Forms.Application;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 {

@@ -17,6 +17,8 @@ using RallaLia.PKM.N3DServices;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility.Constraints;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility;
 using RallaLia.PKM.JulietApplication.Properties;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using NodeModifier = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeModifier;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 {
@@ -451,7 +453,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
          // 
          // pickPositionButton
          // 
-         pickPositionButton.BackgroundImage = Resources.PointPicker;
+         pickPositionButton.BackgroundImage = Properties.Resources.PointPicker;
          pickPositionButton.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
          pickPositionButton.ImeMode = System.Windows.Forms.ImeMode.NoControl;
          pickPositionButton.Location = new System.Drawing.Point( 196, 19 );

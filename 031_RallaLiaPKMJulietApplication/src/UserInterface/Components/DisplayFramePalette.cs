@@ -3,24 +3,12 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using RallaLia.Extensibility.KnowledgeObject.Configuration;
-using RallaLia.Extensibility.Util;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework;
-using RallaLia.PKM.Framework.Persistence.Xml;
 using RallaLia.PKM.Framework.ObjectManagement;
-using RallaLia.PKM.Framework.Persistence;
-using RallaLia.PKM.Framework.Construction;
-using RallaLia.PKM.Framework.StructureActivity;
-using RallaLia.PKM.Framework.StructureCatalog;
-using RallaLia.PKM.Framework.Controllers;
 using RallaLia.PKM.Framework.Events;
-using RallaLia.PKM.Framework.ZoomIn;
-using RallaLia.PKM.Framework.StructureDisplay;
-using RallaLia.PKM.Framework.DataManagement;
 using RallaLia.PKM.JulietApplication.UserInterface.Components;
-using RallaLia.PKM.JulietApplication.UserInterface.Events;
-using RallaLia.PKM.JulietApplication.UserInterface.Menus;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components

@@ -17,6 +17,7 @@ using RallaLia.PKM.JulietApplication.UserInterface.Utility;
 using RallaLia.PKM.ErrorManagement;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.N3D;
+using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 {

@@ -11,12 +11,10 @@ using System.ComponentModel;
 using RallaLia.Extensibility.N3DServices;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject;
-using RallaLia.Extensibility.KnowledgeObject.Styling;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.ErrorManagement;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.ObjectManagement;
-using RallaLia.PKM.Framework.ObjectManagement.KnowledgeObjectCollections;
 using RallaLia.PKM.Framework.ObjectManagement.SecurityManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.DataTransport;
@@ -25,9 +23,9 @@ using RallaLia.PKM.JulietApplication.UserInterface.Utility;
 using RallaLia.PKM.JulietApplication.Export;
 using RallaLia.PKM.Framework.Help;
 using RallaLia.PKM.JulietApplication.FileManager;
-using RallaLia.PKM.JulietApplication.FileManager.SerializationEngine;
-using RallaLia.PKM.JulietApplication.Export.UserInterface;
 using RallaLia.PKM.JulietApplication.Resources.Strings;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using HierarchyManagement = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 {

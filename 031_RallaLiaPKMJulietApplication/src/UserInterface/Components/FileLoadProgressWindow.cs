@@ -9,14 +9,10 @@ using RallaLia.PKM.ErrorManagement;
 using RallaLia.PKM.JulietApplication.FileManager;
 using RallaLia.PKM.Framework;
 using RallaLia.PKM.Framework.ObjectManagement;
-using RallaLia.PKM.Framework.ObjectManagement.KnowledgeObjectCollections;
 using RallaLia.PKM.Framework.ObjectManagement.SecurityManagement;
-using RallaLia.PKM.Framework.ObjectManagement.License;
-using RallaLia.PKM.Framework.ObjectManagement.KnowledgeObjectCollections.KnowledgeObjectCodes;
 using RallaLia.PKM.Framework.FileManagement;
 using RallaLia.PKM.Framework.FileManagement.FileLoading;
 using RallaLia.PKM.Framework.DataTransport;
-using RallaLia.PKM.JulietApplication.XmlSchemaValidation;
 using RallaLia.PKM.JulietApplication.Resources.Strings;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components

@@ -43,6 +43,7 @@ using Postcondition = RallaLia.PKM.Diagnostics.Postcondition;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.UserInterface.Controls;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility;
+using RallaLia.PKM.JulietApplication.Resources.Strings;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 {
@@ -807,7 +808,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 					// The undo snapshot is taken before the event is fired, and the "after"
 					// snapshot is taken once the cache has been updated. The order must stay as it
 					// is so that undo restores the state from before the move.
-					m_EventFiringManager.SetUndoBeforeAction(UndoRedoType.Displacement, 
+					m_EventFiringManager.SetUndoBeforeAction(UndoRedoType.ManipulateAction, 
 						new UndoableActionArgs(m_Context, null));
 
 					EventHub eventHub = EventHubController.Instance[m_EventHubKey];
@@ -820,7 +821,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 
 					m_DisplacementCache = value;
 
-					m_EventFiringManager.SetUndoAfterAction(UndoRedoType.Displacement, 
+					m_EventFiringManager.SetUndoAfterAction(UndoRedoType.ManipulateAction, 
 						new UndoableActionArgs(m_Context, null));
 					m_EventFiringManager.RefreshUserInterface();
 				}
@@ -880,7 +881,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 						RotationNumericUpDown.Value = (Decimal) value;
 					}
 
-					m_EventFiringManager.SetUndoBeforeAction(UndoRedoType.Rotation, 
+					m_EventFiringManager.SetUndoBeforeAction(UndoRedoType.RotateAction, 
 						new UndoableActionArgs(m_Context, null));
 
 					EventHub eventHub = EventHubController.Instance[m_EventHubKey];
@@ -892,7 +893,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 
 					m_RotationCache = value;
 
-					m_EventFiringManager.SetUndoAfterAction(UndoRedoType.Rotation, 
+					m_EventFiringManager.SetUndoAfterAction(UndoRedoType.RotateAction, 
 						new UndoableActionArgs(m_Context, null));
 					m_EventFiringManager.RefreshUserInterface();
 				}

@@ -485,7 +485,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             m_SelectedHotspot.Link = linkEditor.CurrentLink;
             m_SelectedHotspot.Link.Hotspot = m_SelectedHotspot;
             m_SelectedHotspot.Link.NodeReference = null;
-            m_SelectedHotspot.Link.Interaction = Interactions.None;
+            m_SelectedHotspot.Link.Interaction = RallaLia.PKM.Framework.UserInterface.Links.LinkInteraction.None;
         }              
 
         /// <summary>

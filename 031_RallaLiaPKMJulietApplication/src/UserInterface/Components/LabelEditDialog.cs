@@ -4,15 +4,11 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using RallaLia.PKM.ApplicationManagement;
 using RallaLia.PKM.DialogManagement;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.Framework.Home;
 using RallaLia.PKM.Framework.ObjectManagement;
-using RallaLia.PKM.Framework.Views;
 using RallaLia.PKM.Framework.Help;
 using RallaLia.PKM.JulietApplication.Resources.Strings;
-using RallaLia.PKM.JulietApplication.UserInterface.Controls;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility;
 
 using RallaLia.Extensibility.KnowledgeObject;

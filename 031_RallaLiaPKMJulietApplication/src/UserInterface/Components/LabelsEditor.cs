@@ -12,10 +12,11 @@ using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.Help;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
-using RallaLia.PKM.Framework.ObjectManagement.ValueObjects;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility;
 using RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree;
 using RallaLia.PKM.JulietApplication.UserInterface.PropertiesObject;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using Label = System.Windows.Forms.Label;
 
 
 

@@ -11,7 +11,6 @@ using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
-using RallaLia.PKM.Framework.ObjectManagement.KnowledgeObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.LinkManagement;
 using RallaLia.PKM.Framework.UserInterface.Links;
 using RallaLia.PKM.JulietApplication.Properties;

@@ -45,7 +45,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             InitializeComponent();
 
             // add the 2 remaining images to the list.
-            m_StandardImageList.Images.AddRange(new Bitmap[] { Resources.animation, Resources.Snapshot });
+            m_StandardImageList.Images.AddRange(new Bitmap[] { Properties.Resources.animation, Properties.Resources.Snapshot });
            
         }
      

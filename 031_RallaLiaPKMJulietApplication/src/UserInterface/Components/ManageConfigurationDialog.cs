@@ -15,7 +15,7 @@ using RallaLia.PKM.DialogManagement;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework;
 using RallaLia.PKM.Framework.DataTransport;
-using RallaLia.PKM.Framework.Events.HelpRequested;
+using HelpRequested = RallaLia.PKM.Framework.Events.HelpRequested;
 using RallaLia.PKM.Framework.Help;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.Utility;

@@ -19,7 +19,6 @@ using System.Windows.Forms;
 using RallaLia.PKM.N3DServices;
 using RallaLia.Extensibility.N3DServices;
 using RallaLia.Extensibility.KnowledgeObject;
-using RallaLia.Extensibility.KnowledgeObject.KnowledgeObjectHierarchy;
 using Panel = RallaLia.PKM.MobilizerTemplate.Panel;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.DataTransport;
-using RallaLia.PKM.Framework.ResourceManagement;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 {

@@ -12,9 +12,9 @@ using RallaLia.PKM.Framework.Help;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.ObjectManagement.ModelManagement;
-using RallaLia.PKM.Framework.ResourceManagement;
 
 using RallaLia.PKM.Events;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 #endregion
 

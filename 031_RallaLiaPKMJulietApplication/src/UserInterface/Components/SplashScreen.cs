@@ -214,7 +214,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
                 BackgroundImage.Dispose();
                 BackgroundImage = null;
             }
-            BackgroundImage = Resources.Producer_SplashAbout_standard;
+            BackgroundImage = Properties.Resources.Producer_SplashAbout_standard;
         }
 
         /// <summary>

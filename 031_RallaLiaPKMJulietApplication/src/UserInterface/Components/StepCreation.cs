@@ -12,18 +12,18 @@ using RallaLia.Extensibility.KnowledgeObject.Animations;
 using RallaLia.PKM.Animation;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
-using RallaLia.PKM.Events.Arguments;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.Extensibility.Plugins.Tasks;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.Extensibility.N3D;
 using RallaLia.PKM.HierarchyTaskLinking.Task;
-using RallaLia.PKM.HierarchyTaskLinking.Controllers;
 using System.Drawing;
 using RallaLia.PKM.JulietApplication.Resources.Strings;
 using RallaLia.PKM.N3DServices.Utilities;
 using RallaLia.Extensibility.Producer;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using IViewport = RallaLia.Extensibility.KnowledgeObject.IViewport;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 {

@@ -21,10 +21,10 @@ using RallaLia.PKM.Framework.ObjectManagement.ScreenTipManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
-using RallaLia.PKM.ApplicationManagement;
 using RallaLia.Extensibility.N3D;
 using RallaLia.Extensibility.KnowledgeObject.Tasks;
 using RallaLia.Extensibility.Producer.UndoActions;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 {
@@ -1303,7 +1303,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             shouldShowContextMenu |= m_HideButton.Visible
                 = m_ShowHideToggleMenuItem.Visible
                 = toolStripSeparator2.Visible
-                = allowManipulationModeFunctionality && availableActionsForPart.Contains( RallaLia.PKM.Framework.ObjectManagement.Action.Delete ) && KnowledgeObjectContext.IsInNormalView;
+                = allowManipulationModeFunctionality && availableActionsForPart.Contains( RallaLia.PKM.Framework.ObjectManagement.Action.actionDeletePart ) && KnowledgeObjectContext.IsInNormalView;
 
             // If there is anything in the clipboard then add the paste button
             m_PasteShapeButton.Visible = m_PasteToolStripSeparator.Visible = m_DrawingUIController.CanPaste;

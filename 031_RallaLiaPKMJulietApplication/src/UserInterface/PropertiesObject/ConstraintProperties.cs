@@ -15,20 +15,14 @@ using HierarchyManagement = RallaLia.PKM.Framework.ObjectManagement.HierarchyMan
 
 using RallaLia.PKM.UserInterface.PropertyGrid;
 
-using PKMError = RallaLia.PKM.ErrorManagement.Error;
 
-using RallaLia.Extensibility.KnowledgeObject.Animation;
 
-using AnimationData = RallaLia.Extensibility.KnowledgeObject.Animation.Animation;
 
 using Diagnostics = RallaLia.PKM.Diagnostics;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
-using RallaLia.PKM.JulietApplication.Utility;
 using RallaLia.PKM.Framework.FileManagement;
-using RallaLia.PKM.JulietApplication.UserInterface.Strings;
 using RallaLia.PKM.Framework.DataTransport;
 using RallaLia.Extensibility.N3DServices;
-using RallaLia.PKM.Framework.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement;
 using Microsoft.Win32;
 

@@ -25,6 +25,8 @@ using RallaLia.Extensibility.KnowledgeObject.Animations;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
 using RallaLia.Extensibility.N3D;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using IViewport = RallaLia.Extensibility.KnowledgeObject.IViewport;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Utility
 {
@@ -2451,9 +2453,9 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility
 			{
 				// The node deselection is wrapped in undo snapshots taken before and after, so it
 				// can be undone.
-				m_EventFiringManager.SetUndoBeforeAction(UndoRedoType.NodeSelection, new UndoableActionArgs(Context));
+				m_EventFiringManager.SetUndoBeforeAction(UndoRedoType.SelectAction, new UndoableActionArgs(Context));
 				Context.SelectionController.DeselectAll();
-				m_EventFiringManager.SetUndoAfterAction(UndoRedoType.NodeSelection, new UndoableActionArgs(Context));
+				m_EventFiringManager.SetUndoAfterAction(UndoRedoType.SelectAction, new UndoableActionArgs(Context));
 				m_EventFiringManager.RefreshUserInterface();
 			}
 		}
@@ -3126,7 +3128,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility
 			}
 
 			// for undo/redo
-			m_EventFiringManager.SetUndoBeforeAction(UndoRedoType.CalloutVisibility,
+			m_EventFiringManager.SetUndoBeforeAction(UndoRedoType.SetVisibilityOfCalloutsAction,
 				new UndoableActionArgs(Context, toBeHidden, false));        // false = not Visible
 
 			Dictionary<ICallout, bool> nameValuePairs = new Dictionary<ICallout, bool>();

@@ -203,7 +203,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility
             (undoData.Parameters).CopyTo(parameters, 0);
             // The context must be a KnowledgeObjectContext or null. Any other implementation
             // throws InvalidCastException before the event is raised.
-            m_Hub.Events[typeof(SetUndoBeforeAction)].Invoke(m_Sender, new SetUndoBeforeAction.Arguments(new SetUndoBeforeAction.Arguments.Values(undoData.ActionType, new UndoableActionArgs( parameters, (KnowledgeObjectContext) undoData.Context))));
+            m_Hub.Events[typeof(SetUndoBeforeAction)].Invoke(m_Sender, new SetUndoBeforeAction.Arguments(new SetUndoBeforeAction.Arguments.Values((UndoRedoType)undoData.ActionType, new UndoableActionArgs((KnowledgeObjectContext)undoData.Context, parameters))));
 
             }
         /// <summary>
@@ -231,7 +231,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility
             (undoData.Parameters).CopyTo(parameters, 0);
             // The same cast rule applies: a context of another type throws before anything is
             // raised.
-            m_Hub.Events[typeof(SetUndoAfterAction)].Invoke(m_Sender, new SetUndoAfterAction.Arguments(new SetUndoAfterAction.Arguments.Values(undoData.ActionType, new UndoableActionArgs(parameters, (KnowledgeObjectContext)undoData.Context))));
+            m_Hub.Events[typeof(SetUndoAfterAction)].Invoke(m_Sender, new SetUndoAfterAction.Arguments(new SetUndoAfterAction.Arguments.Values((UndoRedoType)undoData.ActionType, new UndoableActionArgs((KnowledgeObjectContext)undoData.Context, parameters))));
 
             }
 

@@ -8,7 +8,6 @@ using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Events;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.UndoRedo;
-using RallaLia.PKM.Framework.ObjectManagement.Guide;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Utility

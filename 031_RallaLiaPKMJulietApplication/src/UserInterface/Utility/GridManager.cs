@@ -8,6 +8,8 @@ using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.JulietApplication.UserInterface.Components;
+using IViewport = RallaLia.Extensibility.N3D.IViewport;
+using Workspace = RallaLia.PKM.JulietApplication.UserInterface.Components.Workspace;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Utility
 {

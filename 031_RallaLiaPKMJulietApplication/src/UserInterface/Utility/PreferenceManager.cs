@@ -1,11 +1,9 @@
 using System;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.Events;
-using RallaLia.PKM.Common;
 using System.Windows.Forms;
 
 using RallaLia.PKM.DialogManagement;
-using RallaLia.PKM.Framework.ErrorManagement;
 
 using System.Xml.Serialization;
 using System.IO;

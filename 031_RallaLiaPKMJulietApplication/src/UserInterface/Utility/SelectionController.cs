@@ -10,6 +10,8 @@ using RallaLia.PKM.Framework.Selection;
 using RallaLia.PKM.JulietApplication.UserInterface.PropertiesObject;
 
 using RallaLia.PKM.Events;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using NodeModifier = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeModifier;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Utility
 {

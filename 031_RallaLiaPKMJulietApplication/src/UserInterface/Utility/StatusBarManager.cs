@@ -13,7 +13,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility
     /// Shows status text in the status bar for status, configuration and node visibility events
     /// from the event hub.
     /// </summary>
-    public class StatusBarManager : Events.SimpleEventAwareBase
+    public class StatusBarManager : RallaLia.PKM.Events.SimpleEventAwareBase
     {
         private const int DEFAULT_TIME_FOR_STATUS_TEXT_TO_HIDE = 15000;
 
@@ -32,7 +32,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility
             m_StatusBar = statusBar;
         }
 
-        protected override void OnRegisterEvents(Events.EventHub eventHub)
+        protected override void OnRegisterEvents(RallaLia.PKM.Events.EventHub eventHub)
         {
             base.OnRegisterEvents(eventHub);
 
@@ -41,7 +41,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility
             eventHub.RegisterAsListenerForEvent(typeof(NodeVisibilityChanged), new NodeVisibilityChanged.Delegate(NodeVisibilityChanged));
         }
 
-        protected override void OnUnregisterEvents(Events.EventHub eventHub)
+        protected override void OnUnregisterEvents(RallaLia.PKM.Events.EventHub eventHub)
         {
             base.OnUnregisterEvents(eventHub);
 

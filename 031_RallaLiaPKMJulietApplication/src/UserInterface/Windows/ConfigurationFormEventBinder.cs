@@ -11,7 +11,6 @@ using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.ErrorManagement;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
-using RallaLia.Extensibility.KnowledgeObject.Callouts;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
@@ -27,13 +26,10 @@ using RallaLia.PKM.Framework.ObjectManagement.CalloutManagement;
 using RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI;
 using RallaLia.PKM.HierarchyTaskLinking.Task.GUI;
 using RallaLia.PKM.UndoRedo;
-using RallaLia.PKM.Producer;
 using RallaLia.PKM.SCORM;
 using RallaLia.PKM.SCORM.Events;
 using RallaLia.PKM.UserInterface.Controls;
 using RallaLia.Extensibility.KnowledgeObject.Tasks;
-using RallaLia.PKM.ApplicationManagement;
-using RallaLia.PKM.FileManager;
 using RallaLia.PKM.JulietApplication.UserInterface.Components;
 using RallaLia.PKM.JulietApplication.UserInterface.PropertiesObject;
 using RallaLia.PKM.JulietApplication.Events;
@@ -46,6 +42,8 @@ using RallaLia.PKM.JulietApplication.UserInterface.Utility;
 using RallaLia.Extensibility;
 using RallaLia.Extensibility.Producer.UndoActions;
 using ConstantStrings = RallaLia.PKM.JulietApplication.Resources.Strings.ConstantStrings;
+using Modes = RallaLia.PKM.JulietApplication.UserInterface.Windows.Producer.Modes;
+using SwitchModeAction = RallaLia.PKM.JulietApplication.UserInterface.Windows.Producer.SwitchModeAction;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
 {
@@ -1269,7 +1267,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
 
             // Write out undo command
             KnowledgeObjectContext context = m_MainForm.SessionManager.Workspace.KnowledgeObjectContext;
-            m_EventFiringManager.SetUndoBeforeAction(UndoRedoType.ShowPartCallouts,
+            m_EventFiringManager.SetUndoBeforeAction(UndoRedoType.SetVisibilityOfCalloutsAction,
                 new UndoableActionArgs(context, new object[] { changedCallouts, visible }));
 
             // Show callouts
@@ -1390,12 +1388,12 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
 
             KnowledgeObjectContext context = m_MainForm.SessionManager.Workspace.KnowledgeObjectContext;
 
-            m_EventFiringManager.SetUndoBeforeAction(UndoRedoType.AnimationShowKeyFrame,
+            m_EventFiringManager.SetUndoBeforeAction(UndoRedoType.UpdateWorkspaceAction,
                     new UndoableActionArgs(context, new Object[] { animationManager.Engine.CurrentKeyFrameDictionary[indexToShow] }));
 
             animationManager.Player.ShowKeyFrame(indexToShow);
 
-            m_EventFiringManager.SetUndoAfterAction(UndoRedoType.AnimationShowKeyFrame,
+            m_EventFiringManager.SetUndoAfterAction(UndoRedoType.UpdateWorkspaceAction,
                     new UndoableActionArgs(context, new Object[] { }));
 
         }

@@ -9,31 +9,19 @@ using System.Windows.Forms;
 using JulietApp = RallaLia.PKM.JulietApplication;
 using RallaLia.PKM.AssemblyManagement;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.Dockator;
 using RallaLia.PKM.ErrorManagement;
 using RallaLia.Extensibility;
-using RallaLia.Extensibility.KnowledgeObject.Settings;
 using RallaLia.Extensibility.KnowledgeObject.Tasks;
 using RallaLia.Extensibility.Producer;
-using RallaLia.Extensibility.Producer.KnowledgeObject;
 using RallaLia.Extensibility.Producer.Tasks;
-using RallaLia.Extensibility.States;
-using RallaLia.PKM.ApplicationManagement;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.UserInterface.PartsExplosion;
 using RallaLia.PKM.InversionOfControl;
-using RallaLia.PKM.JulietApplication.Components;
 using RallaLia.PKM.JulietApplication.FileManager;
 using RallaLia.PKM.JulietApplication.UserInterface.Components;
-using RallaLia.PKM.JulietApplication.UserInterface.Components.Controls;
 using RallaLia.PKM.JulietApplication.UserInterface.Components.PartsTree;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility;
-using RallaLia.PKM.JulietApplication.UserInterface.Utility.Logo;
-using RallaLia.PKM.JulietApplication.UserInterface.KnowledgeObjectExport.CalloutStyles;
-using RallaLia.PKM.Template.UserInterface.Dialog;
-using RallaLia.PKM.UserInterface.Docking.DockContainers;
-using RallaLia.PKM.UserInterface.Docking.Docks;
 using RallaLia.PKM.UserInterface.Controls;
 using RallaLia.PKM.Animation;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
@@ -45,13 +33,10 @@ using JulietApplication = RallaLia.PKM.JulietApplication;
 using RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StoryBoard.ContextMenus;
 using RallaLia.PKM.HierarchyTaskLinking.Task;
 using RallaLia.PKM.SCORM;
-using RallaLia.PKM.Animation.Events.CreateAnimation;
-using RallaLia.PKM.Animation.Events.DuplicateAnimation;
+using CreateAnimation = RallaLia.PKM.Animation.Events.CreateAnimation;
+using DuplicateAnimation = RallaLia.PKM.Animation.Events.DuplicateAnimation;
 using RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StoryBoard;
 using RallaLia.PKM.JulietApplication.Publishing;
-using RallaLia.PKM.Template.UserInterface.Dialog.SwitchConfiguration;
-using RallaLia.PKM.Formats;
-using RallaLia.PKM.Template.UserInterface.Dialog.Group.Configurations;
 
 
 #endregion
@@ -132,7 +117,6 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
         /// <summary>
         /// Null means no previous knowledge object state has been recorded.
         /// </summary>
-        private KnowledgeObjectContextState? m_PreviousState = null;
 
         private DisplayFramePalette m_DisplayFramePalette = new DisplayFramePalette();
 
@@ -248,12 +232,12 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
 
         private void PublishToScorm12CommandButton_Click(object sender, EventArgs e)
         {
-            m_EventBinder.PublishScorm(PackageVersion.Scorm12);
+            m_EventBinder.PublishScorm(PackageVersion.SCORM1_2);
         }
 
         private void PublishToScorm2004CommandButton_Click(object sender, EventArgs e)
         {
-            m_EventBinder.PublishScorm(PackageVersion.Scorm2004);
+            m_EventBinder.PublishScorm(PackageVersion.SCORM2004);
         }
 
         private void ResetToStartupSnapshotToolStripButton_Click(object sender, EventArgs e)
@@ -606,7 +590,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
             // PrepareTaskStepStateCaptureMenu also fills the given item's sub-items, and its
             // boolean result becomes that item's Enabled value.
             isStartStateMutuallyExclusive |= m_StartStateCaptureWorkspaceItem.Enabled = m_TaskUIManager.PrepareTaskStepStateCaptureMenu(CaptureOptionMenuItems.CaptureTarget.Workspace, m_StartStateCaptureWorkspaceItem);
-            isStartStateMutuallyExclusive |= m_StartStateCaptureBinsItem.Enabled = m_TaskUIManager.PrepareTaskStepStateCaptureMenu(CaptureOptionMenuItems.CaptureTarget.Bins, m_StartStateCaptureBinsItem);
+            isStartStateMutuallyExclusive |= m_StartStateCaptureBinsItem.Enabled = m_TaskUIManager.PrepareTaskStepStateCaptureMenu(CaptureOptionMenuItems.CaptureTarget.PartsBins, m_StartStateCaptureBinsItem);
             isStartStateMutuallyExclusive |= m_StartStateSetStartAnimationItem.Enabled = m_TaskUIManager.SelectedTaskItemsCount == 1 &&
                 TransitionAnimationCreator.IsCurrentSelectionContinuous(m_Host.Context);
             isStartStateMutuallyExclusive |= m_StartStateClearAllItem.Enabled = m_TaskUIManager.ShouldAllowClearStartState;
@@ -625,8 +609,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
 
             m_EditQuestionItem.Enabled = m_TaskUIManager.ShouldAllowEditQuestion;
 
-            m_TaskUIManager.PrepareConstraintToleranceMenu(m_SpecifyToleranceItem, RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StoryBoard.ContextMenus.ConstraintToleranceMenuItems.ConstraintToleranceMenuType.SpecifyTolerance);
-            m_TaskUIManager.PrepareConstraintToleranceMenu(m_ShowHideToleranceItem, RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StoryBoard.ContextMenus.ConstraintToleranceMenuItems.ConstraintToleranceMenuType.ShowHideTolerance);
+            m_TaskUIManager.PrepareConstraintToleranceMenu(m_SpecifyToleranceItem, RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StoryBoard.ContextMenus.ConstraintToleranceMenuItems.ConstraintToleranceMenuType.Specification);
+            m_TaskUIManager.PrepareConstraintToleranceMenu(m_ShowHideToleranceItem, RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StoryBoard.ContextMenus.ConstraintToleranceMenuItems.ConstraintToleranceMenuType.ShowHide);
 
             m_StepPropertiesItem.Enabled = m_TaskUIManager.ShouldAllowEditStepActions;
             m_DeleteStepItem.Enabled = m_TaskUIManager.ShouldAllowDeleteStep;

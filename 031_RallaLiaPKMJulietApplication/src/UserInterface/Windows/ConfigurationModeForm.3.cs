@@ -18,6 +18,7 @@ using RallaLia.PKM.JulietApplication.UserInterface.Components;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility;
 using RallaLia.PKM.SCORM;
 using RallaLia.PKM.UserInterface.Docking.Toolbar;
+using Action = System.Action;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
 {
@@ -342,7 +343,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
 			PenDrawingToolStrip.Visible = false;
 
 			RegisterEvents();
-            ConstraintsPanel.SetProducerMode(Producer.Modes.ConfigurationMode);
+            ConstraintsPanel.SetProducerMode(Producer.Modes.ConfigurationMode, null);
 		}
 
 		/// <summary>

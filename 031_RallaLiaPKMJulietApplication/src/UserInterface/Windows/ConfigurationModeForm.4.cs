@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using RallaLia.Extensibility.Producer;
 using RallaLia.PKM.JulietApplication.FileManager;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility;
-using RallaLia.PKM.JulietApplication.UserInterface.Windows.Dialogs;
-using RallaLia.PKM.JulietApplication.UserInterface.Windows.TreeView;
 using RallaLia.PKM.JulietApplication.UserInterface.Components;
 using RallaLia.PKM.Animation;
 using RallaLia.PKM.Animation.UserInterface.Windows.Timeline;
@@ -17,6 +15,7 @@ using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 using RallaLia.PKM.HierarchyTaskLinking.Task.GUI;
 using RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StoryBoard;
 using RallaLia.PKM.Events;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
 {
@@ -300,10 +299,10 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
                 bool inDrawingMode = SessionManager.Workspace.KnowledgeObjectContext.IsDrawingMode;
                 PenToolStripButton.Checked = ( inDrawingMode &&
                     SessionManager.Workspace.KnowledgeObjectContext.GraphicIndicatorManager.CurrentDrawingTool ==
-                    Extensibility.KnowledgeObject.GraphicIndicatorDrawingToolState.Pen );
+                    RallaLia.Extensibility.KnowledgeObject.GraphicIndicatorDrawingToolState.Pen );
                 EraserToolStripButton.Checked = ( inDrawingMode &&
                     SessionManager.Workspace.KnowledgeObjectContext.GraphicIndicatorManager.CurrentDrawingTool ==
-                    Extensibility.KnowledgeObject.GraphicIndicatorDrawingToolState.Eraser );
+                    RallaLia.Extensibility.KnowledgeObject.GraphicIndicatorDrawingToolState.Eraser );
 
             }
         }
@@ -379,7 +378,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
             Precondition.ObjectNotNull( m_PropertiesExplorer.PropertyGridForm, "m_PropertiesExplorer.PropertyGridForm" );
 
             Workspace workspace = SessionManager.Workspace;
-            Extensibility.KnowledgeObject.Tasks.ITask task = m_TaskUIManager.ActiveTask;
+            RallaLia.Extensibility.KnowledgeObject.Tasks.ITask task = m_TaskUIManager.ActiveTask;
 
             int taskWidth = task.InitialPartsBinWidth;
             // -1 in InitialPartsBinWidth means the task has no width of its own, so the workspace
@@ -641,7 +640,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
             Precondition.ObjectNotNull( m_TaskUIManager.ActiveTask, "m_TaskUIManager.ActiveTask" );
 
             // The steps are copied into a new list before being passed to the session manager.
-            SessionManager.UpdateTaskStepSelectionDetails( new List<Extensibility.KnowledgeObject.Tasks.ITaskStep>( args.Steps ) );
+            SessionManager.UpdateTaskStepSelectionDetails( new List<RallaLia.Extensibility.KnowledgeObject.Tasks.ITaskStep>( args.Steps ) );
         }
 
         private void OnTaskPartsBinWidthChanged( Object sender, EventArgs e )

@@ -1,3 +1,4 @@
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
 {
     using System;
@@ -12,7 +13,6 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
     using RallaLia.Extensibility.N3D;
     using RallaLia.Extensibility.Producer;
     using RallaLia.Extensibility.Producer.UserInterfaces;
-    using RallaLia.PKM.ApplicationManagement.KeyboardManagement;
     using RallaLia.PKM.Diagnostics;
     using RallaLia.PKM.Events;
     using RallaLia.PKM.Framework.Events;

@@ -6,24 +6,19 @@ using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Attachments;
 using RallaLia.Extensibility.KnowledgeObject.Camera;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
-using RallaLia.Extensibility.KnowledgeObject.Property;
 using RallaLia.Extensibility.N3D;
 using RallaLia.Extensibility.Producer.UndoActions;
-using RallaLia.N3DServices.N3DGeometry;
 using RallaLia.PKM.DialogManagement;
-using RallaLia.PKM.DialogManagement.DoNotShowAgainDialog;
+using DoNotShowAgainDialog = RallaLia.PKM.DialogManagement.DoNotShowAgainDialog;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.ErrorManagement;
 using RallaLia.PKM.Events;
-using RallaLia.PKM.Extensibility.Component;
-using RallaLia.PKM.Extensibility.DataAccess;
 using RallaLia.PKM.Flows.Producer;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.Exceptions;
 using RallaLia.PKM.Framework.FileManagement;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
-using RallaLia.PKM.Framework.ObjectManagement.Utility;
 using RallaLia.PKM.Framework.UndoRedo;
 using RallaLia.PKM.JulietApplication.FileManager;
 using RallaLia.PKM.JulietApplication.Resources.Strings;
@@ -32,7 +27,8 @@ using RallaLia.PKM.JulietApplication.UserInterface.Components;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility;
 using RallaLia.PKM.UndoRedo;
 using Quaranor.Exceptions;
-using TypeConversionService = RallaLia.PKM.Extensibility.TypeConversionService;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
 {
@@ -286,9 +282,9 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
 			KnowledgeObjectContext context = m_MainForm.SessionManager.Workspace.KnowledgeObjectContext;
 			// Selection changes are undoable: the state is captured before and after the change so
 			// the two snapshots form one undo step.
-			m_EventFiringManager.SetUndoBeforeAction(UndoRedoType.Selection, new UndoableActionArgs(context));
+			m_EventFiringManager.SetUndoBeforeAction(UndoRedoType.SelectAction, new UndoableActionArgs(context));
 			context.SelectionController.SelectAll();
-			m_EventFiringManager.SetUndoAfterAction(UndoRedoType.Selection, new UndoableActionArgs(context));
+			m_EventFiringManager.SetUndoAfterAction(UndoRedoType.SelectAction, new UndoableActionArgs(context));
 			m_EventFiringManager.ChangeMouseCursor(Cursors.Default);
 		}
 
@@ -301,9 +297,9 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
 
 			// perform the invert selection.
 			KnowledgeObjectContext context = m_MainForm.SessionManager.Workspace.KnowledgeObjectContext;
-			m_EventFiringManager.SetUndoBeforeAction(UndoRedoType.Selection, new UndoableActionArgs(context));
+			m_EventFiringManager.SetUndoBeforeAction(UndoRedoType.SelectAction, new UndoableActionArgs(context));
 			context.SelectionController.InvertSelection();
-			m_EventFiringManager.SetUndoAfterAction(UndoRedoType.Selection, new UndoableActionArgs(context));
+			m_EventFiringManager.SetUndoAfterAction(UndoRedoType.SelectAction, new UndoableActionArgs(context));
 			m_EventFiringManager.ChangeMouseCursor(Cursors.Default);
 		}
 	
@@ -434,7 +430,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
 
 		public void ResetViewPreferences()
 		{
-			DialogManager.ResetViewPreferences();
+			m_MainForm.PreferenceManager.DialogManager.ResetViewPreferences();
 		}
 
 		public void ZoomInCamera()

@@ -5,17 +5,8 @@ using System.Collections;
 using System.Windows.Forms;
 
 using RallaLia.Extensibility.KnowledgeObject;
-using RallaLia.Extensibility.KnowledgeObject.Part;
-using RallaLia.Extensibility.KnowledgeObject.Assembly;
-using RallaLia.Extensibility.KnowledgeObject.Appearance;
-using RallaLia.Extensibility.KnowledgeObject.Animation;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
-using RallaLia.Extensibility.KnowledgeObject.Callout;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
-using RallaLia.Extensibility.KnowledgeObject.Viewport;
-using RallaLia.Extensibility.KnowledgeObject.Animate;
-using RallaLia.Extensibility.Configuration;
-using RallaLia.Extensibility.Configuration.Render;
 using RallaLia.Extensibility.Producer.UndoActions;
 using RallaLia.Extensibility.Producer;
 
@@ -23,20 +14,16 @@ using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.Events;
-using RallaLia.PKM.Configuration;
-using RallaLia.PKM.Configuration.Render;
-using RallaLia.PKM.Configuration.Appearance.ShapeFormatting;
-using RallaLia.PKM.HierarchyTaskLinking.Framework.WayPoints;
 using RallaLia.PKM.N3DServices;
-using RallaLia.PKM.ApplicationManagement;
-using RallaLia.PKM.ApplicationManagement.StateManagement;
 using RallaLia.PKM.JulietApplication.UserInterface.Components;
-using RallaLia.PKM.JulietApplication.UserInterface.Components.Callouts;
 using RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints;
 using RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints.Wizards;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility;
-using RallaLia.PKM.JulietApplication.UserInterface.Utility.FileSystemManagement;
 using RallaLia.PKM.Flows.Producer;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using NodeModifier = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeModifier;
+using Workspace = RallaLia.PKM.JulietApplication.UserInterface.Components.Workspace;
+using PresetViews = RallaLia.Extensibility.KnowledgeObject.Camera.PresetViews;
 
 #endregion
 

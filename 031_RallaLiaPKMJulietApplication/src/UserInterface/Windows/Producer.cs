@@ -27,18 +27,12 @@ using RallaLia.PKM.Flows.Common.Visualization;
 using RallaLia.PKM.HierarchyTaskLinking;
 using RallaLia.PKM.HierarchyTaskLinking.PartsBin;
 using RallaLia.PKM.InversionOfControl;
-using RallaLia.PKM.JulietApplication.Animations;
 using RallaLia.PKM.JulietApplication.FileManager;
-using RallaLia.PKM.JulietApplication.KnowledgeObject;
 using RallaLia.PKM.JulietApplication.Resources.Strings;
-using RallaLia.PKM.JulietApplication.Selection;
-using RallaLia.PKM.JulietApplication.UserInterface.Caching;
 using RallaLia.PKM.JulietApplication.UserInterface.Components;
 using RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree;
-using RallaLia.PKM.JulietApplication.UserInterface.Resources.Artwork;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility.Interaction;
-using RallaLia.PKM.JulietApplication.Visitor;
 using RallaLia.PKM.Licensing;
 using RallaLia.PKM.Licensing.Events;
 using RallaLia.PKM.N3DServices;
@@ -529,7 +523,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
             m_ConfigurationForm.FinishLoadingForm();
             m_ModelForm.FinishLoadingForm();
 
-            m_SessionManager.IsEvaulationProducer = m_LicensingController.LicenseType == LicenseStatus.EvaluationOnly;
+            m_SessionManager.IsEvaulationProducer = m_LicensingController.LicenseType == LicenseStatus.Trial;
 
             List<string> paths = new List<string>()
                                      {

@@ -12,7 +12,6 @@ using RallaLia.PKM.Framework.Help;
 using RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement;
 using RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement.Transforms;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
-using RallaLia.PKM.Framework.ObjectManagement.N3D;
 using RallaLia.PKM.Framework.Resources.Strings;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.UserInterface;
@@ -20,6 +19,7 @@ using RallaLia.PKM.JulietApplication.Resources.Strings;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility.Constraints;
 using RallaLia.Extensibility.Producer;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints
 {

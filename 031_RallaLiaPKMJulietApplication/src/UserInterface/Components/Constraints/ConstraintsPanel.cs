@@ -3,8 +3,6 @@ using RallaLia.Extensibility.KnowledgeObject.Constraint;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.Producer;
 using RallaLia.Extensibility.Producer.UserInterfaces;
-using RallaLia.Extensibility.Producer.UserInterfaces.PropertyGridShell;
-using RallaLia.Extensibility.Producer.UserInterfaces.TreeView;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.ObjectManagement;
@@ -16,12 +14,13 @@ using RallaLia.PKM.JulietApplication.UserInterface.PropertiesObject;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility.Constraints;
 using RallaLia.PKM.JulietApplication.UserInterface.Windows;
-using RallaLia.PKM.JulietApplication.UserInterface.Windows.Producer;
+using Producer = RallaLia.PKM.JulietApplication.UserInterface.Windows.Producer;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using Modes = RallaLia.PKM.JulietApplication.UserInterface.Windows.Producer.Modes;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints
 {
@@ -268,16 +267,16 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints
             // at an even index and its disabled icon directly after it. ConstraintTypeIcon and
             // EnabledState depend on this exact order, so reordering or inserting images shifts
             // every constraint's icon.
-            m_ConstraintIconsList.Images.Add(Resources.Bolt_Constraint);
-            m_ConstraintIconsList.Images.Add(Resources.Bolt_Constraint_Disabled);
-            m_ConstraintIconsList.Images.Add(Resources.Hinge_Constraint);
-            m_ConstraintIconsList.Images.Add(Resources.Hinge_Constraint_Disabled);
-            m_ConstraintIconsList.Images.Add(Resources.Linear_Movement_Constraint);
-            m_ConstraintIconsList.Images.Add(Resources.Linear_Movement_Constraint_Disabled);
-            m_ConstraintIconsList.Images.Add(Resources.Custom_Constraint);
-            m_ConstraintIconsList.Images.Add(Resources.Custom_Constraint_Disabled);
-            m_ConstraintIconsList.Images.Add(Resources.Animated_Constraint);
-            m_ConstraintIconsList.Images.Add(Resources.Animated_Constraint_Disabled);
+            m_ConstraintIconsList.Images.Add(Properties.Resources.Bolt_Constraint);
+            m_ConstraintIconsList.Images.Add(Properties.Resources.Bolt_Constraint_Disabled);
+            m_ConstraintIconsList.Images.Add(Properties.Resources.Hinge_Constraint);
+            m_ConstraintIconsList.Images.Add(Properties.Resources.Hinge_Constraint_Disabled);
+            m_ConstraintIconsList.Images.Add(Properties.Resources.Linear_Movement_Constraint);
+            m_ConstraintIconsList.Images.Add(Properties.Resources.Linear_Movement_Constraint_Disabled);
+            m_ConstraintIconsList.Images.Add(Properties.Resources.Custom_Constraint);
+            m_ConstraintIconsList.Images.Add(Properties.Resources.Custom_Constraint_Disabled);
+            m_ConstraintIconsList.Images.Add(Properties.Resources.Animated_Constraint);
+            m_ConstraintIconsList.Images.Add(Properties.Resources.Animated_Constraint_Disabled);
         }
 
         private void SetCreateConstraintButtonsVisible(bool visible)

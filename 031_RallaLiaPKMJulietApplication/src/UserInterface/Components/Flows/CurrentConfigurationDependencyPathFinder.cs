@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using RallaLia.Extensibility.Data;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
-using RallaLia.Extensibility.KnowledgeObject.Contents;
 using RallaLia.Extensibility.KnowledgeObject.Flows;
-using RallaLia.Extensibility.KnowledgeObject.StartUp;
 using RallaLia.Extensibility.KnowledgeObject.Tasks;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Flows.Producer.DependencyManagement;

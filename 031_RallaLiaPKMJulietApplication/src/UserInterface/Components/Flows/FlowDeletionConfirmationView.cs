@@ -7,7 +7,6 @@ using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
 using RallaLia.Extensibility.KnowledgeObject.Flows;
 using RallaLia.Extensibility.KnowledgeObject.Snapshot;
-using RallaLia.Extensibility.KnowledgeObject.StartUp;
 using RallaLia.Extensibility.KnowledgeObject.Tasks;
 using RallaLia.PKM.DialogManagement;
 using RallaLia.PKM.Diagnostics;

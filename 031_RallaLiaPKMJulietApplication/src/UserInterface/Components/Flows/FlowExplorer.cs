@@ -15,7 +15,7 @@ using RallaLia.PKM.Framework.Extensions;
 using RallaLia.PKM.JulietApplication.Properties;
 using RallaLia.PKM.UserInterface.Docking.Pane;
 
-using Utilities = RallaLia.PKM.Flows.Core.Utilities;
+using FlowUtilities = RallaLia.PKM.Flows.Core.Utilities;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Flows
 {
@@ -348,12 +348,12 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Flows
 
 		private void HandleCreateFlowClick (object sender, EventArgs e)
 		{
-			Utilities.Event.Raise (this, CreateFlowClicked);
+			FlowUtilities.Event.Raise (this, CreateFlowClicked);
 		}
 
 		private void HandleDeleteCurrentFlowClick (object sender, EventArgs e)
 		{
-			Utilities.Event.Raise (this, DeleteCurrentFlowClicked);
+			FlowUtilities.Event.Raise (this, DeleteCurrentFlowClicked);
 		}
 
 		private void HandleEditCurrentFlowClick (object sender, EventArgs e)
@@ -363,7 +363,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Flows
 
 			// CheckOnClick has already toggled Checked by the time Click fires. Checked means
 			// editing has just begun, and unchecked means it has just ended.
-			Utilities.Event.Raise (this, editCurrentFlowActive ? BeginEditPathClicked : EndEditPathClicked);
+			FlowUtilities.Event.Raise (this, editCurrentFlowActive ? BeginEditPathClicked : EndEditPathClicked);
 		}
 
 		private void HandleTreeViewMouseDown (object sender, MouseEventArgs mouseDownEventArgs)
@@ -383,7 +383,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Flows
 			// MouseUp handler is subscribed in that case.
 			if (selectedNode == null)
 			{
-				Utilities.Event.Raise<Guid?> (this, SelectedFlowChanged, null);
+				FlowUtilities.Event.Raise<Guid?> (this, SelectedFlowChanged, null);
 				return;
 			}
 
@@ -462,7 +462,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Flows
 			Guid? selectedFlowId = selectedNode == null ? null : (Guid?) selectedNode.Tag;
 
 
-			Utilities.Event.Raise<Guid?> (this, SelectedFlowChanged, selectedFlowId);
+			FlowUtilities.Event.Raise<Guid?> (this, SelectedFlowChanged, selectedFlowId);
 		}
 
 		private void HandleCurrentFlowVisibilityToggleHelperEnabledChanged (object sender, RallaLia.Extensibility.Events.EventArgs<bool> e)
@@ -479,12 +479,12 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Flows
 
 		private void HandleCurrentFlowVisibilityToggleHelperHideClicked (object sender, EventArgs e)
 		{
-			Utilities.Event.Raise (this, HideClicked);
+			FlowUtilities.Event.Raise (this, HideClicked);
 		}
 
 		private void HandleCurrentFlowVisibilityToggleHelperShowClicked (object sender, EventArgs e)
 		{
-			Utilities.Event.Raise (this, ShowClicked);
+			FlowUtilities.Event.Raise (this, ShowClicked);
 		}
 
 		private void HandleFlowContextMenuOpening (object sender, CancelEventArgs e)
@@ -493,7 +493,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Flows
 			Guid id = (Guid) selectedNode.Tag;
 
 
-			Utilities.Event.Raise (this, FlowContextMenuOpening, id, m_FlowContextMenu);
+			FlowUtilities.Event.Raise (this, FlowContextMenuOpening, id, m_FlowContextMenu);
 		}
 
 		private void HandleTreeViewAfterLabelEdit (object sender, NodeLabelEditEventArgs e)
@@ -522,7 +522,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Flows
 			// name are copied into locals first so the deferred call does not read the node again.
 			BeginInvoke (new RallaLia.Extensibility.Action (() => // account for possible multiple Name Changed handlers.
 			{
-				Utilities.Event.Raise (this, FlowRenamed, id, name);
+				FlowUtilities.Event.Raise (this, FlowRenamed, id, name);
 			}));
 		}
 		#endregion

@@ -6,6 +6,7 @@ using RallaLia.PKM.Flows.Core;
 using RallaLia.PKM.Flows.Producer;
 using RallaLia.PKM.UserInterface.Docking.Toolbar;
 using RallaLia.PKM.JulietApplication.Properties;
+using FlowUtilities = RallaLia.PKM.Flows.Core.Utilities;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Flows
 {
@@ -27,7 +28,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Flows
             // the user just chose.
             m_FlowsToolStripButton = new ToolStripButton { CheckOnClick = true,
                                                            DisplayStyle = ToolStripItemDisplayStyle.Image,
-                                                           Image = Resources.Mouse_Flow_Edit,
+                                                           Image = Properties.Resources.Mouse_Flow_Edit,
                                                            Text = @"Flows" };
 
             // The click handler reads Checked to decide which of the two events to raise.
@@ -51,7 +52,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Flows
             Text = @"Flows";
 
             // Registering here lets the manager swap in the paid-feature image for this button.
-            FeatureFlaggedControlManager.Instance.Add(m_FlowsToolStripButton, Resources.Mouse_Flow_Edit_Paid);
+            FeatureFlaggedControlManager.Instance.Add(m_FlowsToolStripButton, Properties.Resources.Mouse_Flow_Edit_Paid);
         }
 
         /// <summary>
@@ -91,7 +92,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Flows
             // Checked already holds the post-click value, so true means editing has just been
             // switched on.
             var flowEditModeActive = m_FlowsToolStripButton.Checked;
-            Utilities.Event.Raise(this,
+            FlowUtilities.Event.Raise(this,
                                   flowEditModeActive
                                       ? BeginEditPathClicked
                                       : EndEditPathClicked);

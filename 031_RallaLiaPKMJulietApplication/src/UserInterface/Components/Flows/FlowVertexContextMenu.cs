@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using RallaLia.PKM.Flows.Core;
 using RallaLia.PKM.Flows.Producer;
+using FlowUtilities = RallaLia.PKM.Flows.Core.Utilities;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Flows
 {
@@ -106,7 +107,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Flows
 
            // eventToRaiseOnClick is called at click time, so an event with no subscribers is
            // passed to Raise as null at that moment.
-           menuItem.Click += (sender, e) => Utilities.Event.Raise(this, eventToRaiseOnClick());
+           menuItem.Click += (sender, e) => FlowUtilities.Event.Raise(this, eventToRaiseOnClick());
 
            return menuItem;
         }

@@ -8,7 +8,6 @@ using RallaLia.PKM.Diagnostics;
 
 using RallaLia.PKM.Flows.Core;
 using RallaLia.PKM.Flows.Core.Extensions;
-using RallaLia.PKM.Flows.Core.Formats;
 using RallaLia.PKM.Flows.Core.Utilities;
 using RallaLia.PKM.UserInterface.Controls;
 
@@ -224,8 +223,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Flows
             this.m_Transition = new System.Windows.Forms.Button();
             this.m_IndicatorColor = new System.Windows.Forms.Label();
             this.m_IndicatorColorButton = new System.Windows.Forms.Button();
-            this.m_IndicatorScales = new RallaLia.PKM.UserInterface.Controls.MultiNumericUpDown();
-            this.m_IndicatorSpeeds = new RallaLia.PKM.UserInterface.Controls.MultiNumericUpDown();
+            this.m_IndicatorScales = new MultiNumericUpDown();
+            this.m_IndicatorSpeeds = new MultiNumericUpDown();
             ((System.ComponentModel.ISupportInitialize)(this.m_IndicatorScales)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.m_IndicatorSpeeds)).BeginInit();
             this.SuspendLayout();

@@ -7,7 +7,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using RallaLia.PKM.Events;
-using RallaLia.PKM.Events.Data;
 using RallaLia.PKM.DialogManagement;
 using RallaLia.PKM.Framework;
 using RallaLia.PKM.Framework.ObjectManagement;
@@ -17,8 +16,6 @@ using RallaLia.PKM.Framework.UserInterface;
 using RallaLia.PKM.Framework.UndoRedo;
 using RallaLia.PKM.Framework.Utility;
 
-using RallaLia.PKM.JulietApplication.Modules;
-using RallaLia.PKM.JulietApplication.Utility;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility;
 using RallaLia.PKM.JulietApplication.UndoRedo.Attachments;
 using RallaLia.PKM.Flows.Producer;
@@ -32,6 +29,8 @@ using RallaLia.PKM.Diagnostics;
     using RallaLia.Extensibility.Plugins.Tasks;
     using RallaLia.Extensibility.Producer;
 using RallaLia.PKM.JulietApplication.UserInterface.Components;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using NodeModifier = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeModifier;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
 {
@@ -983,12 +982,12 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
             // change.
             if (args.TreeNodeClicked == null)
             {
-                m_EventManager.SetUndoBeforeAction(UndoRedoType.SelectionChange, new Framework.UndoRedo.UndoableActionArgs(m_Context));
+                m_EventManager.SetUndoBeforeAction(UndoRedoType.SelectAction, new Framework.UndoRedo.UndoableActionArgs(m_Context));
 
                 // deselect all
                 m_Context.SelectionController.DeselectAll();
 
-                m_EventManager.SetUndoAfterAction(UndoRedoType.SelectionChange, new Framework.UndoRedo.UndoableActionArgs(m_Context));
+                m_EventManager.SetUndoAfterAction(UndoRedoType.SelectAction, new Framework.UndoRedo.UndoableActionArgs(m_Context));
 
                 m_EventManager.RefreshUserInterface();
             }
@@ -1000,7 +999,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
             }
             else
             {
-                m_EventManager.SetUndoBeforeAction(UndoRedoType.SelectionChange, new Framework.UndoRedo.UndoableActionArgs(m_Context));
+                m_EventManager.SetUndoBeforeAction(UndoRedoType.SelectAction, new Framework.UndoRedo.UndoableActionArgs(m_Context));
 
                 HierarchyNodeBase hierarchyNodeClicked = args.TreeNodeClicked.Tag as HierarchyNodeBase;
                 Invariant.ObjectNotNull(hierarchyNodeClicked, "hierarchyNodeClicked");
@@ -1036,7 +1035,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
                     m_Context.SelectionController.SelectNode(hierarchyNodeClicked, args.MultiselectMode);
                 }
 
-                m_EventManager.SetUndoAfterAction(UndoRedoType.SelectionChange, new Framework.UndoRedo.UndoableActionArgs(m_Context));
+                m_EventManager.SetUndoAfterAction(UndoRedoType.SelectAction, new Framework.UndoRedo.UndoableActionArgs(m_Context));
 
                 m_EventManager.RefreshUserInterface();
             }
@@ -1348,7 +1347,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
                 }
             }
 
-            m_EventManager.SetUndoBeforeAction(UndoRedoType.NodeMove, new Framework.UndoRedo.UndoableActionArgs(m_Context, nodesToMove, parentBranch));
+            m_EventManager.SetUndoBeforeAction(UndoRedoType.MoveHierarchyNodesAction, new Framework.UndoRedo.UndoableActionArgs(m_Context, nodesToMove, parentBranch));
 
             // remove nodes from the tree (must be done before modifying the hierarchy)
             foreach (HierarchyNodeBase node in source)
@@ -1378,7 +1377,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
                 }
             }
 
-            m_EventManager.SetUndoAfterAction(UndoRedoType.NodeMove, new Framework.UndoRedo.UndoableActionArgs(m_Context, movedNodes));
+            m_EventManager.SetUndoAfterAction(UndoRedoType.MoveHierarchyNodesAction, new Framework.UndoRedo.UndoableActionArgs(m_Context, movedNodes));
 
             m_EventManager.RefreshUserInterface();
 
@@ -1401,7 +1400,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
             // modified again.
             if (m_DisplayAssemblyMenuItem.Checked == false)
             {
-                ChangeLockedAssemblyDisplayType(LockedAssemblyToolTipTypes.AssemblyName);
+                ChangeLockedAssemblyDisplayType(LockedAssemblyToolTipTypes.DisplayAssemblyMetadata);
             }
         }
 
@@ -1409,7 +1408,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
         {
             if (m_DisplayBothMenuItem.Checked == false)
             {
-                ChangeLockedAssemblyDisplayType(LockedAssemblyToolTipTypes.Both);
+                ChangeLockedAssemblyDisplayType(LockedAssemblyToolTipTypes.DisplayBoth);
             }
         }
 
@@ -1417,7 +1416,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
         {
             if (m_DisplayPartMenuItem.Checked == false)
             {
-                ChangeLockedAssemblyDisplayType(LockedAssemblyToolTipTypes.PartName);
+                ChangeLockedAssemblyDisplayType(LockedAssemblyToolTipTypes.DisplayPartMetadata);
             }
         }
 
@@ -1888,18 +1887,18 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
             }
             // Two undo records are opened and closed nested: the selection change inside the
             // branch delete.
-            m_EventManager.SetUndoBeforeAction(UndoRedoType.BranchDelete, new Framework.UndoRedo.UndoableActionArgs(m_Context, nodesToDelete));
-            m_EventManager.SetUndoBeforeAction(UndoRedoType.SelectionChange, new Framework.UndoRedo.UndoableActionArgs(m_Context));
+            m_EventManager.SetUndoBeforeAction(UndoRedoType.DeleteBranchesAction, new Framework.UndoRedo.UndoableActionArgs(m_Context, nodesToDelete));
+            m_EventManager.SetUndoBeforeAction(UndoRedoType.SelectAction, new Framework.UndoRedo.UndoableActionArgs(m_Context));
 
             // deselect all
             m_Context.SelectionController.DeselectAll();
 
-            m_EventManager.SetUndoAfterAction(UndoRedoType.SelectionChange, new Framework.UndoRedo.UndoableActionArgs(m_Context));
+            m_EventManager.SetUndoAfterAction(UndoRedoType.SelectAction, new Framework.UndoRedo.UndoableActionArgs(m_Context));
 
             // Deletion raises BranchesDeleted, which removes the tree nodes.
             this.m_Context.ActiveConfiguration.HierarchyDataManager.DeleteBranches(nodesToDelete);
 
-            m_EventManager.SetUndoAfterAction(UndoRedoType.BranchDelete, new Framework.UndoRedo.UndoableActionArgs(m_Context, nodesToDelete));
+            m_EventManager.SetUndoAfterAction(UndoRedoType.DeleteBranchesAction, new Framework.UndoRedo.UndoableActionArgs(m_Context, nodesToDelete));
             m_EventManager.ContextModified(m_Context, true);
         }
 
@@ -2002,7 +2001,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
                 }
             }
 
-            m_EventManager.SetUndoBeforeAction(UndoRedoType.ShowCallouts, new Framework.UndoRedo.UndoableActionArgs(m_Context, calloutCollection, true));
+            m_EventManager.SetUndoBeforeAction(UndoRedoType.SetVisibilityOfCalloutsAction, new Framework.UndoRedo.UndoableActionArgs(m_Context, calloutCollection, true));
             m_EventManager.ShowPartCallouts(selectedBranches, true);
             UpdateAllIcons();
             m_EventManager.UnlockDisplay();
@@ -2027,7 +2026,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
 
             // The same undo type as for showing is used. The last argument, false, marks this as a
             // hide.
-            m_EventManager.SetUndoBeforeAction(UndoRedoType.ShowCallouts, new Framework.UndoRedo.UndoableActionArgs(m_Context, calloutCollection, false));
+            m_EventManager.SetUndoBeforeAction(UndoRedoType.SetVisibilityOfCalloutsAction, new Framework.UndoRedo.UndoableActionArgs(m_Context, calloutCollection, false));
             m_EventManager.ShowPartCallouts(selectedBranches, false);
             UpdateAllIcons();
             m_EventManager.UnlockDisplay();
@@ -2389,7 +2388,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
             Precondition.ArgumentNotNull(firstTreeNode, "firstTreeNode");
             Precondition.ArgumentNotNull(lastTreeNode, "lastTreeNode");
 
-            m_EventManager.SetUndoBeforeAction(UndoRedoType.SelectionChange, new Framework.UndoRedo.UndoableActionArgs(m_Context));
+            m_EventManager.SetUndoBeforeAction(UndoRedoType.SelectAction, new Framework.UndoRedo.UndoableActionArgs(m_Context));
 
             m_Context.SelectionController.BeginSelectionUpdate();
 
@@ -2444,7 +2443,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
 
             m_Context.SelectionController.EndSelectionUpdate();
 
-            m_EventManager.SetUndoAfterAction(UndoRedoType.SelectionChange, new Framework.UndoRedo.UndoableActionArgs(m_Context));
+            m_EventManager.SetUndoAfterAction(UndoRedoType.SelectAction, new Framework.UndoRedo.UndoableActionArgs(m_Context));
             m_EventManager.RefreshUserInterface();
         }
 
@@ -3077,9 +3076,9 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
 
         private void ChangeLockedAssemblyDisplayCheckState(LockedAssemblyToolTipTypes type)
         {
-            m_DisplayAssemblyMenuItem.Checked = type == LockedAssemblyToolTipTypes.AssemblyName ? true : false;
-            m_DisplayBothMenuItem.Checked = type == LockedAssemblyToolTipTypes.Both ? true : false;
-            m_DisplayPartMenuItem.Checked = type == LockedAssemblyToolTipTypes.PartName ? true : false;
+            m_DisplayAssemblyMenuItem.Checked = type == LockedAssemblyToolTipTypes.DisplayAssemblyMetadata ? true : false;
+            m_DisplayBothMenuItem.Checked = type == LockedAssemblyToolTipTypes.DisplayBoth ? true : false;
+            m_DisplayPartMenuItem.Checked = type == LockedAssemblyToolTipTypes.DisplayPartMetadata ? true : false;
         }
 
         /*
@@ -3329,9 +3328,9 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
             TreeNode addedTreeNode = InsertNodeToTreeView(assemblyNode, true);
             Invariant.ObjectNotNull(addedTreeNode, "addedTreeNode");
 
-            m_EventManager.SetUndoBeforeAction(UndoRedoType.SelectionChange, new Framework.UndoRedo.UndoableActionArgs(m_Context));
+            m_EventManager.SetUndoBeforeAction(UndoRedoType.SelectAction, new Framework.UndoRedo.UndoableActionArgs(m_Context));
             m_Context.SelectionController.SelectNode(assemblyNode, false);
-            m_EventManager.SetUndoAfterAction(UndoRedoType.SelectionChange, new Framework.UndoRedo.UndoableActionArgs(m_Context));
+            m_EventManager.SetUndoAfterAction(UndoRedoType.SelectAction, new Framework.UndoRedo.UndoableActionArgs(m_Context));
 
             m_EventManager.RefreshUserInterface();
             m_EventManager.ContextModified(m_Context, true);

@@ -7,43 +7,39 @@ using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
-using RallaLia.PKM.Framework.Events.ChangeMouseCursor;
-using RallaLia.PKM.Framework.Events.CalloutCreated;
-using RallaLia.PKM.Framework.Events.CalloutDeleted;
-using RallaLia.PKM.Framework.Events.ConfigurationLoaded;
-using RallaLia.PKM.Framework.Events.ContextActivated;
-using RallaLia.PKM.Framework.Events.ContextClosed;
-using RallaLia.PKM.Framework.Events.DefaultAttachmentChanged;
-using RallaLia.PKM.Framework.Events.NodeNameChanged;
-using RallaLia.PKM.Framework.Events.NodeSelectionUpdated;
-using RallaLia.PKM.Framework.Events.PartsDeleted;
-using RallaLia.PKM.Framework.Events.PartsInserted;
-using RallaLia.PKM.Framework.Events.ResumeHandling;
-using RallaLia.PKM.Framework.Events.SuspendHandling;
-using RallaLia.PKM.Framework.Events.ToggleAllControls;
-using RallaLia.PKM.Framework.Events.UpdateLeftIcons;
+using ChangeMouseCursor = RallaLia.PKM.Framework.Events.ChangeMouseCursor;
+using CalloutCreated = RallaLia.PKM.Framework.Events.CalloutCreated;
+using CalloutDeleted = RallaLia.PKM.Framework.Events.CalloutDeleted;
+using ConfigurationLoaded = RallaLia.PKM.Framework.Events.ConfigurationLoaded;
+using ContextActivated = RallaLia.PKM.Framework.Events.ContextActivated;
+using ContextClosed = RallaLia.PKM.Framework.Events.ContextClosed;
+using DefaultAttachmentChanged = RallaLia.PKM.Framework.Events.DefaultAttachmentChanged;
+using NodeNameChanged = RallaLia.PKM.Framework.Events.NodeNameChanged;
+using NodeSelectionUpdated = RallaLia.PKM.Framework.Events.NodeSelectionUpdated;
+using PartsDeleted = RallaLia.PKM.Framework.Events.PartsDeleted;
+using PartsInserted = RallaLia.PKM.Framework.Events.PartsInserted;
+using ResumeHandling = RallaLia.PKM.Framework.Events.ResumeHandling;
+using SuspendHandling = RallaLia.PKM.Framework.Events.SuspendHandling;
+using ToggleAllControls = RallaLia.PKM.Framework.Events.ToggleAllControls;
+using UpdateLeftIcons = RallaLia.PKM.Framework.Events.UpdateLeftIcons;
 using RallaLia.PKM.Framework.ObjectManagement;
-using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Events.ChangePlayerState;
+using ChangePlayerState = RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Events.ChangePlayerState;
 using RallaLia.PKM.Framework.UserInterface;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility;
 using RallaLia.PKM.JulietApplication.UserInterface.Windows;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
-using RallaLia.PKM.Framework.UserInterface.TreeNodeIconManagement;
 using RallaLia.PKM.JulietApplication.Properties;
 using RallaLia.PKM.JulietApplication.Resources.Icons;
 using RallaLia.PKM.JulietApplication.UndoRedo.Attachments;
 using RallaLia.PKM.Framework.ObjectManagement.CalloutManagement;
 using RallaLia.PKM.Framework.UndoRedo;
-using RallaLia.Extensibility.Producer.Project.Mobilizer;
 using RallaLia.PKM.JulietApplication.Resources.Strings;
-using RallaLia.PKM.Framework.Core;
 using RallaLia.Extensibility.Producer.UndoActions;
-using RallaLia.Extensibility.Producer.Project.SpecNode;
 using RallaLia.Extensibility.N3DServices;
-using RallaLia.Extensibility.KnowledgeObject.Geometry;
 using RallaLia.Extensibility.KnowledgeObject.Attachments;
-using RallaLia.PKM.Framework.ObjectManagement.PartManagement;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using RallaLia.Extensibility.Producer.UserInterfaces;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components.PartsTree
 {
@@ -443,13 +439,13 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.PartsTree
                 // Clearing the selection is recorded as one undoable step, with the state captured
                 // before and after.
                 m_EventManager.SetUndoBeforeAction(
-                    UndoRedoType.ModifySelection,
+                    UndoRedoType.SelectAction,
                     new UndoableActionArgs(m_Context));
                 
                 m_Context.SelectionController.DeselectAll();
                 
                 m_EventManager.SetUndoAfterAction(
-                    UndoRedoType.ModifySelection,
+                    UndoRedoType.SelectAction,
                     new UndoableActionArgs(m_Context));
                 
                 m_EventManager.RefreshUserInterface();
@@ -812,7 +808,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.PartsTree
             // store the undo data
 
             m_EventManager.SetUndoBeforeAction(
-                UndoRedoType.ShowCallout,
+                UndoRedoType.SetVisibilityOfCalloutsAction,
                 new UndoableActionArgs(m_Context, calloutsAffected, true));
 
             // execute the action
@@ -859,7 +855,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.PartsTree
             // store the undo data
 
             m_EventManager.SetUndoBeforeAction(
-                UndoRedoType.ShowCallout,
+                UndoRedoType.SetVisibilityOfCalloutsAction,
                 new UndoableActionArgs(m_Context, calloutsAffected, false));
 
             // execute the action

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Attachments;
-using RallaLia.Extensibility.KnowledgeObject.Geometry;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
 using RallaLia.Extensibility.N3DServices;
@@ -16,14 +15,14 @@ using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.CalloutManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
-using RallaLia.PKM.Framework.Events.UpdateLeftIcons;
+using UpdateLeftIcons = RallaLia.PKM.Framework.Events.UpdateLeftIcons;
 using RallaLia.PKM.JulietApplication.UndoRedo.Attachments;
-using RallaLia.PKM.JulietApplication.Framework.SelectionControl;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility;
 using RallaLia.PKM.JulietApplication.UserInterface.Windows;
-using RallaLia.PKM.Framework.ObjectManagement.PartManagement;
 using RallaLia.PKM.Framework.UndoRedo;
 using RallaLia.PKM.JulietApplication.Resources.Strings;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using NodeModifier = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeModifier;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components.PartsTree
 {

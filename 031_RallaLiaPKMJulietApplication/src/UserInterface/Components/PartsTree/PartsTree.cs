@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Attachments;
-using RallaLia.Extensibility.KnowledgeObject.Geometry;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
 using RallaLia.Extensibility.N3DServices;

@@ -9,31 +9,18 @@ using Microsoft.Win32;
 
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Snapshot;
-using RallaLia.Extensibility.KnowledgeObject.ObjectManagement.LinkManagement.LinkEditorExtension;
 using RallaLia.PKM.Framework;
-using RallaLia.PKM.Framework.KnowledgeObject;
 using RallaLia.PKM.Framework.ObjectManagement.SnapshotManagement;
 using RallaLia.PKM.Framework.UserInterface;
 using RallaLia.PKM.JulietApplication;
 using RallaLia.PKM.JulietApplication.FileManager;
-using RallaLia.PKM.JulietApplication.KnowledgeObject.ObjectManagement.LinkManagement;
 using RallaLia.PKM.JulietApplication.Properties;
 using RallaLia.PKM.JulietApplication.Resources.Strings;
 using RallaLia.PKM.JulietApplication.UndoRedo;
-using RallaLia.PKM.JulietApplication.Utility;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility;
-using RallaLia.PKM.JulietApplication.UserInterface.Components.WorkspaceExplorer;
-using RallaLia.PKM.JulietApplication.UserInterface.Forms.ExportForm;
-using RallaLia.PKM.KnowledgeBase;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.DialogManagement;
-using RallaLia.PKM.WorkspaceManager;
-using RallaLia.PKM.KnowledgeObject.ObjectManagement.LinkManagement.LinkData;
 using RallaLia.PKM.Framework.ObjectManagement.LinkManagement;
-using RallaLia.PKM.Framework.ObjectManagement.LinkManagement.SnapshotLink.SnapshotLinkPropertyType;
-using RallaLia.PKM.KnowledgeObject.ObjectManagement.LinkManagement.SnapshotLink.SnapshotLinkData;
-using RallaLia.PKM.Linking.SnapshotLink.UserInterface.Toolbox_2010;
-using RallaLia.PKM.KnowledgeObject;
 using RallaLia.PKM.Framework.Utility;
 
 
@@ -163,8 +150,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.SnapshotTree
 
 			// The images are added in this order so that their positions match FolderImageIndex
 			// (0) and SnapshotImageIndex (1).
-			this.ImageList.Images.Add(Resources.Folder_Closed);
-			this.ImageList.Images.Add(Resources.Snapshot);
+			this.ImageList.Images.Add(Properties.Resources.Folder_Closed);
+			this.ImageList.Images.Add(Properties.Resources.Snapshot);
 		}
 		#endregion
 

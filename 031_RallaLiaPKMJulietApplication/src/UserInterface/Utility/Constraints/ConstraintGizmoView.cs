@@ -11,6 +11,7 @@ using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.JulietApplication.UserInterface.Components;
 using RallaLia.PKM.Licensing;
 using RallaLia.PKM.N3DServices;
+using Workspace = RallaLia.PKM.JulietApplication.UserInterface.Components.Workspace;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.Constraints
 {

@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
-using RallaLia.Extensibility.KnowledgeObject.AuxiliaryGeometry;
-using RallaLia.Extensibility.KnowledgeObject.AuxiliaryGeometry.Infrastructure;
-using RallaLia.Extensibility.KnowledgeObject.Chronology;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.N3D;
@@ -15,24 +12,17 @@ using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework;
 using RallaLia.PKM.Framework.DataTransport;
-using RallaLia.PKM.Framework.DataTransport.Loaders;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.FileManagement;
-using RallaLia.PKM.Framework.Graphics.GraphicsModel.Ogs;
-using RallaLia.PKM.Framework.Math;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransport;
-using RallaLia.PKM.Framework.ObjectManagement.AuxiliaryGeometryManagement.Infrastructure;
 using RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement;
 using RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement.Transforms;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.Resources;
 using RallaLia.PKM.Framework.Utility;
-using RallaLia.PKM.Framework.Utility.AuxiliaryGeometryVisualizationPipeline;
-using RallaLia.PKM.Framework.Utility.AuxiliaryGeometryVisualizationPipeline.AuxiliaryGeometryVisualSteps;
-using RallaLia.PKM.Framework.Utility.AuxiliaryGeometryVisualizationPipeline.Mechanism;
 using RallaLia.PKM.N3DServices;
-using RallaLia.PKM.UserInterface.Resources;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.Constraints
 {
@@ -567,7 +557,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.Constraints
                 to = endPointOne;
             }
             // New bolt effects always use a right hand thread and a factor of 1.0.
-            BoltEffectTransform boltTransform = new BoltEffectTransform(from, to, BoltThreadType.RightHand, m_Context.ActiveViewport.ActiveCamera, 1.0);
+            BoltEffectTransform boltTransform = new BoltEffectTransform(from, to, BoltThreadType.RightHanded, m_Context.ActiveViewport.ActiveCamera, 1.0);
             // The outer boundary matrix is computed before the transform is attached to either end
             // point.
             boltTransform.UpdateOuterBoundaryMatrix(m_Constraint);

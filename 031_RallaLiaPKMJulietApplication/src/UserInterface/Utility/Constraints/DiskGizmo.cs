@@ -5,7 +5,6 @@ using N3D = RallaLia.Extensibility.N3D;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.Utility;
 
-using RallaLia.Extensibility.Methods;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
 using RallaLia.PKM.Framework;
 using RallaLia.PKM.N3DServices;

@@ -5,7 +5,6 @@ using RallaLia.Extensibility.N3D;
 using RallaLia.Extensibility.N3DServices;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.N3DServices;
-using RallaLia.PKM.UserInterface.Visualizations.ViewHandle.Providers.View3DViewport;
 using EventArgs = System.EventArgs;
 using IMatrix4x4 = RallaLia.Extensibility.N3D.IMatrix4x4;
 

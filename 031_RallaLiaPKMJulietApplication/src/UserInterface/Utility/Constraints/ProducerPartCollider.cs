@@ -11,8 +11,8 @@ using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
 using RallaLia.Extensibility.N3D;
 using RallaLia.PKM.HierarchyTaskLinking;
-using RallaLia.PKM.N3DServices.Utility;
 using N3D = RallaLia.Extensibility.N3D;
+using Workspace = RallaLia.PKM.JulietApplication.UserInterface.Components.Workspace;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.Constraints
 {

@@ -2,7 +2,6 @@ using System.Drawing;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.N3D;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.Framework.N3D.Producer;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility.PartGizmo;
 

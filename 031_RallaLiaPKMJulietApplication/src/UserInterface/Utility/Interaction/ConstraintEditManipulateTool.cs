@@ -4,7 +4,6 @@ using Quaranor.Manipulators;
 
 using RallaLia.Extensibility;
 using RallaLia.Extensibility.KnowledgeObject;
-using RallaLia.Extensibility.KnowledgeObject.ExternalInputDevice;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.PKM.Diagnostics;
@@ -13,7 +12,6 @@ using RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.Interaction;
 using RallaLia.PKM.Framework.Utility;
-using RallaLia.PKM.JulietApplication.ObjectManagement;
 using RallaLia.PKM.SCORM;
 using N3D = RallaLia.Extensibility.N3D;
 

@@ -3,7 +3,6 @@ using System;
 using Quaranor.Manipulators;
 
 using RallaLia.Extensibility.KnowledgeObject;
-using RallaLia.Extensibility.KnowledgeObject.ExternalInputDevice;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.PKM.Diagnostics;

@@ -20,9 +20,6 @@ using RallaLia.PKM.Flows.Producer.Commands;
 using RallaLia.PKM.Framework.Extensions;
 using RallaLia.PKM.JulietApplication.UserInterface.Components.Flows;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility.Interaction;
-using RallaLia.PKM.LicensedSoftware.Configuration;
-using RallaLia.PKM.LicensedSoftware.Framework.Extensions;
-using RallaLia.PKM.ObjectConstruction;
 using RallaLia.PKM.UserInterface;
 
 using Action=System.Action;

@@ -1,3 +1,4 @@
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.PartGizmo
 {
     using System;
@@ -167,7 +168,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.PartGizmo
                     ShowAlways = true
                 };
 
-            m_EventHub = Events.EventHubController.Instance[m_Context.EventHubKey];
+            m_EventHub = RallaLia.PKM.Events.EventHubController.Instance[m_Context.EventHubKey];
 
             m_RenderCanvasControl = m_Context.RenderCanvas as Control;
             m_PreviousContextState = m_Context.CurrentState;

@@ -102,8 +102,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.Undo
 			object[] stateObject = new object[stateData.Parameters.Count];
 			stateData.Parameters.CopyTo(stateObject, 0);
 			
-			m_EventFiringManager.SetUndoBeforeAction(stateData.ActionType, 
-				new UndoableActionArgs(stateObject, stateData.Context));
+			m_EventFiringManager.SetUndoBeforeAction((UndoRedoType)stateData.ActionType, 
+				new UndoableActionArgs(stateData.Context, stateObject));
 		}
 
 		public void SaveAfterState(FrameworkActionData stateData)
@@ -111,8 +111,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.Undo
 			object[] stateObject = new object[stateData.Parameters.Count];
 			stateData.Parameters.CopyTo(stateObject, 0);
 			
-			m_EventFiringManager.SetUndoAfterAction(stateData.ActionType,
-				new UndoableActionArgs(stateObject, stateData.Context));
+			m_EventFiringManager.SetUndoAfterAction((UndoRedoType)stateData.ActionType,
+				new UndoableActionArgs(stateData.Context, stateObject));
 		}
 
 		public void Redo()

@@ -4,14 +4,11 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using RallaLia.PKM.Events;
 using RallaLia.Extensibility.Events;
-using RallaLia.PKM.ApplicationManagement;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.DataTransport;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.FileManagement;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransport;
-using RallaLia.PKM.Framework.ObjectManagement.AssemblyManagement.CollisionConstraintManagement;
-using RallaLia.PKM.Framework.ObjectManagement.AssemblyManagement.CollisionConstraintManagement.CollisionsStorage;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
@@ -20,6 +17,7 @@ using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints.Wizards.Pages;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility.Constraints;
 using RallaLia.PKM.JulietApplication.Resources.Strings;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints.Wizards
 {
@@ -518,7 +516,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints.Wi
         private void CollectAlreadyHiddenParts()
         {
             m_AlreadyHiddenParts = m_Context.HierarchyRoot.Collect(
-                NodeCollector.Selector.PartNodes & ~NodeCollector.Selector.VisibleNodes);
+                NodeCollector.Selector.PartNodes & !NodeCollector.Selector.VisibleNodes);
         }
 
         private void DisplayError(string message)

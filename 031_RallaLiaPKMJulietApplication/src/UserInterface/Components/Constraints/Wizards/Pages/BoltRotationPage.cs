@@ -63,7 +63,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints.Wi
 
                 Invariant.ObjectNotNull(transform, "transform");
 
-                transform.ThreadType = BoltThreadType.RightHand;
+                transform.ThreadType = BoltThreadType.RightHanded;
 
                 if (!m_IsSetup)
                     transform.UpdateOuterBoundaryMatrix(m_ConstraintUtility.Constraint);
@@ -79,7 +79,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints.Wi
 
                 Invariant.ObjectNotNull(transform, "transform");
 
-                transform.ThreadType = BoltThreadType.LeftHand;
+                transform.ThreadType = BoltThreadType.LeftHanded;
 
                 if (!m_IsSetup)
                     transform.UpdateOuterBoundaryMatrix(m_ConstraintUtility.Constraint);
@@ -127,8 +127,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints.Wi
 
                     // Both buttons are set from the stored thread type, overriding the designer
                     // default of right hand.
-                    RightHandThreadRadioButton.Checked = transform.ThreadType == BoltThreadType.RightHand;
-                    LeftHandThreadRadioButton.Checked = transform.ThreadType == BoltThreadType.LeftHand;
+                    RightHandThreadRadioButton.Checked = transform.ThreadType == BoltThreadType.RightHanded;
+                    LeftHandThreadRadioButton.Checked = transform.ThreadType == BoltThreadType.LeftHanded;
                 }
                 finally
                 {

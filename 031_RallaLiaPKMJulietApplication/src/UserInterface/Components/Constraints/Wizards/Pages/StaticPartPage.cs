@@ -9,6 +9,7 @@ using RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.JulietApplication.Resources.Strings;
 using RallaLia.PKM.JulietApplication.UserInterface.Utility.Constraints;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 #endregion
 
