@@ -248,7 +248,7 @@ namespace RallaLia.PS.ProducerPlugins.ThumbnailPlugIn
 
                 // Refresh View : 
                 EventHub eventHub = EventHubController.Instance[ m_Host.CurrentSession.Context.EventHubKey];
-                EventDescriptor contextRenameEvent = eventHub.Events[typeof(RallaLia.PKM.Framework.Events.ContextModified)];
+                IEvent contextRenameEvent = eventHub.Events[typeof(RallaLia.PKM.Framework.Events.ContextModified)];
                 contextRenameEvent.Invoke(this, new RallaLia.PKM.Framework.Events.ContextModified.Arguments(new RallaLia.PKM.Framework.Events.ContextModified.Arguments.Values(m_Host.CurrentSession.Context, true)));
             }
             catch (Exception)

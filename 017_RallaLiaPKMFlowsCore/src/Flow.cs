@@ -66,7 +66,9 @@ namespace RallaLia.PKM.Flows.Core
             get { return m_Name; }
             set
             {
+                // Saved flows need a name (FlowData refuses an empty one), so it is refused here.
                 Precondition.ArgumentNotNull(value, "value");
+                Precondition.ArgumentNotEmpty(value, "value");
                 SetAndRaiseWithModified(value, ref m_Name, Renamed);
             }
         }

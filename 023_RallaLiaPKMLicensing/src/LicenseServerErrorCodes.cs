@@ -13,6 +13,16 @@ namespace RallaLia.PKM.Licensing
         /// <summary>
         /// The command cause an error in the licensing subsystem.
         /// </summary>
-        Error = 1
+        Error = 1,
+
+        /// <summary>
+        /// The names the controllers read the outcome by (as <c>ALCErrorCode</c>): success ...
+        /// </summary>
+        E_OKAY = Success,
+
+        /// <summary>
+        /// ... and error, the value an outcome holds until a command has run.
+        /// </summary>
+        E_TESTERROR = Error
     }
 }

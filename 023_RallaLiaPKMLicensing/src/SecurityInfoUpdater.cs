@@ -50,7 +50,7 @@ namespace RallaLia.PKM.Licensing
             if (string.IsNullOrEmpty(licenseCode))
                 return;
 
-            SecurityManagement.SecurityInfo securityInfo = (m_Session.Context as KnowledgeObjectContext).SecurityInformation;
+            RallaLia.PKM.Framework.ObjectManagement.SecurityManagement.SecurityInfo securityInfo = (m_Session.Context as KnowledgeObjectContext).SecurityInformation;
 
             // Only files already locked have their producer encryption updated with the current
             // licence code.

@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
 using System.IO;
 using System.Net;
 using System.Reflection;
@@ -29,7 +27,6 @@ using RallaLia.PKM.Mobilizer.API.Flows;
 using RallaLia.PKM.Mobilizer.API.Hierarchy;
 using RallaLia.PKM.Mobilizer.API.Labels;
 using RallaLia.PKM.Mobilizer.API.Link;
-using RallaLia.PKM.Mobilizer.API.Selection;
 using RallaLia.PKM.Mobilizer.API.Snapshots;
 using RallaLia.PKM.Mobilizer.API.Tasks;
 using RallaLia.PKM.Mobilizer.API.UserInterface;
@@ -608,7 +605,7 @@ namespace RallaLia.PKM.Mobilizer
 			m_SelectionController.NodeSelectionChanged += OnSelectionChanged;
 			m_SelectionController.RegisterForEventNotification(m_EventHubKey);
 
-			ThreeKOKnowledgeObject knowledgeObject = new ThreeKOKnowledgeObject(m_FileLoader.FileFinder, m_FileLoader.LocalKOPath, m_EventHubKey);
+			ThreeKOKnowledgeObject knowledgeObject = new ThreeKOKnowledgeObject(m_FileLoader.FileFinder, m_FileLoader.LocalKOPath ?? m_FileLoader.KOPath, m_EventHubKey);
 			m_KnowledgeObjectContext = new KnowledgeObjectContext(m_RenderCanvas, m_PartManager, m_SelectionController,
 				m_EventHubKey, m_Host, knowledgeObject, true, true);
 			m_SelectionController.KnowledgeObjectContext = m_KnowledgeObjectContext;

@@ -110,6 +110,9 @@ namespace RallaLia.PKM.N3DServices
                 tempDirectoryPath = Path.Combine(tempDirectoryPath, subDirectory);
             }
 
+            // The folder is made here too, since callers create the file at the returned path.
+            Directory.CreateDirectory(tempDirectoryPath);
+
             // A new GUID makes each name unique, so no existing file is overwritten in practice.
             string tempFilePath =
                 Path.Combine(tempDirectoryPath, Guid.NewGuid().ToString() + TempFileExtension);

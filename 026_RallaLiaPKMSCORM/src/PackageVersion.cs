@@ -1,12 +1,5 @@
 using System.Windows.Forms;
 using RallaLia.Extensibility.KnowledgeObject;
-using RallaLia.PKM.Framework.Data;
-using RallaLia.PKM.Framework.Data.DataObjects;
-using RallaLia.PKM.N3DServices.Converters;
-using RallaLia.PKM.N3DServices.DataObjects;
-using RallaLia.PKM.N3DServices.Exceptions;
-using RallaLia.PKM.N3DServices.RepresentationModel;
-using RallaLia.PKM.N3DServices.RevisionHistory;
 using RallaLia.PKM.SCORM.Resources;
 
 namespace RallaLia.PKM.SCORM

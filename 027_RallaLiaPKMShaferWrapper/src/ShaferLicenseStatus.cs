@@ -49,6 +49,14 @@ namespace RallaLia.PKM.ShaferWrapper {
         [System.ComponentModel.Description("Number of Allowed Activations Exceeded")]
         PROD_NOT_AUTHORIZED = -115,
         [System.ComponentModel.Description("Subscription has expired")]
-        PROD_SUBSCRIPTIONEXPIRED = -116
+        PROD_SUBSCRIPTIONEXPIRED = -116,
+        /// <summary>
+        /// The names the licensing part (023) reads the status by, each with the value it means.
+        /// </summary>
+        SHAFER_VALID = PROD_AUTHORIZED,
+        SHAFER_RETAIL = PROD_INTRIAL,
+        SHAFER_NOT_ACTIVATED = PROD_PRODINACTIVE,
+        SHAFER_NOT_FOUND = PROD_PRODFEATNOTFOUND,
+        SHAFER_EXPIRED_SUBSCRIPTION = PROD_SUBSCRIPTIONEXPIRED
     }
 }

@@ -5,9 +5,7 @@ namespace RallaLia.PKM.UndoRedo
 
 	using RallaLia.Extensibility.KnowledgeObject;
 	using RallaLia.Extensibility.KnowledgeObject.Animations;
-	using RallaLia.Extensibility.KnowledgeObject.Data;
 	using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
-	using RallaLia.Extensibility.KnowledgeObject.Visualization;
 	using RallaLia.PKM.Diagnostics;
 	using RallaLia.PKM.Framework;
 	using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine;

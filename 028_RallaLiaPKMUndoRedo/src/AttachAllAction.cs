@@ -7,6 +7,7 @@ using RallaLia.Extensibility.N3D;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 using RallaLia.PKM.Framework.UndoRedo;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework;
@@ -39,7 +40,7 @@ namespace RallaLia.PKM.UndoRedo
             this.m_BeforeMoveMatricesNonAnchor = new Dictionary<IHierarchyPartNode, IMatrix4x4>();
             IHierarchyBranchNode hierarchyRoot = this.m_KnowledgeObjectContext.HierarchyRoot;
 
-            foreach (IHierarchyPartNode nodeMove in (IEnumerable<IHierarchyPartNode>)hierarchyRoot.Enumerate((IHierarchyNodeSelector)(NodeCollector.Selector.PartNodes)))
+            foreach (IHierarchyPartNode nodeMove in hierarchyRoot.Enumerate((IHierarchyNodeSelector)(NodeCollector.Selector.PartNodes)))
             {
                 // A new matrix built from the current transform, so the stored value does not
                 // follow later changes made to the part.

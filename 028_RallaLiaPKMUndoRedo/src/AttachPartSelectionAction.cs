@@ -7,6 +7,7 @@ using RallaLia.Extensibility.N3D;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 using RallaLia.PKM.Framework.UndoRedo;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework;
@@ -29,7 +30,7 @@ namespace RallaLia.PKM.UndoRedo
             this.m_BeforeMoveMatrices = new Dictionary<IHierarchyPartNode, IMatrix4x4>();
             // Only parts that are selected are snapshotted. Undo indexes this by each selected
             // node, so the two sets must match.
-            foreach (HierarchyPartNode nodeMove in (IEnumerable<HierarchyPartNode>)this.m_KnowledgeObjectContext.HierarchyRoot.Enumerate((IHierarchyNodeSelector)(NodeCollector.Selector.SelectedNodes & NodeCollector.Selector.PartNodes)))
+            foreach (HierarchyPartNode nodeMove in this.m_KnowledgeObjectContext.HierarchyRoot.Enumerate((IHierarchyNodeSelector)(NodeCollector.Selector.SelectedNodes & NodeCollector.Selector.PartNodes)))
             {
                 IMatrix4x4 matrix4x4 = BaseAction.m_N3DFactory.PrimitivesFactory.CreateMatrix4x4();
                 matrix4x4.AddTransform(nodeMove.Part.RelativeTransform);

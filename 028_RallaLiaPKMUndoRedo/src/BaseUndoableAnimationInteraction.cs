@@ -176,8 +176,8 @@ namespace RallaLia.PKM.UndoRedo
                 return;
 
             KeyFrameDictionary keyframeDictionary = this.m_Animation as KeyFrameDictionary;
-            this.EventHub.Events[typeof(SelectAnimation)].Invoke((object)this, (IEventArgument)new SelectAnimation.Arguments(new SelectAnimation.Arguments.Values((IKeyFrameDictionary)keyframeDictionary)));
-            this.EventHub.Events[typeof(AnimationSelected)].Invoke((object)this, (IEventArgument)new AnimationSelected.Arguments(new AnimationSelected.Arguments.Values((IKeyFrameDictionary)keyframeDictionary)));
+            this.EventHub.Events[typeof(SelectAnimation)].Invoke((object)this, (IEventArgument)new SelectAnimation.Arguments(new SelectAnimation.Arguments.Values(keyframeDictionary)));
+            this.EventHub.Events[typeof(AnimationSelected)].Invoke((object)this, (IEventArgument)new AnimationSelected.Arguments(new AnimationSelected.Arguments.Values(keyframeDictionary)));
         }
     }
 }

@@ -10,6 +10,7 @@ using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 using RallaLia.PKM.Framework.UndoRedo;
 using System.Collections;
 
@@ -40,7 +41,7 @@ namespace RallaLia.PKM.UndoRedo
 
             // Records only the selected part nodes, by ID, as they stand when the command is
             // created.
-            foreach (HierarchyPartNode node in (IEnumerable<HierarchyPartNode>)context.HierarchyRoot.Enumerate(NodeCollector.Selector.PartNodes & NodeCollector.Selector.SelectedNodes))
+            foreach (HierarchyPartNode node in context.HierarchyRoot.Enumerate(NodeCollector.Selector.PartNodes & NodeCollector.Selector.SelectedNodes))
                 m_SelectedNodesID.Add(node.ID);
         }
 
@@ -82,7 +83,7 @@ namespace RallaLia.PKM.UndoRedo
             Precondition.ArgumentNotNull(selectedAnchorNodesList, "selectedAnchorNodesList");
             // The root is excluded, and every node goes to the non-anchor list. The anchor list
             // passed in stays as it is.
-            foreach (HierarchyPartNode node in (IEnumerable<HierarchyPartNode>)this.m_KnowledgeObjectContext.HierarchyRoot.Enumerate(!NodeCollector.Selector.Root & NodeCollector.Selector.SelectedNodes & NodeCollector.Selector.PartNodes))
+            foreach (HierarchyPartNode node in this.m_KnowledgeObjectContext.HierarchyRoot.Enumerate(!NodeCollector.Selector.Root & NodeCollector.Selector.SelectedNodes & NodeCollector.Selector.PartNodes))
                 this.InsertNodeBasedOnAnchorStatus((HierarchyNodeBase)node, selectedNonAnchorNodesList, selectedAnchorNodesList);
         }
 

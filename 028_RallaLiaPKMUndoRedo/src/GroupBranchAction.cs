@@ -9,8 +9,8 @@ using RallaLia.Extensibility.N3DServices;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 using RallaLia.PKM.Framework.UndoRedo;
-using RallaLia.PKM.Framework.UndoRedo.StatesManagement;
 
 namespace RallaLia.PKM.UndoRedo
 {
@@ -135,7 +135,7 @@ namespace RallaLia.PKM.UndoRedo
                 Precondition.Check(m_BranchesGrouped != null, "GroupBranchAction.Undo: invalid branch undo node.");
 
                 // Get the active branch node
-                IHierarchyNodeCollection branchNodes = m_KnowledgeObjectContext.ActiveConfiguration.HierarchyDataManager.HierarchyRoot.Collect(NodeCollector.Selector.BranchNodes & ~NodeCollector.Selector.Root);
+                IHierarchyNodeCollection branchNodes = m_KnowledgeObjectContext.ActiveConfiguration.HierarchyDataManager.HierarchyRoot.Collect(NodeCollector.Selector.BranchNodes & !NodeCollector.Selector.Root);
 
                 // Remove the node which hasn't locked
                 IHierarchyNodeCollection ungroupNodes = new HierarchyNodeCollection();
@@ -190,7 +190,7 @@ namespace RallaLia.PKM.UndoRedo
                 Precondition.Check(m_BranchesGrouped != null, "GroupBranchAction.Redo: invalid branch undo node.");
 
                 // Get the current branch node
-                IHierarchyNodeCollection branchNodes = m_KnowledgeObjectContext.ActiveConfiguration.HierarchyDataManager.HierarchyRoot.Collect(NodeCollector.Selector.BranchNodes & ~NodeCollector.Selector.Root);
+                IHierarchyNodeCollection branchNodes = m_KnowledgeObjectContext.ActiveConfiguration.HierarchyDataManager.HierarchyRoot.Collect(NodeCollector.Selector.BranchNodes & !NodeCollector.Selector.Root);
 
                 // Remove the node which has locked or holds no parts
                 IHierarchyNodeCollection groupNodes = new HierarchyNodeCollection();

@@ -9,8 +9,8 @@ using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 using RallaLia.PKM.Framework.UndoRedo;
-using RallaLia.PKM.Framework.UndoRedo.StatesManagement;
 using RallaLia.PKM.Framework.Events;
 using System.Collections.Specialized;
 

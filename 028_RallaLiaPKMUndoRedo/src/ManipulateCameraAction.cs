@@ -6,7 +6,6 @@ using RallaLia.Extensibility.N3DServices;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.UndoRedo;
-using RallaLia.PKM.Framework.UndoRedo.StatesManagement;
 
 namespace RallaLia.PKM.UndoRedo
 {

@@ -14,6 +14,7 @@ namespace RallaLia.PKM.UndoRedo
 	using RallaLia.PKM.Framework.ObjectManagement;
 	using RallaLia.PKM.Framework.ObjectManagement.CalloutManagement;
 	using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
+	using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 	/// <summary>
 	/// Class to Move Hierarchy Nodes

@@ -10,6 +10,7 @@ namespace RallaLia.PKM.UndoRedo
 	using RallaLia.PKM.Framework.Events;
 	using RallaLia.PKM.Framework.ObjectManagement;
 	using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
+	using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 	using RallaLia.PKM.Framework.UndoRedo;
 	using RallaLia.Extensibility.KnowledgeObject;
 	using RallaLia.Extensibility.KnowledgeObject.Hierarchy;

@@ -10,6 +10,8 @@ namespace RallaLia.PKM.UndoRedo
     using RallaLia.PKM.Framework.Events;
     using RallaLia.PKM.Framework.ObjectManagement.CalloutManagement;
     using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
+    using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+    using NodeModifier = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeModifier;
     using RallaLia.PKM.Framework.ObjectManagement;
     using RallaLia.PKM.Events;
     

@@ -2,17 +2,13 @@ using System;
 
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.Extensibility.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.PKM.Framework.UndoRedo;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine;
-using RallaLia.PKM.Framework.ObjectManagement.AssemblyManagement;
 using RallaLia.PKM.Framework.Events;
-using RallaLia.PKM.Utility;
-using RallaLia.PKM.Framework.ObjectManagement.GeometryDataManagement;
 
 namespace RallaLia.PKM.UndoRedo
 {

@@ -3,6 +3,7 @@ using System ;
 using RallaLia.PKM.Diagnostics ;
 using RallaLia.PKM.Framework.UndoRedo ;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement ;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 using RallaLia.Extensibility.KnowledgeObject ;
 
 namespace RallaLia.PKM.UndoRedo

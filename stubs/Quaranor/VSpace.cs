@@ -141,9 +141,13 @@ namespace Quaranor
 		{
 		}
 
+		/// <summary>
+		/// A space with the default attribute: the voxel colour.
+		/// </summary>
 		public VSpace(PointInt3D dimensions, int reservationFactor)
 		{
 			m_Dimensions = dimensions;
+			AddAttribute("Color", UserType.UT_COLOR);
 		}
 
 		public VSpace(PointInt3D dimensions, AttributesList attributes, int reservationFactor)
@@ -455,6 +459,7 @@ namespace Quaranor
 		{
 			PointInt3D dims = new PointInt3D((int)Math.Ceiling(m_Dimensions.X * outputScaling.X), (int)Math.Ceiling(m_Dimensions.Y * outputScaling.Y), (int)Math.Ceiling(m_Dimensions.Z * outputScaling.Z));
 			VSpace resized = new VSpace(dims, 0);
+			resized.m_Attributes.Clear();
 			resized.m_Attributes.AddRange(m_Attributes);
 			foreach (short layer in m_Layers)
 			{
@@ -526,6 +531,7 @@ namespace Quaranor
 					vspace.m_Dimensions = new PointInt3D(reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt32());
 					string id = reader.ReadString();
 					vspace.Id = (id.Length == 0) ? null : id;
+					vspace.m_Attributes.Clear();
 					int attributes = reader.ReadInt32();
 					for (int i = 0; i < attributes; i++)
 					{

@@ -8,6 +8,8 @@ using Xunit;
 
 namespace RallaLia.Tests.WebFile
 {
+    // Builds WinForms objects, which must not run beside other UI tests.
+    [Collection("WinForms")]
     public class WebFileTests
     {
         // A local server: "/model" (last modified in 2020) answers 304 when asked for changes

@@ -8,6 +8,8 @@ using Xunit;
 
 namespace RallaLia.Tests.DialogManagement
 {
+    // Builds WinForms objects, which must not run beside other UI tests.
+    [Collection("WinForms")]
     public class DialogManagerTests
     {
         private const string HiddenId = "RallaLia.Tests.HiddenDialog";

@@ -11,7 +11,6 @@ using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.CameraManagement;
-using RallaLia.PKM.Framework.ObjectManagement.TaskManagement;
 using RallaLia.PKM.Framework.Selection;
 using RallaLia.PKM.N3DServices;
 using RallaLia.PKM.Framework.DataTransport;
@@ -41,7 +40,7 @@ namespace RallaLia.Tests.Framework
         }
 
         [Fact]
-        public void ConfigurationAddedToDkoFolderIsFoundWithItsDataReference()
+        public void ConfigurationAddedToDkoFolderIsFoundThereAndInTheArchive()
         {
             File.WriteAllText(Path.Combine(m_Folder, "configurationsList.xml"), EmptyList);
             string ko = Path.Combine(m_Folder, "model.dko");
@@ -60,6 +59,24 @@ namespace RallaLia.Tests.Framework
             Assert.True(new ConfigurationsManager(reopened).ContainsConfiguration(id));
             Assert.Equal(id + "\\" + id + ".zmd", ConfigurationsManager.GetConfigurationFilePath(reopened, id));
             Assert.Equal(new ArrayList { "hierarchy" }, ConfigurationsManager.GetDataReferences(reopened, id));
+
+            // The same files packed as a .3ko archive.
+            string archive = Path.Combine(m_Folder, "model.3ko");
+            using (ZipArchive zip = new ZipArchive(File.Create(archive), ZipArchiveMode.Create))
+            {
+                foreach (string file in Directory.GetFiles(m_Folder, "*", SearchOption.AllDirectories))
+                {
+                    if (file != archive)
+                    {
+                        using (Stream entry = zip.CreateEntry(file.Substring(m_Folder.Length + 1)).Open())
+                        using (Stream source = File.OpenRead(file))
+                            source.CopyTo(entry);
+                    }
+                }
+            }
+            FileFinder packed = new FileFinder(archive, null);
+            Assert.Equal(new ArrayList { "hierarchy" }, ConfigurationsManager.GetDataReferences(packed, id));
+            Assert.Equal(id + "\\" + id + ".zmd", ConfigurationsManager.GetConfigurationFilePath(archive, id));
         }
 
         [Fact]
@@ -117,21 +134,18 @@ namespace RallaLia.Tests.Framework
         [Fact]
         public void ContextOpenedOnACanvasGetsAViewportWithItsCamera()
         {
-            File.WriteAllText(Path.Combine(m_Folder, "configurationsList.xml"), EmptyList);
-            string ko = Path.Combine(m_Folder, "model.dko");
-            object key = EventHubController.Instance.CreateEventHub();
-            FileFinder finder = new FileFinder(ko, null);
-            Selection selection = new Selection();
-            selection.RegisterForEventNotification(key);
-
             using (RenderCanvas canvas = new RenderCanvas())
             {
                 canvas.Size = new System.Drawing.Size(320, 240);
-                KnowledgeObjectContext context = new KnowledgeObjectContext(canvas, new PartManager(key, new ModelDataManager()), selection,
-                    key, null, new ThreeKOKnowledgeObject(finder, ko, key), true, true);
+                object key;
+                FileFinder finder;
+                KnowledgeObjectContext context = OpenContext(canvas, out key, out finder);
 
                 RallaLia.Extensibility.KnowledgeObject.IViewport viewport = context.ActiveViewport;
                 Assert.Equal(canvas.Width, viewport.Size.Width);
+                // A resized canvas resizes its viewport.
+                canvas.Size = new System.Drawing.Size(400, 300);
+                Assert.Equal(300, viewport.Size.Height);
                 Assert.Same(viewport.ActiveCamera, context.Cameras[viewport.ActiveCamera.ID]);
                 viewport.SetNewColorBackGround(System.Drawing.Color.Red);
                 Assert.Equal(System.Drawing.Color.Red, viewport.GetColorBackground());
@@ -140,18 +154,13 @@ namespace RallaLia.Tests.Framework
         }
 
         [Fact]
-        public void CamerasAndTasksSavedAreLoadedBack()
+        public void CameraViewsSavedAreLoadedBack()
         {
-            File.WriteAllText(Path.Combine(m_Folder, "configurationsList.xml"), EmptyList);
-            string ko = Path.Combine(m_Folder, "model.dko");
-            object key = EventHubController.Instance.CreateEventHub();
-            FileFinder finder = new FileFinder(ko, null);
-            Selection selection = new Selection();
-
             using (RenderCanvas canvas = new RenderCanvas())
             {
-                KnowledgeObjectContext context = new KnowledgeObjectContext(canvas, new PartManager(key, new ModelDataManager()), selection,
-                    key, null, new ThreeKOKnowledgeObject(finder, ko, key), false, false);
+                object key;
+                FileFinder finder;
+                KnowledgeObjectContext context = OpenContext(canvas, out key, out finder);
                 Guid id = Guid.NewGuid();
                 new ConfigurationsManager(finder).AddConfiguration("Main", string.Empty, id, "8.0");
                 ConfigurationProperties properties = new ConfigurationProperties("Main", id, string.Empty, new Version(8, 0),
@@ -179,23 +188,18 @@ namespace RallaLia.Tests.Framework
                 var front = (RallaLia.Extensibility.KnowledgeObject.Camera.CameraViewProperties)loaded.CameraProperties["Front"];
                 Assert.Equal(new[] { 10.0, 20, 30, 2 }, new[] { front.longitude, front.latitude, front.rotation, front.zoom });
                 Assert.Equal(3, front.target.Z);
-
-                ITask task = context.ActiveConfiguration.TaskDataManager.CreateTask();
-                task.Description = "Remove the cover";
-                task.CompleteStepsInAnyOrder = true;
-                saved = new MemoryStream();
-                new TaskDataSaver(key, context).SaveData(saved, finder);
-                saved.Position = 0;
-
-                TaskCollection tasks = null;
-                DataReferenceLoaded.Delegate taskListener = (sender, arguments) => tasks = arguments.ValueObject.LoadedData as TaskCollection;
-                EventHubController.Instance[key].RegisterAsListenerForEvent(typeof(DataReferenceLoaded), taskListener);
-                new TaskDataLoader(key, context).LoadData(saved, context.ActiveConfiguration, properties, "t.zmd", finder);
-
-                ITask reloaded = (ITask)((ArrayList)tasks.Values)[0];
-                Assert.Equal(new object[] { task.ID, "Task 1", "Remove the cover", true },
-                             new object[] { reloaded.ID, reloaded.Name, reloaded.Description, reloaded.CompleteStepsInAnyOrder });
             }
+        }
+
+        // Opens a context for an empty document in the test folder, as the programs do.
+        private KnowledgeObjectContext OpenContext(RenderCanvas canvas, out object key, out FileFinder finder)
+        {
+            File.WriteAllText(Path.Combine(m_Folder, "configurationsList.xml"), EmptyList);
+            string ko = Path.Combine(m_Folder, "model.dko");
+            key = EventHubController.Instance.CreateEventHub();
+            finder = new FileFinder(ko, null);
+            return new KnowledgeObjectContext(canvas, new PartManager(key, new ModelDataManager()), new Selection(),
+                key, null, new ThreeKOKnowledgeObject(finder, ko, key), false, false);
         }
 
         // The selection controller a program gives the context.

@@ -87,6 +87,20 @@ namespace RallaLia.Tests.Mobilizer
         }
 
         [Fact]
+        public void EveryButtonOfTheDefaultTemplateIsAnItemOfTheViewerToolbar()
+        {
+            var template = RallaLia.PKM.MobilizerTemplate.TemplateFactory.GenerateDefaultTemplate();
+            using (var mobilizer = new MobilizerControl())
+            {
+                var tags = Toolbar(mobilizer).Items.Cast<ToolStripItem>().Select(i => (string)i.Tag).ToList();
+
+                Assert.NotEmpty(template.ToolbarButtons);
+                Assert.All(template.ToolbarButtons, button => Assert.Contains(button.Name, tags));
+                Assert.Contains(template.Panels, panel => panel.Name == "Parts Explorer" && panel.Visible);
+            }
+        }
+
+        [Fact]
         public void OpeningTheSampleListsItsTwoConfigurationsAndNamesTheFile()
         {
             string sample = Path.Combine(m_Folder, "sample.3ko");

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Text;
+using System.Threading;
 using RallaLia.Extensibility.N3D;
 using RallaLia.Extensibility.N3DServices;
 using RallaLia.PKM.InversionOfControl;
@@ -102,6 +104,7 @@ namespace RallaLia.Tests.N3DServices
 
             Assert.Equal(new[] { "Pump", "Valve" }, shownWhileLoading.OrderBy(id => id));
             Assert.Equal(2, loaded.ModelDataItemCount);
+            Assert.Equal(new[] { 10d, 20d, 30d }, new VoxelObject(loaded.GetModelDataItem("Pump")).WorldTransform.Translation.ToArray());
             foreach (var pair in expected)
             {
                 VoxelObject part = new VoxelObject(loaded.GetModelDataItem(pair.Key));
@@ -109,6 +112,28 @@ namespace RallaLia.Tests.N3DServices
                 Assert.Equal(pair.Value.Size.Width, part.Size.Width);
                 Assert.Equal(pair.Value.Size.Depth, part.Size.Depth);
             }
+        }
+
+        [Fact]
+        public void SavingAgainDeletesFilesOfRemovedPartsAndKeepsTheOthers()
+        {
+            string path = Path.Combine(m_Dir, "model.3ko");
+            ModelDataManager manager = new ModelDataManager();
+            CreatePart(manager, "Pump", 4, Primitives.CreatePoint3D(0, 0, 0));
+            CreatePart(manager, "Valve", 2, Primitives.CreatePoint3D(0, 0, 0));
+            using (IClient client = CreateClient())
+            {
+                IViewport viewport = client.CreateViewport(Primitives.CreateRect2D(0, 0, 320, 240));
+                viewport.RenderScene = Workspaces.CreateScene();
+                Workspace workspace = new Workspace(client, viewport);
+                manager.Save(new KnowledgeFolder(path, KnowledgeFolder.FolderType.ZipFolder, null), workspace, true);
+                manager.RemoveModelDataItem("Valve");
+                CreatePart(manager, "Gear", 3, Primitives.CreatePoint3D(0, 0, 0));
+                manager.Save(new KnowledgeFolder(path, KnowledgeFolder.FolderType.ZipFolder, null), workspace, false);
+            }
+
+            var files = new KnowledgeFolder(path, KnowledgeFolder.FolderType.ZipFolder, null).Files(string.Empty);
+            Assert.Equal(new[] { "Gear.ngn", "Pump.ngn" }, files.Where(name => name.EndsWith(".ngn")).OrderBy(name => name));
         }
 
         [Fact]
@@ -154,6 +179,50 @@ namespace RallaLia.Tests.N3DServices
                 using (StreamReader reader = new StreamReader(knowledgeFolder.OpenFile(@".\About.xml")))
                 {
                     Assert.Equal("<about/>", reader.ReadToEnd());
+                }
+            }
+        }
+
+        [Fact]
+        public void KnowledgeFolderReadsAWebFolderThroughItsFileListing()
+        {
+            string folder = Path.Combine(m_Dir, "site", "model");
+            Directory.CreateDirectory(Path.Combine(folder, "parts"));
+            File.WriteAllText(Path.Combine(folder, "About.xml"), "<about/>");
+            File.WriteAllText(Path.Combine(folder, "parts", "Pump.txt"), "pump data");
+            RallaLia.PKM.N3DServices.KnowledgeFolder.Version4FileListing.Generate(new KnowledgeFolder(folder, KnowledgeFolder.FolderType.WindowsFolder, null));
+
+            int port = new Random().Next(20000, 40000);
+            string root = "http://localhost:" + port + "/";
+            using (HttpListener listener = new HttpListener())
+            {
+                listener.Prefixes.Add(root);
+                listener.Start();
+                new Thread(() =>
+                {
+                    while (listener.IsListening)
+                    {
+                        HttpListenerContext context;
+                        try { context = listener.GetContext(); } catch (HttpListenerException) { return; }
+                        string file = Path.Combine(m_Dir, "site", context.Request.Url.AbsolutePath.TrimStart('/'));
+                        context.Response.StatusCode = File.Exists(file) ? 200 : 404;
+                        if (File.Exists(file))
+                        {
+                            byte[] data = File.ReadAllBytes(file);
+                            context.Response.ContentLength64 = data.Length;
+                            context.Response.OutputStream.Write(data, 0, data.Length);
+                        }
+                        context.Response.Close();
+                    }
+                }) { IsBackground = true }.Start();
+
+                KnowledgeFolder web = new KnowledgeFolder(root + "model/", KnowledgeFolder.FolderType.WebFolder, string.Empty);
+                Assert.Equal(new[] { "About.xml" }, web.Files(string.Empty).Where(name => name != "FileListing.zmd"));
+                Assert.Equal(new[] { "Pump.txt" }, web.Files("parts"));
+                Assert.Equal(9, web.FileSize("parts/Pump.txt"));
+                using (StreamReader reader = new StreamReader(web.OpenFile("parts/Pump.txt")))
+                {
+                    Assert.Equal("pump data", reader.ReadToEnd());
                 }
             }
         }

@@ -81,6 +81,9 @@ namespace RallaLia.Extensibility.KnowledgeObject
 
 		void SetImage(Image image, string imageName);
 
+		/// <summary>Sets the image with the identifier it is stored under.</summary>
+		void SetImage(Image image, string imageName, Guid imageGuid);
+
 		void SetAcknowledgeable(bool isAcknowledgeable);
 
 		void UpdateAcknowledgeText();

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
+using RallaLia.Extensibility;
 using RallaLia.PKM.Diagnostics;
 
 namespace RallaLia.PKM.Framework.Help
@@ -9,7 +10,7 @@ namespace RallaLia.PKM.Framework.Help
     /// Shows the help topic a window asks for: from the help web site when HelpFilename is a web
     /// address (the topic is appended to it), otherwise from the compiled help file it names.
     /// </summary>
-    public class HelpManager
+    public class HelpManager : IHelpManager
     {
         private static readonly HelpManager s_Instance = new HelpManager();
 
@@ -29,7 +30,8 @@ namespace RallaLia.PKM.Framework.Help
         public string HelpFilename { get; set; }
 
         /// <summary>
-        /// Opens the help at the topic. Nothing happens while no help location is set.
+        /// Opens the help at the topic (the start page for an empty topic). Nothing happens while no
+        /// help location is set.
         /// </summary>
         public void ProcessHelpRequest(string topic)
         {

@@ -22,11 +22,6 @@ namespace RallaLia.PKM.Framework.ObjectManagement
     /// </summary>
     public class Viewport : SimpleEventAwareBase, RallaLia.Extensibility.KnowledgeObject.IViewport
     {
-        /// <summary>
-        /// A voxel shown larger than this many pixels counts as overscaled.
-        /// </summary>
-        private const double OverscaleLimit = 8.0;
-
         private readonly string m_ID = Guid.NewGuid().ToString();
         private IClient m_Client;
         private RenderViewport m_RenderViewport;
@@ -57,8 +52,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
         }
 
         /// <summary>
-        /// Setting a new size recreates the engine viewports (their size is fixed) with the same
-        /// camera, scene and background, and raises ViewportResized.
+        /// Setting a new size resizes the engine viewports and raises ViewportResized.
         /// </summary>
         public IRect2D Size
         {
@@ -67,19 +61,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement
             {
                 Precondition.ArgumentNotNull(value, "value");
 
-                RenderViewport old = m_RenderViewport;
-                RenderViewport resized = m_Client.CreateViewport(value);
-                resized.ActiveCamera = old.ActiveCamera;
-                resized.RenderScene = old.RenderScene;
-                resized.Visible = old.Visible;
-
-                bool indicatorsVisible = m_GraphicIndicatorViewport.Visible;
-                old.DeleteViewport(m_GraphicIndicatorViewport);
-                m_Client.DeleteViewport(old);
-
-                m_RenderViewport = resized;
-                m_GraphicIndicatorViewport = resized.CreateViewport(value);
-                m_GraphicIndicatorViewport.Visible = indicatorsVisible;
+                m_RenderViewport.Resize(value);
+                m_GraphicIndicatorViewport.Resize(value);
                 ApplyBackground();
 
                 EventHub eventHub = EventHubController.Instance[EventHubKey];
@@ -170,75 +153,34 @@ namespace RallaLia.PKM.Framework.ObjectManagement
         public void SaveInto(IImage image)
         {
             Precondition.ArgumentNotNull(image, "image");
-
-            // The client renders every viewport into the driver's surface; the part this viewport
-            // covers is copied from there.
-            m_Client.UpdateScreen(null);
-            using (ISurface surface = m_Client.Driver.CreateSurface())
-            {
-                IRect2D area = m_RenderViewport.Size;
-                IImageData data = N3DFactory.WorkspaceFactory.CreateImageData();
-                if (!surface.Lock(ref area, ref data))
-                    return;
-
-                try
-                {
-                    using (Bitmap rendered = new Bitmap(data.Width, data.Height, data.Pitch, PixelFormat.Format32bppArgb, data.Bits))
-                    {
-                        Painting.Utilities.Copy(image, N3DFactory.PrimitivesFactory.CreateScreenPoint(0, 0), rendered,
-                            N3DFactory.PrimitivesFactory.CreateRect2D(0, 0,
-                                Math.Min(data.Width, image.Width), Math.Min(data.Height, image.Height)));
-                    }
-                }
-                finally
-                {
-                    surface.Unlock(data);
-                }
-            }
+            m_RenderViewport.Save(image);
         }
 
         /// <summary>
-        /// The VPCs of the scene whose voxels would be shown larger than the limit at this camera
-        /// scale.
+        /// The VPCs shown larger than the engine draws well at this camera scale.
         /// </summary>
         public IList<IVPixelCube> CheckOverscaledVpcs(double cameraScale)
         {
-            List<IVPixelCube> overscaled = new List<IVPixelCube>();
-            IScene scene = m_RenderViewport.RenderScene;
-            if (scene == null)
-                return overscaled;
-
-            foreach (IVPixelCube vpc in scene.VPixelCubes)
-            {
-                IPoint3D scale = vpc.LocalScale;
-                double largest = Math.Max(scale.X, Math.Max(scale.Y, scale.Z));
-                if (largest * cameraScale > OverscaleLimit)
-                    overscaled.Add(vpc);
-            }
-            return overscaled;
+            return m_RenderViewport.CheckOverscaledVpcs(cameraScale);
         }
 
+        /// <summary>
+        /// Takes the overscaled VPCs out of this viewport (not out of the scene) until
+        /// ShowOverscaledVPCs.
+        /// </summary>
         public void HideOverscaledVPCs()
         {
-            IScene scene = m_RenderViewport.RenderScene;
-            if (scene == null)
-                return;
-
             foreach (IVPixelCube vpc in CheckOverscaledVpcs(m_Camera.SceneScale))
             {
-                scene.Erase(vpc);
+                m_RenderViewport.Erase(vpc);
                 m_HiddenVpcs.Add(vpc);
             }
         }
 
         public void ShowOverscaledVPCs()
         {
-            IScene scene = m_RenderViewport.RenderScene;
-            if (scene != null)
-            {
-                foreach (IVPixelCube vpc in m_HiddenVpcs)
-                    scene.Insert(vpc);
-            }
+            foreach (IVPixelCube vpc in m_HiddenVpcs)
+                m_RenderViewport.Insert(vpc);
             m_HiddenVpcs.Clear();
         }
 

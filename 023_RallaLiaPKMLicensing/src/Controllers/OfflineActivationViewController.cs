@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using RallaLia.Extensibility;
 using RallaLia.Extensibility.Events;
-using RallaLia.PKM.Licensing.Views;
 
 namespace RallaLia.PKM.Licensing.Controllers
 {

@@ -52,7 +52,7 @@ namespace RallaLia.PKM.Licensing.Server
 
             // The last three arguments are always passed as zero; success is reported only when
             // the driver returns no error.
-            if (m_ShaferWrapper.ApplicationStartNsl(m_CustomerId, m_ProductId, 0, 0, 0) == ShaferErrorCodes.SHAFER_NO_ERROR)
+            if (m_ShaferWrapper.ApplicationStartNsl(m_CustomerId, m_ProductId, 0, 0, 0) == ShaferErrorCodes.FC_OK)
                 return LicenseServerErrorCodes.Success;
 
             return LicenseServerErrorCodes.Error;
@@ -65,7 +65,7 @@ namespace RallaLia.PKM.Licensing.Server
         public LicenseServerErrorCodes Close()
         {
             // Ends the driver session opened by Open; any driver error code is reduced to Error.
-            if (m_ShaferWrapper.ApplicationEndNsl() == ShaferErrorCodes.SHAFER_NO_ERROR)
+            if (m_ShaferWrapper.ApplicationEndNsl() == ShaferErrorCodes.FC_OK)
                 return LicenseServerErrorCodes.Success;
 
             return LicenseServerErrorCodes.Error;
@@ -94,7 +94,7 @@ namespace RallaLia.PKM.Licensing.Server
 
             // The result depends only on the GetLicense call; the return values of the recovery
             // steps above are ignored.
-            if (m_LastError == ShaferErrorCodes.SHAFER_NO_ERROR)
+            if (m_LastError == ShaferErrorCodes.FC_OK)
                 return LicenseServerErrorCodes.Success;
 
             return LicenseServerErrorCodes.Error;
@@ -108,7 +108,7 @@ namespace RallaLia.PKM.Licensing.Server
         {
             ShaferLicenseStatus licenseStatus;
             // If the status cannot be read, the result is Undefined rather than an error code.
-            if (m_ShaferWrapper.GetLicenseStatus(out licenseStatus) != ShaferErrorCodes.SHAFER_NO_ERROR)
+            if (m_ShaferWrapper.GetLicenseStatus(out licenseStatus) != ShaferErrorCodes.FC_OK)
                 return LicenseStatus.Undefined;
 
             // the case of returned code in SHAFER conflicts with the real status of the license when it has been returned/deactivated
@@ -151,7 +151,7 @@ namespace RallaLia.PKM.Licensing.Server
             // The third argument is always null here. On any driver error the caller gets an empty
             // string, never null.
             ShaferErrorCodes result = m_ShaferWrapper.GetActivationCert(licenseCode, out offlineCertificate, null);
-            if (result != ShaferErrorCodes.SHAFER_NO_ERROR)
+            if (result != ShaferErrorCodes.FC_OK)
                 return string.Empty;
 
             return offlineCertificate;
@@ -169,7 +169,7 @@ namespace RallaLia.PKM.Licensing.Server
             // As with activation, a failed request yields an empty string, so callers should test
             // for empty before showing a certificate.
             ShaferErrorCodes result = m_ShaferWrapper.GetDeactivationCert(licenseCode, out offlineCertificate);
-            if (result != ShaferErrorCodes.SHAFER_NO_ERROR)
+            if (result != ShaferErrorCodes.FC_OK)
                 return string.Empty;
 
             return offlineCertificate;
@@ -186,7 +186,7 @@ namespace RallaLia.PKM.Licensing.Server
             // The import result is kept in m_LastError, so a failed import can be described with
             // GetLastErrorMsg.
             m_LastError = m_ShaferWrapper.ImportCertificate(licenseCode, certificate);
-            if (m_LastError != ShaferErrorCodes.SHAFER_NO_ERROR)
+            if (m_LastError != ShaferErrorCodes.FC_OK)
                 return LicenseServerErrorCodes.Error;
 
             return LicenseServerErrorCodes.Success;
@@ -205,7 +205,7 @@ namespace RallaLia.PKM.Licensing.Server
             // zero (perpetual).
             int remainingSecs = 0;
             // Any driver error maps to -1. For example, 3600 means one hour of subscription left.
-            if (m_ShaferWrapper.GetSubscriptionExpirySecs(ref remainingSecs) != ShaferErrorCodes.SHAFER_NO_ERROR)
+            if (m_ShaferWrapper.GetSubscriptionExpirySecs(ref remainingSecs) != ShaferErrorCodes.FC_OK)
                 return -1;
 
             return remainingSecs;
@@ -223,7 +223,7 @@ namespace RallaLia.PKM.Licensing.Server
             int remainingSecs = 0;
             // Same convention as the subscription query: -1 on error and 0 when the trial has
             // expired.
-            if (m_ShaferWrapper.GetTrialExpirySecs(ref remainingSecs) != ShaferErrorCodes.SHAFER_NO_ERROR)
+            if (m_ShaferWrapper.GetTrialExpirySecs(ref remainingSecs) != ShaferErrorCodes.FC_OK)
                 return -1;
 
             return remainingSecs;
@@ -238,7 +238,7 @@ namespace RallaLia.PKM.Licensing.Server
             string licenseCode;
             // A failed lookup yields an empty string. SecurityInfoUpdater relies on this to skip
             // the encryption update.
-            if (m_ShaferWrapper.GetLicenseCode(out licenseCode) != ShaferErrorCodes.SHAFER_NO_ERROR)
+            if (m_ShaferWrapper.GetLicenseCode(out licenseCode) != ShaferErrorCodes.FC_OK)
                 return string.Empty;
 
             return licenseCode;
@@ -286,7 +286,7 @@ namespace RallaLia.PKM.Licensing.Server
         public LicenseServerErrorCodes ReturnLicense(string licenseCode)
         {
             // Unlike GetLicense, this does not record the driver error in m_LastError.
-            if (m_ShaferWrapper.ReturnLicense(licenseCode) != ShaferErrorCodes.SHAFER_NO_ERROR)
+            if (m_ShaferWrapper.ReturnLicense(licenseCode) != ShaferErrorCodes.FC_OK)
                 return LicenseServerErrorCodes.Error;
 
             return LicenseServerErrorCodes.Success;
@@ -302,7 +302,7 @@ namespace RallaLia.PKM.Licensing.Server
             ShaferLicenseStatus licenseStatus;
             // A failed status query counts as expired, which makes GetLicense go through the
             // return-and-restart path.
-            if (m_ShaferWrapper.GetLicenseStatus(out licenseStatus) != ShaferErrorCodes.SHAFER_NO_ERROR)
+            if (m_ShaferWrapper.GetLicenseStatus(out licenseStatus) != ShaferErrorCodes.FC_OK)
                 return true;
 
             return licenseStatus == ShaferLicenseStatus.SHAFER_EXPIRED_SUBSCRIPTION;

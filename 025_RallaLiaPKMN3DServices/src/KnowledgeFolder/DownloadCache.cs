@@ -54,7 +54,7 @@ namespace RallaLia.PKM.N3DServices.KnowledgeFolder
 			// Path.GetFileName returns empty only when the path ends in a separator, so this check
 			// and the next both require the trailing backslash.
 			Precondition.Check(Path.GetFileName(directory) == string.Empty, "Input directory should not be a file.");
-			Precondition.Check( directory.EndsWith( @"\" ), "Argument directory must have a trailing directory separator." );
+			Precondition.Check( directory.EndsWith( @"\" ) || directory.EndsWith( Path.DirectorySeparatorChar.ToString() ), "Argument directory must have a trailing directory separator." );
 
 			m_Directory	= directory;
 

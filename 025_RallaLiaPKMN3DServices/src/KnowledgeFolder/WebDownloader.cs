@@ -26,8 +26,13 @@ namespace RallaLia.PKM.N3DServices.KnowledgeFolder
 			// it.
 			string subCacheFolder = System.Environment.OSVersion.Version.Major >= VistaMajorVersion ? VistaRallaliaCache : RallaliaCache;
 
-			// Get the "Temporary Internet Files" directory for this computer.
-			m_DownloadCache = new DownloadCache(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.InternetCache), subCacheFolder)); 
+			// Get the "Temporary Internet Files" directory for this computer. Where the system has
+			// none (Mono on Linux gives an empty path) the temp folder stands in, and the folder
+			// names take this system's separator.
+			string cacheRoot = System.Environment.GetFolderPath(System.Environment.SpecialFolder.InternetCache);
+			if (cacheRoot.Length == 0)
+				cacheRoot = TemporaryFile.LowPermissionApplicationDataPath;
+			m_DownloadCache = new DownloadCache(System.IO.Path.Combine(cacheRoot, subCacheFolder.Replace('\\', System.IO.Path.DirectorySeparatorChar))); 
 		}
 
 	

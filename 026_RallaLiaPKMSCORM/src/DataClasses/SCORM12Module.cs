@@ -12,7 +12,6 @@ using RallaLia.PKM.Framework.FileManagement;
 using RallaLia.PKM.N3DServices;
 using RallaLia.PKM.SCORM.DataClasses.ManifestClasses;
 using RallaLia.PKM.SCORM.DataClasses.MetadataClasses.Scorm12;
-using RallaLia.PKM.SCORM.Properties;
 using RallaLia.PKM.SCORM.UserInterface.Dialogs;
 
 namespace RallaLia.PKM.SCORM.DataClasses
@@ -74,6 +73,13 @@ namespace RallaLia.PKM.SCORM.DataClasses
 
         // the replacement text variable name used in the manifest for the files to be in the DKO
         private const string DKOFilesReplacementText = "%dkofiles%";
+
+        // the replacement text variable names used in the web page and the manifest templates
+        private const string MODEL_FILE_PATH_CUSTOM_TAG = "%modelfilepath%";
+        private const string MODEL_METADATA_FILE_PATH_CUSTOM_TAG = "%modelmetadata%";
+        private const string ORGANIZATION_FILE_PATH_CUSTOM_TAG = "%organization%";
+        private const string ORGANIZATION_ITEM_FILE_PATH_CUSTOM_TAG = "%organizationitem%";
+        private const string CONFIGURATION_CUSTOM_TAG = "%configuration%";
 		#endregion
 
 		#region Construction and Finalization

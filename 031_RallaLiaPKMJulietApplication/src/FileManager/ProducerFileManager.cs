@@ -5,6 +5,7 @@ namespace RallaLia.PKM.JulietApplication.FileManager
 	using System.Collections.Generic;
 	using System.IO;
 	using System.Text;
+	using System.Windows.Forms;
 
 	using RallaLia.Extensibility.KnowledgeObject;
 	using RallaLia.Extensibility.N3DServices;
@@ -124,7 +125,7 @@ namespace RallaLia.PKM.JulietApplication.FileManager
 				ContextActivated(EventArgs.Empty);
 			}
 
-			if (!m_FileLoader.LoadConfiguration(configuration, context))
+			if (!LoadWithProgress(context, configuration))
 			{
 				return false;
 			}
@@ -147,10 +148,17 @@ namespace RallaLia.PKM.JulietApplication.FileManager
 
 			// The list is read again: configurations may have been added or renamed since opening.
 			m_Configurations = m_FileLoader.GetConfigurationList();
-			ConfigurationProperties configuration = m_Configurations[configurationID.ToString()] as ConfigurationProperties;
+			ConfigurationProperties configuration = null;
+			foreach (ConfigurationProperties candidate in m_Configurations.Values)
+			{
+				if (candidate.ID == configurationID)
+				{
+					configuration = candidate;
+				}
+			}
 			Precondition.ObjectNotNull(configuration, "configuration");
 
-			m_FileLoader.LoadConfiguration(configuration, context);
+			LoadWithProgress(context, configuration);
 		}
 
 		/// <summary>Saves the active configuration into the working file.</summary>
@@ -284,6 +292,18 @@ namespace RallaLia.PKM.JulietApplication.FileManager
 			m_ModelDataManager = null;
 			m_PartManager = null;
 			m_FileFinder = null;
+		}
+
+		/// <summary>
+		/// Loads the configuration while the progress window names each kind of data being read;
+		/// false when the load failed (the window has reported why).
+		/// </summary>
+		private bool LoadWithProgress(IKnowledgeObjectContext context, ConfigurationProperties configuration)
+		{
+			using (FileLoadProgressWindow progressWindow = new FileLoadProgressWindow())
+			{
+				return progressWindow.ShowDialog((Control)context.PrimaryCanvas, m_FileLoader, (KnowledgeObjectContext)context, configuration);
+			}
 		}
 
 		/// <summary>The configuration opened first: the first by name.</summary>

@@ -351,7 +351,7 @@ namespace RallaLia.PKM.Framework.FileManagement.FileLoading
 
 			Hashtable entries;
 
-			using (Stream stream = (m_FileFinder.GetStream(KOFiles.Configuration)))
+			using (Stream stream = (m_FileFinder.GetStream(KOFiles.ConfigurationsList)))
 			{
 				XPathDocument document = ConfigurationsListDataLoader.GetConfigurationListDataXPathDocument(stream);
 				// Reading the configuration list also caches the model name, which makes the

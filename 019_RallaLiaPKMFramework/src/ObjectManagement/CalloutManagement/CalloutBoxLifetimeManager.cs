@@ -213,6 +213,12 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
             BackgroundImageLayout = ImageLayout.None;
         }
 
+        public void SetImage(Image image, string imageName, Guid imageGuid)
+        {
+            SetImage(image, imageName);
+            ImageGuid = imageGuid;
+        }
+
         public void SetAcknowledgeable(bool isAcknowledgeable)
         {
             m_IsAcknowledgeable = isAcknowledgeable;

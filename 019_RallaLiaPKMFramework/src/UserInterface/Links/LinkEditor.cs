@@ -18,6 +18,8 @@ namespace RallaLia.PKM.Framework.UserInterface.Links
     {
         private static readonly LinkType[] s_Types =
             { LinkType.Html, LinkType.Email, LinkType.RALLALIA, LinkType.Other, LinkType.Animation, LinkType.Snapshot };
+        private static readonly string[] s_TypeNames =
+            { "Web page", "E-mail", "Knowledge object", "Other file", "Animation", "Snapshot" };
 
         private readonly string m_BaseFolder;
         private readonly IDictionary<string, string> m_Animations;
@@ -45,8 +47,7 @@ namespace RallaLia.PKM.Framework.UserInterface.Links
             Label typeLabel = new Label { Text = "Link to:", Location = new Point(10, 44), AutoSize = true };
             m_TypeComboBox.SetBounds(90, 40, 320, 20);
             m_TypeComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
-            foreach (LinkType type in s_Types)
-                m_TypeComboBox.Items.Add(type);
+            m_TypeComboBox.Items.AddRange(s_TypeNames);
             m_TypeComboBox.SelectedIndexChanged += delegate { UpdateTargetControls(); };
 
             m_LinkControl.SetBounds(10, 70, 400, 110);
@@ -83,7 +84,7 @@ namespace RallaLia.PKM.Framework.UserInterface.Links
             Precondition.ArgumentNotNull(link, "link");
             m_CurrentLink = link;
             m_NameTextBox.Text = link.Name;
-            m_TypeComboBox.SelectedItem = link.Type;
+            m_TypeComboBox.SelectedIndex = Math.Max(0, Array.IndexOf(s_Types, link.Type));
             switch (link.Type)
             {
                 case LinkType.Animation:
@@ -106,7 +107,7 @@ namespace RallaLia.PKM.Framework.UserInterface.Links
 
         private LinkType SelectedType
         {
-            get { return (LinkType)m_TypeComboBox.SelectedItem; }
+            get { return s_Types[m_TypeComboBox.SelectedIndex]; }
         }
 
         private void UpdateTargetControls()

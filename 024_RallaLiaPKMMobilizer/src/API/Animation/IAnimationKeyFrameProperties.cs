@@ -1,8 +1,6 @@
-using System;
 using System.Collections;
 using System.Drawing;
 using System.Runtime.InteropServices;
-using System.Xml;
 
 namespace RallaLia.PKM.Mobilizer.API.Animation
 {

@@ -1,8 +1,4 @@
-using System;
-using System.Collections;
-using System.Drawing;
 using System.Runtime.InteropServices;
-using System.Xml;
 
 namespace RallaLia.PKM.Mobilizer.API.Flows
 {

@@ -1,8 +1,5 @@
-using System;
 using System.Collections;
-using System.Drawing;
 using System.Runtime.InteropServices;
-using System.Xml;
 using RallaLia.PKM.Mobilizer.API.Callout;
 using RallaLia.PKM.Mobilizer.API.Link;
 

@@ -15,6 +15,7 @@ namespace RallaLia.PKM.SCORM.UserInterface.Dialogs
     using RallaLia.PKM.SCORM.DataClasses.MetadataClasses;
     using RallaLia.PKM.SCORM.DataClasses.MetadataClasses.Scorm12;
     using RallaLia.PKM.SCORM.Resources;
+    using RallaLia.PKM.Diagnostics;
 
     #endregion
 

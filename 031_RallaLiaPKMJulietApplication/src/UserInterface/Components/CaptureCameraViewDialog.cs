@@ -8,6 +8,7 @@ using RallaLia.PKM.JulietApplication;
 using RallaLia.PKM.JulietApplication.Resources.Strings;
 using MessageBox = System.Windows.Forms.MessageBox;
 using Application = System.Windows.Forms.Application;
+using ICameraDataManagerQueryService = RallaLia.Extensibility.KnowledgeObject.Configuration.ICameraDataManager;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 {

@@ -145,7 +145,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 				case KOFiles.Cameras:
 					return JulietApplicationStrings.Cameras;
 
-				case KOFiles.Configurations:
+				case KOFiles.StartupState:
 					return JulietApplicationStrings.Startup;
 
 				case KOFiles.Geometry:

@@ -44,6 +44,7 @@ using RallaLia.Extensibility.Producer.UndoActions;
 using ConstantStrings = RallaLia.PKM.JulietApplication.Resources.Strings.ConstantStrings;
 using Modes = RallaLia.PKM.JulietApplication.UserInterface.Windows.Producer.Modes;
 using SwitchModeAction = RallaLia.PKM.JulietApplication.UserInterface.Windows.Producer.SwitchModeAction;
+using Callout = RallaLia.PKM.Framework.ObjectManagement.CalloutManagement.Callout;
 
 namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
 {

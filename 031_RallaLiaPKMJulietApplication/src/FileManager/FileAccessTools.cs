@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+
+namespace RallaLia.PKM.JulietApplication.FileManager
+{
+    /// <summary>
+    /// Checks whether the Producer may open a file the way it intends to.
+    /// </summary>
+    internal static class FileAccessTools
+    {
+        /// <summary>
+        /// True when the file can be opened with the given access now: it exists, is not
+        /// read-only for writing, and no other program holds it in a conflicting way. The file is
+        /// not changed.
+        /// </summary>
+        public static bool CanAccessFile(string path, FileAccess access)
+        {
+            if (string.IsNullOrEmpty(path) || !File.Exists(path))
+            {
+                return false;
+            }
+            if ((access & FileAccess.Write) != 0 && (File.GetAttributes(path) & FileAttributes.ReadOnly) != 0)
+            {
+                return false;
+            }
+            try
+            {
+                using (new FileStream(path, FileMode.Open, access, FileShare.ReadWrite))
+                {
+                    return true;
+                }
+            }
+            catch (IOException)
+            {
+                return false;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return false;
+            }
+        }
+    }
+}
