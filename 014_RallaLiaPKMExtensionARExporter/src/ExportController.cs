@@ -18,6 +18,9 @@ namespace RallaLia.PKM.Extension.ARExporter {
   using Quaranor;
   using RallaLia.PKM.Framework.Extensibility.Plugins.Tasks;
   using RallaLia.PKM.Framework.FileManagement;
+  using Directory = System.IO.Directory;
+  using ITask = RallaLia.Extensibility.KnowledgeObject.Tasks.ITask;
+  using ITaskStep = RallaLia.Extensibility.KnowledgeObject.Tasks.ITaskStep;
   /// <summary>
   /// Builds one export archive from the active knowledge object by staging a model package in a
   /// temporary folder and copying it to the chosen location.
@@ -151,12 +154,12 @@ namespace RallaLia.PKM.Extension.ARExporter {
       // ArrayList.Sort uses the default comparer, so the task objects must implement IComparable
       // or Sort throws.
       sortedTasks.Sort();
-      foreach (Tasks.ITask task in sortedTasks) {
+      foreach (ITask task in sortedTasks) {
         XmlElement taskNode = document.CreateElement("Task");
         taskNode.SetAttribute("name", task.Name);
         taskNode.SetAttribute("description", task.Description);
         taskNode.SetAttribute("id", task.ID);
-        foreach (Tasks.ITaskStep step in task.StepList) {
+        foreach (ITaskStep step in task.StepList) {
           XmlElement stepNode = document.CreateElement("Step");
           stepNode.SetAttribute("type", step.StepType);
           // Step ids are new on every export, so they do not match between two exports of the same
@@ -204,13 +207,13 @@ namespace RallaLia.PKM.Extension.ARExporter {
     private static readonly List<string> DirectoriesToCopy = new List<string>() { "AR/", "AR/Resources/" };
 
     private static void CopyARData(IFileFinder sourceFinder, ZipfileFolder output) {
-      int bytesRead;
+      int bytesRead = 0;
       foreach (string directory in DirectoriesToCopy) {
         foreach (string fileName in sourceFinder.Folder.Files(directory)) {
           string nextFile = directory + fileName;
           // Each file keeps its relative path, so the archive repeats the AR folder layout of the
           // source.
-          using (Stream s = sourceFinder.GetStream(nextFile, out bytesRead)) {
+          using (Stream s = sourceFinder.GetStream(nextFile, ref bytesRead)) {
             OStream os = output.NewFile(nextFile);
             try {
               StreamCopy(s, os);

@@ -23,7 +23,7 @@ using RallaLia.PKM.Extension.ModelEdit.Resources.xslt;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Attachments;
-using RallaLia.PKM.Framework.ObjectManagement.AttachmentManagement;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 
 namespace RallaLia.PKM.Extension.ModelEdit

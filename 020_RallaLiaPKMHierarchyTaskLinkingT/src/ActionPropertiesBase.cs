@@ -7,7 +7,6 @@ using RallaLia.Extensibility.KnowledgeObject.Tasks;
 using RallaLia.Extensibility.Plugins;
 using RallaLia.Extensibility.Plugins.Tasks;
 using RallaLia.Extensibility.Producer;
-using RallaLia.Extensibility.Producer.Events;
 using RallaLia.Extensibility.Producer.Tasks;
 using RallaLia.PKM.Diagnostics;
 

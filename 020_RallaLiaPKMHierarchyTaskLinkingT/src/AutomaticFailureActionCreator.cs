@@ -15,7 +15,6 @@ using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework;
 using RallaLia.PKM.Framework.Extensibility.Plugins.Tasks;
-using RallaLia.PKM.UserInterface.Callouts;
 
 namespace RallaLia.PKM.HierarchyTaskLinking.Task
 {
@@ -558,7 +557,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task
 
 			IPoint3D intersectionPoint = null;
 			IWorkspaceObject workspaceObj;
-			IViewport vp = m_Context.PrimaryViewport;
+			RallaLia.Extensibility.KnowledgeObject.IViewport vp = m_Context.PrimaryViewport;
 			// The overscaled items are hidden during hit testing and restored in finally even if
 			// selection throws.
 			vp.HideOverscaledVPCs();

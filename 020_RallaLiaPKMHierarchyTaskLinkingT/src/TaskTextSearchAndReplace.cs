@@ -2,7 +2,6 @@ using System;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.Framework.Extensibility.Plugins.Parts;
 using RallaLia.PKM.Framework.Extensibility.Plugins.Tasks;
 using StringResourceId = RallaLia.PKM.HierarchyTaskLinking.Resources.Strings.String;
 using RallaLia.Extensibility.KnowledgeObject.Tasks;

@@ -59,11 +59,42 @@ namespace RallaLia.Tests.Licensing
                 new PerformLicenseVerification.Arguments(new PerformLicenseVerification.Arguments.Values())));
 
             Assert.Equal(0, user.StepsLeft);
+            Assert.Equal(0, user.Unexpected);
             Assert.Equal("Returned", shownStatus);
             Assert.True(codeLocked);
             Assert.True(closed);
             Assert.Equal(LicenseStatus.Returned, controller.LicenseType);
             Assert.Equal(string.Empty, controller.CurrentLicense);
+        }
+
+        [Fact]
+        public void ManagerFromTheMenuFailsToImportACertificateAndACancelledActivationShowsNoError()
+        {
+            EventHub hub;
+            ILicensingController controller = StartController(out hub);
+            bool codeEditable = false;
+
+            var user = new User(
+                On<LicenseManager>(form => Click(form, "m_ImportActivationLicenseButton")),
+                On<OfflineActivationImportDialog>(form =>
+                {
+                    codeEditable = !Find<TextBox>(form, "m_LicenseCodeTextBox").ReadOnly;
+                    Find<TextBox>(form, "m_LicenseCodeTextBox").Text = "CODE-1234";
+                    Find<TextBox>(form, "m_CertificateTextBox").Text = "response certificate";
+                    Click(form, "m_OkButton");
+                }),
+                Answer("OK"),                                         // the import failed
+                On<LicenseManager>(form => Click(form, "m_ActivateButton")),
+                On<ActivationCodeEntry>(form => Click(form, "m_CancelButton")),
+                On<LicenseManager>(form => Click(form, "m_CloseButton")));
+
+            user.Run(() => hub.Events[typeof(RequestActivationsManager)].Invoke(this,
+                new RequestActivationsManager.Arguments(new RequestActivationsManager.Arguments.Values())));
+
+            Assert.Equal(0, user.StepsLeft);
+            Assert.Equal(0, user.Unexpected);
+            Assert.True(codeEditable);
+            Assert.Equal(LicenseStatus.Returned, controller.LicenseType);
         }
 
         private static T Find<T>(Form form, string name) where T : Control
@@ -76,31 +107,18 @@ namespace RallaLia.Tests.Licensing
             Find<Button>(form, name).PerformClick();
         }
 
-        private static Func<Form, bool> On<TForm>(Action<TForm> act) where TForm : Form
+        private static Func<Form, Action> On<TForm>(Action<TForm> act) where TForm : Form
         {
-            return form =>
-            {
-                if (!(form is TForm))
-                {
-                    return false;
-                }
-                act((TForm)form);
-                return true;
-            };
+            return form => form is TForm ? () => act((TForm)form) : (Action)null;
         }
 
         // A message box is answered with the button of that text.
-        private static Func<Form, bool> Answer(string button)
+        private static Func<Form, Action> Answer(string button)
         {
             return form =>
             {
                 Button answer = form.Controls.OfType<Button>().FirstOrDefault(b => b.Text == button);
-                if (answer == null)
-                {
-                    return false;
-                }
-                answer.PerformClick();
-                return true;
+                return answer == null ? null : (Action)answer.PerformClick;
             };
         }
 
@@ -109,12 +127,12 @@ namespace RallaLia.Tests.Licensing
         /// </summary>
         private class User
         {
-            private readonly Queue<Func<Form, bool>> m_Steps;
+            private readonly Queue<Func<Form, Action>> m_Steps;
             private Form m_Last;
 
-            public User(params Func<Form, bool>[] steps)
+            public User(params Func<Form, Action>[] steps)
             {
-                m_Steps = new Queue<Func<Form, bool>>(steps);
+                m_Steps = new Queue<Func<Form, Action>>(steps);
             }
 
             public int StepsLeft
@@ -122,21 +140,36 @@ namespace RallaLia.Tests.Licensing
                 get { return m_Steps.Count; }
             }
 
+            public int Unexpected { get; private set; }
+
             public void Run(Action action)
             {
+                DateTime deadline = DateTime.Now.AddSeconds(20);
                 using (var timer = new Timer { Interval = 50 })
                 {
                     timer.Tick += (sender, args) =>
                     {
                         Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
+                        if (top != null && DateTime.Now > deadline)
+                        {
+                            // A dialog no step expects: close it, so that the test fails instead of hanging.
+                            Unexpected++;
+                            top.Close();
+                            return;
+                        }
                         if (top == null || top == m_Last || m_Steps.Count == 0)
                         {
                             return;
                         }
-                        if (m_Steps.Peek()(top))
+                        Action answer = m_Steps.Peek()(top);
+                        if (answer != null)
                         {
                             m_Last = top;
                             m_Steps.Dequeue();
+                            deadline = DateTime.Now.AddSeconds(20);
+                            // Answered after this tick returns, so that a dialog the answer opens
+                            // has the timer running in its own loop.
+                            top.BeginInvoke(answer);
                         }
                     };
                     timer.Start();

@@ -8,19 +8,13 @@ namespace Quaranor
 	public abstract partial class Transformable
 	{
 		/// <summary>
-		/// Name of the transform trait a new transformable starts with.
-		/// </summary>
-		internal const string DefaultTransformId = "default";
-
-		/// <summary>
-		/// Starts with one absolute identity transform, no parent, no children and a scale of 1.
+		/// Starts with an absolute identity transform, no parent, no children and a scale of 1.
+		/// The starting transform is current but not one of the listed (named) traits.
 		/// </summary>
 		protected Transformable()
 		{
 			m_Transforms = new Dictionary<string, TransformableTrait>();
 			m_CurrentTransform = new TransformableTrait(null, new Matrix4x4(Identity.identity), false);
-			m_CurrentTransformId = DefaultTransformId;
-			AddTransformTrait(DefaultTransformId, m_CurrentTransform);
 			m_ScalingFactor = new DoubleVector3(1.0, 1.0, 1.0);
 			m_ScalingInTransform = new Point3D(1.0, 1.0, 1.0);
 			m_DirtyScalingInTransform = true;

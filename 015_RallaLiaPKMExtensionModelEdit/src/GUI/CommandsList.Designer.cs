@@ -1,4 +1,5 @@
 using System;
+using Palette = RallaLia.PKM.Extension.ModelEdit.GUI;
 
 namespace RallaLia.PKM.Extension.ModelEdit.GUI
 {

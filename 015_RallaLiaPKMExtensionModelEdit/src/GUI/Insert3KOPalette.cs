@@ -18,6 +18,7 @@ using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.Help;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.N3DServices;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.Extension.ModelEdit.GUI
 {

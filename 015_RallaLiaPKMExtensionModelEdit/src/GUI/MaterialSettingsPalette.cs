@@ -11,6 +11,8 @@ using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.Help;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using NodeModifier = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeModifier;
 
 
 namespace RallaLia.PKM.Extension.ModelEdit.GUI

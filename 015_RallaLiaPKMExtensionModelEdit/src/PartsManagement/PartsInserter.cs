@@ -21,6 +21,10 @@ using RallaLia.PKM.N3DServices;
 using RallaLia.PKM.Framework.FileManagement;
 using System.Drawing;
 using RallaLia.PKM.Events;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using IViewport = RallaLia.Extensibility.KnowledgeObject.IViewport;
+using ICamera = RallaLia.Extensibility.KnowledgeObject.Camera.ICamera;
+using Color = System.Drawing.Color;
 
 namespace RallaLia.PKM.Extension.ModelEdit.PartsManagement
 {
@@ -58,7 +62,7 @@ namespace RallaLia.PKM.Extension.ModelEdit.PartsManagement
 			FileFinder info = new FileFinder(m_InsertFilePath, String.Empty, false);
 			// Metadata has to be loaded into the data manager before the part manager is built on
 			// it and reads parts from the same file.
-			mdm.Load(info.Folder, PartManager.GetMetadataVersion(info));
+			mdm.Load(info.Folder, PartManager.GetMetadataVersion(info), null, null);
 			m_PartManager = new PartManager(commandObserverKey, mdm);
 			m_PartManager.LoadParts(info);
 		}
@@ -224,7 +228,7 @@ namespace RallaLia.PKM.Extension.ModelEdit.PartsManagement
 
 				// The attachments are copied into a read-only snapshot before they are deleted, so
 				// removing them does not change the collection being looped over.
-				ReadOnlyCollection<IAttachRelationship> removedAttachments = m_Context.AttachRelationships.GetAttachRelationshipsForChild(settings.InsertingPart.Part as IWorkspaceObject);
+				ReadOnlyCollection<IAttachRelationship> removedAttachments = new List<IAttachRelationship>(m_Context.AttachRelationships.GetAttachRelationshipsForChild(settings.InsertingPart.Part as IWorkspaceObject)).AsReadOnly();
 				foreach (IAttachRelationship attachment in removedAttachments)
 				{
 					m_Context.AttachRelationships.DeleteAttachRelationship(attachment);

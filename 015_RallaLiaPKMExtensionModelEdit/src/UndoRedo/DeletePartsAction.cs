@@ -19,6 +19,8 @@ using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Events;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.ObjectManagement.ModelManagement;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using NodeModifier = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeModifier;
 
 namespace RallaLia.PKM.Extension.ModelEdit.UndoRedo
 {
@@ -101,7 +103,7 @@ namespace RallaLia.PKM.Extension.ModelEdit.UndoRedo
             foreach (HierarchyPartNode node in deletingParts.Values) 
             {
                 m_DeletingParts.Add(node, node.Visible);
-                IList<IAttachRelationship> childAttachments = context.AttachRelationships.GetAttachRelationshipsForChild(node.Part);
+                IList<IAttachRelationship> childAttachments = new List<IAttachRelationship>(context.AttachRelationships.GetAttachRelationshipsForChild(node.Part));
 
                 foreach (IAttachRelationship childAttachmentToDelete in childAttachments) 
                 {

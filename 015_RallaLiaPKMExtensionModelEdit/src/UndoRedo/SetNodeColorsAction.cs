@@ -6,10 +6,8 @@ using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.Producer.UndoActions;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
-using RallaLia.PKM.Extensibility.UndoActions;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Events;
-using RallaLia.PKM.Framework.ObjectManagement.DataLocation;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 
 namespace RallaLia.PKM.Extension.ModelEdit.UndoRedo

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.Producer.UndoActions;
-using RallaLia.PKM.Extensibility.UndoActions;
-using RallaLia.PKM.Framework.ObjectManagement.DataLocation;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Events;
 using RallaLia.PKM.Events;
@@ -11,6 +9,7 @@ using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.Extensibility.N3D;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 
 namespace RallaLia.PKM.Extension.ModelEdit.UndoRedo
 {

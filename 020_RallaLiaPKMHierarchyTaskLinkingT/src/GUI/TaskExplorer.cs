@@ -533,7 +533,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI
 		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();
-			System.Resources.ComponentResourceManager resources = new System.Resources.ComponentResourceManager(typeof(TaskExplorer));
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TaskExplorer));
 			this.m_ToolStrip = new System.Windows.Forms.ToolStrip();
 			this.m_AddTaskButton = new System.Windows.Forms.ToolStripButton();
 			this.m_StepViewPanel = new TaskViewPanel();

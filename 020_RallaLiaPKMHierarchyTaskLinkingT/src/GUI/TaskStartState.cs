@@ -1,4 +1,5 @@
 using System;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
@@ -10,13 +11,11 @@ using RallaLia.Extensibility.KnowledgeObject.Tasks;
 using RallaLia.Extensibility.Plugins;
 using RallaLia.Extensibility.Plugins.Tasks;
 using RallaLia.Extensibility.Producer;
-using RallaLia.Extensibility.Workspace;
 
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.Extensibility.Plugins.Tasks;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.HierarchyTaskLinking.PartsBin;
-using RallaLia.PKM.UserInterface.Controls.Icons;
 
 namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI
 {
@@ -255,6 +254,14 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI
 
             // Reads m_Task without a check, so Initialize must have run first.
             AccessibleName = m_Task.Name;
+        }
+
+        /// <summary>
+        /// The start state belongs to the task and cannot be deleted (its delete button and menu
+        /// item are hidden), so there is nothing to do.
+        /// </summary>
+        protected override void OnDeleteButtonClick(object sender, EventArgs e)
+        {
         }
 
         #region Component Designer generated code

@@ -1,6 +1,7 @@
 #region Using Directives
 
 using System;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
@@ -32,7 +33,7 @@ using RallaLia.PKM.UserInterface.Controls.Tasks;
 
 #endregion
 using Strings = RallaLia.PKM.HierarchyTaskLinking.Resources.Strings.String;
-using RallaLia.PKM.Framework.ObjectManagement.KnowledgeObjectContext;
+using static RallaLia.PKM.Framework.ObjectManagement.KnowledgeObjectContext;
 using RallaLia.PKM.Framework.Utility;
 using AttachDetach = RallaLia.PKM.Framework.Extensibility.Plugins.Tasks.AttachDetachStepCreator;
 using MultipleChoiceQuestionStep = RallaLia.PKM.Framework.Extensibility.Plugins.Tasks.MultipleChoiceQuestionStep;

@@ -1,4 +1,5 @@
 using System;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 using System.Collections.Generic;
 using System.Collections;
 using System.Windows.Forms;
@@ -13,7 +14,6 @@ using RallaLia.Extensibility.Plugins.Tasks;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.Extensibility.Plugins.Tasks;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
-using RallaLia.PKM.UserInterface.Controls.Primitives.Labels;
 
 
 namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI

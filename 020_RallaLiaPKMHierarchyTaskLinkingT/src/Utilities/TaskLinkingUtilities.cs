@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using RallaLia.Extensibility.Plugins.Tasks;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.DialogManagement.Events;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.Extensibility.Plugins.Tasks;
 using RallaLia.PKM.Framework.Events;

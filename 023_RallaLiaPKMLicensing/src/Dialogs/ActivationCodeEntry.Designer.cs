@@ -10,9 +10,13 @@ namespace RallaLia.PKM.Licensing.Dialogs
         private void InitializeComponent()
         {
             this.m_DescriptionLabel = new System.Windows.Forms.Label();
+            this.m_DescriptionLabel.Name = "m_DescriptionLabel";
             this.m_LicenseCodeTextBox = new System.Windows.Forms.TextBox();
+            this.m_LicenseCodeTextBox.Name = "m_LicenseCodeTextBox";
             this.m_OkButton = new System.Windows.Forms.Button();
+            this.m_OkButton.Name = "m_OkButton";
             this.m_CancelButton = new System.Windows.Forms.Button();
+            this.m_CancelButton.Name = "m_CancelButton";
             this.SuspendLayout();
             this.m_DescriptionLabel.Location = new System.Drawing.Point(12, 9);
             this.m_DescriptionLabel.Size = new System.Drawing.Size(336, 32);

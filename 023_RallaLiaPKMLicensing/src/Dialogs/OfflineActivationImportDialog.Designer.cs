@@ -12,11 +12,17 @@ namespace RallaLia.PKM.Licensing.Dialogs
         private void InitializeComponent()
         {
             this.m_LicenseCodeLabel = new System.Windows.Forms.Label();
+            this.m_LicenseCodeLabel.Name = "m_LicenseCodeLabel";
             this.m_LicenseCodeTextBox = new System.Windows.Forms.TextBox();
+            this.m_LicenseCodeTextBox.Name = "m_LicenseCodeTextBox";
             this.m_CertificateLabel = new System.Windows.Forms.Label();
+            this.m_CertificateLabel.Name = "m_CertificateLabel";
             this.m_CertificateTextBox = new System.Windows.Forms.TextBox();
+            this.m_CertificateTextBox.Name = "m_CertificateTextBox";
             this.m_OkButton = new System.Windows.Forms.Button();
+            this.m_OkButton.Name = "m_OkButton";
             this.m_CancelButton = new System.Windows.Forms.Button();
+            this.m_CancelButton.Name = "m_CancelButton";
             this.SuspendLayout();
             this.m_LicenseCodeLabel.Location = new System.Drawing.Point(12, 12);
             this.m_LicenseCodeLabel.Size = new System.Drawing.Size(100, 18);

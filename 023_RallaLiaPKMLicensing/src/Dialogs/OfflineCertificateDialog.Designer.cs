@@ -17,16 +17,27 @@ namespace RallaLia.PKM.Licensing.Dialogs
         private void InitializeComponent()
         {
             this.m_DescriptionLabel = new System.Windows.Forms.Label();
+            this.m_DescriptionLabel.Name = "m_DescriptionLabel";
             this.m_DeviceIdLabel = new System.Windows.Forms.Label();
+            this.m_DeviceIdLabel.Name = "m_DeviceIdLabel";
             this.m_DeviceIdTextBox = new System.Windows.Forms.TextBox();
+            this.m_DeviceIdTextBox.Name = "m_DeviceIdTextBox";
             this.m_LicenseCodeLabel = new System.Windows.Forms.Label();
+            this.m_LicenseCodeLabel.Name = "m_LicenseCodeLabel";
             this.m_LicenseCodeTextBox = new System.Windows.Forms.TextBox();
+            this.m_LicenseCodeTextBox.Name = "m_LicenseCodeTextBox";
             this.m_CertificateLabel = new System.Windows.Forms.Label();
+            this.m_CertificateLabel.Name = "m_CertificateLabel";
             this.m_CertificateTextBox = new System.Windows.Forms.TextBox();
+            this.m_CertificateTextBox.Name = "m_CertificateTextBox";
             this.m_CopyButton = new System.Windows.Forms.Button();
+            this.m_CopyButton.Name = "m_CopyButton";
             this.m_EmailButton = new System.Windows.Forms.Button();
+            this.m_EmailButton.Name = "m_EmailButton";
             this.m_NextButton = new System.Windows.Forms.Button();
+            this.m_NextButton.Name = "m_NextButton";
             this.m_CancelButton = new System.Windows.Forms.Button();
+            this.m_CancelButton.Name = "m_CancelButton";
             this.SuspendLayout();
             this.m_DescriptionLabel.Location = new System.Drawing.Point(12, 9);
             this.m_DescriptionLabel.Size = new System.Drawing.Size(436, 32);

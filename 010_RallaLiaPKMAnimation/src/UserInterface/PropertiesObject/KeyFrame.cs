@@ -2,7 +2,6 @@ using System;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.UserInterface.PropertyGrid;
-using RallaLia.PKM.Framework.PropertiesObject;
 using System.ComponentModel;
 using Math = System.Math;
 

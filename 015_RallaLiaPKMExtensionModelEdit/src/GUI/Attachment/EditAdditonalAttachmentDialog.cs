@@ -3,16 +3,10 @@ using System;
 using System.Windows.Forms;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Attachments;
-using RallaLia.Extensibility.KnowledgeObject.Extended;
-using RallaLia.Extensibility.KnowledgeObject.Extended.NodeTrimming;
 using RallaLia.Extensibility.Producer;
-using RallaLia.Extensibility.Subscriber;
 using RallaLia.PKM.DialogManagement;
-using RallaLia.PKM.Extension.ModelEdit.GUI.Common;
-using RallaLia.PKM.Extension.ModelEdit.Manager.Library;
 using RallaLia.PKM.Extension.ModelEdit.Resources.Strings;
 using RallaLia.PKM.Events;
-using RallaLia.PKM.Extensibility.Producer.Jobs;
 
 
 #endregion

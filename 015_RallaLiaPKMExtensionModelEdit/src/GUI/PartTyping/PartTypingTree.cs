@@ -18,6 +18,8 @@ using RallaLia.PKM.Framework;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.UserInterface;
 using RallaLia.PKM.Framework.Events;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
+using NodeModifier = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeModifier;
 
 namespace RallaLia.PKM.Extension.ModelEdit.GUI.PartTyping
 {

@@ -48,7 +48,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StepProperties
         {
             // Clearing first keeps the attempt image at index 0, the only index Icon reads.
             IconImageList.Images.Clear();
-            IconImageList.Images.Add(Resources.Attempt);
+            IconImageList.Images.Add(Properties.Resources.Attempt);
         }
 
         private void OnResetCheckboxCheckedChanged(object sender, EventArgs e)

@@ -176,17 +176,17 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StepProperties
         private void PopulateImageLists()
         {
             IconImageList.Images.Clear();
-            IconImageList.Images.Add(Resources.GoToDifferentStep);
+            IconImageList.Images.Add(Properties.Resources.GoToDifferentStep);
 
             StepImageList.Images.Clear();
             // These keys are the strings GetStepImageKey returns. A step type with no matching key
             // shows no image.
-            StepImageList.Images.Add("Selection", Resources.SelectionStep);
-            StepImageList.Images.Add("Attach", Resources.AttachStep);
-            StepImageList.Images.Add("Detach", Resources.DetachStep);
-            StepImageList.Images.Add("ConstraintStep", Resources.ConstraintStep);
-            StepImageList.Images.Add("MultipleChoiceQuestion", Resources.MultipleChoiceQuestionStep);
-            StepImageList.Images.Add("InputQuestion", Resources.ShortAnswerQuestionStep);
+            StepImageList.Images.Add("Selection", Properties.Resources.SelectionStep);
+            StepImageList.Images.Add("Attach", Properties.Resources.AttachStep);
+            StepImageList.Images.Add("Detach", Properties.Resources.DetachStep);
+            StepImageList.Images.Add("ConstraintStep", Properties.Resources.ConstraintStep);
+            StepImageList.Images.Add("MultipleChoiceQuestion", Properties.Resources.MultipleChoiceQuestionStep);
+            StepImageList.Images.Add("InputQuestion", Properties.Resources.ShortAnswerQuestionStep);
         }
 
         /// <summary>

@@ -169,7 +169,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StepProperties
         {
             // The list is cleared first so that index 0 is always this panel's icon.
             IconImageList.Images.Clear();
-            IconImageList.Images.Add(Resources.MultipleChoiceQuestionStep);
+            IconImageList.Images.Add(Properties.Resources.MultipleChoiceQuestionStep);
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StepProperties
             // m_EditQuestionButton
             // 
             this.m_EditQuestionButton.AutoSize = true;
-            this.m_EditQuestionButton.Image = Resources.MultipleChoiceQuestionStep;
+            this.m_EditQuestionButton.Image = Properties.Resources.MultipleChoiceQuestionStep;
             this.m_EditQuestionButton.Location = new System.Drawing.Point(13, 149);
             this.m_EditQuestionButton.Name = "m_EditQuestionButton";
             this.m_EditQuestionButton.Size = new System.Drawing.Size(195, 26);

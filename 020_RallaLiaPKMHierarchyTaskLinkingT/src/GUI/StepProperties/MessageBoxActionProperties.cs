@@ -119,7 +119,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StepProperties
 		private void PopulateImageLists()
 		{
 			IconImageList.Images.Clear();
-			IconImageList.Images.Add( Resources.DisplayMessage);
+			IconImageList.Images.Add( Properties.Resources.DisplayMessage);
 		}
 
 		#region Component Designer generated code

@@ -8,7 +8,6 @@ using RallaLia.Extensibility.Plugins.Tasks;
 using RallaLia.Extensibility.Producer;
 using RallaLia.Extensibility.Producer.Tasks;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.Extensibility.Producer.Tasks;
 using RallaLia.PKM.Framework.Extensibility.Plugins.Tasks;
 using RallaLia.PKM.UserInterface.Controls;
 using RallaLia.Extensibility.Plugins;

@@ -87,7 +87,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StepProperties
         {
             // The list is cleared first so that index 0 is always this panel's icon.
             IconImageList.Images.Clear();
-            IconImageList.Images.Add(Resources.NoAction);
+            IconImageList.Images.Add(Properties.Resources.NoAction);
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using RallaLia.Extensibility.Producer.Tasks;
-using RallaLia.Extensibility.Producer.UserInterface;
 using RallaLia.Extensibility.KnowledgeObject.Tasks;
 using RallaLia.Extensibility.Plugins.Tasks;
 

@@ -14,7 +14,7 @@ using System.Security;
 using RallaLia.PKM.Animation.Export.DataProviders;
 using RallaLia.PKM.Animation.Export.Rendering;
 using RallaLia.PKM.Animation.Player;
-using RallaLia.PKM.Animation.Resources;
+using Strings = RallaLia.PKM.Animation.Resources.Strings;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.ObjectManagement;
 

@@ -25,6 +25,7 @@ using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Events;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 using RallaLia.PKM.Framework.UndoRedo;
 using RallaLia.PKM.Animation.Events;
 using RallaLia.Extensibility;
@@ -3520,12 +3521,12 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.Timeline
                 m_ChangeInSecond = 1;
                 m_StartTimeInSeconds = 0;
                 m_IsInExpandMode = false;
-                image = Resources.Zoom_In;
+                image = Properties.Resources.Zoom_In;
                 m_ZoomToggleToolStripButton.Text = ZoomInTooltip;
             } 
             else 
             { 
-                image = Resources.Zoom_Out; 
+                image = Properties.Resources.Zoom_Out; 
                 m_ChangeInSecond = .2; 
                 m_IsInExpandMode = true;
                 m_ZoomToggleToolStripButton.Text = ZoomOutTooltip; 
@@ -3780,7 +3781,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.Timeline
                              this,
                              new Framework.Events.SetUndoBeforeAction.Arguments(
                                  new Framework.Events.SetUndoBeforeAction.Arguments.Values(
-                                     UndoRedoType.TrackPasteKeyframeAction,
+                                     UndoRedoType.AddUpdateKeyFrameAction,
                                      new UndoableActionArgs(m_CurrentContext, m_CurrentAnimation, m_ClipboardDictionary.Keys, keyFrameTime - m_ClipboardDictionary[0].Time))));
                          eventHub2.Events[typeof(InitializePasteKeyFrame)].
                              Invoke(
@@ -3792,7 +3793,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.Timeline
                             this,
                             new SetUndoAfterAction.Arguments(
                                 new SetUndoAfterAction.Arguments.Values(
-                                    UndoRedoType.TrackPasteKeyframeAction,
+                                    UndoRedoType.AddUpdateKeyFrameAction,
                                     new UndoableActionArgs(m_CurrentContext))));
                      };
             PerformEdit(pasteAction);
@@ -3955,7 +3956,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.Timeline
                             this,
                             new Framework.Events.SetUndoBeforeAction.Arguments(
                                 new Framework.Events.SetUndoBeforeAction.Arguments.Values(
-                                    UndoRedoType.CopyKeyFrameAction,
+                                    UndoRedoType.CutKeyFrameAction,
                                     new UndoableActionArgs(m_CurrentContext, m_CurrentAnimation, m_SelectedIndicators.Keys))));
                         eventHub.Events[typeof (InitializeCutKeyFrame)].Invoke(
                             this,
@@ -4008,7 +4009,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.Timeline
                             this,
                             new Framework.Events.SetUndoBeforeAction.Arguments(
                                 new Framework.Events.SetUndoBeforeAction.Arguments.Values(
-                                    UndoRedoType.TrackPasteKeyframeAction,
+                                    UndoRedoType.AddUpdateKeyFrameAction,
                                     new UndoableActionArgs(
                                         m_CurrentContext,
                                         m_CurrentAnimation,
@@ -4024,7 +4025,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.Timeline
                             this,
                             new SetUndoAfterAction.Arguments(
                                 new SetUndoAfterAction.Arguments.Values(
-                                    UndoRedoType.TrackPasteKeyframeAction,
+                                    UndoRedoType.AddUpdateKeyFrameAction,
                                     new UndoableActionArgs(m_CurrentContext))));
                         m_AnimationManager.Engine.CurrentKeyFrameDictionary.IsDirty = true;
                     });

@@ -94,7 +94,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.Timeline {
         // audio icon at 55 - 4 - 16 = 35.
         int bottomOfTextString = this.Height;
         if (HasCallouts) {
-          var bmp = Resources.show_callout_nonack;
+          var bmp = Properties.Resources.show_callout_nonack;
           var x = BorderWidth;
           var y = bottomOfTextString - BorderWidth - bmp.Height;
           // Clamped so a short control never draws an icon above the top border.
@@ -105,7 +105,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.Timeline {
           bottomOfTextString = y;
         }
         if (HasAudio) {
-          var bmp = Resources.AudioIndication;
+          var bmp = Properties.Resources.AudioIndication;
           var x = BorderWidth;
           var y = bottomOfTextString - BorderWidth - bmp.Height;
           if (y < BorderWidth) {

@@ -23,13 +23,13 @@ using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine;
 using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Events;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.UndoRedo;
 using RallaLia.PKM.Framework.UserInterface;
 using RallaLia.PKM.Sound.Events;
-using RallaLia.PKM.UserInterface.PropertyGrid.Events;
 using System.Windows.Forms.PropertyGridInternal;
-using RallaLia.PKM.Animation.Resources;
+using Strings = RallaLia.PKM.Animation.Resources.Strings;
 
 #endregion
 
@@ -1247,7 +1247,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.TreeView
             {
                 OnConstraintAdded(arguments.ValueObject.Constraints);
             }
-            else if (arguments.ValueObject.Action == ConstraintChanged.Action.Edited)
+            else if (arguments.ValueObject.Action == ConstraintChanged.Action.Changed)
             {
                 OnConstraintChanged(arguments.ValueObject.Constraints);
             }
@@ -2075,7 +2075,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.TreeView
             EventHub hub = GetEventHub();
             // The undo point is recorded with the frame before the viewport changes.
             hub.Events[typeof(SetUndoBeforeAction)].Invoke(this, new SetUndoBeforeAction.Arguments(
-                new SetUndoBeforeAction.Arguments.Values(UndoRedoType.UpdateWorkspace,
+                new SetUndoBeforeAction.Arguments.Values(UndoRedoType.UpdateWorkspaceAction,
                     new UndoableActionArgs(m_Context, new object[] { m_CurrentAnimation[time] }))));
             // Order of update matters here.
             hub.Events[typeof(UpdateViewport)].Invoke(this, new UpdateViewport.Arguments(
@@ -2212,7 +2212,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.TreeView
             // The undo point captures the animation and the selected times before the cut is
             // requested.
             hub.Events[typeof(SetUndoBeforeAction)].Invoke(this, new SetUndoBeforeAction.Arguments(
-                new SetUndoBeforeAction.Arguments.Values(UndoRedoType.CutKeyFrame,
+                new SetUndoBeforeAction.Arguments.Values(UndoRedoType.CutKeyFrameAction,
                     new UndoableActionArgs(m_Context, new object[] { m_CurrentAnimation, GetSelectedKeyframes() }))
             ));
             hub.Events[typeof(InitializeCutKeyFrame)].Invoke(this, 

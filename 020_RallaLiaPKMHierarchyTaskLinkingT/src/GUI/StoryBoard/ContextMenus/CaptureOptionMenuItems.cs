@@ -1,4 +1,5 @@
 using System;
+using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -341,19 +341,19 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StoryBoard.ContextMenus
             switch (constraint.Type)
             {
                 case ConstraintType.AnimatedConstraint:
-                    return Resources.Animated_Constraint;
+                    return Properties.Resources.Animated_Constraint;
 
                 case ConstraintType.BoltConstraint:
-                    return Resources.Bolt_Constraint;
+                    return Properties.Resources.Bolt_Constraint;
 
                 case ConstraintType.CustomConstraint:
-                    return Resources.Custom_Constraint;
+                    return Properties.Resources.Custom_Constraint;
 
                 case ConstraintType.HingeConstraint:
-                    return Resources.Hinge_Constraint;
+                    return Properties.Resources.Hinge_Constraint;
 
                 case ConstraintType.MovementConstraint:
-                    return Resources.Linear_Movement_Constraint;
+                    return Properties.Resources.Linear_Movement_Constraint;
             }
 
             Invariant.Check(false, "Invalid constraint type");

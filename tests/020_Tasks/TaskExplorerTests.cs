@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using RallaLia.Extensibility.KnowledgeObject;
+using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
+using RallaLia.Extensibility.KnowledgeObject.Tasks;
+using RallaLia.PKM.Events;
+using RallaLia.PKM.Framework.DataTransport;
+using RallaLia.PKM.Framework.Events;
+using RallaLia.PKM.Framework.Extensibility.Plugins.Tasks;
+using RallaLia.PKM.Framework.FileManagement;
+using RallaLia.PKM.Framework.ObjectManagement;
+using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
+using RallaLia.PKM.Framework.Selection;
+using RallaLia.PKM.HierarchyTaskLinking.Task.GUI;
+using RallaLia.PKM.N3DServices;
+using Xunit;
+
+namespace RallaLia.Tests.Tasks
+{
+    public class TaskExplorerTests : IDisposable
+    {
+        private const string EmptyList =
+            "<?xml version=\"1.0\" encoding=\"utf-8\"?><configurationsList:configurations " +
+            "xmlns:configurationsList=\"urn:rallalia:pkm:configurationsList\"><configurationsList:metadata version=\"8.0\" /></configurationsList:configurations>";
+
+        private readonly string m_Folder = Path.Combine(Path.GetTempPath(), "tasks-" + Guid.NewGuid().ToString("N"));
+        private readonly RenderCanvas m_Canvas;
+        private readonly KnowledgeObjectContext m_Context;
+        private readonly TaskViewPanel m_Panel = new TaskViewPanel();
+
+        public TaskExplorerTests()
+        {
+            Directory.CreateDirectory(m_Folder);
+            File.WriteAllText(Path.Combine(m_Folder, "configurationsList.xml"), EmptyList);
+            string ko = Path.Combine(m_Folder, "model.dko");
+            object key = EventHubController.Instance.CreateEventHub();
+            FileFinder finder = new FileFinder(ko, null);
+            m_Canvas = new RenderCanvas();
+            m_Context = new KnowledgeObjectContext(m_Canvas, new PartManager(key, new ModelDataManager()), new Selection(),
+                key, null, new ThreeKOKnowledgeObject(finder, ko, key), false, false);
+            Guid id = Guid.NewGuid();
+            new ConfigurationsManager(finder).AddConfiguration("Main", string.Empty, id, "8.0");
+            ConfigurationProperties properties = new ConfigurationProperties("Main", id, string.Empty, new Version(8, 0),
+                ConfigurationsManager.GetConfigurationFilePath(finder, id));
+            finder.SetConfiguration(properties);
+            new ConfigurationDataLoader(key, m_Context).SetActiveConfiguration(properties, false, finder);
+            ((HierarchyDataManager)m_Context.ActiveConfiguration.HierarchyDataManager).HierarchyRoot =
+                new HierarchyBranchNode("model.dko", "model.dko", null, false, key, m_Context);
+            // The explorer's panel listens on the session's hub; the host then activates the context.
+            m_Panel.RegisterForEventNotification(key);
+            EventHubController.Instance[key].Events[typeof(ContextActivated)].Invoke(this,
+                new ContextActivated.Arguments(new ContextActivated.Arguments.Values(m_Context, null)));
+        }
+
+        public void Dispose()
+        {
+            m_Panel.Dispose();
+            m_Context.Dispose();
+            m_Canvas.Dispose();
+            Directory.Delete(m_Folder, true);
+        }
+
+        [Fact]
+        public void NewTasksGoIntoTheTaskDataAndMovingUpReordersThem()
+        {
+            m_Panel.CreateTask();
+            m_Panel.CreateTask();
+            Assert.Equal(new[] { "Task 1", "Task 2" }, TreeNames());
+            Assert.Equal(2, m_Context.ActiveConfiguration.TaskDataManager.Tasks.Count);
+
+            // The new task is selected; up moves it before the first, down cannot go past the end.
+            m_Panel.MoveSelectedItemUp();
+            Assert.Equal(new[] { "Task 2", "Task 1" }, TreeNames());
+            Assert.Equal(new uint[] { 0, 1 }, TreeTasks().Select(t => t.Order).ToArray());
+            m_Panel.MoveSelectedItemUp();
+            Assert.Equal(new[] { "Task 2", "Task 1" }, TreeNames());
+
+            m_Panel.RemoveSelectedTask();
+            Assert.Equal(new[] { "Task 1" }, TreeNames());
+            Assert.Equal(1, m_Context.ActiveConfiguration.TaskDataManager.Tasks.Count);
+        }
+
+        [Fact]
+        public void CombiningTasksMakesATaskWithTheirStepsInTreeOrder()
+        {
+            m_Panel.CreateTask();
+            m_Panel.CreateTask();
+            ITask[] tasks = TreeTasks();
+            tasks[0].AddStep(Question("first"));
+            tasks[1].AddStep(Question("second"));
+            tasks[1].AddStep(Question("third"));
+
+            m_Panel.TaskTreeView.SelectNodes(m_Panel.TaskTreeView.Nodes.Cast<TreeNode>(), false);
+            m_Panel.CombineTasks();
+
+            ITask combined = TreeTasks().Last();
+            Assert.Equal("Task 3", combined.Name);
+            Assert.Equal(new[] { "first", "second", "third" },
+                combined.StepList.Cast<ITaskStep>().Select(s => ((InputQuestionStep)s).Question).ToArray());
+            Assert.Equal(3, m_Context.ActiveConfiguration.TaskDataManager.Tasks.Count);
+            // The originals keep their steps.
+            Assert.Equal(2, tasks[1].StepList.Count);
+        }
+
+        private InputQuestionStep Question(string question)
+        {
+            InputQuestionStep step = new InputQuestionStep(m_Context);
+            step.Question = question;
+            step.Answer = "answer";
+            return step;
+        }
+
+        private string[] TreeNames()
+        {
+            return m_Panel.TaskTreeView.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+        }
+
+        private ITask[] TreeTasks()
+        {
+            return m_Panel.TaskTreeView.Nodes.Cast<TreeNode>().Select(n => (ITask)n.Tag).ToArray();
+        }
+
+        // The selection controller a program gives the context.
+        private class Selection : SelectionControllerBase, ISelectionController
+        {
+            public void SelectAll() { }
+            public void DeselectAll() { }
+            public void SelectNode(IHierarchyNode node, bool multiselect) { }
+            public void InvertSelection() { }
+        }
+    }
+}
