@@ -266,6 +266,26 @@ namespace RallaLia.PKM.Animation
 			ContextModified();
 		}
 
+		/// <summary>After confirmation, deletes the selected key frames (never the first) of the current animation.</summary>
+		private void OnInitializeDeleteKeyFrame(object sender, FrameworkEvents.InitializeDeleteKeyFrame.Arguments arguments)
+		{
+			Precondition.ObjectNotNull(CurrentKeyFrameDictionary, "CurrentKeyFrameDictionary");
+			List<TimeSpan> times = new List<TimeSpan>(SelectedTimeSpans);
+			if (times.Contains(TimeSpan.Zero))
+			{
+				MessageBox.Show(Messages.CannotDeleteFirstKeyFrameMessage);
+				return;
+			}
+			if (times.Count == 0 || DoNotShowAgainDialog.Show(Messages.ConfirmDeleteKeyFrameMessage, CurrentKeyFrameDictionary.Name,
+				MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, DialogResult.Yes, "ConfirmDeleteKeyFrame") != DialogResult.Yes)
+			{
+				return;
+			}
+			Hub.Events[typeof(FrameworkEvents.DeleteKeyFrame)].Invoke(this,
+				new FrameworkEvents.DeleteKeyFrame.Arguments(new FrameworkEvents.DeleteKeyFrame.Arguments.Values(times)));
+			SelectedTimeSpans = new List<TimeSpan>();
+		}
+
 		/// <summary>Copies the selected key frames of the current animation to the clipboard.</summary>
 		private void OnInitializeCopyKeyFrame(object sender, InitializeCopyKeyFrame.Arguments arguments)
 		{
@@ -433,6 +453,7 @@ namespace RallaLia.PKM.Animation
 			eventHub.RegisterAsListenerForEvent(typeof(DuplicateAnimation), new DuplicateAnimation.Delegate(OnDuplicateAnimation));
 			eventHub.RegisterAsListenerForEvent(typeof(CreateReverseAnimation), new CreateReverseAnimation.Delegate(OnCreateReverseAnimation));
 			eventHub.RegisterAsListenerForEvent(typeof(InitializeDeleteAnimation), new InitializeDeleteAnimation.Delegate(OnInitializeDeleteAnimation));
+			eventHub.RegisterAsListenerForEvent(typeof(FrameworkEvents.InitializeDeleteKeyFrame), new FrameworkEvents.InitializeDeleteKeyFrame.Delegate(OnInitializeDeleteKeyFrame));
 			eventHub.RegisterAsListenerForEvent(typeof(InitializeCopyKeyFrame), new InitializeCopyKeyFrame.Delegate(OnInitializeCopyKeyFrame));
 			eventHub.RegisterAsListenerForEvent(typeof(InitializeCutKeyFrame), new InitializeCutKeyFrame.Delegate(OnInitializeCutKeyFrame));
 			eventHub.RegisterAsListenerForEvent(typeof(InitializePasteKeyFrame), new InitializePasteKeyFrame.Delegate(OnInitializePasteKeyFrame));
@@ -449,6 +470,7 @@ namespace RallaLia.PKM.Animation
 			eventHub.UnRegisterAsListenerForEvent(typeof(DuplicateAnimation), new DuplicateAnimation.Delegate(OnDuplicateAnimation));
 			eventHub.UnRegisterAsListenerForEvent(typeof(CreateReverseAnimation), new CreateReverseAnimation.Delegate(OnCreateReverseAnimation));
 			eventHub.UnRegisterAsListenerForEvent(typeof(InitializeDeleteAnimation), new InitializeDeleteAnimation.Delegate(OnInitializeDeleteAnimation));
+			eventHub.UnRegisterAsListenerForEvent(typeof(FrameworkEvents.InitializeDeleteKeyFrame), new FrameworkEvents.InitializeDeleteKeyFrame.Delegate(OnInitializeDeleteKeyFrame));
 			eventHub.UnRegisterAsListenerForEvent(typeof(InitializeCopyKeyFrame), new InitializeCopyKeyFrame.Delegate(OnInitializeCopyKeyFrame));
 			eventHub.UnRegisterAsListenerForEvent(typeof(InitializeCutKeyFrame), new InitializeCutKeyFrame.Delegate(OnInitializeCutKeyFrame));
 			eventHub.UnRegisterAsListenerForEvent(typeof(InitializePasteKeyFrame), new InitializePasteKeyFrame.Delegate(OnInitializePasteKeyFrame));

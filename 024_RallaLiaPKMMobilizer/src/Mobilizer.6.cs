@@ -544,6 +544,9 @@ namespace RallaLia.PKM.Mobilizer
 			Precondition.ArgumentNotNull(configuration, "configuration");
 			Invariant.ObjectNotNull(m_KnowledgeObjectContext, "m_KnowledgeObjectContext");
 
+			// The task bottom bar binds to the task manager while the loader sets up the UI.
+			m_TaskController.Initialize(m_KnowledgeObjectContext);
+			m_TaskManager = m_TaskController.TaskManager;
 			m_ToolsController.SetProgressBarVisibility(true);
 			m_ToolsController.SetProgressCancelVisibility(MobilizerFileLoader.IsConfigurationLoadCancelable(configuration));
 			bool loaded;
@@ -572,9 +575,6 @@ namespace RallaLia.PKM.Mobilizer
 			m_AnimationManager = new AnimationManager(m_EventHubKey, m_KnowledgeObjectContext.ActiveConfiguration.AnimationManager);
 			m_SidePanel.AnimationPlayer.SetAnimationManager(m_AnimationManager);
 			m_AnimationSliderControl.SetAnimationManager(m_AnimationManager);
-			m_TaskController.Initialize(m_KnowledgeObjectContext);
-			m_TaskManager = m_TaskController.TaskManager;
-			m_TaskBottomBar.Initialize(m_KnowledgeObjectContext);
 			m_KnowledgeObjectContext.SelectionController.SelectionStyleChanged += OnSelectionStyleChanged;
 			RefreshAnimationSelector();
 			UpdateCursors();
@@ -609,6 +609,8 @@ namespace RallaLia.PKM.Mobilizer
 			m_KnowledgeObjectContext = new KnowledgeObjectContext(m_RenderCanvas, m_PartManager, m_SelectionController,
 				m_EventHubKey, m_Host, knowledgeObject, true, true);
 			m_SelectionController.KnowledgeObjectContext = m_KnowledgeObjectContext;
+			// The start-up state reads the file's about information (title, evaluation copy).
+			m_FileLoader.Load3KOProperties((KnowledgeObjectContext)m_KnowledgeObjectContext, ConfigurationsListDataLoader.GetMetadataVersion(m_FileLoader.FileFinder));
 			m_RenderCanvas.Client.RenderingNumThreads = m_NumberThreadCount;
 			m_Host.Context = m_KnowledgeObjectContext;
 		}
@@ -635,7 +637,17 @@ namespace RallaLia.PKM.Mobilizer
 			{
 				IKnowledgeObjectContext context = m_KnowledgeObjectContext;
 				m_KnowledgeObjectContext = null;
+				// A closing context cancels the loader for good; it does not listen while the
+				// context closes, so it can load the next configuration.
+				if (m_FileLoader != null)
+				{
+					m_FileLoader.UnregisterForEventNotification(m_EventHubKey);
+				}
 				context.Dispose();
+				if (m_FileLoader != null)
+				{
+					m_FileLoader.RegisterForEventNotification(m_EventHubKey);
+				}
 			}
 			if (m_SelectionController != null)
 			{

@@ -19,6 +19,7 @@ using RallaLia.PKM.DialogManagement;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.DataTransport;
 using RallaLia.PKM.Framework.Events;
+using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Events;
 using RallaLia.PKM.Framework.FileManagement;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
@@ -98,7 +99,7 @@ namespace RallaLia.Tests.Animation
         }
 
         [Fact]
-        public void CreateDuplicateReverseAndDeleteCommandsChangeTheAnimations()
+        public void CreateDuplicateAndReverseCommandsAddAnimations()
         {
             IKeyFrameDictionary animation = CreateAnimationWithFrames(0, 1, 3);
 
@@ -114,7 +115,7 @@ namespace RallaLia.Tests.Animation
         }
 
         [Fact]
-        public void DeletingAsksFirstThenRemovesTheCurrentAnimation()
+        public void DeletingAsksFirstThenRemovesKeyFramesAndTheCurrentAnimation()
         {
             // The confirmation keeps its "don't show again" choices per program: run as one.
             string folder = Path.Combine(Path.GetTempPath(), "RallaLiaAnimationHost");
@@ -136,6 +137,7 @@ namespace RallaLia.Tests.Animation
                 domain.ExecuteAssembly(Path.Combine(folder, "AnimationHost.exe"));
                 domain.DoCallBack(DeleteInProgram);
                 Assert.Equal((object)1, domain.GetData("left"));
+                Assert.Equal("0", domain.GetData("framesLeft"));
                 Assert.Equal(true, domain.GetData("deletedTheCurrentOne"));
             }
             finally
@@ -151,11 +153,17 @@ namespace RallaLia.Tests.Animation
             {
                 IKeyFrameDictionary first = test.CreateAnimationWithFrames(0, 1);
                 IKeyFrameDictionary second = test.CreateAnimationWithFrames(0, 2);
-                // Answered once for good: the question is not asked again and the answer is Yes.
-                if (!DoNotShowAgainDialog.DialogManager.Contains("DeleteAnimationWarning"))
+                // Answered once for good: the questions are not asked again and the answer is Yes.
+                foreach (string question in new[] { "DeleteAnimationWarning", "ConfirmDeleteKeyFrame" })
                 {
-                    DoNotShowAgainDialog.DialogManager.Add(new DialogViewPreference("DeleteAnimationWarning"));
+                    if (!DoNotShowAgainDialog.DialogManager.Contains(question))
+                    {
+                        DoNotShowAgainDialog.DialogManager.Add(new DialogViewPreference(question));
+                    }
                 }
+                test.m_Manager.SelectedTimeSpans = new System.Collections.Generic.List<TimeSpan> { TimeSpan.FromSeconds(2) };
+                test.Raise(typeof(InitializeDeleteKeyFrame), new InitializeDeleteKeyFrame.Arguments(new InitializeDeleteKeyFrame.Arguments.Values()));
+                AppDomain.CurrentDomain.SetData("framesLeft", string.Join(" ", Times(second)));
                 string deleted = null;
                 test.m_Hub.RegisterAsListenerForEvent(typeof(AnimationDeleted),
                     new AnimationDeleted.Delegate((s, a) => deleted = a.ValueObject.AnimationID));
@@ -165,6 +173,35 @@ namespace RallaLia.Tests.Animation
                 AppDomain.CurrentDomain.SetData("left", test.m_Manager.KeyFrameDictionaries.Count);
             }
             } catch (Exception e) { AppDomain.CurrentDomain.SetData("left", e.ToString()); }
+        }
+
+        [Fact]
+        public void TheExplorerAndTimelineShowTheAnimationsTheCommandsMake()
+        {
+            using (RallaLia.PKM.Animation.UserInterface.Windows.TreeView.AnimationTreeExplorer explorer =
+                new RallaLia.PKM.Animation.UserInterface.Windows.TreeView.AnimationTreeExplorer(m_Manager))
+            using (RallaLia.PKM.Animation.UserInterface.Windows.Timeline.AnimationTimeline timeline =
+                new RallaLia.PKM.Animation.UserInterface.Windows.Timeline.AnimationTimeline(m_Manager))
+            {
+                explorer.RegisterForEventNotification(m_Context.EventHubKey);
+                timeline.RegisterForEventNotification(m_Context.EventHubKey);
+                CreateAnimationWithFrames(0, 1);
+                System.Windows.Forms.TreeView tree = Find<System.Windows.Forms.TreeView>(explorer);
+                Assert.Equal(new[] { "Animation" }, tree.Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text).ToArray());
+            }
+        }
+
+        private static T Find<T>(System.Windows.Forms.Control parent) where T : System.Windows.Forms.Control
+        {
+            foreach (System.Windows.Forms.Control child in parent.Controls)
+            {
+                T found = child as T ?? Find<T>(child);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
         }
 
         [Fact]

@@ -8,6 +8,8 @@ using RallaLia.Extensibility.KnowledgeObject.Tasks;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.DataTransport;
 using RallaLia.PKM.Framework.Events;
+using RallaLia.Extensibility.Producer.Tasks;
+using RallaLia.PKM.Framework.Extensibility.Plugins;
 using RallaLia.PKM.Framework.Extensibility.Plugins.Tasks;
 using RallaLia.PKM.Framework.FileManagement;
 using RallaLia.PKM.Framework.ObjectManagement;
@@ -102,6 +104,18 @@ namespace RallaLia.Tests.Tasks
             Assert.Equal(3, m_Context.ActiveConfiguration.TaskDataManager.Tasks.Count);
             // The originals keep their steps.
             Assert.Equal(2, tasks[1].StepList.Count);
+        }
+
+        [Fact]
+        public void TheStepActionPagesAreFoundBesideTheProgramNoActionAmongThem()
+        {
+            // The Producer's loader scans the program's folder for step action pages.
+            string folder = Path.GetDirectoryName(typeof(TaskViewPanel).Assembly.Location);
+            PluginLoader loader = new PluginLoader(new System.Collections.Generic.List<string> { folder });
+            string[] pages = loader.FindPlugins(typeof(IStepActionPropertiesUI), false).Select(t => t.Name).ToArray();
+            Assert.Contains("NoActionProperties", pages);
+            Assert.Contains("MessageBoxActionProperties", pages);
+            Assert.Contains("GoToActionProperties", pages);
         }
 
         private InputQuestionStep Question(string question)

@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using View = RallaLia.PKM.Mobilizer.API.UserInterface.View;
 using Xunit;
 using MobilizerControl = RallaLia.PKM.Mobilizer.Mobilizer;
 
@@ -57,6 +60,17 @@ namespace RallaLia.Tests.Mobilizer
             return texts;
         }
 
+        // The node texts of the side panel's parts tree.
+        private static IEnumerable<string> TreeNodes(Control root)
+        {
+            foreach (Control child in root.Controls)
+            {
+                TreeView tree = child as TreeView;
+                IEnumerable<string> texts = tree != null ? tree.Nodes.Cast<TreeNode>().Select(n => n.Text) : TreeNodes(child);
+                foreach (string text in texts) yield return text;
+            }
+        }
+
         private static IEnumerable<string> AllTexts(Control root)
         {
             foreach (Control child in root.Controls)
@@ -101,21 +115,74 @@ namespace RallaLia.Tests.Mobilizer
         }
 
         [Fact]
-        public void OpeningTheSampleListsItsTwoConfigurationsAndNamesTheFile()
+        public void OpeningTheSampleListsItsConfigurationsAndLoadsTheChosenOneWithItsParts()
         {
             string sample = Path.Combine(m_Folder, "sample.3ko");
             SampleKnowledgeObject.Create(sample);
             using (var mobilizer = new MobilizerControl())
             {
-                string changedTo = null;
-                mobilizer.FileChanged += (sender, file) => changedTo = file;
+                var changes = new List<string>();
+                mobilizer.FileChanged += (sender, file) => changes.Add(file);
+                mobilizer.ConfigurationChanged += (sender, configuration) => changes.Add(configuration);
 
-                List<string> dialogs = CloseDialogs(() => mobilizer.Filename = sample);
+                List<string> dialogs = CloseDialogs(() =>
+                {
+                    mobilizer.Filename = sample;
+                    mobilizer.CurrentConfiguration = SampleKnowledgeObject.SecondConfiguration;
+                });
 
                 Assert.Empty(dialogs);
-                Assert.Equal(sample, changedTo);
                 Assert.Equal(new[] { SampleKnowledgeObject.FirstConfiguration, SampleKnowledgeObject.SecondConfiguration },
                     mobilizer.Configurations.Cast<string>().OrderBy(n => n).ToArray());
+                Assert.Equal(new[] { sample, SampleKnowledgeObject.SecondConfiguration }, changes);
+                Assert.Equal(SampleKnowledgeObject.PartNames, TreeNodes(mobilizer).OrderBy(n => n).ToArray());
+            }
+        }
+
+        [Fact]
+        public void TheXRayItemSwitchesTheLoadedConfigurationToTheXRayView()
+        {
+            string sample = Path.Combine(m_Folder, "sample.3ko");
+            SampleKnowledgeObject.Create(sample);
+            using (var mobilizer = new MobilizerControl())
+            {
+                Assert.Empty(CloseDialogs(() =>
+                {
+                    mobilizer.Filename = sample;
+                    mobilizer.CurrentConfiguration = SampleKnowledgeObject.FirstConfiguration;
+                }));
+                ToolStrip toolbar = Toolbar(mobilizer);
+                ToolStripItem xray = toolbar.Items.Cast<ToolStripItem>().Single(i => (string)i.Tag == "X-ray View");
+                Assert.Equal(View.Normal, mobilizer.UserInterfaceController.CurrentViewMode);
+
+                // What the toolbar does on a click of the item (Mono's PerformClick does not report it to the toolbar).
+                typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(toolbar, new object[] { new ToolStripItemClickedEventArgs(xray) });
+
+                Assert.Equal(View.Xray, mobilizer.UserInterfaceController.CurrentViewMode);
+            }
+        }
+
+        [Fact]
+        public void AConfigurationThatFailsToLoadIsReportedAndClosedAndTheViewerStaysUsable()
+        {
+            // The first configuration loses its start-up state.
+            string sample = Path.Combine(m_Folder, "sample.3ko");
+            SampleKnowledgeObject.Create(sample);
+            using (ZipArchive archive = ZipFile.Open(sample, ZipArchiveMode.Update))
+            {
+                archive.GetEntry(SampleKnowledgeObject.FirstConfigurationId + "/SceneState.zmd").Delete();
+            }
+            using (var mobilizer = new MobilizerControl())
+            {
+                mobilizer.Filename = sample;
+                List<string> dialogs = CloseDialogs(() => mobilizer.CurrentConfiguration = SampleKnowledgeObject.FirstConfiguration);
+
+                Assert.Single(dialogs);
+                Assert.Equal(string.Empty, mobilizer.CurrentConfiguration);
+
+                Assert.Empty(CloseDialogs(() => mobilizer.CurrentConfiguration = SampleKnowledgeObject.SecondConfiguration));
+                Assert.Equal(SampleKnowledgeObject.PartNames, TreeNodes(mobilizer).OrderBy(n => n).ToArray());
             }
         }
 
@@ -133,5 +200,6 @@ namespace RallaLia.Tests.Mobilizer
                 Assert.Null(mobilizer.Configurations);
             }
         }
+
     }
 }

@@ -65,9 +65,12 @@ namespace RallaLia.PKM.Flows.Common.InversionOfControl
 
         private void HandleConfigurationClosing(object sender, ConfigurationClosing.Arguments arguments)
         {
-            // Assumes a loaded configuration; closing with no open scope fails the invariant in
-            // the release method.
-            ReleaseKnowledgeObjectConfigurationScope();
+            // A configuration whose load failed closes without ConfigurationLoaded having begun
+            // a scope; there is nothing to release then.
+            if (m_KnowledgeObjectConfigurationScope != null)
+            {
+                ReleaseKnowledgeObjectConfigurationScope();
+            }
         }
 
         private void ReleaseKnowledgeObjectConfigurationScope()

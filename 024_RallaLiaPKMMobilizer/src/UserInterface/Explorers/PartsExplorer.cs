@@ -76,7 +76,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Explorers
 				{
 					foreach (IHierarchyNode child in context.HierarchyRoot.Children.Values)
 					{
-						m_Tree.Nodes.Add(CreateTreeNode(child));
+						m_Tree.Nodes.Add(CreateTreeNode(child, hierarchyLoadingComplete));
 					}
 					m_Tree.ExpandAll();
 				}
@@ -106,11 +106,18 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Explorers
 			}
 		}
 
-		private TreeNode CreateTreeNode(IHierarchyNode node)
+		/// <summary>
+		/// Before the parts' geometry is loaded a node shows only its name; UpdateAllNodes gives
+		/// it its state once the load is complete.
+		/// </summary>
+		private TreeNode CreateTreeNode(IHierarchyNode node, bool hierarchyLoadingComplete)
 		{
-			TreeNode treeNode = new TreeNode();
+			TreeNode treeNode = new TreeNode(node.Name);
 			treeNode.Tag = node;
-			UpdateText(treeNode, node);
+			if (hierarchyLoadingComplete)
+			{
+				UpdateText(treeNode, node);
+			}
 			m_TreeNodes[node.ID] = treeNode;
 
 			IHierarchyBranchNode branch = node as IHierarchyBranchNode;
@@ -118,7 +125,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Explorers
 			{
 				foreach (IHierarchyNode child in branch.Children.Values)
 				{
-					treeNode.Nodes.Add(CreateTreeNode(child));
+					treeNode.Nodes.Add(CreateTreeNode(child, hierarchyLoadingComplete));
 				}
 			}
 			return treeNode;

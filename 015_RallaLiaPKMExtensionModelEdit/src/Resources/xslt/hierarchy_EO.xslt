@@ -1,0 +1,43 @@
+<?xml version="1.0" encoding="utf-8"?>
+<!-- Copies the document and gives every part inserted from a reference node a copy of the
+     reference node's entries (elements whose partID is the reference node's ID) under its new
+     node ID. The inserted parts come from the extension object urn:rallalia:pkm:partMap. -->
+<xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform"
+    xmlns:map="urn:rallalia:pkm:partMap" exclude-result-prefixes="map">
+  <xsl:variable name="items" select="map:GetMap()" />
+
+  <xsl:template match="@*|node()">
+    <xsl:copy>
+      <xsl:apply-templates select="@*|node()" />
+    </xsl:copy>
+  </xsl:template>
+
+  <xsl:template match="*[@partID]">
+    <xsl:variable name="reference" select="." />
+    <xsl:copy>
+      <xsl:apply-templates select="@*|node()" />
+    </xsl:copy>
+    <xsl:for-each select="$items[@refNodeId != '' and @refNodeId = $reference/@partID]">
+      <xsl:variable name="newId" select="@newNodeId" />
+      <xsl:for-each select="$reference">
+        <xsl:copy>
+          <xsl:apply-templates select="@*[local-name() != 'partID']" />
+          <xsl:attribute name="partID"><xsl:value-of select="$newId" /></xsl:attribute>
+        </xsl:copy>
+      </xsl:for-each>
+    </xsl:for-each>
+  </xsl:template>
+
+  <!-- Parts inserted without a reference node are added to the top-level Nodes element. -->
+  <xsl:template match="/*/*[local-name() = 'Nodes']">
+    <xsl:variable name="ns" select="namespace-uri()" />
+    <xsl:copy>
+      <xsl:apply-templates select="@*|node()" />
+      <xsl:for-each select="$items[@refNodeId = '']">
+        <xsl:element name="PartNode" namespace="{$ns}">
+          <xsl:attribute name="partID"><xsl:value-of select="@newNodeId" /></xsl:attribute>
+        </xsl:element>
+      </xsl:for-each>
+    </xsl:copy>
+  </xsl:template>
+</xsl:stylesheet>

@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using RallaLia.Extensibility.Producer;
+using RallaLia.Extensibility.Producer.UserInterfaces;
+using RallaLia.PKM.Diagnostics;
+using RallaLia.PKM.Framework.Extensibility.Plugins;
+using Xunit;
+using ModelEditPlugin = RallaLia.PKM.Extension.ModelEdit.Plugin;
+
+namespace RallaLia.Tests.ModelEdit
+{
+    public class ModelEditTests
+    {
+        private static string[] Texts(ToolStripItemCollection items)
+        {
+            return items.Cast<ToolStripItem>().Where(i => !(i is ToolStripSeparator)).Select(i => i.Text).ToArray();
+        }
+
+        [Fact]
+        public void InitializeAddsTheModelEditCommandsToTheProducersMenusAndNeedsItsContextMenus()
+        {
+            var host = new ProducerHost();
+            using (var plugin = new ModelEditPlugin())
+            {
+                plugin.Initialize(host);
+
+                Assert.Equal(new[] { "Ad&just Material Settings...", "Se&lect Part Color...", "Add an Attach&ment", "&View Attachments" },
+                    Texts(host.ModelForm.Items("EditCommandBar")).OrderBy(t => t == "Add an Attach&ment" || t == "&View Attachments").ToArray());
+                Assert.Contains("&Insert Geometry...", Texts(host.ModelForm.Items("FileCommandBar")));
+                Assert.Equal(new[] { "&Part Types" }, Texts(host.ModelForm.Items("PanelsCommandBar")));
+                Assert.Equal(new[] { "Model Edit", "Model Edit" }, host.ModelForm.ToolItems.Select(t => t.ToolStripName).ToArray());
+                foreach (string contextMenu in new[] { "Workspace", "Parts Tree" })
+                {
+                    string[] commands = Texts(((ContextMenuStrip)host.ModelForm.GetMenuBar(contextMenu)).Items);
+                    Assert.Contains("&Delete Part", commands);
+                    Assert.Contains("Se&lect Part Color...", commands);
+                }
+                // The part types panel is put into the model window, and the plug-in follows the session.
+                Assert.Single(host.ModelForm.Controls);
+                Assert.True(host.HasSessionListeners);
+            }
+
+            // A host whose model window lacks the "Workspace"/"Parts Tree" context menus stops the start-up.
+            using (var plugin = new ModelEditPlugin())
+            {
+                Assert.Throws<InvariantException>(() => plugin.Initialize(new ProducerHost(withContextMenus: false)));
+            }
+        }
+
+        [Fact]
+        public void ThePluginLoaderFindsAndInitializesTheThreePluginsOfTheOutputFolder()
+        {
+            var host = new ProducerHost();
+            // As the Producer's loader: the *.dll files of the program's folder, the types that are IProducerPlugins.
+            var loader = new PluginLoader { SearchPaths = new List<string> { AppDomain.CurrentDomain.BaseDirectory } };
+            var plugins = new List<IProducerPlugin>();
+            foreach (Type type in loader.FindPlugins(typeof(IProducerPlugin), false))
+            {
+                var plugin = (IProducerPlugin)loader.Activate(type);
+                plugin.Initialize(host);
+                plugins.Add(plugin);
+            }
+
+            Assert.Equal(new[] { "RallaLia.PKM.Extension.ARExporter", "RallaLia.PKM.Extension.ModelEdit", "RallaLia.PS.ProducerPlugins.ThumbnailPlugIn" },
+                plugins.Select(p => p.GetType().Assembly.GetName().Name).OrderBy(n => n).ToArray());
+            Assert.Contains("To Augmented Reality...", Texts(host.ConfigurationForm.Items("PublishCommandButton")));
+            Assert.NotEmpty(host.ModelForm.Items("EditCommandBar"));
+            foreach (IDisposable plugin in plugins.OfType<IDisposable>())
+            {
+                plugin.Dispose();
+            }
+        }
+    }
+}
