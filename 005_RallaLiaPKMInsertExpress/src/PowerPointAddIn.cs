@@ -55,7 +55,7 @@ namespace RallaLia.PKM.InsertExpress
                 pptShape.Select(Microsoft.Office.Core.MsoTriState.msoTrue);
                 obj = pptShape.OLEFormat.Object;
                 NewLateBinding.LateSet(obj, null, "FileName", new object[] { fileName }, null, null);
-                NewLateBinding.LateSet(obj, null, "Configuration", new object[] { configuration }, null, null);
+                NewLateBinding.LateSet(obj, null, "CurrentConfiguration", new object[] { configuration }, null, null);
                 try {
                     // Controls without a FileEmbedded property throw MissingMemberException; that
                     // is only reported when embedding was actually asked for.

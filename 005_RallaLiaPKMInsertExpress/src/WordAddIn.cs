@@ -53,7 +53,7 @@ namespace RallaLia.PKM.InsertExpress
                 //Insert a Reference to the Mobilizer
                 object obj = inShape.OLEFormat.Object;
                 NewLateBinding.LateSet(obj, null, "FileName", new object[] { fileName }, null, null);
-                NewLateBinding.LateSet(obj, null, "Configuration", new object[] { configuration }, null, null);
+                NewLateBinding.LateSet(obj, null, "CurrentConfiguration", new object[] { configuration }, null, null);
                 try {
                     // Only controls that have FileEmbedded accept it; a missing property is an
                     // error only when embedding was requested.

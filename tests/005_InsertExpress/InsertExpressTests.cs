@@ -17,8 +17,8 @@ namespace RallaLia.Tests.InsertExpress
     [ProgId("RallaLia.PKM.Mobilizer.MobilizerControl.2")]
     public class RecordingViewerControl
     {
-        public string FileName { get; set; }
-        public string Configuration { get; set; }
+        public string Filename { get; set; }
+        public string CurrentConfiguration { get; set; }
         public bool FileEmbedded { get; set; }
     }
 
@@ -58,8 +58,8 @@ namespace RallaLia.Tests.InsertExpress
 
             Word.InlineShape shape = word.ActiveDocument.InlineShapes.Single();
             RecordingViewerControl control = (RecordingViewerControl)shape.OLEFormat.Object;
-            Assert.Equal(file, control.FileName);
-            Assert.Equal("Service", control.Configuration);
+            Assert.Equal(file, control.Filename);
+            Assert.Equal("Service", control.CurrentConfiguration);
             Assert.False(control.FileEmbedded);
             Assert.True(word.ActiveDocument.FormsDesign);
 

@@ -176,18 +176,26 @@ namespace RallaLia.Tests.Animation
         }
 
         [Fact]
-        public void TheExplorerAndTimelineShowTheAnimationsTheCommandsMake()
+        public void TheExplorerListsTheAnimationsTheCommandsMake()
         {
-            using (RallaLia.PKM.Animation.UserInterface.Windows.TreeView.AnimationTreeExplorer explorer =
-                new RallaLia.PKM.Animation.UserInterface.Windows.TreeView.AnimationTreeExplorer(m_Manager))
-            using (RallaLia.PKM.Animation.UserInterface.Windows.Timeline.AnimationTimeline timeline =
-                new RallaLia.PKM.Animation.UserInterface.Windows.Timeline.AnimationTimeline(m_Manager))
+            using (System.Windows.Forms.Form window = new System.Windows.Forms.Form())
             {
+                // The Producer docks both in its window, made before a document opens.
+                var explorer = new RallaLia.PKM.Animation.UserInterface.Windows.TreeView.AnimationTreeExplorer(m_Manager);
+                var timeline = new RallaLia.PKM.Animation.UserInterface.Windows.Timeline.AnimationTimeline(m_Manager);
+                window.Controls.Add(explorer);
+                window.Controls.Add(timeline);
+                window.Show();
                 explorer.RegisterForEventNotification(m_Context.EventHubKey);
                 timeline.RegisterForEventNotification(m_Context.EventHubKey);
-                CreateAnimationWithFrames(0, 1);
+                m_Hub.Events[typeof(ContextActivated)].Invoke(this,
+                    new ContextActivated.Arguments(new ContextActivated.Arguments.Values(m_Context, null)));
+
+                Raise(typeof(CreateAnimation), new CreateAnimation.Arguments(new CreateAnimation.Arguments.Values("Animation")));
+                Raise(typeof(CreateAnimation), new CreateAnimation.Arguments(new CreateAnimation.Arguments.Values("Animation")));
+                System.Windows.Forms.Application.DoEvents();
                 System.Windows.Forms.TreeView tree = Find<System.Windows.Forms.TreeView>(explorer);
-                Assert.Equal(new[] { "Animation" }, tree.Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text).ToArray());
+                Assert.Equal(new[] { "Animation (00:00.0)", "Animation 2 (00:00.0)" }, tree.Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text).ToArray());
             }
         }
 

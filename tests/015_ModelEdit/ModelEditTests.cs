@@ -27,8 +27,8 @@ namespace RallaLia.Tests.ModelEdit
             {
                 plugin.Initialize(host);
 
-                Assert.Equal(new[] { "Ad&just Material Settings...", "Se&lect Part Color...", "Add an Attach&ment", "&View Attachments" },
-                    Texts(host.ModelForm.Items("EditCommandBar")).OrderBy(t => t == "Add an Attach&ment" || t == "&View Attachments").ToArray());
+                Assert.Equal(new[] { "&View Attachments", "Ad&just Material Settings...", "Add an Attach&ment", "Se&lect Part Color..." },
+                    Texts(host.ModelForm.Items("EditCommandBar")).OrderBy(t => t, StringComparer.Ordinal).ToArray());
                 Assert.Contains("&Insert Geometry...", Texts(host.ModelForm.Items("FileCommandBar")));
                 Assert.Equal(new[] { "&Part Types" }, Texts(host.ModelForm.Items("PanelsCommandBar")));
                 Assert.Equal(new[] { "Model Edit", "Model Edit" }, host.ModelForm.ToolItems.Select(t => t.ToolStripName).ToArray());
@@ -64,8 +64,12 @@ namespace RallaLia.Tests.ModelEdit
                 plugins.Add(plugin);
             }
 
-            Assert.Equal(new[] { "RallaLia.PKM.Extension.ARExporter", "RallaLia.PKM.Extension.ModelEdit", "RallaLia.PS.ProducerPlugins.ThumbnailPlugIn" },
-                plugins.Select(p => p.GetType().Assembly.GetName().Name).OrderBy(n => n).ToArray());
+            // Besides the task plug-ins of the framework, the three plug-ins are found and initialized.
+            string[] assemblies = plugins.Select(p => p.GetType().Assembly.GetName().Name).ToArray();
+            foreach (string name in new[] { "RallaLia.PKM.Extension.ARExporter", "RallaLia.PKM.Extension.ModelEdit", "RallaLia.PS.ProducerPlugins.ThumbnailPlugIn" })
+            {
+                Assert.Single(assemblies, name);
+            }
             Assert.Contains("To Augmented Reality...", Texts(host.ConfigurationForm.Items("PublishCommandButton")));
             Assert.NotEmpty(host.ModelForm.Items("EditCommandBar"));
             foreach (IDisposable plugin in plugins.OfType<IDisposable>())

@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using RallaLia.Extensibility.N3DServices;
+using RallaLia.PKM.Extension.ARExporter;
+using RallaLia.PKM.Framework.DataTransport;
+using RallaLia.PKM.Framework.FileManagement;
+using Xunit;
+using KnowledgeObjectContext = RallaLia.PKM.Framework.ObjectManagement.KnowledgeObjectContext;
+using MobilizerControl = RallaLia.PKM.Mobilizer.Mobilizer;
+
+namespace RallaLia.Tests.ARExporter
+{
+    public class ARExporterTests : IDisposable
+    {
+        private readonly string m_Folder = Path.Combine(Path.GetTempPath(), "arexport-" + Guid.NewGuid().ToString("N"));
+
+        public ARExporterTests()
+        {
+            Directory.CreateDirectory(m_Folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_Folder, true);
+        }
+
+        // The two-part sample knowledge object of the viewer's tests.
+        private string Sample()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "024_Mobilizer", "Data", "sample.3ko")))
+            {
+                dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+            }
+            string ko = Path.Combine(m_Folder, "sample.3ko");
+            File.Copy(Path.Combine(dir, "024_Mobilizer", "Data", "sample.3ko"), ko);
+            return ko;
+        }
+
+        [Fact]
+        public void ExportWritesTheAkoPackageWithTheModelFlowsLabelsAndTasks()
+        {
+            string ko = Sample();
+            string ako = Path.Combine(m_Folder, "sample.ako");
+            using (var mobilizer = new MobilizerControl())
+            {
+                mobilizer.Filename = ko;
+                mobilizer.CurrentConfiguration = "Configuration1";
+                var context = (KnowledgeObjectContext)typeof(MobilizerControl)
+                    .GetField("m_KnowledgeObjectContext", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mobilizer);
+
+                // The source finder as the plug-in makes it when the file opens; the file holds flow data.
+                var finder = new FileFinder(ko, string.Empty, true);
+                finder.SetConfiguration(context.ConfigurationsList[context.ActiveConfiguration.ID] as ConfigurationProperties);
+                finder.SaveStream(KOFiles.Flows, new MemoryStream(Encoding.UTF8.GetBytes("<flows />")));
+
+                ExportController.Export(context, finder, ako);
+            }
+
+            using (ZipArchive archive = ZipFile.OpenRead(ako))
+            {
+                string[] entries = archive.Entries.Select(e => e.FullName.Replace('\\', '/')).ToArray();
+                Assert.Contains("parts.zmd", entries);
+                Assert.Contains(entries, e => e.EndsWith(".ngn"));
+                Assert.Contains("Metadata/flow.xml", entries);
+                Assert.Contains("Metadata/labels.xml", entries);
+                Assert.Contains("Metadata/tasks.xml", entries);
+                string labels = new StreamReader(archive.Entries.Single(e => e.FullName.Replace('\\', '/') == "Metadata/labels.xml").Open()).ReadToEnd();
+                Assert.Contains("name=\"Base\"", labels);
+                Assert.Contains("name=\"Cover\"", labels);
+            }
+            // The staging folder is gone.
+            Assert.False(Directory.Exists(Path.Combine(Path.GetTempPath(), "ArTemp")));
+        }
+    }
+}
