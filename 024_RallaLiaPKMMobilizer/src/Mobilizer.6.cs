@@ -575,6 +575,8 @@ namespace RallaLia.PKM.Mobilizer
 			m_AnimationManager = new AnimationManager(m_EventHubKey, m_KnowledgeObjectContext.ActiveConfiguration.AnimationManager);
 			m_SidePanel.AnimationPlayer.SetAnimationManager(m_AnimationManager);
 			m_AnimationSliderControl.SetAnimationManager(m_AnimationManager);
+			// The animations were loaded before this manager listened: the player lists them now.
+			m_AnimationManager.RefreshAnimations();
 			m_KnowledgeObjectContext.SelectionController.SelectionStyleChanged += OnSelectionStyleChanged;
 			RefreshAnimationSelector();
 			UpdateCursors();
@@ -606,6 +608,8 @@ namespace RallaLia.PKM.Mobilizer
 			m_SelectionController.RegisterForEventNotification(m_EventHubKey);
 
 			ThreeKOKnowledgeObject knowledgeObject = new ThreeKOKnowledgeObject(m_FileLoader.FileFinder, m_FileLoader.LocalKOPath ?? m_FileLoader.KOPath, m_EventHubKey);
+			// Where the file was opened from: the sounds of key frames are found beside it.
+			knowledgeObject.KnowledgeObjectOriginalLocation = m_FileLoader.LocalKOPath ?? m_FileLoader.KOPath;
 			m_KnowledgeObjectContext = new KnowledgeObjectContext(m_RenderCanvas, m_PartManager, m_SelectionController,
 				m_EventHubKey, m_Host, knowledgeObject, true, true);
 			m_SelectionController.KnowledgeObjectContext = m_KnowledgeObjectContext;

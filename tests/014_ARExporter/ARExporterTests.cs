@@ -41,6 +41,14 @@ namespace RallaLia.Tests.ARExporter
             return ko;
         }
 
+        private static FileFinder Finder(string ko, KnowledgeObjectContext context)
+        {
+            var finder = new FileFinder(ko, string.Empty, true);
+            finder.SetConfiguration(ConfigurationsListDataLoader.GetConfigurationsProperties(finder).Values.Cast<ConfigurationProperties>()
+                .Single(c => c.ID.ToString() == context.ActiveConfiguration.ID));
+            return finder;
+        }
+
         [Fact]
         public void ExportWritesTheAkoPackageWithTheModelFlowsLabelsAndTasks()
         {
@@ -53,18 +61,17 @@ namespace RallaLia.Tests.ARExporter
                 var context = (KnowledgeObjectContext)typeof(MobilizerControl)
                     .GetField("m_KnowledgeObjectContext", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mobilizer);
 
-                // The source finder as the plug-in makes it when the file opens; the file holds flow data.
-                var finder = new FileFinder(ko, string.Empty, true);
-                finder.SetConfiguration(context.ConfigurationsList[context.ActiveConfiguration.ID] as ConfigurationProperties);
+                // The file holds flow data, and the source finder is the one the plug-in makes when the file opens.
+                FileFinder finder = Finder(ko, context);
                 finder.SaveStream(KOFiles.Flows, new MemoryStream(Encoding.UTF8.GetBytes("<flows />")));
-
+                finder = Finder(ko, context);
                 ExportController.Export(context, finder, ako);
             }
 
             using (ZipArchive archive = ZipFile.OpenRead(ako))
             {
                 string[] entries = archive.Entries.Select(e => e.FullName.Replace('\\', '/')).ToArray();
-                Assert.Contains("parts.zmd", entries);
+                Assert.Contains("Transformables.xml", entries);
                 Assert.Contains(entries, e => e.EndsWith(".ngn"));
                 Assert.Contains("Metadata/flow.xml", entries);
                 Assert.Contains("Metadata/labels.xml", entries);

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using RallaLia.Extensibility.Producer;
 using RallaLia.Extensibility.Producer.UserInterfaces;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.Framework.Extensibility.Plugins;
+using RallaLia.PKM.JulietApplication.UserInterface.Utility;
 using Xunit;
 using ModelEditPlugin = RallaLia.PKM.Extension.ModelEdit.Plugin;
 
@@ -51,18 +51,13 @@ namespace RallaLia.Tests.ModelEdit
         }
 
         [Fact]
-        public void ThePluginLoaderFindsAndInitializesTheThreePluginsOfTheOutputFolder()
+        public void TheProducersPluginLoaderFindsAndInitializesTheThreePluginsOfTheOutputFolder()
         {
             var host = new ProducerHost();
-            // As the Producer's loader: the *.dll files of the program's folder, the types that are IProducerPlugins.
-            var loader = new PluginLoader { SearchPaths = new List<string> { AppDomain.CurrentDomain.BaseDirectory } };
-            var plugins = new List<IProducerPlugin>();
-            foreach (Type type in loader.FindPlugins(typeof(IProducerPlugin), false))
-            {
-                var plugin = (IProducerPlugin)loader.Activate(type);
-                plugin.Initialize(host);
-                plugins.Add(plugin);
-            }
+            // The Producer's loader, searching the program's folder (here the tests' output folder, which holds the build).
+            var loader = new ProducerPluginLoader(host, new List<string>());
+            loader.SearchPaths = new List<string> { AppDomain.CurrentDomain.BaseDirectory };
+            List<IProducerPlugin> plugins = loader.LoadPlugins();
 
             // Besides the task plug-ins of the framework, the three plug-ins are found and initialized.
             string[] assemblies = plugins.Select(p => p.GetType().Assembly.GetName().Name).ToArray();

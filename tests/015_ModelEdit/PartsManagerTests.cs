@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
+using System.Xml;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.Producer.UndoActions;
 using RallaLia.PKM.Events;
@@ -35,8 +36,8 @@ namespace RallaLia.Tests.ModelEdit
         }
 
         // The two-part sample knowledge object of the viewer's tests; its hierarchies carry the metadata header
-        // the Producer's hierarchy saver writes.
-        private string Sample()
+        // the Producer's hierarchy saver writes. rewrite changes the XML of the archive's .zmd entries.
+        private string Sample(Func<string, string, string> rewrite)
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "024_Mobilizer", "Data", "sample.3ko")))
@@ -47,16 +48,21 @@ namespace RallaLia.Tests.ModelEdit
             File.Copy(Path.Combine(dir, "024_Mobilizer", "Data", "sample.3ko"), ko);
             using (ZipArchive archive = ZipFile.Open(ko, ZipArchiveMode.Update))
             {
-                foreach (ZipArchiveEntry entry in archive.Entries.Where(e => e.FullName.EndsWith("hierarchy.zmd")).ToList())
+                foreach (ZipArchiveEntry entry in archive.Entries.Where(e => e.FullName.EndsWith(".zmd")).ToList())
                 {
-                    string xml = Inner(entry).Replace("<hierarchy:Nodes>", "<hierarchy:metadata version=\"8.0\" /><hierarchy:Nodes>");
+                    string xml = Inner(entry);
+                    string changed = rewrite(entry.FullName, xml.Replace("<hierarchy:Nodes>", "<hierarchy:metadata version=\"8.0\" /><hierarchy:Nodes>"));
+                    if (changed == xml)
+                    {
+                        continue;
+                    }
                     string name = entry.FullName;
                     entry.Delete();
                     var inner = new MemoryStream();
                     using (var zmd = new ZipArchive(inner, ZipArchiveMode.Create, true))
-                    using (var writer = new StreamWriter(zmd.CreateEntry("hierarchy.xml").Open(), new UTF8Encoding(false)))
+                    using (var writer = new StreamWriter(zmd.CreateEntry(Path.GetFileNameWithoutExtension(name) + ".xml").Open(), new UTF8Encoding(false)))
                     {
-                        writer.Write(xml);
+                        writer.Write(changed);
                     }
                     using (Stream output = archive.CreateEntry(name).Open())
                     {
@@ -100,22 +106,38 @@ namespace RallaLia.Tests.ModelEdit
             return root.Collect(NodeCollector.Selector.PartNodes).Values.Cast<IHierarchyNode>().Select(n => n.Name).OrderBy(n => n).ToArray();
         }
 
+        private static KnowledgeObjectContext Open(MobilizerControl mobilizer, string ko)
+        {
+            mobilizer.Filename = ko;
+            mobilizer.CurrentConfiguration = "Configuration1";
+            return (KnowledgeObjectContext)typeof(MobilizerControl)
+                .GetField("m_KnowledgeObjectContext", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mobilizer);
+        }
+
+        private static IHierarchyPartNode Part(KnowledgeObjectContext context, string name)
+        {
+            return context.HierarchyRoot.Collect(NodeCollector.Selector.PartNodes).Values.Cast<IHierarchyPartNode>().Single(n => n.Name == name);
+        }
+
+        private static void Saved(KnowledgeObjectContext context, string ko)
+        {
+            var finder = new FileFinder(ko, string.Empty, false);
+            EventHubController.Instance[context.EventHubKey].Events[typeof(ConfigurationSaved)].Invoke(null,
+                new ConfigurationSaved.Arguments(new ConfigurationSaved.Arguments.Values(ko, context, finder)));
+        }
+
         [Fact]
         public void DeletePartRemovesTheSelectedPartUndoRestoresItAndTheSavedKnowledgeObjectNoLongerListsIt()
         {
-            string ko = Sample();
+            string ko = Sample((name, xml) => xml);
             using (var mobilizer = new MobilizerControl())
             {
-                mobilizer.Filename = ko;
-                mobilizer.CurrentConfiguration = "Configuration1";
-                var context = (KnowledgeObjectContext)typeof(MobilizerControl)
-                    .GetField("m_KnowledgeObjectContext", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mobilizer);
+                KnowledgeObjectContext context = Open(mobilizer, ko);
                 var stack = new UndoStack();
                 var host = new ProducerHost { Context = context, UndoRedoStack = stack };
                 using (var manager = new PartsManager(host))
                 {
-                    IHierarchyNode cover = context.HierarchyRoot.Collect(NodeCollector.Selector.PartNodes).Values.Cast<IHierarchyNode>().Single(n => n.Name == "Cover");
-                    cover.Selected = true;
+                    Part(context, "Cover").Selected = true;
 
                     AnswerYes(manager.DeleteParts);
                     Assert.Equal(new[] { "Base" }, PartNames(context.HierarchyRoot));
@@ -125,9 +147,7 @@ namespace RallaLia.Tests.ModelEdit
                     Assert.Equal(new[] { "Base" }, PartNames(context.HierarchyRoot));
 
                     // The Producer saved the file: the plug-in takes the part out of every configuration's data.
-                    var finder = new FileFinder(ko, string.Empty, false);
-                    EventHubController.Instance[context.EventHubKey].Events[typeof(ConfigurationSaved)].Invoke(this,
-                        new ConfigurationSaved.Arguments(new ConfigurationSaved.Arguments.Values(ko, context, finder)));
+                    Saved(context, ko);
                 }
             }
 
@@ -137,6 +157,46 @@ namespace RallaLia.Tests.ModelEdit
                 Assert.Equal(2, hierarchies.Length);
                 Assert.All(hierarchies, xml => Assert.Contains("partID=\"1\"", xml));
                 Assert.All(hierarchies, xml => Assert.DoesNotContain("partID=\"2\"", xml));
+            }
+        }
+
+        [Fact]
+        public void SavingAfterAnInsertionGivesTheOtherConfigurationsTheNewPartBesideItsReference()
+        {
+            // The second configuration does not have the "Cover" part (ID 2) yet.
+            const string second = "00000000-0000-0000-0000-000000000002/";
+            string ko = Sample((name, xml) => !name.StartsWith(second) ? xml : xml
+                .Replace("<hierarchy:PartNode partID=\"2\" />", "")
+                .Replace("<sceneState:Node hierarchyNodeId=\"2\" visible=\"true\" selected=\"false\" />", ""));
+            using (ZipArchive archive = ZipFile.OpenRead(ko))
+            {
+                Assert.DoesNotContain("partID=\"2\"", Inner(archive.GetEntry(second + "hierarchy.zmd")));
+            }
+            using (var mobilizer = new MobilizerControl())
+            {
+                KnowledgeObjectContext context = Open(mobilizer, ko);
+                using (var manager = new PartsManager(new ProducerHost { Context = context }))
+                {
+                    // "Cover" was inserted into the active configuration with "Base" as its reference part.
+                    var inserted = new Dictionary<IHierarchyPartNode, IHierarchyPartNode> { { Part(context, "Cover"), Part(context, "Base") } };
+                    EventHubController.Instance[context.EventHubKey].Events[typeof(PartsInserted)].Invoke(null,
+                        new PartsInserted.Arguments(new PartsInserted.Arguments.Values(context, inserted)));
+                    Saved(context, ko);
+                }
+            }
+
+            using (ZipArchive archive = ZipFile.OpenRead(ko))
+            {
+                var hierarchy = new XmlDocument();
+                hierarchy.LoadXml(Inner(archive.GetEntry(second + "hierarchy.zmd")));
+                Assert.Equal(new[] { "1", "2" }, hierarchy.SelectNodes("//*[local-name()='PartNode']/@partID").Cast<XmlNode>().Select(a => a.Value).ToArray());
+                var sceneState = new XmlDocument();
+                sceneState.LoadXml(Inner(archive.GetEntry(second + "SceneState.zmd")));
+                Assert.Equal(new[] { "1|true", "2|true" }, sceneState.SelectNodes("//*[local-name()='Node']").Cast<XmlElement>()
+                    .Select(n => n.GetAttribute("hierarchyNodeId") + "|" + n.GetAttribute("visible")).ToArray());
+                // The links and labels of the configuration are rewritten and stay valid XML.
+                new XmlDocument().LoadXml(Inner(archive.GetEntry(second + "links.zmd")));
+                new XmlDocument().LoadXml(Inner(archive.GetEntry(second + "labels.zmd")));
             }
         }
 

@@ -5,6 +5,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using RallaLia.PKM.Mobilizer.API.Snapshots;
 using View = RallaLia.PKM.Mobilizer.API.UserInterface.View;
 using Xunit;
 using MobilizerControl = RallaLia.PKM.Mobilizer.Mobilizer;
@@ -115,27 +116,36 @@ namespace RallaLia.Tests.Mobilizer
         }
 
         [Fact]
-        public void OpeningTheSampleListsItsConfigurationsAndLoadsTheChosenOneWithItsParts()
+        public void TheViewerStartedOnTheSampleAndAConfigurationShowsItsPartsSnapshotAndPlaysItsAnimation()
         {
             string sample = Path.Combine(m_Folder, "sample.3ko");
             SampleKnowledgeObject.Create(sample);
-            using (var mobilizer = new MobilizerControl())
+            using (var viewer = new global::ViewerForm.ViewerForm(new[] { sample, SampleKnowledgeObject.FirstConfiguration }))
             {
-                var changes = new List<string>();
-                mobilizer.FileChanged += (sender, file) => changes.Add(file);
-                mobilizer.ConfigurationChanged += (sender, configuration) => changes.Add(configuration);
-
-                List<string> dialogs = CloseDialogs(() =>
-                {
-                    mobilizer.Filename = sample;
-                    mobilizer.CurrentConfiguration = SampleKnowledgeObject.SecondConfiguration;
-                });
+                // What the window's first activation does: it processes the command line.
+                List<string> dialogs = CloseDialogs(() => typeof(Form).GetMethod("OnActivated", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(viewer, new object[] { EventArgs.Empty }));
 
                 Assert.Empty(dialogs);
+                Assert.Equal(string.Format("{0} - [{1}] - [{2}]", MobilizerControl.ProductNameVersion, sample, SampleKnowledgeObject.FirstConfiguration), viewer.Text);
+                MobilizerControl mobilizer = viewer.Controls.OfType<MobilizerControl>().Single();
                 Assert.Equal(new[] { SampleKnowledgeObject.FirstConfiguration, SampleKnowledgeObject.SecondConfiguration },
                     mobilizer.Configurations.Cast<string>().OrderBy(n => n).ToArray());
-                Assert.Equal(new[] { sample, SampleKnowledgeObject.SecondConfiguration }, changes);
-                Assert.Equal(SampleKnowledgeObject.PartNames, TreeNodes(mobilizer).OrderBy(n => n).ToArray());
+                // The side panel's parts tree and animation list (name and length).
+                Assert.Equal(SampleKnowledgeObject.PartNames.Concat(new[] { SampleKnowledgeObject.AnimationName + " (00:01.0)" }).OrderBy(n => n),
+                    TreeNodes(mobilizer).OrderBy(n => n));
+                Assert.Equal(new[] { SampleKnowledgeObject.SnapshotName },
+                    mobilizer.SnapshotController.DisplayableSnapshots.Cast<SnapshotNodeProperties>().Select(s => s.Name));
+
+                // The player plays the animation to its end.
+                var times = new List<double>();
+                mobilizer.AnimationController.AnimationTimeChanged += (sender, e) => times.Add(mobilizer.AnimationController.CurrentPlaybackTime.TotalSeconds);
+                mobilizer.AnimationController.PlayAnimation((string)mobilizer.AnimationController.AnimationIDs[0]);
+                for (DateTime end = DateTime.Now.AddSeconds(10); mobilizer.AnimationController.AnimationPlaying && DateTime.Now < end; System.Threading.Thread.Sleep(20))
+                {
+                    Application.DoEvents();
+                }
+                Assert.Equal(1.0, times.Last());
             }
         }
 

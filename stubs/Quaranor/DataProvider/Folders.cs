@@ -28,9 +28,16 @@ namespace Quaranor.DataProvider
 			return System.IO.Path.Combine(m_Path ?? string.Empty, ZipStore.EntryName(subPath).Replace('/', System.IO.Path.DirectorySeparatorChar));
 		}
 
+		/// <summary>
+		/// Names of the folders in subPath; none when subPath is not there.
+		/// </summary>
 		public override IList Directories(string subPath)
 		{
 			ArrayList names = new ArrayList();
+			if (!System.IO.Directory.Exists(FullPath(subPath)))
+			{
+				return names;
+			}
 			foreach (string dir in System.IO.Directory.GetDirectories(FullPath(subPath)))
 			{
 				names.Add(System.IO.Path.GetFileName(dir));
@@ -41,6 +48,10 @@ namespace Quaranor.DataProvider
 		public override IList Files(string subPath)
 		{
 			ArrayList names = new ArrayList();
+			if (!System.IO.Directory.Exists(FullPath(subPath)))
+			{
+				return names;
+			}
 			foreach (string file in System.IO.Directory.GetFiles(FullPath(subPath)))
 			{
 				names.Add(System.IO.Path.GetFileName(file));

@@ -434,7 +434,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement
             // configuration.
             IHierarchyNodeCollection nodesCollection = 
                 m_KnowledgeObjectContext.ActiveConfiguration.
-                    HierarchyDataManager.HierarchyRoot.Collect(NodeCollector.Selector.Root);
+                    HierarchyDataManager.HierarchyRoot.Collect(!NodeCollector.Selector.Root);
             // Each call reads into a fresh KeyFrameDictionary, so the result is not attached to
             // any loaded animation.
             return m_AnimationLoader.ReadKeyFrame(

@@ -563,6 +563,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
             // The animation manager must exist before the explorer and timeline below, which both
             // take it in their constructors.
             m_AnimationManager = new AnimationManager( m_EventHubKey );
+            m_AnimationManager.ProducerHost = ProducerContext;
             m_AnimationManager.AnimationCreated += OnAnimationCreated;
             m_AnimationManager.AnimationLoading += OnAnimationLoading;
             m_AnimationManager.AnimationLoaded += OnAnimationLoaded;
