@@ -119,7 +119,7 @@ namespace RallaLia.Extensibility.Producer.UserInterfaces
             {
                 // Searches the whole item tree and uses the first match, which must be a
                 // ToolStripMenuItem; with no match, indexing the empty array throws.
-                ToolStripItem[] found = m_MenuStrip.Items.Find(menuItem.ParentMenuName, true);
+                ToolStripItem[] found = FindItems(m_MenuStrip.Items, menuItem.ParentMenuName);
                 collection = ((ToolStripMenuItem)found[0]).DropDownItems;
             }
             else
@@ -140,6 +140,18 @@ namespace RallaLia.Extensibility.Producer.UserInterfaces
             }
 
             m_ToolItems.Add(menuItem);
+        }
+
+        // Items.Find(name, true) as .NET does it: Mono's searches no drop-down below the top level.
+        private static ToolStripItem[] FindItems(ToolStripItemCollection items, string name)
+        {
+            List<ToolStripItem> found = new List<ToolStripItem>(items.Find(name, false));
+            foreach (ToolStripItem item in items)
+            {
+                if (item is ToolStripDropDownItem)
+                    found.AddRange(FindItems(((ToolStripDropDownItem)item).DropDownItems, name));
+            }
+            return found.ToArray();
         }
 
         /// <summary>

@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using RallaLia.Extensibility.KnowledgeObject;
+using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
+using RallaLia.Extensibility.Plugins.Tasks;
+using RallaLia.PKM.Framework.ObjectManagement;
+using RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI;
+using Xunit;
+using MobilizerControl = RallaLia.PKM.Mobilizer.Mobilizer;
+
+namespace RallaLia.Tests.PartsBin
+{
+    [Collection("Mobilizer")]
+    public class PartsBinTests
+    {
+        [Fact]
+        public void ASelectedPartDraggedIntoABinLeavesTheMainViewAndComesBackWhenRemoved()
+        {
+            string sample = Path.Combine(Path.GetTempPath(), "bin-" + Guid.NewGuid().ToString("N") + ".3ko");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../024_Mobilizer/Data/sample.3ko"), sample);
+            try
+            {
+                using (var mobilizer = new MobilizerControl())
+                using (var bins = new TaskPartsBinsContainer())
+                {
+                    mobilizer.Filename = sample;
+                    mobilizer.CurrentConfiguration = "Configuration1";
+                    var context = (KnowledgeObjectContext)typeof(MobilizerControl).GetProperty("KnowledgeObjectContext",
+                        BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mobilizer, null);
+                    bins.Initialize(context, context.RenderCanvas, true);
+                    ITaskPartsBin bin = bins.Bins.First();
+                    IHierarchyPartNode cover = context.HierarchyRoot.Children.Values.OfType<IHierarchyPartNode>().Single(n => n.Name == "Cover");
+                    context.CurrentState = KnowledgeObjectContextState.stateManipulation;   // the Move Parts tool
+                    context.SelectionController.SelectNode(cover, true);
+
+                    // What the bin's canvas does when a drag from the main view enters it.
+                    bin.GetType().GetMethod("OnPartsBinRenderCanvasDragEnter", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(bin, new object[] { bin.PartsBinCanvas, new DragEventArgs(null, 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move) });
+
+                    Assert.Equal(new[] { cover }, bin.Parts);
+                    Assert.False(context.PrimaryCanvas.TargetWorkspace.Contains(cover.Part));
+
+                    bin.RemovePart(cover, true);
+
+                    Assert.Empty(bin.Parts);
+                    Assert.True(context.PrimaryCanvas.TargetWorkspace.Contains(cover.Part));
+                }
+            }
+            finally
+            {
+                File.Delete(sample);
+            }
+        }
+    }
+}
