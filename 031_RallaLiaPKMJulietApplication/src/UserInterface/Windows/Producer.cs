@@ -552,7 +552,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
                                    new PerformLicenseVerification.Arguments(
                                        new PerformLicenseVerification.Arguments.Values()));
 
-            if (!string.IsNullOrEmpty(m_InitialFilePath))
+            // Declining the licence check closes the owner form: the file is then not opened.
+            if (!string.IsNullOrEmpty(m_InitialFilePath) && !m_OwnerForm.IsDisposed)
             {
                 bool success = m_ConfigurationForm.OpenFile(m_InitialFilePath);
                 if (success)
