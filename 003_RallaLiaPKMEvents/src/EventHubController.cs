@@ -107,11 +107,13 @@ namespace RallaLia.PKM.Events
 			Precondition.Check(m_EventHubs != null, "Null hashtable of event types");
 
 			EventHub eventHub = new EventHub();
-			// The key is the hub's hash code. If two hubs produce the same code, Add throws
-			// ArgumentException and the new hub is not stored.
-			m_EventHubs.Add(eventHub.GetHashCode(), eventHub);
+			// The key is the hub's hash code, or the next free number where another hub holds it
+			// (hash codes repeat under a moving garbage collector).
+			int key = eventHub.GetHashCode();
+			while (m_EventHubs.ContainsKey(key)) key++;
+			m_EventHubs.Add(key, eventHub);
 			// This boxed int is the only handle callers get for the indexer.
-			return eventHub.GetHashCode();
+			return key;
 		}
 
 		/// <summary>
