@@ -51,6 +51,7 @@ namespace RallaLia.Examples.InsertExpress
                 Console.WriteLine("Inserted: " + shape.OLEFormat.ProgID + " (" + control.GetType().FullName + ")");
                 Console.WriteLine("  file: " + control.GetType().GetProperty("Filename").GetValue(control, null));
                 Console.WriteLine("  configuration: " + control.GetType().GetProperty("CurrentConfiguration").GetValue(control, null));
+                ((IDisposable)control).Dispose(); // not left to the finalizer, which runs after Mono's X11 connection is closed
             }
             Console.WriteLine("Design mode: " + word.ActiveDocument.FormsDesign);
             addIn.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
