@@ -704,7 +704,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
 				XPathNodeIterator calloutsIterator = XPathCache.Select(XpathChildString + XmlTagCallouts + "/" + CalloutNamespacePrefix + ":" + XmlTagAnchoredCallouts, navigator, NamespaceManager);
 				IHierarchyNodeCollection allNodes =
 					m_CurrentConfiguration.HierarchyDataManager.HierarchyRoot.Collect(
-						NodeCollector.Selector.Root);
+						!NodeCollector.Selector.Root);
 
 				// create and append callout objects from child nodes
 				if (calloutsIterator.MoveNext())

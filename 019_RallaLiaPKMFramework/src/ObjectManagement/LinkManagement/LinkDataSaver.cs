@@ -400,8 +400,9 @@ namespace RallaLia.PKM.Framework.ObjectManagement.LinkManagement
 
 			XmlAttribute typValueNode = 
 				linkDocument.CreateAttribute(string.Empty, "value", string.Empty);
-			// The enum member name is written, for example "HtmlLink".
-			typValueNode.Value = link.Type.ToString();
+			// The name the loader reads (the enum's aliases make ToString give another name).
+			typValueNode.Value = new[] { LinkDataLoader.LINK_TYPE_RALLALIA, LinkDataLoader.LINK_TYPE_EMAIL, LinkDataLoader.LINK_TYPE_HTML,
+				LinkDataLoader.LINK_TYPE_OTHER, LinkDataLoader.LINK_TYPE_ANIMATION, LinkDataLoader.LINK_TYPE_SNAPSHOT }[(int)link.Type];
 			typNode.Attributes.Append(typValueNode);
 			linkNode.AppendChild(typNode);
 
