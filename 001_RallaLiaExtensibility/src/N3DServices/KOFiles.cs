@@ -37,10 +37,6 @@ namespace RallaLia.Extensibility.N3DServices
         Extra,
         /// <summary>Any other file saved by path (stored as plain XML).</summary>
         Extended,
-        /// <summary>The hash of the content, kept with the security information.</summary>
-        ContentHashCode,
-        /// <summary>The copy of the configurations list kept while it is rewritten.</summary>
-        configurationList_bak,
         /// <summary>The viewer's settings.</summary>
         Settings,
 
@@ -91,9 +87,13 @@ namespace RallaLia.Extensibility.N3DServices
         ConfigurationList = ConfigurationsList,
         configurationsList = ConfigurationsList,
         Configurations = ConfigurationsList,
+        /// <summary>The copy of the configurations list saved after it (the same file).</summary>
+        configurationList_bak = ConfigurationsList,
         flow = Flows,
         Flow = Flows,
         Ft = Flows,
-        ExtraData = Extra
+        ExtraData = Extra,
+        /// <summary>The hash of the content, kept with the security information (extra.data).</summary>
+        ContentHashCode = Extra
     }
 }

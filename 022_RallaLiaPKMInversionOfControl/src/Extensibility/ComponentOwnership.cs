@@ -9,7 +9,7 @@ namespace RallaLia.PKM.Extensibility.InversionOfControl
         /// <summary>
         /// The instance's lifetime stays with whatever it was obtained from.
         /// </summary>
-        WithInstance = 0,
+        Dependent = 0,
 
         /// <summary>
         /// Whoever registered the instance disposes it.
@@ -22,6 +22,9 @@ namespace RallaLia.PKM.Extensibility.InversionOfControl
         Container = 2,
 
         Owned = Container,
-        Dependent = WithInstance,
+        /// <summary>
+        /// The default for instances the container builds: they live as long as the container holding them.
+        /// </summary>
+        WithInstance = Container,
     }
 }

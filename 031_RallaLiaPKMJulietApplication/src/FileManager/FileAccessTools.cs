@@ -10,14 +10,19 @@ namespace RallaLia.PKM.JulietApplication.FileManager
     {
         /// <summary>
         /// True when the file can be opened with the given access now: it exists, is not
-        /// read-only for writing, and no other program holds it in a conflicting way. The file is
-        /// not changed.
+        /// read-only for writing, and no other program holds it in a conflicting way; or it does
+        /// not exist yet and its folder does. The file is not changed.
         /// </summary>
         public static bool CanAccessFile(string path, FileAccess access)
         {
-            if (string.IsNullOrEmpty(path) || !File.Exists(path))
+            if (string.IsNullOrEmpty(path))
             {
                 return false;
+            }
+            if (!File.Exists(path))
+            {
+                // A file not made yet (Save As to a new name) can be written where its folder is.
+                return Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(path)));
             }
             if ((access & FileAccess.Write) != 0 && (File.GetAttributes(path) & FileAttributes.ReadOnly) != 0)
             {

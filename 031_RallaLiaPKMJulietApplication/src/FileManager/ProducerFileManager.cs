@@ -110,6 +110,7 @@ namespace RallaLia.PKM.JulietApplication.FileManager
 				new ProducerInteractionController(workspace, workspace.RenderCanvas.ExplicitGroupedPartsSelectionEnabled, m_EventHubKey),
 				new ProducerPartCollider(m_EventHubKey, workspace), m_EventHubKey, (IHost)m_Host, knowledgeObject, false, false);
 			selectionController.KnowledgeObjectContext = context;
+			context.ConfigurationsList = m_Configurations;
 
 			Version fileVersion = ConfigurationsListDataLoader.GetMetadataVersion(m_FileFinder);
 			if (!m_FileLoader.PerformSecurityCheck(context, fileVersion))
@@ -158,6 +159,8 @@ namespace RallaLia.PKM.JulietApplication.FileManager
 			}
 			Precondition.ObjectNotNull(configuration, "configuration");
 
+			// The previous configuration disposed its part nodes: the knowledge object lets go of them, and the load adds new ones.
+			context.KnowledgeObject.AvailableParts.Clear();
 			LoadWithProgress(context, configuration);
 		}
 
@@ -187,9 +190,10 @@ namespace RallaLia.PKM.JulietApplication.FileManager
 			m_FileSaver.RegisterForEventNotification(m_EventHubKey);
 			m_FileSaver.SaveConfiguration(koContext, fileFinder);
 			m_FileSaver.SaveAboutInformation(fileFinder, koContext);
-			m_FileSaver.SaveSecurityInformation(fileFinder, koContext);
 			DeleteOldDKOFiles(fileFinder, fileFinder.CurrentKOName);
 			CreateDKOFile(fileFinder);
+			// Last: the security data hold the hash of everything saved before them.
+			m_FileSaver.SaveSecurityInformation(fileFinder, koContext);
 
 			if (AfterSave3KO != null)
 			{
