@@ -350,9 +350,10 @@ namespace RallaLia.PKM.Mobilizer
                                     Filename = m_FileName;
                                     m_ConfigurationName = configurationName;
                                 }
-                                // False marks a reload of the configuration already shown, as
-                                // opposed to a switch to another one.
-                                m_ConfigurationChanged = false;
+                                // False marks a configuration already shown, as opposed to a
+                                // switch to another one. A reload told the clients of the file
+                                // with no configuration: they hear of the configuration again.
+                                m_ConfigurationChanged = !m_FirstConfiguration;
                             }
                             ConfigurationSet(this, m_ConfigurationName);
                             // This is reached only when no exception was thrown. After a failed

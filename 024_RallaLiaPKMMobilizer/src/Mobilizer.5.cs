@@ -542,6 +542,8 @@ namespace RallaLia.PKM.Mobilizer
 
         private void OnNodeVisibilityChanged(object sender, NodeVisibilityChanged.Arguments arguments)
         {
+            // The parts tree greys a hidden part.
+            m_ToolsController.UpdatePartsTreeNode(arguments.ValueObject.Node);
             if(NodeVisibilityChanged != null)
             {
                 NodeVisibilityChanged(this, arguments.ValueObject.Node.ID, arguments.ValueObject.OldVisibility);
@@ -621,6 +623,12 @@ namespace RallaLia.PKM.Mobilizer
 
         private void OnSelectionChanged(object sender, RallaLia.PKM.Mobilizer.API.Selection.SelectionChangedEventArguments arguments)
         {
+            // The parts tree highlights the selection; the properties panel shows the part
+            // selected last, or the last one still selected.
+            IHierarchyNode lastSelected = m_SidePanel.PartsExplorer.ShowSelection();
+            m_SidePanel.PropertiesExplorer.SelectedObject = arguments.SelectedNodes.Length > 0 ?
+                arguments.SelectedNodes[arguments.SelectedNodes.Length - 1] :
+                (lastSelected == null ? null : new API.Hierarchy.HierarchyNodeProperties(lastSelected, this));
             if (SelectionChanged != null)
             {
                 SelectionChanged(this, NodesToString(arguments.SelectedNodes), NodesToString(arguments.DeselectedNodes));

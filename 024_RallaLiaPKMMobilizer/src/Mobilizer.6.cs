@@ -402,9 +402,8 @@ namespace RallaLia.PKM.Mobilizer
 		{
 			m_PartsExplosionControl = new PartsExplosionControl();
 			m_PartsExplosionControl.RegisterForEventNotification(m_EventHubKey);
-			ToolStripDropDown dropDown = new ToolStripDropDown();
-			dropDown.Items.Add(new ToolStripControlHost(m_PartsExplosionControl));
-			m_PartsExplosionToolStripDropDownButton.DropDown = dropDown;
+			// The control's own drop-down collects the explodable parts when it opens.
+			m_PartsExplosionControl.AttachToToolStripDropDownButton(m_PartsExplosionToolStripDropDownButton);
 		}
 
 		/// <summary>
@@ -617,6 +616,8 @@ namespace RallaLia.PKM.Mobilizer
 			m_FileLoader.Load3KOProperties((KnowledgeObjectContext)m_KnowledgeObjectContext, ConfigurationsListDataLoader.GetMetadataVersion(m_FileLoader.FileFinder));
 			m_RenderCanvas.Client.RenderingNumThreads = m_NumberThreadCount;
 			m_Host.Context = m_KnowledgeObjectContext;
+			// The rotation palette turns the camera of this context.
+			m_CameraRotationControl.SetContext((KnowledgeObjectContext)m_KnowledgeObjectContext);
 		}
 
 		/// <summary>
@@ -765,16 +766,18 @@ namespace RallaLia.PKM.Mobilizer
 		/// The message shown for a failed download: the HTTP status when the server answered,
 		/// the transfer error otherwise.
 		/// </summary>
-		private static string FormatWebExceptionMessage(WebException exception)
+		private string FormatWebExceptionMessage(WebException exception)
 		{
 			Precondition.ArgumentNotNull(exception, "exception");
+			// The message names the address being downloaded.
+			string message = string.Format(UserMessages.HttpDownloadError, m_FileName);
 
 			HttpWebResponse response = exception.Response as HttpWebResponse;
 			if (response != null)
 			{
-				return string.Format("{0} ({1} {2})", UserMessages.HttpDownloadError, (int)response.StatusCode, response.StatusDescription);
+				return string.Format("{0} ({1} {2})", message, (int)response.StatusCode, response.StatusDescription);
 			}
-			return string.Format("{0} ({1})", UserMessages.HttpDownloadError, exception.Message);
+			return string.Format("{0} ({1})", message, exception.Message);
 		}
 
 		/// <summary>

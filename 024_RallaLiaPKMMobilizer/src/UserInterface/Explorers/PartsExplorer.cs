@@ -5,6 +5,7 @@ using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.UserInterface;
+using NodeModifier = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeModifier;
 
 namespace RallaLia.PKM.Mobilizer.UserInterface.Explorers
 {
@@ -140,6 +141,31 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Explorers
 			treeNode.ForeColor = node.Visible ? System.Drawing.SystemColors.WindowText : System.Drawing.SystemColors.GrayText;
 		}
 
+		/// <summary>
+		/// Highlights the tree nodes of the selected hierarchy nodes (no selection event is
+		/// raised) and returns the last of them, or null.
+		/// </summary>
+		internal IHierarchyNode ShowSelection()
+		{
+			List<TreeNode> selected = new List<TreeNode>();
+			List<TreeNode> unselected = new List<TreeNode>();
+			foreach (TreeNode treeNode in m_TreeNodes.Values)
+			{
+				IHierarchyNode node = (IHierarchyNode)treeNode.Tag;
+				if (!node.IsDisposed)
+				{
+					(node.Selected ? selected : unselected).Add(treeNode);
+				}
+			}
+			m_Tree.SetNewSelection(selected.ToArray());
+			// A node losing its highlight takes the tree's colours: a hidden one is greyed again.
+			foreach (TreeNode treeNode in unselected)
+			{
+				UpdateText(treeNode, (IHierarchyNode)treeNode.Tag);
+			}
+			return selected.Count > 0 ? (IHierarchyNode)selected[selected.Count - 1].Tag : null;
+		}
+
 		private void OnTreeSelectionChanged(object sender, TreeNodeSelectionArguments arguments)
 		{
 			if (m_IsUpdatingSelection || !m_AllowWorkspaceSelection || m_Context == null || m_Context.SelectionController == null)
@@ -150,14 +176,29 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Explorers
 			m_IsUpdatingSelection = true;
 			try
 			{
+				// The event names the nodes clicked (or the range reached with Shift): they replace
+				// the selection, or with Ctrl join it, a selected one clicked with Ctrl leaving it.
 				ISelectionController selection = m_Context.SelectionController;
 				selection.BeginSelectionUpdate();
-				selection.DeselectAll();
-				foreach (TreeNode treeNode in m_TreeNodes.Values)
+				if (!arguments.ControlKeyPressed)
 				{
-					if (m_Tree.IsNodeSelected(treeNode))
+					selection.DeselectAll();
+				}
+				foreach (TreeNode treeNode in arguments.SelectedNodes)
+				{
+					IHierarchyNode node = (IHierarchyNode)treeNode.Tag;
+					if (arguments.ControlKeyPressed && !arguments.ShiftKeyPressed && node.Selected)
 					{
-						selection.SelectNode((IHierarchyNode)treeNode.Tag, true);
+						IHierarchyBranchNode branch = node as IHierarchyBranchNode;
+						if (branch != null)
+						{
+							branch.Apply(NodeModifier.Modifier.DeselectNodes);
+						}
+						node.Selected = false;
+					}
+					else
+					{
+						selection.SelectNode(node, true);
 					}
 				}
 				selection.EndSelectionUpdate();
