@@ -12,13 +12,14 @@ namespace RallaLia.PKM.Framework.Selection
 {
     /// <summary>
     /// Shared part of the viewer's and the Producer's selection controllers: batching of selection
-    /// updates (SelectionChanged once the outermost update ends), the selection style, and the
-    /// growing of a selection by the parts attached to it. Once registered with an event hub it
+    /// updates (SelectionChanged and the hub's NodeSelectionUpdated once the outermost update
+    /// ends), the selection style, and the growing of a selection by the parts attached to it. Once registered with an event hub it
     /// follows the context that hub activates.
     /// </summary>
     public abstract class SelectionControllerBase : SimpleEventAwareBase, IDisposable
     {
         private int m_UpdateDepth;
+        private bool m_RaisingNodeSelectionUpdated;
         private SelectionStyle m_SelectionStyle = SelectionStyle.Normal;
 
         public event EventHandler SelectionChanged;
@@ -32,7 +33,7 @@ namespace RallaLia.PKM.Framework.Selection
         public IKnowledgeObjectContext KnowledgeObjectContext { get; set; }
 
         /// <summary>
-        /// While set, ending an update raises no SelectionChanged.
+        /// While set, ending an update raises no SelectionChanged nor NodeSelectionUpdated.
         /// </summary>
         public bool SilentMode { get; set; }
 
@@ -59,8 +60,30 @@ namespace RallaLia.PKM.Framework.Selection
             if (m_UpdateDepth > 0)
                 m_UpdateDepth--;
 
-            if (m_UpdateDepth == 0 && !SilentMode && SelectionChanged != null)
+            if (m_UpdateDepth > 0 || SilentMode)
+                return;
+
+            if (SelectionChanged != null)
                 SelectionChanged(this, EventArgs.Empty);
+
+            // The hub's listeners hear of the new selection as at start-up: with the hierarchy's
+            // root, from which they read it. A selection changed by one of them while they hear
+            // it raises no second round.
+            IKnowledgeObjectContext context = KnowledgeObjectContext;
+            if (context == null || context.HierarchyRoot == null || m_RaisingNodeSelectionUpdated)
+                return;
+            EventHub eventHub = EventHubController.Instance[EventHubKey];
+            if (eventHub == null)
+                return;
+            m_RaisingNodeSelectionUpdated = true;
+            try
+            {
+                eventHub.Events[typeof(NodeSelectionUpdated)].Invoke(this, new NodeSelectionUpdated.Arguments(new NodeSelectionUpdated.Arguments.Values(context.HierarchyRoot)));
+            }
+            finally
+            {
+                m_RaisingNodeSelectionUpdated = false;
+            }
         }
 
         public void CompleteSelection()

@@ -216,10 +216,12 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 				// ----------------------------------------
 				PropertyGrid.PropertyTabCollection tabCollection = this.m_PropertyGrid.PropertyTabs;
 				// Drop component-scope tabs, the default properties tab and the tab type added
-				// last time, so only the new type is shown.
+				// last time (none before the first load: Mono throws on a null type), so only the
+				// new type is shown.
 				tabCollection.Clear(PropertyTabScope.Component);
 				tabCollection.RemoveTabType(typeof(PropertiesTab));
-				tabCollection.RemoveTabType(m_OldPropertyTabType);
+				if (m_OldPropertyTabType != null)
+					tabCollection.RemoveTabType(m_OldPropertyTabType);
 				
 				// Add the Right Tabs
 				// ------------------
