@@ -642,6 +642,8 @@ namespace RallaLia.PKM.Mobilizer
 			{
 				IKnowledgeObjectContext context = m_KnowledgeObjectContext;
 				m_KnowledgeObjectContext = null;
+				// The properties panel lets go of a part of the closing context.
+				m_SidePanel.PropertiesExplorer.SelectedObject = null;
 				// A closing context cancels the loader for good; it does not listen while the
 				// context closes, so it can load the next configuration.
 				if (m_FileLoader != null)
