@@ -120,7 +120,7 @@ namespace RallaLia.PKM.InsertExpress
                     textBox.Height = textBox.TextFrame.TextRange.BoundHeight;
 
                 } finally {
-                    System.Windows.Forms.Clipboard.SetDataObject(oldContentsOfWordClipboard);
+                    if (oldContentsOfWordClipboard != null) System.Windows.Forms.Clipboard.SetDataObject(oldContentsOfWordClipboard);
                 }
             }
 

@@ -111,7 +111,7 @@ namespace RallaLia.PKM.InsertExpress
                         app.Selection.InsertAfter(m_ResourceManager.GetString(ResourceKeys.HELP_TEXT));
                     }
                 } finally {
-                    System.Windows.Forms.Clipboard.SetDataObject(oldContentsOfWordClipboard);
+                    if (oldContentsOfWordClipboard != null) System.Windows.Forms.Clipboard.SetDataObject(oldContentsOfWordClipboard);
                 }
             }
 

@@ -184,7 +184,7 @@ namespace RallaLia.PKM.SCORM
 										publishedSuccessfully);
 
 			}
-			
+			dialog.Dispose();
 		}
 
 		/// <summary>

@@ -175,16 +175,16 @@ namespace RallaLia.PKM.SCORM.UserInterface.Dialogs
 				{
 					components.Dispose();
 				}
-			}
 
-			// Pages are disposed on every call, including finalizer calls where disposing is
-			// false, and the array is then cleared, so the dialog can't be used after disposal.
-			foreach (BaseSCORMWizardPage page in m_SCORMWizardPages)
-			{
-				page.Dispose();
-			}
+				// Pages are disposed with the dialog (not from the finalizer), and the array is then
+				// cleared, so the dialog can't be used after disposal.
+				foreach (BaseSCORMWizardPage page in m_SCORMWizardPages)
+				{
+					page.Dispose();
+				}
 
-			m_SCORMWizardPages = null;
+				m_SCORMWizardPages = null;
+			}
 
 			base.Dispose( disposing );
 		}

@@ -286,11 +286,11 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
         {
             try
             {
-                // Only ArgumentException and Win32Exception are reported here; any other exception
-                // from Process.Start propagates to the caller.
+                // Only ArgumentException, InvalidOperationException (no path found) and Win32Exception
+                // are reported here; any other exception from Process.Start propagates to the caller.
                 Process.Start(GetMsinfoPath());
             }
-            catch (ArgumentException e)
+            catch (Exception e) when (e is ArgumentException || e is InvalidOperationException)
             {
                 ErrorManager.HandleError(ErrorMessages.AboutScreenSystemPathNotFound, e);
             }
@@ -328,7 +328,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 
                 // The shared tools key gives a folder, not a program path, so the application name
                 // is joined to it below.
-                if (msInfoPath == string.Empty)
+                if (msInfoPath == string.Empty && resultKey != null)
                 {
                     // The path was not found in the first key, so look it up in the shared tools sub key.
                     resultKey = resultKey.OpenSubKey(Juliet.GetString(WindowsSharedToolsRegistryPath));

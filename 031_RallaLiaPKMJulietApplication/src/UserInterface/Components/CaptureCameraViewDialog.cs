@@ -77,7 +77,6 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             // 
             // m_CaptureButton
             // 
-            this.m_CaptureButton.DialogResult = System.Windows.Forms.DialogResult.OK;
             resources.ApplyResources(this.m_CaptureButton, "m_CaptureButton");
             this.m_CaptureButton.Name = "m_CaptureButton";
             this.m_CaptureButton.Click += new System.EventHandler(this.m_CaptureButton_Click);
@@ -168,15 +167,15 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
                 return;
             }
 
-            // All checks passed, so the close may proceed with DialogResult OK.
+            // All checks passed, so the dialog closes with DialogResult OK.
             m_CanLeaveDialog = true;
+            DialogResult = DialogResult.OK;
         }
 
         private void CaptureCameraViewDialog_Closing(object sender, CancelEventArgs cancelEventArgument)
         {
-            // Closing fires after the Capture click handler, so a failed check there cancels this
-            // close; cancelling is how the dialog stays open even though the button's DialogResult
-            // is OK.
+            // The Capture click handler sets DialogResult OK only once its checks pass, so a failed
+            // check never reaches this close.
             cancelEventArgument.Cancel = !m_CanLeaveDialog;
 
             // Reset so a later close by Cancel, the title bar or Escape is never blocked by an

@@ -482,7 +482,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
         /// </summary>
         protected override void Dispose( bool disposing )
         {
-            UnregisterForEventNotification( m_EventHubKey ); //this unregisters for control toggling
+            if ( m_EventHubKey != null )
+                UnregisterForEventNotification( m_EventHubKey ); //this unregisters for control toggling
 
             if ( this.ContextMenuStrip != null )
             {
