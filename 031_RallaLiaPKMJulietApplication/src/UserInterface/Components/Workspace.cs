@@ -487,7 +487,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 
             if ( this.ContextMenuStrip != null )
             {
-                ToolStripManager.RevertMerge( this.ContextMenuStrip );
+                // Mono throws where .NET returns false when nothing is merged into the menu.
+                try { ToolStripManager.RevertMerge( this.ContextMenuStrip ); } catch ( ArgumentNullException ) { }
                 this.ContextMenuStrip = null;
             }
 
