@@ -482,11 +482,13 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
         /// </summary>
         protected override void Dispose( bool disposing )
         {
-            UnregisterForEventNotification( m_EventHubKey ); //this unregisters for control toggling
+            if ( m_EventHubKey != null )
+                UnregisterForEventNotification( m_EventHubKey ); //this unregisters for control toggling
 
             if ( this.ContextMenuStrip != null )
             {
-                ToolStripManager.RevertMerge( this.ContextMenuStrip );
+                // Mono throws where .NET returns false when nothing is merged into the menu.
+                try { ToolStripManager.RevertMerge( this.ContextMenuStrip ); } catch ( ArgumentNullException ) { }
                 this.ContextMenuStrip = null;
             }
 
