@@ -152,7 +152,7 @@ namespace RallaLia.PKM.Animation
 
 		/// <summary>
 		/// An animation was expanded in the explorer (null: collapsed): it becomes the current one
-		/// and its key frames are loaded when they were left for later.
+		/// shown in the timeline, and its key frames are loaded when they were left for later.
 		/// </summary>
 		public void HandleAnimationExpanded(IKeyFrameDictionary animation)
 		{
@@ -163,6 +163,10 @@ namespace RallaLia.PKM.Animation
 			if (Engine.CurrentKeyFrameDictionary != animation)
 			{
 				Select(animation);
+			}
+			if (animation.IsLoaded && LoadAnimationCommand != null)
+			{
+				LoadAnimationCommand(this, animation);
 			}
 			LoadIfNeeded(animation);
 		}
@@ -402,7 +406,8 @@ namespace RallaLia.PKM.Animation
 		private void AddAndAnnounce(IKeyFrameDictionary animation)
 		{
 			animation.LoadingPreference = AnimationLoadingOption.Immediate;
-			CreateAnimationWithoutUI(animation);
+			Invariant.ObjectNotNull(Data, "animation data");
+			Data.CreateAnimationWithoutUI(animation);
 			Select(animation);
 			Hub.Events[typeof(Events.AnimationCreated)].Invoke(this,
 				new Events.AnimationCreated.Arguments(new Events.AnimationCreated.Arguments.Values(animation)));
