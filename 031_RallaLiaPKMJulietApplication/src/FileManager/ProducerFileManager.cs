@@ -106,6 +106,8 @@ namespace RallaLia.PKM.JulietApplication.FileManager
 			SelectionController selectionController = new SelectionController();
 			selectionController.RegisterForEventNotification(m_EventHubKey);
 			ThreeKOKnowledgeObject knowledgeObject = new ThreeKOKnowledgeObject(m_FileFinder, fileName, m_EventHubKey);
+			// Exports, publishing and the animation engine find the file's folder through this.
+			knowledgeObject.KnowledgeObjectOriginalLocation = fileName;
 			KnowledgeObjectContext context = new KnowledgeObjectContext(workspace.RenderCanvas, m_PartManager, selectionController,
 				new ProducerInteractionController(workspace, workspace.RenderCanvas.ExplicitGroupedPartsSelectionEnabled, m_EventHubKey),
 				new ProducerPartCollider(m_EventHubKey, workspace), m_EventHubKey, (IHost)m_Host, knowledgeObject, false, false);

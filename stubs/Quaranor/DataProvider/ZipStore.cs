@@ -1,6 +1,7 @@
 // Stand-in for the engine's native zip access (boost archive, ZipfileIStream/ZipfileOStream):
 // the entries of a zip archive read and written with System.IO.Compression, the archive opened by
-// its path on each call.
+// its path on each call. Writes share the file for reading, as the engine did: the Producer holds the
+// archive it works on open for reading (its lock) while it saves into it.
 using System;
 using System.Collections;
 using System.IO;
@@ -143,7 +144,7 @@ namespace Quaranor.DataProvider
 		internal static void Delete(string path, string subPath)
 		{
 			string name = EntryName(subPath);
-			using (Compression.ZipArchive archive = new Compression.ZipArchive(File.Open(path, FileMode.Open, FileAccess.ReadWrite), Compression.ZipArchiveMode.Update))
+			using (Compression.ZipArchive archive = new Compression.ZipArchive(File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.Read), Compression.ZipArchiveMode.Update))
 			{
 				Compression.ZipArchiveEntry entry = Find(archive, name);
 				if (entry != null)
@@ -160,7 +161,7 @@ namespace Quaranor.DataProvider
 		internal static void Write(string path, string subPath, byte[] data, int length, bool store)
 		{
 			string name = EntryName(subPath);
-			using (Compression.ZipArchive archive = new Compression.ZipArchive(File.Open(path, FileMode.OpenOrCreate, FileAccess.ReadWrite), Compression.ZipArchiveMode.Update))
+			using (Compression.ZipArchive archive = new Compression.ZipArchive(File.Open(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read), Compression.ZipArchiveMode.Update))
 			{
 				Compression.ZipArchiveEntry old = Find(archive, name);
 				if (old != null)
