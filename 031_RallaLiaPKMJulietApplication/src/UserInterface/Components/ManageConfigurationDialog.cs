@@ -175,6 +175,29 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
         }
 
         /// <summary>
+        /// Return in an edited cell ends the edit with its row held in edit, then puts the row in
+        /// place and keeps it current. Mono's grid rebuilds its rows when the sorted view moves a
+        /// renamed row, and throws if that happens while it is still ending the edit.
+        /// </summary>
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            if (keyData == Keys.Enter && m_ConfigurationsGrid.IsCurrentCellInEditMode)
+            {
+                DataRowView row = m_ConfigurationsView[m_ConfigurationsGrid.CurrentCell.RowIndex];
+                row.BeginEdit();
+                if (m_ConfigurationsGrid.EndEdit())
+                {
+                    row.EndEdit();
+                    int viewIndex = m_ConfigurationsView.Find(row[m_NameColumn.ColumnName]);
+                    m_ConfigurationsGrid.Rows[viewIndex].Selected = true;
+                    m_ConfigurationsGrid.CurrentCell = m_ConfigurationsGrid.Rows[viewIndex].Cells[1];
+                }
+                return true;
+            }
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
+
+        /// <summary>
         /// This method is called after rows are removed from the configuration grid.
         /// If no row is selected any more, the first row is selected and made
         /// the current cell.
