@@ -97,9 +97,10 @@ namespace RallaLia.PKM.Framework.Interaction
 
 			if ( m_Processing ) {
 				// LockDisplay is paired with the UnlockDisplay in the outer finally. This keeps
-				// the display from staying locked on an early return or an exception.
+				// the display from staying locked on an early return or an exception. The key is
+				// read from any context (model mode has a context of its own) as it is (an int).
 				EventHub eventHub =
-					EventHubController.Instance[(string) ((KnowledgeObjectContext)CurrentContext).EventHubKey];
+					EventHubController.Instance[CurrentContext.EventHubKey];
 
 				if ( eventHub != null ) {
 					eventHub.Events[typeof( LockDisplay)].Invoke( this, null );
@@ -266,7 +267,7 @@ namespace RallaLia.PKM.Framework.Interaction
 
 				// The full invalidate triggers a redraw, and OnDisplayUpdated then paints the
 				// current outline over it.
-				EventHub eventHub = EventHubController.Instance[(string) EventHubKey];
+				EventHub eventHub = EventHubController.Instance[EventHubKey];
 
 				if ( eventHub != null ) {
 					eventHub.Events[typeof( InvalidateRegion)].Invoke( this,
@@ -408,7 +409,7 @@ namespace RallaLia.PKM.Framework.Interaction
 			// invalidate erases the outline that is already drawn.
 			m_Processing = false;
 
-			EventHub eventHub = EventHubController.Instance[(string) EventHubKey];
+			EventHub eventHub = EventHubController.Instance[EventHubKey];
 			if ( eventHub != null ) {
 				eventHub.Events[typeof( InvalidateRegion)].Invoke( this, InvalidateRegion.InvalidateAll );
 			}

@@ -177,9 +177,12 @@ namespace RallaLia.PKM.Framework.ObjectManagement.Attachments
 
       //Note::this will remove existing relationship between the parent and new node.
       //      if the parent itself is not attached by any other object.
-      if (existingRelationship == null)
-          m_AttachRelationships.DeleteAttachRelationship(
-            GetPrimaryRelationshipByChild(newParent));
+      //      A new parent attached to nothing (a part of a file without attachments, shown
+      //      under the base part) has none to remove.
+      IAttachRelationship newParentRelationship =
+        existingRelationship == null ? GetPrimaryRelationshipByChild(newParent) : null;
+      if (newParentRelationship != null)
+          m_AttachRelationships.DeleteAttachRelationship(newParentRelationship);
 
       // Create the new relationship for the node
       IMatrix4x4 relativeTransform =

@@ -6,6 +6,8 @@ using RallaLia.Extensibility.N3D;
 using RallaLia.Extensibility.N3DServices;
 using RallaLia.Extensibility.Producer.UndoActions;
 using RallaLia.PKM.Diagnostics;
+using RallaLia.PKM.Events;
+using RallaLia.PKM.Framework.Events;
 
 namespace RallaLia.PKM.JulietApplication.UndoRedo.Attachments
 {
@@ -97,6 +99,17 @@ namespace RallaLia.PKM.JulietApplication.UndoRedo.Attachments
         /// <summary>Undoes what Apply changed beyond the parts' attachments (none by default).</summary>
         protected virtual void Restore()
         {
+        }
+
+        /// <summary>Tells the listeners (the parts tree) the parts' new default parents.</summary>
+        protected void RaiseDefaultAttachmentChanged(IDictionary<IWorkspaceObject, IWorkspaceObject> childToParent)
+        {
+            EventHub hub = EventHubController.Instance[((IEventAware)Context).EventHubKey];
+            if (hub != null)
+            {
+                hub.Events[typeof(DefaultAttachmentChanged)].Invoke(this,
+                    new DefaultAttachmentChanged.Arguments(new DefaultAttachmentChanged.Arguments.Values(childToParent)));
+            }
         }
     }
 }

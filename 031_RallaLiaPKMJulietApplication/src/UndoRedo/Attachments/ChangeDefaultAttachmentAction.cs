@@ -4,8 +4,6 @@ using RallaLia.Extensibility.KnowledgeObject.Attachments;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
 using RallaLia.Extensibility.N3DServices;
 using RallaLia.PKM.Diagnostics;
-using RallaLia.PKM.Events;
-using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.JulietApplication.Resources.Strings;
 
 namespace RallaLia.PKM.JulietApplication.UndoRedo.Attachments
@@ -64,16 +62,6 @@ namespace RallaLia.PKM.JulietApplication.UndoRedo.Attachments
         {
             Context.PrimaryAttachRelationships.MovePartsToNewParents(m_OldParents);
             RaiseDefaultAttachmentChanged(new Dictionary<IWorkspaceObject, IWorkspaceObject>(m_OldParents));
-        }
-
-        private void RaiseDefaultAttachmentChanged(IDictionary<IWorkspaceObject, IWorkspaceObject> childToParent)
-        {
-            EventHub hub = EventHubController.Instance[((IEventAware)Context).EventHubKey];
-            if (hub != null)
-            {
-                hub.Events[typeof(DefaultAttachmentChanged)].Invoke(this,
-                    new DefaultAttachmentChanged.Arguments(new DefaultAttachmentChanged.Arguments.Values(childToParent)));
-            }
         }
     }
 }

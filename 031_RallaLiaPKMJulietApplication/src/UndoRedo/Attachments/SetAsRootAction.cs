@@ -39,11 +39,13 @@ namespace RallaLia.PKM.JulietApplication.UndoRedo.Attachments
         protected override void Apply()
         {
             Context.SetBasePart(m_NewBasePart);
+            RaiseDefaultAttachmentChanged(new Dictionary<IWorkspaceObject, IWorkspaceObject> { { m_OldBasePart, m_NewBasePart } });
         }
 
         protected override void Restore()
         {
             Context.SetBasePart(m_OldBasePart);
+            RaiseDefaultAttachmentChanged(new Dictionary<IWorkspaceObject, IWorkspaceObject> { { m_NewBasePart, m_OldBasePart } });
         }
     }
 }
