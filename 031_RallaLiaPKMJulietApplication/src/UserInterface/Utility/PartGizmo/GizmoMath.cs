@@ -72,7 +72,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.PartGizmo
             return N3DFactory.PrimitivesFactory.CreateMatrix4x4();
         }
 
-        /// <summary>The mean of the world pivot points of the parts in the collection.</summary>
+        /// <summary>The mean of the world pivot points of the parts in the collection (a part without a pivot of its own counts with its position).</summary>
         public static IPoint3D GetCenterPoint(IHierarchyNodeCollection nodes)
         {
             Precondition.ArgumentNotNull(nodes, "nodes");
@@ -84,7 +84,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.PartGizmo
                 IHierarchyPartNode partNode = node as IHierarchyPartNode;
                 if (partNode != null)
                 {
-                    center.Add(partNode.Part.GetPivotPointAtLocation(partNode.Part.WorldTransform));
+                    center.Add(partNode.Part.PivotPoint);
                     count++;
                 }
             }
