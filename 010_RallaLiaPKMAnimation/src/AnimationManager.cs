@@ -164,7 +164,7 @@ namespace RallaLia.PKM.Animation
 			{
 				Select(animation);
 			}
-			if (animation.IsLoaded && LoadAnimationCommand != null)
+			if (HasNothingToLoad(animation) && LoadAnimationCommand != null)
 			{
 				LoadAnimationCommand(this, animation);
 			}
@@ -182,9 +182,15 @@ namespace RallaLia.PKM.Animation
 			action();
 		}
 
+		/// <summary>Key frames are left in the file only by animations loaded on demand.</summary>
+		private static bool HasNothingToLoad(IKeyFrameDictionary animation)
+		{
+			return animation.IsLoaded || animation.LoadingPreference == AnimationLoadingOption.Immediate;
+		}
+
 		private void LoadIfNeeded(IKeyFrameDictionary animation)
 		{
-			if (animation.IsLoaded)
+			if (HasNothingToLoad(animation))
 			{
 				return;
 			}
