@@ -35,6 +35,7 @@ namespace RallaLia.PKM.Animation
 		private IKnowledgeObjectContext m_Context;
 		private IKeyFrameDictionary m_ClipboardAnimation;
 		private ClipboardState m_ClipboardState = ClipboardState.Empty;
+		private readonly HashSet<IKeyFrameDictionary> m_Unsaved = new HashSet<IKeyFrameDictionary>();
 
 		public AnimationManager(object eventHubKey)
 		{
@@ -182,10 +183,13 @@ namespace RallaLia.PKM.Animation
 			action();
 		}
 
-		/// <summary>Key frames are left in the file only by animations loaded on demand.</summary>
-		private static bool HasNothingToLoad(IKeyFrameDictionary animation)
+		/// <summary>
+		/// Key frames are left in the file by every saved animation that holds none (the Producer
+		/// delay-loads them all); an animation added since the last save has none in the file.
+		/// </summary>
+		private bool HasNothingToLoad(IKeyFrameDictionary animation)
 		{
-			return animation.IsLoaded || animation.LoadingPreference == AnimationLoadingOption.Immediate;
+			return animation.IsLoaded || m_Unsaved.Contains(animation);
 		}
 
 		private void LoadIfNeeded(IKeyFrameDictionary animation)
@@ -199,6 +203,8 @@ namespace RallaLia.PKM.Animation
 				AnimationLoading(this, animation);
 			}
 			Engine.LoadCurrentAnimationKeyFrames(animation);
+			// Its voice-overs join the sound manager, as the engine's own delay load does.
+			Engine.LoadCurrentAnimationSoundData();
 			if (AnimationLoaded != null)
 			{
 				AnimationLoaded(this, animation);
@@ -414,6 +420,7 @@ namespace RallaLia.PKM.Animation
 			animation.LoadingPreference = AnimationLoadingOption.Immediate;
 			Invariant.ObjectNotNull(Data, "animation data");
 			Data.CreateAnimationWithoutUI(animation);
+			m_Unsaved.Add(animation);
 			Select(animation);
 			Hub.Events[typeof(Events.AnimationCreated)].Invoke(this,
 				new Events.AnimationCreated.Arguments(new Events.AnimationCreated.Arguments.Values(animation)));
@@ -452,6 +459,12 @@ namespace RallaLia.PKM.Animation
 			m_Context = null;
 			m_ClipboardAnimation = null;
 			m_ClipboardState = ClipboardState.Empty;
+			m_Unsaved.Clear();
+		}
+
+		private void OnConfigurationSaved(object sender, ConfigurationSaved.Arguments arguments)
+		{
+			m_Unsaved.Clear();
 		}
 
 		protected override void OnRegisterEvents(EventHub eventHub)
@@ -460,6 +473,7 @@ namespace RallaLia.PKM.Animation
 			eventHub.RegisterAsListenerForEvent(typeof(ContextActivated), new ContextActivated.Delegate(OnContextActivated));
 			eventHub.RegisterAsListenerForEvent(typeof(ContextChanged), new ContextChanged.Delegate(OnContextChanged));
 			eventHub.RegisterAsListenerForEvent(typeof(ContextClosed), new ContextClosed.Delegate(OnContextClosed));
+			eventHub.RegisterAsListenerForEvent(typeof(ConfigurationSaved), new ConfigurationSaved.Delegate(OnConfigurationSaved));
 			eventHub.RegisterAsListenerForEvent(typeof(CreateAnimation), new CreateAnimation.Delegate(OnCreateAnimation));
 			eventHub.RegisterAsListenerForEvent(typeof(DuplicateAnimation), new DuplicateAnimation.Delegate(OnDuplicateAnimation));
 			eventHub.RegisterAsListenerForEvent(typeof(CreateReverseAnimation), new CreateReverseAnimation.Delegate(OnCreateReverseAnimation));
@@ -477,6 +491,7 @@ namespace RallaLia.PKM.Animation
 			eventHub.UnRegisterAsListenerForEvent(typeof(ContextActivated), new ContextActivated.Delegate(OnContextActivated));
 			eventHub.UnRegisterAsListenerForEvent(typeof(ContextChanged), new ContextChanged.Delegate(OnContextChanged));
 			eventHub.UnRegisterAsListenerForEvent(typeof(ContextClosed), new ContextClosed.Delegate(OnContextClosed));
+			eventHub.UnRegisterAsListenerForEvent(typeof(ConfigurationSaved), new ConfigurationSaved.Delegate(OnConfigurationSaved));
 			eventHub.UnRegisterAsListenerForEvent(typeof(CreateAnimation), new CreateAnimation.Delegate(OnCreateAnimation));
 			eventHub.UnRegisterAsListenerForEvent(typeof(DuplicateAnimation), new DuplicateAnimation.Delegate(OnDuplicateAnimation));
 			eventHub.UnRegisterAsListenerForEvent(typeof(CreateReverseAnimation), new CreateReverseAnimation.Delegate(OnCreateReverseAnimation));

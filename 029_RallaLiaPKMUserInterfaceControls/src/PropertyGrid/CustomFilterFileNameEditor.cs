@@ -17,12 +17,21 @@ namespace RallaLia.PKM.UserInterface.PropertyGrid
 		{
 			if (context != null && context.PropertyDescriptor != null)
 				m_Filter = context.PropertyDescriptor.Attributes[typeof(FileDialogFilterAttribute)] as FileDialogFilterAttribute;
-			return base.EditValue(context, provider, value);
+			// Mono's FileNameEditor throws from EditValue and InitializeDialog (not implemented), so
+			// the dialog is shown here as .NET's FileNameEditor shows it.
+			using (OpenFileDialog openFileDialog = new OpenFileDialog())
+			{
+				InitializeDialog(openFileDialog);
+				if (value is string)
+					openFileDialog.FileName = (string)value;
+				if (openFileDialog.ShowDialog() == DialogResult.OK)
+					value = openFileDialog.FileName;
+			}
+			return value;
 		}
 
 		protected override void InitializeDialog(OpenFileDialog openFileDialog)
 		{
-			base.InitializeDialog(openFileDialog);
 			if (m_Filter == null)
 				return;
 			openFileDialog.Filter = m_Filter.Filter;
