@@ -19,7 +19,7 @@ namespace RallaLia.Tests.Sound
         }
 
         /// <summary>8 kHz mono 8-bit PCM lasting the given seconds.</summary>
-        private static string WriteWave(int seconds)
+        internal static string WriteWave(int seconds)
         {
             return WriteFile(".wav", w =>
             {
