@@ -58,6 +58,31 @@ namespace RallaLia.Tests.Producer
             Report("voice-over", Path.GetFileName(animation[0].AudioPath) + " " + manager.Engine.GetAudioDuration(animation[0]));
         }
 
+        [Fact]
+        public void ANewAnimationWithoutKeyFramesIsSavedBesideTheFilesOwn()
+        {
+            var results = Run(CreateEmptySaveAndReopen);
+            Assert.Equal("True", results["saved"]);
+            Assert.Equal("Animation: , Hide cover: 0 1", results["reopened"]);
+        }
+
+        // Saving loads the animations whose key frames were left in the file, and only those.
+        private static void CreateEmptySaveAndReopen()
+        {
+            KnowledgeObjectContext context = Open("sample.3ko");
+            Call(Get(s_Producer, "m_ConfigurationForm"), "OnAnimationCreateClick", null, EventArgs.Empty);
+            Application.DoEvents();
+            Report("saved", s_Session.SaveFile(context).ToString());
+            Call(Get(s_Session, "Workspace"), "Close");
+            Open("sample.3ko");
+            var manager = (AnimationManager)Get(Get(s_Producer, "m_ConfigurationForm"), "m_AnimationManager");
+            Report("reopened", string.Join(", ", manager.KeyFrameDictionaries.Values.OrderBy(a => a.Name).Select(a =>
+            {
+                manager.HandleAnimationExpanded(a);
+                return Frames(a);
+            })));
+        }
+
         private static IHierarchyNode Cover(KnowledgeObjectContext context)
         {
             return context.HierarchyRoot.Children.Values.Cast<IHierarchyNode>().Single(n => n.Name == "Cover");

@@ -912,7 +912,7 @@ namespace RallaLia.PKM.Framework.FileManagement
             }
         }
 
-        private string GetAnimationKeyFramesPath(string animationId, string configurationId)
+        internal string GetAnimationKeyFramesPath(string animationId, string configurationId)
         {
             Precondition.ArgumentNotNull(animationId, "animationId");
             Precondition.ArgumentNotEmpty(animationId, "animationId");

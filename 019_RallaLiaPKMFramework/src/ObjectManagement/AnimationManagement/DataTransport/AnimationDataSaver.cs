@@ -604,7 +604,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransp
             // - the other animations to be actually empty afterwards in order to reclaim the memory
             foreach (IKeyFrameDictionary animation in animationList.Values)
             {
-                if (animation.Count == 0)
+                // An animation added since the file was last saved has no key frames in it to load.
+                if (animation.Count == 0 && fileFinder.FileExists(fileFinder.GetAnimationKeyFramesPath(animation.ID, configurationId)))
                 {
                     m_KnowledgeObjectContext.ActiveConfiguration.AnimationManager.Engine.LoadCurrentAnimationKeyFrames(animation, fileFinder, false);
                 }
