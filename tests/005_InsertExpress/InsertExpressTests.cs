@@ -43,12 +43,16 @@ namespace RallaLia.Tests.InsertExpress
             connect.OnConnection(word, ext_ConnectMode.ext_cm_AfterStartup, null, ref custom);
             CommandBarButton button = (CommandBarButton)word.CommandBars["Insert"].Controls.Single();
 
+            string placed = null;
             Timer chooser = new Timer { Interval = 50 };
             chooser.Tick += delegate
             {
                 Form selector = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == "KOSelector");
                 if (selector == null) return;
                 chooser.Stop();
+                // The dialog's controls, in tab order, that lie inside the window clear of every other one.
+                var controls = selector.Controls.Cast<Control>().OrderBy(c => c.TabIndex).ToList();
+                placed = string.Join(" ", controls.Where(c => selector.ClientRectangle.Contains(c.Bounds) && controls.All(o => o == c || !o.Bounds.IntersectsWith(c.Bounds))).Select(c => c.Name));
                 selector.Controls.Find("m_FileNameBox", false)[0].Text = file;
                 ((ListBox)selector.Controls.Find("m_ConfigurationListBox", false)[0]).SelectedIndex = 1;
                 ((Button)selector.Controls.Find("m_OKButton", false)[0]).PerformClick();
@@ -56,6 +60,8 @@ namespace RallaLia.Tests.InsertExpress
             chooser.Start();
             button.Execute();
 
+            Assert.Equal("m_FileLabel m_FileNameBox m_BrowseButton m_ConfigurationLabel m_ConfigurationListBox m_LinkToFile m_EmbedFile " +
+                         "m_AddNotFoundCheckBox m_Separator m_CopyrightLabel m_HelpButton m_OKButton m_CancelButton", placed);
             Word.InlineShape shape = word.ActiveDocument.InlineShapes.Single();
             RecordingViewerControl control = (RecordingViewerControl)shape.OLEFormat.Object;
             Assert.Equal(file, control.Filename);

@@ -73,9 +73,16 @@ namespace RallaLia.Tests.Licensing
             EventHub hub;
             ILicensingController controller = StartController(out hub);
             bool codeEditable = false;
+            string placed = null;
 
             var user = new User(
-                On<LicenseManager>(form => Click(form, "m_ImportActivationLicenseButton")),
+                On<LicenseManager>(form =>
+                {
+                    // The shown controls of the licence panel, in tab order, clear of every other one.
+                    var shown = Find<Panel>(form, "m_ContentPanel").Controls.Cast<Control>().Where(c => c.Visible).OrderBy(c => c.TabIndex).ToList();
+                    placed = string.Join(" ", shown.Where(c => c.Parent.ClientRectangle.Contains(c.Bounds) && shown.All(o => o == c || !o.Bounds.IntersectsWith(c.Bounds))).Select(c => c.Name));
+                    Click(form, "m_ImportActivationLicenseButton");
+                }),
                 On<OfflineActivationImportDialog>(form =>
                 {
                     codeEditable = !Find<TextBox>(form, "m_LicenseCodeTextBox").ReadOnly;
@@ -94,6 +101,8 @@ namespace RallaLia.Tests.Licensing
             Assert.Equal(0, user.StepsLeft);
             Assert.Equal(0, user.Unexpected);
             Assert.True(codeEditable);
+            Assert.Equal("m_ActivateButton label4 m_ImportActivationLicenseButton LicenseCodeTextbox label3 DeviceIdTextbox " +
+                         "m_RemainingDaysLabel label2 m_LicenseTypeLabel label1 m_DescriptionLabel m_ProducerLabel", placed);
             Assert.Equal(LicenseStatus.Returned, controller.LicenseType);
         }
 
