@@ -375,6 +375,10 @@ namespace RallaLia.PKM.Mobilizer
                 {
                     AnimationPaused(this, arguments.PauseTime.TotalSeconds);
                 }
+                if (AnimationPlaybackPaused != null)
+                {
+                    AnimationPlaybackPaused(this, arguments.PauseTime.TotalSeconds);
+                }
             }
 
             m_ToolsController.CameraRotationToolVisible = m_OriginalCameraRotationControlVisibility;
@@ -423,6 +427,10 @@ namespace RallaLia.PKM.Mobilizer
                 {
                     AnimationStarted(this, arguments.StartTime.TotalSeconds );
                 }
+                if (AnimationPlaybackStarted != null)
+                {
+                    AnimationPlaybackStarted(this, arguments.StartTime.TotalSeconds);
+                }
             }
 
             // The tool's visibility is saved before it is hidden. OnAnimationPlaybackPaused and
@@ -446,6 +454,10 @@ namespace RallaLia.PKM.Mobilizer
                 {
                     AnimationStopped(this, arguments.StopTime.TotalSeconds);
                 }
+                if (AnimationPlaybackStopped != null)
+                {
+                    AnimationPlaybackStopped(this, arguments.StopTime.TotalSeconds);
+                }
             }
 
             m_ToolsController.CameraRotationToolVisible = m_OriginalCameraRotationControlVisibility;
@@ -456,6 +468,11 @@ namespace RallaLia.PKM.Mobilizer
             if(AnimationTimeChanged != null)
             {
                 AnimationTimeChanged(this, arguments.CurrentTime.TotalSeconds);
+            }
+            // The toolbar's time display follows the player (an in-place animation has no properties).
+            if (m_AnimationController.CurrentAnimation != null)
+            {
+                SetAnimationPlayedTime(arguments.CurrentTime, m_AnimationController.CurrentAnimation.Duration);
             }
         }
 

@@ -625,6 +625,12 @@ namespace RallaLia.PKM.Mobilizer
 		/// </summary>
 		private void CloseContext()
 		{
+			// A playing animation stops with its context (its player would go on ticking), while
+			// the task manager its stop handlers read is still there.
+			if (m_AnimationManager != null)
+			{
+				m_AnimationManager.Stop();
+			}
 			if (m_TaskController != null)
 			{
 				m_TaskController.Uninitialize();
@@ -997,7 +1003,9 @@ namespace RallaLia.PKM.Mobilizer
 			m_InAnimationSelectorSelection = true;
 			try
 			{
-				m_AnimationController.SetCurrentAnimation(item.AnimationID);
+				// Loads the picked animation's key frames (the ID alone leaves them unread) and
+				// shows its first frame.
+				m_AnimationController.LoadAnimation(item.AnimationID, true);
 			}
 			finally
 			{

@@ -42,9 +42,9 @@ namespace RallaLia.PKM.Mobilizer.API.Animation
             {
                 Precondition.ObjectNotNull(m_AnimationInfo,"m_AnimationInfo");
 
-                // Duration is the time of the last key frame, so at least one frame is required.
-                KeyFrame lastFrame = (KeyFrame) m_AnimationInfo[FrameCount-1];
-                return lastFrame.Time;
+                // Duration is the time of the last key frame, which the animation's length keeps
+                // also while its key frames are not loaded (before a first play).
+                return m_AnimationInfo.Length;
             }
         }
 
