@@ -6,14 +6,17 @@ using System.Reflection;
 using System.Windows.Forms;
 
 using RallaLia.Extensibility.KnowledgeObject;
+using RallaLia.Extensibility.KnowledgeObject.Animations;
 using RallaLia.Extensibility.KnowledgeObject.Constraint;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
+using RallaLia.Extensibility.KnowledgeObject.Snapshot;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.DataTransport;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.Extensibility.Plugins;
 using RallaLia.PKM.Framework.ObjectManagement;
+using RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine;
 using RallaLia.PKM.Framework.UserInterface;
 using RallaLia.PKM.Framework.UserInterface.PartsExplosion;
 using RallaLia.PKM.Mobilizer.Animations;
@@ -223,6 +226,8 @@ namespace RallaLia.PKM.Mobilizer
 			Invariant.ObjectNotNull(hub, "hub");
 
 			hub.RegisterAsListenerForEvent(typeof(LoadModel), new LoadModel.Delegate(OnLoadModel));
+			hub.RegisterAsListenerForEvent(typeof(OpenLink), new OpenLink.OpenLinkDelegate(OnOpenLink));
+			hub.RegisterAsListenerForEvent(typeof(DoubleClickPart), new DoubleClickPart.DoubleClickPartDelegate(OnDoubleClickPart));
 			hub.RegisterAsListenerForEvent(typeof(InvalidateRegion), new InvalidateRegion.Delegate(OnInvalidateRegion));
 			hub.RegisterAsListenerForEvent(typeof(ContextStateChanged), new ContextStateChanged.Delegate(OnContextStateChanged));
 			hub.RegisterAsListenerForEvent(typeof(ChangeCalloutVisibility), new ChangeCalloutVisibility.Delegate(OnCalloutVisibilityChanging));
@@ -291,8 +296,8 @@ namespace RallaLia.PKM.Mobilizer
 			m_CalloutController.RegisterForEventNotification(m_EventHubKey);
 			m_AnimationController = new AnimationController(this);
 			m_AnimationController.RegisterForEventNotification(m_EventHubKey);
+			// The link controller listens to the hub from its constructor on.
 			m_LinkController = new LinkController(this);
-			m_LinkController.RegisterForEventNotification(m_EventHubKey);
 			m_ClippingController = new CrossSectionController(this);
 			m_ConstraintController = new ConstraintController(this);
 			m_SnapshotController = new SnapshotController(this);
@@ -354,6 +359,9 @@ namespace RallaLia.PKM.Mobilizer
 		private void InitializeLinksManager()
 		{
 			m_LinksManager = new LinksManager();
+			m_LinksManager.PlayAnimationRequested += OnPlayAnimationRequest;
+			m_LinksManager.AnimateToSnapshotRequested += OnAnimateToSnapshotRequest;
+			m_LinksManager.NavigateToFileRequested += OnNavigateToFile;
 		}
 
 		/// <summary>
@@ -1104,6 +1112,70 @@ namespace RallaLia.PKM.Mobilizer
 			{
 				return m_Name;
 			}
+		}
+
+		#endregion
+
+		#region Links
+
+		/// <summary>
+		/// A double-clicked part opens its first link, as the API's LinkProperties.Open does.
+		/// </summary>
+		private void OnDoubleClickPart(object sender, DoubleClickPart.Arguments arguments)
+		{
+			ILinkCollection links = arguments.ValueObject.Part.Details.Links;
+			if (links.Count > 0)
+			{
+				new LinkProperties(links[0], this).Open();
+			}
+		}
+
+		private void OnOpenLink(object sender, OpenLink.Arguments arguments)
+		{
+			m_LinksManager.Open(arguments.ValueObject.Link, arguments.ValueObject.CurrentWorkingDirectory);
+		}
+
+		private void OnPlayAnimationRequest(string animationID, ILink sourceLink)
+		{
+			m_AnimationController.PlayAnimation(animationID);
+		}
+
+		/// <summary>
+		/// Animates from the scene as it is to the snapshot's over the link's length (at once when
+		/// it has none); at the end the snapshot is shown as it was recorded.
+		/// </summary>
+		private void OnAnimateToSnapshotRequest(string snapshotID, double animationLength, ILink sourceLink)
+		{
+			foreach (ISnapshot snapshot in m_KnowledgeObjectContext.ActiveConfiguration.SnapshotManager.GetAllSnapshots())
+			{
+				if (snapshot.ID != snapshotID)
+				{
+					continue;
+				}
+				if (animationLength <= 0d)
+				{
+					snapshot.Invoke();
+					return;
+				}
+				KeyFrameDictionary animation = new KeyFrameDictionary(m_EventHubKey);
+				animation.Add(TimeSpan.Zero, new KeyFrame(m_KnowledgeObjectContext, m_EventHubKey));
+				IKeyFrame target = snapshot.KeyFrameData.Clone();
+				target.Time = TimeSpan.FromSeconds(animationLength);
+				animation.Add(target.Time, target);
+				m_AnimationController.PlayDynamicAnimation(animation, snapshot.Invoke);
+				return;
+			}
+		}
+
+		/// <summary>
+		/// The hub's LoadModel loads the file and configuration and records the trail back to the
+		/// document shown now.
+		/// </summary>
+		private IKnowledgeObjectContext OnNavigateToFile(string filename, string configuration, object tag)
+		{
+			EventHubController.Instance[m_EventHubKey].Events[typeof(LoadModel)].Invoke(this,
+				new LoadModel.Arguments(new LoadModel.Arguments.Values(filename, configuration)));
+			return m_KnowledgeObjectContext;
 		}
 
 		#endregion

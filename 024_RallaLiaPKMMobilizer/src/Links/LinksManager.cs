@@ -1,5 +1,9 @@
 using System.Collections.Generic;
+using System.IO;
+using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.PKM.Diagnostics;
+using RallaLia.PKM.Framework.ObjectManagement.LinkManagement;
+using RallaLia.PKM.Mobilizer.FileLoading;
 
 namespace RallaLia.PKM.Mobilizer.Links
 {
@@ -23,6 +27,58 @@ namespace RallaLia.PKM.Mobilizer.Links
 		public bool CanNavigateBack
 		{
 			get { return m_History.Count > 0; }
+		}
+
+		/// <summary>
+		/// An opened animation link asks for its animation to be played.
+		/// </summary>
+		public event PlayAnimationRequestHandler PlayAnimationRequested;
+
+		/// <summary>
+		/// An opened snapshot link asks for the view to be animated to its snapshot.
+		/// </summary>
+		public event AnimateToSnapshotRequestHandler AnimateToSnapshotRequested;
+
+		/// <summary>
+		/// An opened file or configuration link asks for that file and configuration to be shown.
+		/// </summary>
+		public event NavigateToFileHandler NavigateToFileRequested;
+
+		/// <summary>
+		/// Acts on an opened link by its type. Web, e-mail and other links are the host's, who
+		/// hears of every link opened.
+		/// </summary>
+		public void Open(ILink link, string currentWorkingDirectory)
+		{
+			Precondition.ArgumentNotNull(link, "link");
+
+			switch (link.Type)
+			{
+				case LinkType.Animation:
+					if (PlayAnimationRequested != null)
+					{
+						PlayAnimationRequested(link.FileName, link);
+					}
+					break;
+				case LinkType.Snapshot:
+					if (AnimateToSnapshotRequested != null)
+					{
+						AnimateToSnapshotRequested(link.FileName, ((SnapshotLink)link).AnimationLength, link);
+					}
+					break;
+				case LinkType.RALLALIA:
+					if (NavigateToFileRequested != null)
+					{
+						// A relative file name is found beside the document the link is in.
+						string file = link.FileName;
+						if (!Path.IsPathRooted(file) && !MobilizerFileLoader.IsWebPath(file))
+						{
+							file = currentWorkingDirectory + file;
+						}
+						NavigateToFileRequested(file, ((ModelLink)link).ConfigurationTitle, m_CurrentTag);
+					}
+					break;
+			}
 		}
 
 		/// <summary>

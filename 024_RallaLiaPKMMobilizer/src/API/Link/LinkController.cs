@@ -443,9 +443,9 @@ namespace RallaLia.PKM.Mobilizer.API.Link
         public void Open()
         {
             // Get the original KO's web path
-            string fileSeparator = "\\";
+            string fileSeparator = Path.DirectorySeparatorChar.ToString();
             // Uri needs an absolute address, so a relative knowledge-object path throws here. http
-            // and https use "/" as the separator; everything else uses "\".
+            // and https use "/" as the separator; everything else the system's ("\" on Windows).
             Uri koPath = new Uri( m_ParentMobilizer.KnowledgeObjectContext.KnowledgeObject.KnowledgeObjectWebPath );
 
             if( koPath.Scheme.Equals( Uri.UriSchemeHttp ) || koPath.Scheme.Equals( Uri.UriSchemeHttps ) )

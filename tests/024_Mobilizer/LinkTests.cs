@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using RallaLia.PKM.Mobilizer.API.Link;
+using Xunit;
+using MobilizerControl = RallaLia.PKM.Mobilizer.Mobilizer;
+
+namespace RallaLia.Tests.Mobilizer
+{
+    [Collection("Mobilizer")]
+    public class LinkTests : IDisposable
+    {
+        private readonly string m_Folder = Path.Combine(Path.GetTempPath(), "mob-" + Guid.NewGuid().ToString("N"));
+
+        public LinkTests()
+        {
+            Directory.CreateDirectory(m_Folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_Folder, true);
+        }
+
+        [Fact]
+        public void AnAnimationLinkOpenedPlaysTheAnimationAndAConfigurationLinkLoadsThatConfiguration()
+        {
+            string sample = Path.Combine(m_Folder, "sample.3ko");
+            SampleKnowledgeObject.Create(sample);
+            using (var mobilizer = new MobilizerControl())
+            {
+                mobilizer.Filename = sample;
+                mobilizer.CurrentConfiguration = SampleKnowledgeObject.FirstConfiguration;
+                string changedTo = null;
+                mobilizer.ConfigurationChanged += (sender, configuration) => changedTo = configuration;
+                string cover = mobilizer.HierarchyController.NodeIDs.Cast<string>()
+                    .Single(id => mobilizer.HierarchyController.GetNodeProperties(id).Name == SampleKnowledgeObject.PartNames[1]);
+                // The configuration link names the file by its name only: it is found beside the file shown.
+                mobilizer.LinkController.AddKOLink("Second", cover, "sample.3ko", SampleKnowledgeObject.SecondConfiguration);
+                mobilizer.LinkController.AddAnimationLink("Hide", cover, (string)mobilizer.AnimationController.AnimationIDs[0]);
+                Func<string, LinkProperties> link = name => mobilizer.HierarchyController.GetNodeProperties(cover).Links
+                    .Cast<LinkProperties>().Single(l => l.Name == name);
+
+                link("Hide").Open();
+                Assert.True(mobilizer.AnimationController.AnimationPlaying);
+                for (DateTime end = DateTime.Now.AddSeconds(10); mobilizer.AnimationController.AnimationPlaying && DateTime.Now < end; System.Threading.Thread.Sleep(20))
+                {
+                    Application.DoEvents();
+                }
+                Assert.False(mobilizer.HierarchyController.GetNodeProperties(cover).Visible);
+
+                link("Second").Open();
+                Assert.Equal(SampleKnowledgeObject.SecondConfiguration, changedTo);
+                Assert.Equal(sample, mobilizer.Filename);
+                Assert.True(mobilizer.HierarchyController.GetNodeProperties(cover).Visible);
+            }
+        }
+    }
+}
