@@ -1,7 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using RallaLia.Extensibility.KnowledgeObject;
+using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
+using RallaLia.PKM.Events;
+using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Mobilizer.API.Link;
 using Xunit;
 using MobilizerControl = RallaLia.PKM.Mobilizer.Mobilizer;
@@ -24,7 +29,7 @@ namespace RallaLia.Tests.Mobilizer
         }
 
         [Fact]
-        public void AnAnimationLinkOpenedPlaysTheAnimationAndAConfigurationLinkLoadsThatConfiguration()
+        public void ADoubleClickedPartPlaysItsAnimationLinkAndItsConfigurationLinkOpenedLoadsThatConfiguration()
         {
             string sample = Path.Combine(m_Folder, "sample.3ko");
             SampleKnowledgeObject.Create(sample);
@@ -36,13 +41,15 @@ namespace RallaLia.Tests.Mobilizer
                 mobilizer.ConfigurationChanged += (sender, configuration) => changedTo = configuration;
                 string cover = mobilizer.HierarchyController.NodeIDs.Cast<string>()
                     .Single(id => mobilizer.HierarchyController.GetNodeProperties(id).Name == SampleKnowledgeObject.PartNames[1]);
+                mobilizer.LinkController.AddAnimationLink("Hide", cover, (string)mobilizer.AnimationController.AnimationIDs[0]);
                 // The configuration link names the file by its name only: it is found beside the file shown.
                 mobilizer.LinkController.AddKOLink("Second", cover, "sample.3ko", SampleKnowledgeObject.SecondConfiguration);
-                mobilizer.LinkController.AddAnimationLink("Hide", cover, (string)mobilizer.AnimationController.AnimationIDs[0]);
-                Func<string, LinkProperties> link = name => mobilizer.HierarchyController.GetNodeProperties(cover).Links
-                    .Cast<LinkProperties>().Single(l => l.Name == name);
 
-                link("Hide").Open();
+                // What the 3D view raises on a double-click on the cover (the engine stand-in picks no part): its first link opens.
+                object hubKey = typeof(MobilizerControl).GetProperty("EventHubKey", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mobilizer, null);
+                var context = (IKnowledgeObjectContext)typeof(MobilizerControl).GetProperty("KnowledgeObjectContext", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mobilizer, null);
+                var part = (IHierarchyPartNode)context.ActiveConfiguration.HierarchyDataManager.FindNode(cover);
+                EventHubController.Instance[hubKey].Events[typeof(DoubleClickPart)].Invoke(this, new DoubleClickPart.Arguments(new DoubleClickPart.Arguments.Values(context, part)));
                 Assert.True(mobilizer.AnimationController.AnimationPlaying);
                 for (DateTime end = DateTime.Now.AddSeconds(10); mobilizer.AnimationController.AnimationPlaying && DateTime.Now < end; System.Threading.Thread.Sleep(20))
                 {
@@ -50,7 +57,7 @@ namespace RallaLia.Tests.Mobilizer
                 }
                 Assert.False(mobilizer.HierarchyController.GetNodeProperties(cover).Visible);
 
-                link("Second").Open();
+                mobilizer.HierarchyController.GetNodeProperties(cover).Links.Cast<LinkProperties>().Single(l => l.Name == "Second").Open();
                 Assert.Equal(SampleKnowledgeObject.SecondConfiguration, changedTo);
                 Assert.Equal(sample, mobilizer.Filename);
                 Assert.True(mobilizer.HierarchyController.GetNodeProperties(cover).Visible);
