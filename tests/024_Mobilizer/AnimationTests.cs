@@ -61,5 +61,21 @@ namespace RallaLia.Tests.Mobilizer
                 Assert.False(mobilizer.HierarchyController.GetNodeProperties(cover).Visible);
             }
         }
+
+        [Fact]
+        public void AConfigurationChosenWhileAnAnimationPlaysStopsItAndLoads()
+        {
+            string sample = Path.Combine(m_Folder, "sample.3ko");
+            SampleKnowledgeObject.Create(sample);
+            using (var mobilizer = new MobilizerControl())
+            {
+                mobilizer.Filename = sample;
+                mobilizer.CurrentConfiguration = SampleKnowledgeObject.FirstConfiguration;
+                mobilizer.AnimationController.PlayAnimation((string)mobilizer.AnimationController.AnimationIDs[0]);
+
+                Assert.Empty(MobilizerTests.CloseDialogs(() => mobilizer.CurrentConfiguration = SampleKnowledgeObject.SecondConfiguration));
+                Assert.Equal(SampleKnowledgeObject.SecondConfiguration, mobilizer.CurrentConfiguration);
+            }
+        }
     }
 }

@@ -8,6 +8,7 @@ using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Mobilizer.API.Link;
+using RallaLia.PKM.Mobilizer.API.Snapshots;
 using Xunit;
 using MobilizerControl = RallaLia.PKM.Mobilizer.Mobilizer;
 
@@ -61,6 +62,32 @@ namespace RallaLia.Tests.Mobilizer
                 Assert.Equal(SampleKnowledgeObject.SecondConfiguration, changedTo);
                 Assert.Equal(sample, mobilizer.Filename);
                 Assert.True(mobilizer.HierarchyController.GetNodeProperties(cover).Visible);
+            }
+        }
+
+        [Fact]
+        public void ASnapshotLinkAnimatesTheCameraToTheSnapshotOverTheLinksLength()
+        {
+            string sample = Path.Combine(m_Folder, "sample.3ko");
+            SampleKnowledgeObject.Create(sample);
+            using (var mobilizer = new MobilizerControl())
+            {
+                mobilizer.Filename = sample;
+                mobilizer.CurrentConfiguration = SampleKnowledgeObject.FirstConfiguration;
+                string cover = mobilizer.HierarchyController.NodeIDs.Cast<string>()
+                    .Single(id => mobilizer.HierarchyController.GetNodeProperties(id).Name == SampleKnowledgeObject.PartNames[1]);
+                var snapshot = (SnapshotNodeProperties)mobilizer.SnapshotController.DisplayableSnapshots[0];
+                mobilizer.LinkController.AddSnapshotLink("Start", cover, snapshot.ID, 1.0);
+                mobilizer.CurrentCamera.Scale = 2;
+
+                mobilizer.HierarchyController.GetNodeProperties(cover).Links.Cast<LinkProperties>().Single().Open();
+                Assert.True(mobilizer.AnimationController.AnimationPlaying);
+                for (DateTime end = DateTime.Now.AddSeconds(10); mobilizer.AnimationController.AnimationPlaying && DateTime.Now < end; System.Threading.Thread.Sleep(20))
+                {
+                    Application.DoEvents();
+                }
+
+                Assert.Equal(1.0, mobilizer.CurrentCamera.Scale, 6);
             }
         }
     }

@@ -43,7 +43,7 @@ namespace RallaLia.Tests.Mobilizer
         }
 
         // Closes the dialogs the viewer opens while the action runs and returns their texts.
-        private static List<string> CloseDialogs(Action action)
+        internal static List<string> CloseDialogs(Action action)
         {
             var texts = new List<string>();
             var timer = new Timer { Interval = 50 };
