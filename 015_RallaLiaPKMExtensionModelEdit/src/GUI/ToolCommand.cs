@@ -145,6 +145,9 @@ namespace RallaLia.PKM.Extension.ModelEdit.GUI
         {
             if (PropertyChanged != null)
                 PropertyChanged(this, args);
+            // Mono's bindings do not follow one changed property of the source; a reset makes every
+            // bound item read the command's values again.
+            m_BindingSource.ResetBindings(false);
         }
 
         private class ToolItem : IBindableComponent, IMenuItem, IToolItem
