@@ -88,4 +88,21 @@ namespace RallaLia.Tests.Producer
             return shown == null ? "nothing" : System.ComponentModel.TypeDescriptor.GetProperties(shown)[property].GetValue(shown).ToString();
         }
     }
+
+    // The model editing plug-in's commands (Select Part Color..., Adjust Material Settings...) enable with a selection
+    // through items bound to them: an item follows its command's later changes.
+    public class PlugInCommandTests
+    {
+        [Fact]
+        public void ABoundMenuItemFollowsItsCommand()
+        {
+            var command = new RallaLia.PKM.Extension.ModelEdit.GUI.ToolCommand();
+            var item = new RallaLia.Extensibility.Producer.UserInterfaces.MenuItem();
+            command.BindToToolItem(item);
+            command.Enabled = false;
+            Assert.False(item.Enabled);
+            command.Enabled = true;
+            Assert.True(item.Enabled);
+        }
+    }
 }
