@@ -98,7 +98,7 @@ namespace RallaLia.PKM.Framework.Interaction
 			if ( m_Processing ) {
 				// LockDisplay is paired with the UnlockDisplay in the outer finally. This keeps
 				// the display from staying locked on an early return or an exception. The key is
-				// read from any context (model mode has a context of its own) as it is (an int).
+				// read through the context's interface and used as it is (an int, not a string).
 				EventHub eventHub =
 					EventHubController.Instance[CurrentContext.EventHubKey];
 
