@@ -2540,7 +2540,8 @@ namespace RallaLia.PKM.JulietApplication.FileManager
                     this.Unlock3KOFile();
                     this.Lock3KOFile(destinationFileName);
 
-                    // Update Root Hierarchy Node's name
+                    // Update Root Hierarchy Node's name. The Parts tree does not show it: its root reads the
+                    // model name of the file's properties (AboutInformation.ModelName), which Save As keeps.
                     this.m_Workspace.KnowledgeObjectContext.ActiveConfiguration.
                         HierarchyDataManager.HierarchyRoot.Name = Path.GetFileName(OriginalFilePath);
 
