@@ -1028,7 +1028,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 				{
 					GuidesComboBox.SelectedIndex = 0;
 				}
-				else
+				// .NET keeps the selection for an item not in the list; Mono clears it.
+				else if (GuidesComboBox.Items.Contains(GuideChangedArguments.ValueObject.Guide.ID))
 				{
 					GuidesComboBox.SelectedItem = GuideChangedArguments.ValueObject.Guide.ID;
 				}
