@@ -8,11 +8,12 @@ namespace Quaranor
 	public abstract partial class Transformable
 	{
 		/// <summary>
-		/// Starts with an absolute identity transform, no parent, no children and a scale of 1.
-		/// The starting transform is current but not one of the listed (named) traits.
+		/// Starts with a unique id, an absolute identity transform, no parent, no children and a
+		/// scale of 1. The starting transform is current but not one of the listed (named) traits.
 		/// </summary>
 		protected Transformable()
 		{
+			m_ID = System.Guid.NewGuid().ToString();
 			m_Transforms = new Dictionary<string, TransformableTrait>();
 			m_CurrentTransform = new TransformableTrait(null, new Matrix4x4(Identity.identity), false);
 			m_ScalingFactor = new DoubleVector3(1.0, 1.0, 1.0);

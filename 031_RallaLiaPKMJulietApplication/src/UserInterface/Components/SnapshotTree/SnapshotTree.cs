@@ -857,13 +857,13 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.SnapshotTree
 		private void UpdateWorkspace(ISnapshot snapshot)
 		{
 			SnapshotToWorkspaceAction undoableAction = new SnapshotToWorkspaceAction(m_Context, snapshot);
-			undoableAction.Commit();
+			SessionManager.UndoRedoStack.Commit(undoableAction);
 		}
 
 		private void UpdateSnapshots(IList<ISnapshot> snapshotCollection)
 		{
 			UpdateSnapshotsAction updateSnapshotsAction = new UpdateSnapshotsAction(m_Context, snapshotCollection);
-			updateSnapshotsAction.Commit();
+			SessionManager.UndoRedoStack.Commit(updateSnapshotsAction);
 		}
 
 		private void DeleteSelection()
@@ -1060,7 +1060,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.SnapshotTree
 		{
 			DeleteSnapshotsAction undoableAction = new DeleteSnapshotsAction(treeNodeCollection,
 					this);
-			undoableAction.Commit();
+			SessionManager.UndoRedoStack.Commit(undoableAction);
 		}
 
 
@@ -1068,17 +1068,17 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.SnapshotTree
 		                                TreeNode parent )
 		{
 			CreateSnapshotAction undoableAction = new CreateSnapshotAction(createdTreeNode, parent);
-			undoableAction.Commit();
+			SessionManager.UndoRedoStack.Commit(undoableAction);
 		}
 		private void RenameSnapsnot(TreeNode nodeToRename, string newName)
 		{
 			RenameSnapshotAction renameAction = new RenameSnapshotAction(nodeToRename, newName);
-			renameAction.Commit();
+			SessionManager.UndoRedoStack.Commit(renameAction);
 		}
 		private void MoveSnapshots(List<TreeNode> nodesToMove, TreeNode destination)
 		{
 			MoveSnapshotAction moveAction = new MoveSnapshotAction(nodesToMove, destination);
-			moveAction.Commit();
+			SessionManager.UndoRedoStack.Commit(moveAction);
 		}
 		#endregion
 
