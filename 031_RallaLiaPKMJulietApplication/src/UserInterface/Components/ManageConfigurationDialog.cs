@@ -187,7 +187,17 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
                 row.BeginEdit();
                 if (m_ConfigurationsGrid.EndEdit())
                 {
-                    row.EndEdit();
+                    try
+                    {
+                        row.EndEdit();
+                    }
+                    catch (ConstraintException)
+                    {
+                        // A name the validation refused as taken stays out, as when the grid
+                        // commits the cell itself.
+                        row.CancelEdit();
+                        return true;
+                    }
                     int viewIndex = m_ConfigurationsView.Find(row[m_NameColumn.ColumnName]);
                     m_ConfigurationsGrid.Rows[viewIndex].Selected = true;
                     m_ConfigurationsGrid.CurrentCell = m_ConfigurationsGrid.Rows[viewIndex].Cells[1];
