@@ -175,36 +175,48 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
         }
 
         /// <summary>
-        /// Return in an edited cell ends the edit with its row held in edit, then puts the row in
-        /// place and keeps it current. Mono's grid rebuilds its rows when the sorted view moves a
-        /// renamed row, and throws if that happens while it is still ending the edit.
+        /// Return in an edited cell ends the edit as a click in the grid does (EndGridEdit).
         /// </summary>
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
             if (keyData == Keys.Enter && m_ConfigurationsGrid.IsCurrentCellInEditMode)
             {
-                DataRowView row = m_ConfigurationsView[m_ConfigurationsGrid.CurrentCell.RowIndex];
-                row.BeginEdit();
-                if (m_ConfigurationsGrid.EndEdit())
-                {
-                    try
-                    {
-                        row.EndEdit();
-                    }
-                    catch (ConstraintException)
-                    {
-                        // A name the validation refused as taken stays out, as when the grid
-                        // commits the cell itself.
-                        row.CancelEdit();
-                        return true;
-                    }
-                    int viewIndex = m_ConfigurationsView.Find(row[m_NameColumn.ColumnName]);
-                    m_ConfigurationsGrid.Rows[viewIndex].Selected = true;
-                    m_ConfigurationsGrid.CurrentCell = m_ConfigurationsGrid.Rows[viewIndex].Cells[1];
-                }
+                EndGridEdit(m_ConfigurationsGrid, EventArgs.Empty);
                 return true;
             }
             return base.ProcessCmdKey(ref msg, keyData);
+        }
+
+        /// <summary>
+        /// Ends a cell edit with its row held in edit, then puts the row in place and keeps it
+        /// current. Mono's grid rebuilds its rows when the sorted view moves a renamed row, and
+        /// throws if that happens while it is still ending the edit (on Return or a click).
+        /// </summary>
+        private void EndGridEdit(object sender, EventArgs e)
+        {
+            if (!m_ConfigurationsGrid.IsCurrentCellInEditMode)
+            {
+                return;
+            }
+            DataRowView row = m_ConfigurationsView[m_ConfigurationsGrid.CurrentCell.RowIndex];
+            row.BeginEdit();
+            if (m_ConfigurationsGrid.EndEdit())
+            {
+                try
+                {
+                    row.EndEdit();
+                }
+                catch (ConstraintException)
+                {
+                    // A name the validation refused as taken stays out, as when the grid
+                    // commits the cell itself.
+                    row.CancelEdit();
+                    return;
+                }
+                int viewIndex = m_ConfigurationsView.Find(row[m_NameColumn.ColumnName]);
+                m_ConfigurationsGrid.Rows[viewIndex].Selected = true;
+                m_ConfigurationsGrid.CurrentCell = m_ConfigurationsGrid.Rows[viewIndex].Cells[1];
+            }
         }
 
         /// <summary>
@@ -739,6 +751,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             this.m_ConfigurationsGrid.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
             this.m_ConfigurationsGrid.StandardTab = true;
             this.m_ConfigurationsGrid.CellValidating += new System.Windows.Forms.DataGridViewCellValidatingEventHandler(this.OnGridCellValidating);
+            this.m_ConfigurationsGrid.MouseDown += new System.Windows.Forms.MouseEventHandler(this.EndGridEdit);
             this.m_ConfigurationsGrid.RowsRemoved += new System.Windows.Forms.DataGridViewRowsRemovedEventHandler(this.OnGridRowsRemoved);
             this.m_ConfigurationsGrid.SelectionChanged += new System.EventHandler(this.OnGridRowsSelectionChanged);
             this.m_ConfigurationsGrid.UserDeletingRow += new System.Windows.Forms.DataGridViewRowCancelEventHandler(this.OnGridUserDeletingRow);
