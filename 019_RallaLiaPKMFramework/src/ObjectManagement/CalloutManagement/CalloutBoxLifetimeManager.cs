@@ -8,27 +8,26 @@ using RallaLia.Extensibility.Events;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Events;
+using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.ObjectManagement.GraphicDrawingManagement;
+using RallaLia.PKM.UserInterface.Controls.RichTextEditing;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
 {
     /// <summary>
-    /// The box of a callout on the render canvas: a drawing holding the callout's text (and
-    /// optional image), editable in the editing modes, with an acknowledge button while the
-    /// callout waits for the trainee to acknowledge it. It lives as long as its callout.
+    /// The box of a callout on the render canvas and its own view: a drawing holding the
+    /// callout's rich text editor (text and optional image), editable in the editing modes, with
+    /// an acknowledge button while the callout waits for the trainee to acknowledge it. It lives
+    /// as long as its callout.
     /// </summary>
-    public class CalloutBoxLifetimeManager : GraphicDrawing, ICalloutBox
+    public class CalloutBoxLifetimeManager : GraphicDrawing, ICalloutBox, ICalloutBoxUserInterface
     {
         private readonly ICallout m_ParentCallout;
         private readonly Control m_Host;
         private readonly IKnowledgeObjectContext m_Context;
-        private readonly RichTextBox m_TextBox = new RichTextBox();
+        private readonly RichTextEditor m_Editor = new RichTextEditor();
         private readonly Button m_AcknowledgeButton = new Button();
         private CalloutMode m_CurrentMode;
-        private Image m_Image;
-        private string m_ImageName = string.Empty;
-        private Guid m_ImageGuid = Guid.Empty;
-        private ContentAlignment m_ImageAlignment = ContentAlignment.TopLeft;
         private IList<IHotspot> m_Hotspots = new List<IHotspot>();
         private bool m_ContextMenuVisibility = true;
         private bool m_IsAcknowledgeable;
@@ -53,14 +52,13 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
             m_ParentCallout = parentCallout;
             m_Context = context;
 
-            m_TextBox.Dock = DockStyle.Fill;
-            m_TextBox.BorderStyle = BorderStyle.None;
-            m_TextBox.Click += delegate { if (TextboxClick != null) TextboxClick(this, EventArgs.Empty); };
-            m_TextBox.TextChanged += delegate { if (IsEditable && ChangedByUser != null) ChangedByUser(this, EventArgs.Empty); };
+            m_Editor.Dock = DockStyle.Fill;
+            m_Editor.TextBoxMouseClick += delegate { if (TextboxClick != null) TextboxClick(this, EventArgs.Empty); };
+            m_Editor.TextBoxTextChanged += delegate { if (IsEditable && ChangedByUser != null) ChangedByUser(this, EventArgs.Empty); };
             m_AcknowledgeButton.Dock = DockStyle.Bottom;
             m_AcknowledgeButton.Visible = false;
             m_AcknowledgeButton.Click += delegate { EndAcknowledgment(); };
-            Controls.Add(m_TextBox);
+            Controls.Add(m_Editor);
             Controls.Add(m_AcknowledgeButton);
             UpdateAcknowledgeText();
 
@@ -80,68 +78,98 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
         }
 
         /// <summary>
-        /// The box has no separate view; it draws itself.
+        /// The box is the control on the canvas, so it is its own view.
         /// </summary>
         public ICalloutBoxUserInterface View
         {
-            get { return null; }
+            get { return this; }
         }
 
+        public ICalloutBox Model
+        {
+            get { return this; }
+        }
+
+        public IRichTextEditor RichTextEditor
+        {
+            get { return m_Editor; }
+        }
+
+        /// <summary>
+        /// Entering the editing mode opens the editor and raises CalloutEnterEditMode; leaving it
+        /// commits the text and raises CalloutExitEditMode.
+        /// </summary>
         public CalloutMode CurrentMode
         {
             get { return m_CurrentMode; }
             set
             {
+                CalloutMode oldMode = m_CurrentMode;
                 m_CurrentMode = value;
-                m_TextBox.ReadOnly = !(value == CalloutMode.Editable || value == CalloutMode.Editing || value == CalloutMode.FontEdit);
+                if (value == CalloutMode.Editing && oldMode != CalloutMode.Editing)
+                {
+                    m_Editor.BeginEdit();
+                    // Mono focuses the form's active control when the click that started the edit
+                    // activates the form, so the editor is made the form's active control.
+                    if (FindForm() != null)
+                        FindForm().ActiveControl = m_Editor.RichTextBox;
+                    CurrentEventHub.Events[typeof(CalloutEnterEditMode)].Invoke(this, new CalloutEnterEditMode.Arguments(new CalloutEnterEditMode.Arguments.Values(this)));
+                }
+                else if (oldMode == CalloutMode.Editing && value != CalloutMode.Editing)
+                {
+                    m_Editor.EndEdit();
+                    ApplyChanges();
+                    CurrentEventHub.Events[typeof(CalloutExitEditMode)].Invoke(this, new CalloutExitEditMode.Arguments(new CalloutExitEditMode.Arguments.Values()));
+                }
+                m_Editor.RichTextBox.ReadOnly = !(value == CalloutMode.Editable || value == CalloutMode.Editing || value == CalloutMode.FontEdit);
             }
         }
 
+        /// <summary>
+        /// The plain text of the box.
+        /// </summary>
         public override string Text
         {
-            get { return m_TextBox.Rtf; }
-            set
-            {
-                if (string.IsNullOrEmpty(value) || !value.StartsWith(@"{\rtf", StringComparison.Ordinal))
-                    m_TextBox.Text = value ?? string.Empty;
-                else
-                    m_TextBox.Rtf = value;
-            }
+            get { return m_Editor.Text; }
+            set { m_Editor.Text = value ?? string.Empty; }
         }
 
+        /// <summary>
+        /// The rich text (RTF) of the box.
+        /// </summary>
         public string RawText
         {
-            get { return m_TextBox.Text; }
-            set { m_TextBox.Text = value ?? string.Empty; }
+            get { return m_Editor.RawText; }
+            set { m_Editor.RawText = value; }
         }
 
         public Padding TextMargin
         {
-            get { return Padding; }
-            set { Padding = value; }
+            get { return m_Editor.TextMargin; }
+            set { m_Editor.TextMargin = value; }
         }
 
         public Image Image
         {
-            get { return m_Image; }
+            get { return m_Editor.Image; }
         }
 
         public string ImageName
         {
-            get { return m_ImageName; }
-            set { m_ImageName = value ?? string.Empty; }
+            get { return m_Editor.ImageName; }
+            set { if (Image != null) m_Editor.SetImage(Image, value, ImageGuid); }
         }
 
         public Guid ImageGuid
         {
-            get { return m_ImageGuid; }
-            set { m_ImageGuid = value; }
+            get { return m_Editor.ImageGuid; }
+            set { m_Editor.ImageGuid = value; }
         }
 
         public ContentAlignment ImageAlignment
         {
-            get { return m_ImageAlignment; }
-            set { m_ImageAlignment = value; Invalidate(); }
+            get { return m_Editor.ImageAlignment; }
+            set { m_Editor.ImageAlignment = value; }
         }
 
         public IList<IHotspot> Hotspots
@@ -167,13 +195,13 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
         public bool ContextMenuVisibility
         {
             get { return m_ContextMenuVisibility; }
-            set { m_ContextMenuVisibility = value; m_TextBox.ContextMenuStrip = value ? ContextMenuStrip : null; }
+            set { m_ContextMenuVisibility = value; OnContextMenuStripChanged(EventArgs.Empty); }
         }
 
         public bool IsEditable
         {
-            get { return !m_TextBox.ReadOnly; }
-            set { m_TextBox.ReadOnly = !value; }
+            get { return !m_Editor.RichTextBox.ReadOnly; }
+            set { m_Editor.RichTextBox.ReadOnly = !value; }
         }
 
         public bool IsZOrdered
@@ -189,34 +217,30 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
 
         public HorizontalAlignment SelectionAlignment
         {
-            get { return m_TextBox.SelectionAlignment; }
-            set { m_TextBox.SelectionAlignment = value; }
+            get { return m_Editor.SelectionAlignment; }
+            set { m_Editor.SelectionAlignment = value; }
         }
 
         public Color SelectionColor
         {
-            get { return m_TextBox.SelectionColor; }
-            set { m_TextBox.SelectionColor = value; }
+            get { return m_Editor.SelectionColor; }
+            set { m_Editor.SelectionColor = value; }
         }
 
         public Font SelectionFont
         {
-            get { return m_TextBox.SelectionFont; }
-            set { m_TextBox.SelectionFont = value; }
+            get { return m_Editor.SelectionFont; }
+            set { m_Editor.SelectionFont = value; }
         }
 
         public void SetImage(Image image, string imageName)
         {
-            m_Image = image;
-            ImageName = imageName;
-            BackgroundImage = image;
-            BackgroundImageLayout = ImageLayout.None;
+            m_Editor.SetImage(image, imageName);
         }
 
         public void SetImage(Image image, string imageName, Guid imageGuid)
         {
-            SetImage(image, imageName);
-            ImageGuid = imageGuid;
+            m_Editor.SetImage(image, imageName, imageGuid);
         }
 
         public void SetAcknowledgeable(bool isAcknowledgeable)
@@ -268,10 +292,16 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
             ApplyChanges(true);
         }
 
+        /// <summary>
+        /// Commits the edited text: with events, the callout's text is reported changed.
+        /// </summary>
         public void ApplyChanges(bool fireEvents)
         {
-            Invalidate();
-            if (fireEvents && ChangedByUser != null)
+            Invalidate(true);
+            if (!fireEvents)
+                return;
+            CurrentEventHub.Events[typeof(CalloutTextChanged)].Invoke(m_ParentCallout, new CalloutTextChanged.Arguments(new CalloutTextChanged.Arguments.Values(m_ParentCallout)));
+            if (ChangedByUser != null)
                 ChangedByUser(this, EventArgs.Empty);
         }
 
@@ -299,12 +329,12 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
 
         public int GetNumberOfLines()
         {
-            return m_TextBox.Lines.Length;
+            return m_Editor.RichTextBox.Lines.Length;
         }
 
         public void InsertText(string text)
         {
-            m_TextBox.SelectedText = text ?? string.Empty;
+            m_Editor.SelectedText = text ?? string.Empty;
         }
 
         /// <summary>
@@ -312,21 +342,72 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
         /// </summary>
         public void TrimTextStart(string text)
         {
-            if (!string.IsNullOrEmpty(text) && m_TextBox.Text.StartsWith(text, StringComparison.Ordinal))
+            if (!string.IsNullOrEmpty(text) && m_Editor.Text.StartsWith(text, StringComparison.Ordinal))
             {
-                m_TextBox.Select(0, text.Length);
-                m_TextBox.SelectedText = string.Empty;
+                m_Editor.Select(0, text.Length);
+                m_Editor.SelectedText = string.Empty;
             }
         }
 
         public void SelectAll()
         {
-            m_TextBox.SelectAll();
+            m_Editor.SelectAll();
         }
 
         public void DeselectAll()
         {
-            m_TextBox.DeselectAll();
+            m_Editor.DeselectAll();
+        }
+
+        protected override bool IsRotationHandleVisible
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// The editor sits inside the box's border, the handles around it.
+        /// </summary>
+        protected override void FitUserControl()
+        {
+            base.FitUserControl();
+            Rectangle box = GetRelativeCustomerRectangle();
+            Padding = new Padding(box.Left + OutlineWidth, box.Top + OutlineWidth, Width - box.Right + OutlineWidth, Height - box.Bottom + OutlineWidth);
+        }
+
+        protected override void OnOutlineWidthChanged()
+        {
+            FitUserControl();
+            Invalidate();
+        }
+
+        protected override void OnOutlineColorChanged()
+        {
+            Invalidate();
+        }
+
+        protected override void OnFillColorChanged(Color oldColor)
+        {
+            m_Editor.RichTextBox.BackColor = Color.FromArgb(255, FillColor);
+        }
+
+        /// <summary>
+        /// Paints the border (the editor covers the inside) and, selected, the handles.
+        /// </summary>
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            using (Brush border = new SolidBrush(OutlineColor))
+                e.Graphics.FillRectangle(border, GetRelativeCustomerRectangle());
+            if (IsSelected)
+                DrawResizingBorder(e.Graphics);
+        }
+
+        /// <summary>
+        /// A right click in the text shows the box's menu while its menu is visible.
+        /// </summary>
+        protected override void OnContextMenuStripChanged(EventArgs e)
+        {
+            base.OnContextMenuStripChanged(e);
+            m_Editor.RichTextBox.ContextMenuStrip = m_ContextMenuVisibility ? ContextMenuStrip : null;
         }
 
         /// <summary>
