@@ -359,6 +359,29 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
             m_Editor.DeselectAll();
         }
 
+        /// <summary>
+        /// The box takes the room of its handles only while selected (Mono does not clip a child
+        /// control to its region), and the canvas repaints where they were.
+        /// </summary>
+        public override bool IsSelected
+        {
+            get { return base.IsSelected; }
+            set
+            {
+                Rectangle oldBounds = Bounds;
+                base.IsSelected = value;
+                FitUserControl();
+                Invalidate();
+                if (Parent != null)
+                    Parent.Invalidate(oldBounds, true);
+            }
+        }
+
+        protected override bool IsResizingHandleVisible
+        {
+            get { return IsSelected; }
+        }
+
         protected override bool IsRotationHandleVisible
         {
             get { return false; }

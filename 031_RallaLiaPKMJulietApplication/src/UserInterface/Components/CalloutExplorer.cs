@@ -13,7 +13,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 {
     /// <summary>
     /// The docked list of the callouts of the active configuration. It follows the callout
-    /// manager (UpdateCalloutExplorer) and the callouts picked in the workspace
+    /// manager (UpdateCalloutExplorer), the callouts created and their texts, and the callouts picked in the workspace
     /// (CalloutSelected); choosing callouts here shows their format in the property explorer.
     /// </summary>
     internal class CalloutExplorer : UserControl
@@ -58,6 +58,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             if (hub != null)
             {
                 hub.RegisterAsListenerForEvent(typeof(UpdateCalloutExplorer), new UpdateCalloutExplorer.Delegate(OnUpdateCalloutExplorer));
+                hub.RegisterAsListenerForEvent(typeof(CalloutCreated), new CalloutCreated.Delegate(OnCalloutCreated));
+                hub.RegisterAsListenerForEvent(typeof(CalloutTextChanged), new CalloutTextChanged.Delegate(OnCalloutTextChanged));
                 hub.RegisterAsListenerForEvent(typeof(CalloutSelected), new CalloutSelected.Delegate(OnCalloutSelected));
             }
         }
@@ -72,6 +74,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             if (hub != null)
             {
                 hub.UnRegisterAsListenerForEvent(typeof(UpdateCalloutExplorer), new UpdateCalloutExplorer.Delegate(OnUpdateCalloutExplorer));
+                hub.UnRegisterAsListenerForEvent(typeof(CalloutCreated), new CalloutCreated.Delegate(OnCalloutCreated));
+                hub.UnRegisterAsListenerForEvent(typeof(CalloutTextChanged), new CalloutTextChanged.Delegate(OnCalloutTextChanged));
                 hub.UnRegisterAsListenerForEvent(typeof(CalloutSelected), new CalloutSelected.Delegate(OnCalloutSelected));
             }
             m_EventHubKey = null;
@@ -88,7 +92,21 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 
         private void OnUpdateCalloutExplorer(object sender, UpdateCalloutExplorer.Arguments arguments)
         {
-            IKnowledgeObjectContext context = arguments.ValueObject.Context;
+            Fill(arguments.ValueObject.Context);
+        }
+
+        private void OnCalloutCreated(object sender, CalloutCreated.Arguments arguments)
+        {
+            Fill(arguments.ValueObject.Callout.CurrentContext);
+        }
+
+        private void OnCalloutTextChanged(object sender, CalloutTextChanged.Arguments arguments)
+        {
+            Fill(arguments.ValueObject.Callout.CurrentContext);
+        }
+
+        private void Fill(IKnowledgeObjectContext context)
+        {
             m_Updating = true;
             m_ListView.BeginUpdate();
             try
