@@ -32,7 +32,7 @@ namespace RallaLia.Extensibility.KnowledgeObject
 		/// <summary>The callout the box belongs to.</summary>
 		ICallout ParentCallout {get;}
 
-		/// <summary>The control the box is shown on.</summary>
+		/// <summary>The box's control (a child of the canvas it is shown on).</summary>
 		Control Control {get;}
 
 		/// <summary>The view showing the box.</summary>

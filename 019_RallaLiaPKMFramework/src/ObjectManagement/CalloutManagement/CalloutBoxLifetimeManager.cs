@@ -53,7 +53,12 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
             m_Context = context;
 
             m_Editor.Dock = DockStyle.Fill;
-            m_Editor.TextBoxMouseClick += delegate { if (TextboxClick != null) TextboxClick(this, EventArgs.Empty); };
+            // Mono raises the text box's MouseClick for every button; the text is clicked with the left one.
+            m_Editor.TextBoxMouseClick += delegate(object sender, MouseEventArgs e) { if (e.Button == MouseButtons.Left && TextboxClick != null) TextboxClick(this, EventArgs.Empty); };
+            // Outside the editing mode the mouse over the text selects, drags and opens the menu of the box.
+            m_Editor.TextBoxMouseDown += delegate(object sender, MouseEventArgs e) { if (m_CurrentMode != CalloutMode.Editing) OnMouseDown(ToBox(sender, e)); };
+            m_Editor.TextBoxMouseMove += delegate(object sender, MouseEventArgs e) { if (m_CurrentMode != CalloutMode.Editing) OnMouseMove(ToBox(sender, e)); };
+            m_Editor.TextBoxMouseUp += delegate(object sender, MouseEventArgs e) { if (m_CurrentMode != CalloutMode.Editing) OnMouseUp(ToBox(sender, e)); };
             m_Editor.TextBoxTextChanged += delegate { if (IsEditable && ChangedByUser != null) ChangedByUser(this, EventArgs.Empty); };
             m_AcknowledgeButton.Dock = DockStyle.Bottom;
             m_AcknowledgeButton.Visible = false;
@@ -72,9 +77,12 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
             get { return m_ParentCallout; }
         }
 
+        /// <summary>
+        /// The box's own control on the canvas.
+        /// </summary>
         Control ICalloutBox.Control
         {
-            get { return m_Host; }
+            get { return this; }
         }
 
         /// <summary>
@@ -360,8 +368,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
         }
 
         /// <summary>
-        /// The box takes the room of its handles only while selected (Mono does not clip a child
-        /// control to its region), and the canvas repaints where they were.
+        /// The box takes the room of its handles only while selected, and the canvas repaints
+        /// where they were.
         /// </summary>
         public override bool IsSelected
         {
@@ -371,10 +379,17 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
                 Rectangle oldBounds = Bounds;
                 base.IsSelected = value;
                 FitUserControl();
+                ResetRegion();
                 Invalidate();
                 if (Parent != null)
                     Parent.Invalidate(oldBounds, true);
             }
+        }
+
+        private MouseEventArgs ToBox(object sender, MouseEventArgs e)
+        {
+            Point point = PointToClient(((Control)sender).PointToScreen(e.Location));
+            return new MouseEventArgs(e.Button, e.Clicks, point.X, point.Y, e.Delta);
         }
 
         protected override bool IsResizingHandleVisible
