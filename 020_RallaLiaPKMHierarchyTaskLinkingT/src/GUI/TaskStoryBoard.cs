@@ -1341,8 +1341,10 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI
             Control canvas = m_Context.PrimaryCanvas as Control;
             Invariant.ObjectNotNull(canvas, "canvas");
             canvas.Controls.Remove(m_WorkspaceCover);
-            // The snapshot image was created for the cover and is released here.
+            // The snapshot image was created for the cover and is released here; the cover lets go of it too, since
+            // Mono still paints a removed control and a disposed image makes no brush.
             m_WorkspaceCover.BackgroundImage.Dispose();
+            m_WorkspaceCover.BackgroundImage = null;
         }
 
         /// <summary>
