@@ -229,7 +229,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI
 				properties = new PropertiesObject.TaskStep((ITaskStep)node.Tag, m_Context);
 			}
 			hub.Events[typeof(UpdatePropertyExplorer)].Invoke(this,
-				new UpdatePropertyExplorer.Arguments(new UpdatePropertyExplorer.Arguments.Values(properties, null)));
+				new UpdatePropertyExplorer.Arguments(new UpdatePropertyExplorer.Arguments.Values(properties, typeof(System.Windows.Forms.PropertyGridInternal.PropertiesTab))));
 		}
 
 		public void RegisterForEventNotification(object eventHubKey)
