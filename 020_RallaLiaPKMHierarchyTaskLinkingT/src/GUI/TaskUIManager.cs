@@ -84,7 +84,9 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI
             m_Explorer = null;
             m_PartsBins = null;
             m_StoryBoardPanel = null;
-            SetActiveTask(null);
+            // The closing context's task is let go without announcing a change: the listeners act on the workspace
+            // that is being closed.
+            m_ActiveTask = null;
         }
 
         public TaskPartsBinsContainer PartsBinsContainer
