@@ -212,7 +212,9 @@ namespace RallaLia.PKM.Framework.ObjectManagement.TaskManagement
             m_Playlist = null;
         }
 
-        public int LevelOfFailures { get; set; }
+        // Nothing sets it (neither files nor the Producer): the player caps its failure actions at a positive value
+        // and plays none at 0, so a task plays all its step's failure actions.
+        public int LevelOfFailures { get; set; } = -1;
 
         /// <summary>
         /// A copy with a new ID, copies of the steps and the same settings.

@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using RallaLia.Extensibility.KnowledgeObject;
+using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
+using RallaLia.PKM.Mobilizer.API.Tasks;
+using Xunit;
+using MobilizerControl = RallaLia.PKM.Mobilizer.Mobilizer;
+
+namespace RallaLia.Tests.Mobilizer
+{
+    // The viewer plays a task the Producer made and saved (Data/task.3ko: "Task 1", a step that selects the cover,
+    // then a multiple-choice question whose wrong answer fails with inline feedback).
+    [Collection("Mobilizer")]
+    public class TaskPlayerTests : IDisposable
+    {
+        private const BindingFlags Members = BindingFlags.Instance | BindingFlags.NonPublic;
+        private readonly string m_Folder = Path.Combine(Path.GetTempPath(), "taskplayer-" + Guid.NewGuid().ToString("N"));
+
+        public TaskPlayerTests()
+        {
+            Directory.CreateDirectory(m_Folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_Folder, true);
+        }
+
+        [Fact]
+        public void TheListedTaskPlaysItsStepsGivesFeedbackOnAWrongAnswerAndFinishesOnTheRightOne()
+        {
+            string file = Path.Combine(m_Folder, "task.3ko");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "024_Mobilizer", "Data", "task.3ko"), file);
+            using (var viewer = new global::ViewerForm.ViewerForm(new[] { file, "Configuration1" }))
+            {
+                typeof(Form).GetMethod("OnActivated", Members).Invoke(viewer, new object[] { EventArgs.Empty });
+                MobilizerControl mobilizer = viewer.Controls.OfType<MobilizerControl>().Single();
+                var tasks = (TaskController)mobilizer.TaskController;
+                var events = new List<string>();
+                tasks.TaskStepStarted += (sender, e) => events.Add(e.Step.Title);
+                tasks.TaskCompleted += (sender, e) => events.Add("completed");
+
+                // The side panel lists the task; a double click on it starts it.
+                ListView list = Controls(mobilizer).OfType<ListView>().Single(c => c.GetType().Name == "TaskExplorerBar");
+                Assert.Equal(new[] { "Task 1" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
+                // Its window made as on screen: Mono keeps no selection of a list without one.
+                Assert.NotEqual(IntPtr.Zero, list.Handle);
+                list.Items[0].Selected = true;
+                list.GetType().GetMethod("OnDoubleClick", Members).Invoke(list, new object[] { EventArgs.Empty });
+                Pump();
+                Assert.Equal(new[] { "Select Cover" }, events);
+
+                // A click on the cover in the workspace selects it and ends the selection.
+                var context = (IKnowledgeObjectContext)typeof(MobilizerControl).GetField("m_KnowledgeObjectContext", Members).GetValue(mobilizer);
+                mobilizer.SelectionController.SelectNode(context.HierarchyRoot.Children.Values.Cast<IHierarchyNode>().Single(n => n.Name == "Cover"), false);
+                mobilizer.SelectionController.CompleteSelection();
+                Pump();
+                Assert.Equal(new[] { "Select Cover", "Question" }, events);
+                Assert.Contains("Which part covers the base?", Texts(Dialog()).Select(t => t.Trim()));
+
+                // The wrong answer: the question is asked again, with the feedback of the chosen answer.
+                Answer(0);
+                Assert.Equal(new[] { "Select Cover", "Question", "Question" }, events);
+                Assert.Contains("No, the base is below.", Texts(Dialog()));
+
+                Answer(1);
+                Assert.Equal(new[] { "Select Cover", "Question", "Question", "completed" }, events);
+                Assert.Null(Dialog());
+            }
+        }
+
+        private static Form Dialog()
+        {
+            return Application.OpenForms.Cast<Form>().SingleOrDefault(f => f.GetType().Name == "MultipleChoiceQuestionDialog" && f.Visible);
+        }
+
+        // Chooses the answer and submits it, as the learner does in the question's window.
+        private static void Answer(int answer)
+        {
+            Form dialog = Dialog();
+            ButtonBase choice = Controls(dialog).OfType<ButtonBase>().Single(b => answer.Equals(b.Tag));
+            if (choice is RadioButton) ((RadioButton)choice).Checked = true; else ((CheckBox)choice).Checked = true;
+            ((Button)dialog.GetType().GetField("m_SubmitButton", Members).GetValue(dialog)).PerformClick();
+            Pump();
+        }
+
+        private static IEnumerable<Control> Controls(Control root)
+        {
+            return root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
+        }
+
+        private static IEnumerable<string> Texts(Control root)
+        {
+            return Controls(root).Where(c => c.Visible).Select(c => c.Text);
+        }
+
+        private static void Pump()
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(1); DateTime.Now < end; System.Threading.Thread.Sleep(20))
+            {
+                Application.DoEvents();
+            }
+        }
+    }
+}
