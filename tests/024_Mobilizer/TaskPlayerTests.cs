@@ -83,6 +83,7 @@ namespace RallaLia.Tests.Mobilizer
         {
             Form dialog = Dialog();
             ButtonBase choice = Controls(dialog).OfType<ButtonBase>().Single(b => answer.Equals(b.Tag));
+            Assert.True(choice.Enabled);
             if (choice is RadioButton) ((RadioButton)choice).Checked = true; else ((CheckBox)choice).Checked = true;
             ((Button)dialog.GetType().GetField("m_SubmitButton", Members).GetValue(dialog)).PerformClick();
             Pump();

@@ -202,6 +202,8 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Explorers
 					}
 				}
 				selection.EndSelectionUpdate();
+				// A click ends the selection as a click in the workspace does (a task's selection step hears it).
+				selection.CompleteSelection();
 			}
 			finally
 			{

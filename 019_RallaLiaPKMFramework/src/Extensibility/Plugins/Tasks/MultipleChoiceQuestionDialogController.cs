@@ -149,10 +149,10 @@ namespace RallaLia.PKM.Framework.Extensibility.Plugins.Tasks
 			m_Dialog.SetInlineFeedbackMode(inlineMode);
 
 			// Answers are locked only in feedback preview, where they are shown but cannot be
-			// changed.
+			// changed (the dialog's second argument allows selection).
 			bool disableAnswers = (mode == StepContract.DialogDisplayMode.PreviewFeedback);
 
-			m_Dialog.SetAnswers(m_Step.Answers, disableAnswers);
+			m_Dialog.SetAnswers(m_Step.Answers, !disableAnswers);
 		}
 		private void OnShowModelessSubmitted(object sender, EventArgs e)
 		{
@@ -178,7 +178,7 @@ namespace RallaLia.PKM.Framework.Extensibility.Plugins.Tasks
 										   ? StepContract.InlineFeedbackMode.All
 										   : StepContract.InlineFeedbackMode.None);
 
-			m_Dialog.SetAnswers(m_Step.Answers, false);
+			m_Dialog.SetAnswers(m_Step.Answers, true);
 		}
 
 		public bool IsUserSelectionCorrect(IList<int> answerKey)
