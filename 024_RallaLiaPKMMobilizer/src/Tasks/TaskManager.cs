@@ -168,6 +168,14 @@ namespace RallaLia.PKM.Mobilizer.Tasks
 			ITask task = m_ActiveTask;
 			m_State = TaskControllerState.None;
 			m_TaskPlayer.Stop();
+			// The question's window, kept between the attempts at a question, goes with the task (it must not
+			// outlive the viewer's window it belongs to); the next question makes its own.
+			IDisposable dialog = m_DialogController.Dialog as IDisposable;
+			if (dialog != null)
+			{
+				dialog.Dispose();
+				m_DialogController.StepCompletionState = QuestionCompletionState.Unattempted;
+			}
 			m_ActiveTask = null;
 			m_ActiveStep = null;
 			m_PausedState = null;
