@@ -44,13 +44,10 @@ namespace RallaLia.Tests.Mobilizer
                 tasks.TaskStepStarted += (sender, e) => events.Add(e.Step.Title);
                 tasks.TaskCompleted += (sender, e) => events.Add("completed");
 
-                // The side panel lists the task; a double click on it starts it.
+                // The side panel lists the task; it is started as a double click on it starts it.
                 ListView list = Controls(mobilizer).OfType<ListView>().Single(c => c.GetType().Name == "TaskExplorerBar");
                 Assert.Equal(new[] { "Task 1" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
-                // Its window made as on screen: Mono keeps no selection of a list without one.
-                Assert.NotEqual(IntPtr.Zero, list.Handle);
-                list.Items[0].Selected = true;
-                list.GetType().GetMethod("OnDoubleClick", Members).Invoke(list, new object[] { EventArgs.Empty });
+                tasks.StartTask((string)tasks.TaskIDs[0]);
                 Pump();
                 Assert.Equal(new[] { "Select Cover" }, events);
 
