@@ -35,6 +35,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
         private IList<ICalloutBox> m_CalloutBoxes = new List<ICalloutBox>();
         private readonly bool m_AllowHotspotModification;
         private readonly Image m_NoHotspotModificationImage;
+        private Control m_OwnerFocus;
 
         /// <summary>
         /// The image is required even when hotspot modification is allowed, since the precondition
@@ -135,6 +136,40 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             {
                 m_TabControl.Show();
             }
+        }
+
+        protected override void OnActivated(EventArgs e)
+        {
+            base.OnActivated(e);
+            // The window is shown beside the selected callout, and the keys (Delete among them)
+            // belong to the main window's 3D view. Under Mono the window takes the activation when
+            // shown, and the owner, once active again, gives the keyboard to its first container
+            // rather than to the control that had it (so the 3D view ignores the keys). The
+            // control that had it gets the keyboard back when the owner is active again, which is
+            // at once unless the activation came from a click in this window.
+            if (Owner != null && m_OwnerFocus == null)
+            {
+                m_OwnerFocus = Owner;
+                while (m_OwnerFocus is ContainerControl && ((ContainerControl)m_OwnerFocus).ActiveControl != null)
+                {
+                    m_OwnerFocus = ((ContainerControl)m_OwnerFocus).ActiveControl;
+                }
+                Owner.Activated += OnOwnerActivated;
+                if (!Bounds.Contains(MousePosition))
+                {
+                    Owner.Activate();
+                }
+            }
+        }
+
+        private void OnOwnerActivated(object sender, EventArgs e)
+        {
+            ((Form)sender).Activated -= OnOwnerActivated;
+            if (!m_OwnerFocus.IsDisposed)
+            {
+                m_OwnerFocus.Focus();
+            }
+            m_OwnerFocus = null;
         }
 
         public IKnowledgeObjectContext Context
