@@ -143,11 +143,10 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             base.OnActivated(e);
             // The window is shown beside the selected callout, and the keys (Delete among them)
             // belong to the main window's 3D view. Under Mono the window takes the activation when
-            // shown, and the owner, once active again, gives the keyboard to its first container
-            // rather than to the control that had it (so the 3D view ignores the keys). The
-            // control that had it gets the keyboard back when the owner is active again, which is
-            // at once unless the activation came from a click in this window.
-            if (Owner != null && m_OwnerFocus == null)
+            // shown; unless that came from a click in this window, the owner gets it back, and
+            // the keyboard goes back to the control that had it (Mono would give it to the
+            // owner's first container, so the 3D view would ignore the keys).
+            if (Owner != null && m_OwnerFocus == null && !Bounds.Contains(MousePosition))
             {
                 m_OwnerFocus = Owner;
                 while (m_OwnerFocus is ContainerControl && ((ContainerControl)m_OwnerFocus).ActiveControl != null)
@@ -155,10 +154,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
                     m_OwnerFocus = ((ContainerControl)m_OwnerFocus).ActiveControl;
                 }
                 Owner.Activated += OnOwnerActivated;
-                if (!Bounds.Contains(MousePosition))
-                {
-                    Owner.Activate();
-                }
+                Owner.Activate();
             }
         }
 
