@@ -20,6 +20,27 @@ namespace RallaLia.Tests.Producer
             Assert.Equal("Hello world; world bold: True, Hello bold: False", results["reopened"]);
         }
 
+        [Fact]
+        public void ACalloutDeletedFromItsMenuLeavesTheCalloutsTab()
+        {
+            Assert.Equal("before: 1, after: 0, callouts: 0", Run(DeleteACallout)["tab"]);
+        }
+
+        private static void DeleteACallout()
+        {
+            KnowledgeObjectContext context = Open("sample.3ko");
+            object form = Get(s_Producer, "m_ConfigurationForm");
+            ((ToolStripButton)Get(form, "CalloutsToolStripButton")).PerformClick();
+            var canvas = (Control)context.PrimaryCanvas;
+            var click = new MouseEventArgs(MouseButtons.Left, 1, canvas.Width / 2, canvas.Height / 2, 0);
+            Call(canvas, "OnMouseDown", click);
+            Call(canvas, "OnMouseUp", click);
+            var list = (ListView)Get(Get(form, "m_CalloutExplorer"), "m_ListView");
+            int before = list.Items.Count;
+            Call(Get(Get(s_Session, "Workspace"), "ShapeController"), "OnDeleteMenuItemClick", null, System.EventArgs.Empty);
+            Report("tab", "before: " + before + ", after: " + list.Items.Count + ", callouts: " + context.CalloutManager.Callouts.Count);
+        }
+
         private static void TypeSaveAndReopenACallout()
         {
             KnowledgeObjectContext context = Open("sample.3ko");

@@ -13,7 +13,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 {
     /// <summary>
     /// The docked list of the callouts of the active configuration. It follows the callout
-    /// manager (UpdateCalloutExplorer), the callouts created and their texts, and the callouts picked in the workspace
+    /// manager (UpdateCalloutExplorer), the callouts created, deleted and their texts, and the callouts picked in the workspace
     /// (CalloutSelected); choosing callouts here shows their format in the property explorer.
     /// </summary>
     internal class CalloutExplorer : UserControl
@@ -60,6 +60,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
                 hub.RegisterAsListenerForEvent(typeof(UpdateCalloutExplorer), new UpdateCalloutExplorer.Delegate(OnUpdateCalloutExplorer));
                 hub.RegisterAsListenerForEvent(typeof(CalloutCreated), new CalloutCreated.Delegate(OnCalloutCreated));
                 hub.RegisterAsListenerForEvent(typeof(CalloutTextChanged), new CalloutTextChanged.Delegate(OnCalloutTextChanged));
+                hub.RegisterAsListenerForEvent(typeof(CalloutDeleted), new CalloutDeleted.Delegate(OnCalloutDeleted));
                 hub.RegisterAsListenerForEvent(typeof(CalloutSelected), new CalloutSelected.Delegate(OnCalloutSelected));
             }
         }
@@ -76,6 +77,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
                 hub.UnRegisterAsListenerForEvent(typeof(UpdateCalloutExplorer), new UpdateCalloutExplorer.Delegate(OnUpdateCalloutExplorer));
                 hub.UnRegisterAsListenerForEvent(typeof(CalloutCreated), new CalloutCreated.Delegate(OnCalloutCreated));
                 hub.UnRegisterAsListenerForEvent(typeof(CalloutTextChanged), new CalloutTextChanged.Delegate(OnCalloutTextChanged));
+                hub.UnRegisterAsListenerForEvent(typeof(CalloutDeleted), new CalloutDeleted.Delegate(OnCalloutDeleted));
                 hub.UnRegisterAsListenerForEvent(typeof(CalloutSelected), new CalloutSelected.Delegate(OnCalloutSelected));
             }
             m_EventHubKey = null;
@@ -103,6 +105,16 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
         private void OnCalloutTextChanged(object sender, CalloutTextChanged.Arguments arguments)
         {
             Fill(arguments.ValueObject.Callout.CurrentContext);
+        }
+
+        private void OnCalloutDeleted(object sender, CalloutDeleted.Arguments arguments)
+        {
+            // A callout deleted by the user raises no UpdateCalloutExplorer, so the list is
+            // filled again from the workspace's context.
+            if (m_Owner.SessionManager != null && m_Owner.SessionManager.Workspace != null)
+            {
+                Fill(m_Owner.SessionManager.Workspace.KnowledgeObjectContext);
+            }
         }
 
         private void Fill(IKnowledgeObjectContext context)
