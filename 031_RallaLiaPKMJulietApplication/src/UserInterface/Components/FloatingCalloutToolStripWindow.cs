@@ -35,6 +35,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
         private IList<ICalloutBox> m_CalloutBoxes = new List<ICalloutBox>();
         private readonly bool m_AllowHotspotModification;
         private readonly Image m_NoHotspotModificationImage;
+        private Control m_OwnerFocus;
 
         /// <summary>
         /// The image is required even when hotspot modification is allowed, since the precondition
@@ -135,6 +136,36 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             {
                 m_TabControl.Show();
             }
+        }
+
+        protected override void OnActivated(EventArgs e)
+        {
+            base.OnActivated(e);
+            // The window is shown beside the selected callout, and the keys (Delete among them)
+            // belong to the main window's 3D view. Under Mono the window takes the activation when
+            // shown; unless that came from a click in this window, the owner gets it back, and
+            // the keyboard goes back to the control that had it (Mono would give it to the
+            // owner's first container, so the 3D view would ignore the keys).
+            if (Owner != null && m_OwnerFocus == null && !Bounds.Contains(MousePosition))
+            {
+                m_OwnerFocus = Owner;
+                while (m_OwnerFocus is ContainerControl && ((ContainerControl)m_OwnerFocus).ActiveControl != null)
+                {
+                    m_OwnerFocus = ((ContainerControl)m_OwnerFocus).ActiveControl;
+                }
+                Owner.Activated += OnOwnerActivated;
+                Owner.Activate();
+            }
+        }
+
+        private void OnOwnerActivated(object sender, EventArgs e)
+        {
+            ((Form)sender).Activated -= OnOwnerActivated;
+            if (!m_OwnerFocus.IsDisposed)
+            {
+                m_OwnerFocus.Focus();
+            }
+            m_OwnerFocus = null;
         }
 
         public IKnowledgeObjectContext Context
