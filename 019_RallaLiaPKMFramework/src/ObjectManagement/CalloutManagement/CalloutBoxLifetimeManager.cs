@@ -28,7 +28,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
         private readonly RichTextEditor m_Editor = new RichTextEditor();
         private readonly Button m_AcknowledgeButton = new Button();
         private CalloutMode m_CurrentMode;
-        private IList<IHotspot> m_Hotspots = new List<IHotspot>();
+        private readonly HotspotManager m_HotspotManager;
         private bool m_ContextMenuVisibility = true;
         private bool m_IsAcknowledgeable;
         private bool m_AwaitingAcknowledgement;
@@ -51,14 +51,20 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
             m_Host = control;
             m_ParentCallout = parentCallout;
             m_Context = context;
+            // Hotspots are drawn with the mouse on the box's text and kept by the hotspot manager.
+            m_HotspotManager = new HotspotManager(m_Editor.RichTextBox, eventHub, context);
+            m_HotspotManager.HotspotCreated += delegate(object sender, EventArgs<IHotspot> e) { if (HotspotCreated != null) HotspotCreated(this, e); };
+            m_HotspotManager.HotspotDeleted += delegate(object sender, EventArgs<IHotspot> e) { if (HotspotDeleted != null) HotspotDeleted(this, e); };
+            m_HotspotManager.HotspotSelected += delegate(object sender, EventArgs<IHotspot> e) { if (HotspotSelected != null) HotspotSelected(this, e); };
 
             m_Editor.Dock = DockStyle.Fill;
-            // Mono raises the text box's MouseClick for every button; the text is clicked with the left one.
-            m_Editor.TextBoxMouseClick += delegate(object sender, MouseEventArgs e) { if (e.Button == MouseButtons.Left && TextboxClick != null) TextboxClick(this, EventArgs.Empty); };
-            // Outside the editing mode the mouse over the text selects, drags and opens the menu of the box.
-            m_Editor.TextBoxMouseDown += delegate(object sender, MouseEventArgs e) { if (m_CurrentMode != CalloutMode.Editing) OnMouseDown(ToBox(sender, e)); };
-            m_Editor.TextBoxMouseMove += delegate(object sender, MouseEventArgs e) { if (m_CurrentMode != CalloutMode.Editing) OnMouseMove(ToBox(sender, e)); };
-            m_Editor.TextBoxMouseUp += delegate(object sender, MouseEventArgs e) { if (m_CurrentMode != CalloutMode.Editing) OnMouseUp(ToBox(sender, e)); };
+            // Mono raises the text box's MouseClick for every button; the text is clicked with the left one
+            // (in the hotspot mode the mouse draws hotspots instead).
+            m_Editor.TextBoxMouseClick += delegate(object sender, MouseEventArgs e) { if (e.Button == MouseButtons.Left && m_CurrentMode != CalloutMode.Hotspot && TextboxClick != null) TextboxClick(this, EventArgs.Empty); };
+            // Outside the editing and hotspot modes the mouse over the text selects, drags and opens the menu of the box.
+            m_Editor.TextBoxMouseDown += delegate(object sender, MouseEventArgs e) { if (m_CurrentMode != CalloutMode.Editing && m_CurrentMode != CalloutMode.Hotspot) OnMouseDown(ToBox(sender, e)); };
+            m_Editor.TextBoxMouseMove += delegate(object sender, MouseEventArgs e) { if (m_CurrentMode != CalloutMode.Editing && m_CurrentMode != CalloutMode.Hotspot) OnMouseMove(ToBox(sender, e)); };
+            m_Editor.TextBoxMouseUp += delegate(object sender, MouseEventArgs e) { if (m_CurrentMode != CalloutMode.Editing && m_CurrentMode != CalloutMode.Hotspot) OnMouseUp(ToBox(sender, e)); };
             m_Editor.TextBoxTextChanged += delegate { if (IsEditable && ChangedByUser != null) ChangedByUser(this, EventArgs.Empty); };
             m_AcknowledgeButton.Dock = DockStyle.Bottom;
             m_AcknowledgeButton.Visible = false;
@@ -130,6 +136,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
                     CurrentEventHub.Events[typeof(CalloutExitEditMode)].Invoke(this, new CalloutExitEditMode.Arguments(new CalloutExitEditMode.Arguments.Values()));
                 }
                 m_Editor.RichTextBox.ReadOnly = !(value == CalloutMode.Editable || value == CalloutMode.Editing || value == CalloutMode.FontEdit);
+                m_HotspotManager.IsEditingEnabled = value == CalloutMode.Hotspot;
             }
         }
 
@@ -180,24 +187,13 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
             set { m_Editor.ImageAlignment = value; }
         }
 
+        /// <summary>
+        /// A copy of the box's hotspots; setting them deletes the old ones and shows the new ones.
+        /// </summary>
         public IList<IHotspot> Hotspots
         {
-            get { return m_Hotspots; }
-            set
-            {
-                IList<IHotspot> old = m_Hotspots;
-                m_Hotspots = value ?? new List<IHotspot>();
-                foreach (IHotspot hotspot in old)
-                {
-                    if (!m_Hotspots.Contains(hotspot) && HotspotDeleted != null)
-                        HotspotDeleted(this, new EventArgs<IHotspot>(hotspot));
-                }
-                foreach (IHotspot hotspot in m_Hotspots)
-                {
-                    if (!old.Contains(hotspot) && HotspotCreated != null)
-                        HotspotCreated(this, new EventArgs<IHotspot>(hotspot));
-                }
-            }
+            get { return m_HotspotManager.Hotspots; }
+            set { m_HotspotManager.Hotspots = value ?? new List<IHotspot>(); }
         }
 
         public bool ContextMenuVisibility
