@@ -33,6 +33,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
         private bool m_IsAcknowledgeable;
         private bool m_AwaitingAcknowledgement;
         private bool m_IsZOrdered = true;
+        private bool m_HotspotPaintPending;
 
         public event EventHandler ChangedByUser;
         public event EventHandler Acknowledged;
@@ -56,6 +57,10 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
             m_HotspotManager.HotspotCreated += delegate(object sender, EventArgs<IHotspot> e) { if (HotspotCreated != null) HotspotCreated(this, e); };
             m_HotspotManager.HotspotDeleted += delegate(object sender, EventArgs<IHotspot> e) { if (HotspotDeleted != null) HotspotDeleted(this, e); };
             m_HotspotManager.HotspotSelected += delegate(object sender, EventArgs<IHotspot> e) { if (HotspotSelected != null) HotspotSelected(this, e); };
+            // The box paints the hotspots' outlines when they change, when they or the text move and when the text is repainted.
+            m_HotspotManager.HotspotBorderHighlightChanged += delegate { PaintHotspotViews(); };
+            m_Editor.RichTextBox.ControlAdded += delegate(object sender, ControlEventArgs e) { e.Control.Invalidated += delegate { PaintHotspotViews(); }; e.Control.Move += delegate { PaintHotspotViews(); }; };
+            m_Editor.RichTextBox.Invalidated += delegate { PaintHotspotViews(); };
 
             m_Editor.Dock = DockStyle.Fill;
             // Mono raises the text box's MouseClick for every button; the text is clicked with the left one
@@ -382,6 +387,59 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
             }
         }
 
+        /// <summary>
+        /// Draws the box as it shows (border, fill, picture, text and the hotspots' outlines) onto
+        /// a bitmap of the box's size, for the pictures the canvas takes.
+        /// </summary>
+        public override void DrawOnBitmap(Bitmap drawingBitmap)
+        {
+            Rectangle inside = new Rectangle(OutlineWidth, OutlineWidth, drawingBitmap.Width - 2 * OutlineWidth, drawingBitmap.Height - 2 * OutlineWidth);
+            using (Graphics graphics = Graphics.FromImage(drawingBitmap))
+            {
+                using (Brush border = new SolidBrush(OutlineColor))
+                    graphics.FillRectangle(border, 0, 0, drawingBitmap.Width, drawingBitmap.Height);
+                using (Brush fill = new SolidBrush(Color.FromArgb(255, FillColor)))
+                    graphics.FillRectangle(fill, inside);
+            }
+            m_Editor.DrawOnBitmap(drawingBitmap, inside);
+            RichTextBox text = m_Editor.RichTextBox;
+            if (text.ClientSize.Width <= 0 || text.ClientSize.Height <= 0)
+                return;
+            using (Bitmap hotspots = new Bitmap(text.ClientSize.Width, text.ClientSize.Height))
+            using (Graphics graphics = Graphics.FromImage(drawingBitmap))
+            {
+                m_HotspotManager.PaintHotspots(hotspots);
+                graphics.DrawImage(hotspots, inside.Left + TextMargin.Left, inside.Top + TextMargin.Top);
+            }
+        }
+
+        /// <summary>
+        /// The hotspots are windows of their own over the text that paint nothing, for the text
+        /// under them to show through. Where windows are not transparent (Mono), each is given the
+        /// picture of the text under it with the hotspots' outlines drawn over.
+        /// </summary>
+        private void PaintHotspotViews()
+        {
+            RichTextBox text = m_Editor.RichTextBox;
+            if (m_HotspotPaintPending || !text.IsHandleCreated || text.Controls.Count == 0)
+                return;
+            m_HotspotPaintPending = true;
+            text.BeginInvoke((MethodInvoker)delegate
+            {
+                m_HotspotPaintPending = false;
+                if (text.IsDisposed || text.ClientSize.Width <= 0 || text.ClientSize.Height <= 0)
+                    return;
+                using (Bitmap picture = new Bitmap(text.ClientSize.Width, text.ClientSize.Height))
+                {
+                    text.DrawToBitmap(picture, new Rectangle(Point.Empty, picture.Size));
+                    m_HotspotManager.PaintHotspots(picture);
+                    foreach (Control view in text.Controls)
+                        using (Graphics graphics = view.CreateGraphics())
+                            graphics.DrawImage(picture, -view.Left, -view.Top);
+                }
+            });
+        }
+
         private MouseEventArgs ToBox(object sender, MouseEventArgs e)
         {
             Point point = PointToClient(((Control)sender).PointToScreen(e.Location));
@@ -421,7 +479,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
 
         protected override void OnFillColorChanged(Color oldColor)
         {
-            m_Editor.RichTextBox.BackColor = Color.FromArgb(255, FillColor);
+            // The editor's picture takes the fill too (its background shows where no image is).
+            m_Editor.BackColor = m_Editor.RichTextBox.BackColor = Color.FromArgb(255, FillColor);
         }
 
         /// <summary>
@@ -445,13 +504,14 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
         }
 
         /// <summary>
-        /// Callout boxes are written to drawing XML by their callout's ID only; the callout's own
-        /// data file holds the rest.
+        /// Callout boxes are written to drawing XML by their class and their callout's ID only; the
+        /// callout's own data file holds the rest.
         /// </summary>
         internal static void WriteToDrawingXml(ICalloutBox calloutBox, XmlElement xmlElement)
         {
             Precondition.ArgumentNotNull(calloutBox, "calloutBox");
             Precondition.ArgumentNotNull(xmlElement, "xmlElement");
+            xmlElement.SetAttribute(Serializer.XmlName.ClassName, Serializer.ClassName.CalloutBoxClass);
             xmlElement.SetAttribute(Serializer.XmlName.CalloutId, calloutBox.ParentCallout.ID);
         }
 
