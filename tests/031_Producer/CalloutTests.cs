@@ -117,6 +117,9 @@ namespace RallaLia.Tests.Producer
             Call(Get(s_Session, "Workspace"), "Close");
             ICallout reopened = Open("copy.3ko").CalloutManager.Callouts.Cast<ICallout>().Single();
             editor = reopened.CalloutBox.View.RichTextEditor;
+            // Shown, as a start-up snapshot shows it: its text box gets its window.
+            reopened.IsVisible = true;
+            ((Control)Get(editor, "RichTextBox")).CreateControl();
             editor.Select(6, 5);
             bool worldBold = editor.IsFontStyleEnabled(FontStyle.Bold);
             editor.Select(0, 5);

@@ -35,6 +35,18 @@ namespace RallaLia.PKM.UserInterface.Controls.RichTextEditing
 		}
 
 		/// <summary>
+		/// Mono's rich text box drops the formatting of the text it holds when its window is
+		/// created (a callout loaded before it is shown), so that text is set again.
+		/// </summary>
+		protected override void OnHandleCreated(System.EventArgs e)
+		{
+			string rtf = Rtf;
+			base.OnHandleCreated(e);
+			if (Rtf != rtf)
+				Rtf = rtf;
+		}
+
+		/// <summary>
 		/// Gets or sets whether a right click shows the Cut, Copy, Paste and Select All menu.
 		/// </summary>
 		public bool ContextMenuVisibility
