@@ -548,6 +548,7 @@ namespace RallaLia.PKM.Mobilizer
         private void OnNodeTransformChanged(object sender, HierarchyNodeMoved.Arguments arguments)
         {
             AdjustVisualQuality(false);
+            m_ToolsController.UpdateAttachButtons(true);
             if(NodeTransformationChanged != null)
             {
                 // Both the string and the matrix passed to the host describe the old

@@ -397,7 +397,7 @@ namespace RallaLia.PKM.Mobilizer.API.Hierarchy
                 if (m_NodeType == HierarchyNodeType.Part)
                 {
                     Invariant.Check(m_Node is HierarchyPartNode, "Invalid node type");
-                    return ((m_Node as HierarchyPartNode).Part.WorldHomeLocation).Equals(((m_Node as IHierarchyPartNode).Part).WorldTransform);
+                    return !((m_Node as HierarchyPartNode).Part.WorldHomeLocation).Equals(((m_Node as IHierarchyPartNode).Part).WorldTransform);
                 }
                 else
                 {

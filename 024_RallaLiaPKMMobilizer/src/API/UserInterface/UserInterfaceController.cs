@@ -1919,6 +1919,10 @@ namespace RallaLia.PKM.Mobilizer.API.UserInterface
 			}
 
 			bool taskStarted = IsTaskStarted();
+			// Only enabled when there are animations to play
+			IKnowledgeObjectConfiguration configuration = m_KnowledgeObjectContext.ActiveConfiguration;
+			enable = enable && configuration != null && configuration.AnimationManager != null &&
+				configuration.AnimationManager.KeyFrameDictionaries != null && configuration.AnimationManager.KeyFrameDictionaries.Count > 0;
 
 			//Update play/stop
 			EnableToolbarButton(
