@@ -247,6 +247,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
 
                     wizard.Constraint.Visible = false;
                     wizard.Constraint.Enabled = true;
+                    m_EventFiringManager.ContextModified(m_MainForm.SessionManager.Workspace.KnowledgeObjectContext, true);
                 }
                 else
                 {

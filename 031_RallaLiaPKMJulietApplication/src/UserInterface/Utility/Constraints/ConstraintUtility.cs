@@ -184,7 +184,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.Constraints
             {
                 return PartAlignment.OriginalConstrainedPart;
             }
-            else if (ConstraintCalculator.IsEqual(constraint.Position, constraint.StaticPart.Part.PivotPoint))
+            else if (constraint.StaticPart != null && ConstraintCalculator.IsEqual(constraint.Position, constraint.StaticPart.Part.PivotPoint))
             {
                 return PartAlignment.StaticPart;
             }
