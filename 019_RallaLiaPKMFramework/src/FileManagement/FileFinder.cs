@@ -711,13 +711,13 @@ namespace RallaLia.PKM.Framework.FileManagement
                 m_MetadataPaths.Add(type, path);
             }
 
-            if (!m_MetadataPaths.Contains(MobilizerTemplatePathAttribute))
+            m_IsTemplateInConfigXml = m_MetadataPaths.Contains(MobilizerTemplatePathAttribute);
+            if (!m_IsTemplateInConfigXml)
             {
                 // The default template sits in the configuration's folder. Example:
                 // "cfg1\config.zmd" gives "cfg1\mobilizerTemplate.xml". With no separator,
                 // LastIndexOf returns -1 and dir is empty, giving the KO root.
                 var dir = m_ConfigurationPath.Substring(0, m_ConfigurationPath.LastIndexOf(LocalDirSeperator) + 1);
-                m_IsTemplateInConfigXml = false;
                 m_MetadataPaths.Add(MobilizerTemplatePathAttribute, dir + DefaultMobilizerTemplatePath);
             }
         }

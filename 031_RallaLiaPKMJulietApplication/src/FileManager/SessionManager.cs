@@ -2533,6 +2533,7 @@ namespace RallaLia.PKM.JulietApplication.FileManager
 					// The path is updated before saving so that the data goes to the new file; the
 					// lock then moves to the new file.
 					m_FileManager.UpdateOriginalFilePath(destinationFileName);
+					context.KnowledgeObject.KnowledgeObjectFilePath = destinationFileName;
 					
                     this.PerformSaveFile(context, fileFinder);
 

@@ -361,8 +361,9 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             if (validationResult == false)
             {
                 DisplayErrorMessage(errorMessage);
-                // Cancel row editing..
+                // Cancel row editing; e.Cancel keeps Mono's grid from committing the typed value.
                 m_ConfigurationsGrid.CancelEdit();
+                e.Cancel = true;
             }
         }
 
