@@ -56,7 +56,7 @@ namespace RallaLia.PKM.Framework.UserInterface.Links
             foreach (KeyValuePair<string, string> snapshot in m_Snapshots)
                 m_SnapshotControl.SnapshotComboBox.Items.Add(snapshot.Value);
 
-            Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            Button ok = new Button { Text = "OK" };
             ok.SetBounds(250, 225, 75, 25);
             ok.Click += OnOk;
             Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
@@ -164,10 +164,16 @@ namespace RallaLia.PKM.Framework.UserInterface.Links
                 link.FileName = IdOf(m_Snapshots, m_SnapshotControl.SnapshotComboBox.SelectedItem as string);
             else
                 link.FileName = m_LinkControl.LinkTarget.Text;
+            if (link.FileName.Length == 0)
+            {
+                MessageBox.Show(this, "The link needs a target.", Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                return;
+            }
 
             if (string.IsNullOrEmpty(link.Name))
                 link.Name = link.FileName;
             m_CurrentLink = link;
+            DialogResult = DialogResult.OK;
         }
 
         private static string IdOf(IDictionary<string, string> idsToNames, string name)

@@ -1162,7 +1162,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 			for (int predefinedIndex = 0; 
 				predefinedIndex < s_PredefinedGuides.Length; ++predefinedIndex)
 			{
-				// The comparison ignores case, so "x axis" counts as the predefined X axis.
+				// The comparison ignores case, so "x-axis" counts as the predefined X axis.
 				if (String.Compare(guideId, s_PredefinedGuides[predefinedIndex], true) == 0)
 				{
 					predefined = true;
