@@ -50,13 +50,14 @@ namespace RallaLia.PKM.Flows.Producer
         public event EventHandler RenameRequested;
 
         /// <summary>
-        /// Dispose only disables show and hide; it does not unsubscribe, which happens only when
-        /// the view raises Closed.
+        /// Dispose disables show and hide and unsubscribes; not on the view's Closed, which Mono
+        /// raises before the item's Click.
         /// </summary>
         public void Dispose()
         {
             m_FlowContextMenuView.ShowFlowEnabled = false;
             m_FlowContextMenuView.HideFlowEnabled = false;
+            UnsubscribeFromEvents();
         }
 
         // Private Members
@@ -77,7 +78,6 @@ namespace RallaLia.PKM.Flows.Producer
             m_FlowContextMenuView.ShowFlowClicked += HandleViewShowFlowClicked;
             m_FlowContextMenuView.HideFlowClicked += HandleViewHideFlowClicked;
             m_FlowContextMenuView.EditPathClicked += HandleViewEditPathClicked;
-            m_FlowContextMenuView.Closed += HandleViewClosed;
         }
 
         private void UnsubscribeFromEvents()
@@ -90,7 +90,6 @@ namespace RallaLia.PKM.Flows.Producer
             m_FlowContextMenuView.ShowFlowClicked -= HandleViewShowFlowClicked;
             m_FlowContextMenuView.HideFlowClicked -= HandleViewHideFlowClicked;
             m_FlowContextMenuView.EditPathClicked -= HandleViewEditPathClicked;
-            m_FlowContextMenuView.Closed -= HandleViewClosed;
         }
 
         private void HandleFlowVisibleChanged(Object sender, EventArgs<Boolean> e)
@@ -148,15 +147,6 @@ namespace RallaLia.PKM.Flows.Producer
         private void HandleViewEditPathClicked(Object sender, EventArgs e)
         {
             m_FlowManipulationState.Enter();
-        }
-
-        /// <summary>
-        /// Closing the menu detaches every handler, including the one on the flow, so a closed menu
-        /// no longer reacts to visibility changes.
-        /// </summary>
-        private void HandleViewClosed(Object sender, EventArgs e)
-        {
-            UnsubscribeFromEvents();
         }
 
         private readonly IFlowManager m_FlowManager;

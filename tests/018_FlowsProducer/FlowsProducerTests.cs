@@ -123,6 +123,7 @@ namespace RallaLia.Tests.FlowsProducer
             menu.Click("Hide");
             Assert.True(menu.ShowFlowEnabled);
             menu.Click("Duplicate");
+            view.OpenMenu(flow.Id, menu); // The copy became current, which ended the menu's scope.
             menu.Click("Reverse");
 
             Assert.Equal("Conveyor", view.Rows[flow.Id]);

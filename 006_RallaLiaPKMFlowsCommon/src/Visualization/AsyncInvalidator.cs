@@ -29,6 +29,7 @@ namespace RallaLia.PKM.Flows.Common.Visualization
         private bool m_InvalidateOnlyInApplicationIdle;
         private bool m_IsInvalidationPending;
         private bool m_IsInvalidating;
+        private readonly int m_ThreadId = Environment.CurrentManagedThreadId;
 
         public AsyncInvalidator(EventHub eventHub)
         {
@@ -122,6 +123,7 @@ namespace RallaLia.PKM.Flows.Common.Visualization
         /// </summary>
         private void HandleApplicationIdle(object sender, EventArgs e)
         {
+            if (Environment.CurrentManagedThreadId != m_ThreadId) return; // Mono raises Idle on every thread's loop.
             m_Timer.Stop();
 
             if (!m_InvalidateOnlyInApplicationIdle)
