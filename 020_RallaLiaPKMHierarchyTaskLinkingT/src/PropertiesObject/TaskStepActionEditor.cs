@@ -59,10 +59,11 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.PropertiesObject
                 //it should be certain about the type of property here.
                 AdvancedPropertiesDialog dialog = new AdvancedPropertiesDialog(taskStepProperty.SourceTaskStep, targetProducerHost, attribute.TargetPage);
                 dialog.ShowDialog();
+                value = context.PropertyDescriptor.GetValue(context.Instance);
             }
 
-            // The original value is returned. The dialog changes the step directly, and the grid
-            // re-reads the value through the property getter.
+            // The dialog changes the step directly; the step's value is returned, since Mono's grid
+            // writes back whatever is returned.
             return value;
         }
     }

@@ -8,7 +8,7 @@ namespace RallaLia.PKM.Framework.Extensibility.Plugins.Tasks
     /// </summary>
     public class PlayAnimationAction : TaskActionBase
     {
-        public const string PlayAnimationActionType = "Play Animation";
+        public const string PlayAnimationActionType = "Play animation";
         public static readonly string ActionName = "Play animation";
 
         public PlayAnimationAction(ITaskStep step)

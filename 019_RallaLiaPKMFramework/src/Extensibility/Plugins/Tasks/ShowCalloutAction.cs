@@ -10,7 +10,7 @@ namespace RallaLia.PKM.Framework.Extensibility.Plugins.Tasks
     /// </summary>
     public class ShowCalloutAction : TaskActionBase
     {
-        public const string ShowCalloutActionType = "Show Callout";
+        public const string ShowCalloutActionType = "Show callouts";
         public static readonly string ActionName = "Show callout";
 
         private readonly List<string> m_CalloutIDs = new List<string>();

@@ -63,13 +63,17 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks.ActionPlayers
 
 			IAnimationManager manager = m_Host.Context.ActiveConfiguration.AnimationManager;
 			IKeyFrameDictionary animation = GetAnimation(manager, ((PlayAnimationAction)action).AnimationID);
+			if (animation != null)
+			{
+				manager.CurrentKeyFrameDictionary = animation;
+				manager.Player.Engine.LoadCurrentAnimationKeyFrames();
+			}
 			if (animation == null || animation.Count == 0)
 			{
 				Complete(action);
 				return;
 			}
 
-			manager.CurrentKeyFrameDictionary = animation;
 			if (!m_ShowAnimations)
 			{
 				manager.Player.ShowKeyFrame(animation.Count - 1);
