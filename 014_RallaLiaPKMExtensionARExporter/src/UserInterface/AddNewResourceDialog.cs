@@ -9,7 +9,7 @@ namespace RallaLia.PKM.Extension.ARExporter.UserInterface
   public partial class AddNewResourceDialog : Form
   {
     /// <summary>
-    /// Stays null until a browse ends with OK, and is then replaced by the whole new selection.
+    /// The browsed selection, or on OK the typed path when the box no longer shows the first browsed one.
     /// </summary>
     private List<string> m_FileNames;
 
@@ -72,6 +72,8 @@ namespace RallaLia.PKM.Extension.ARExporter.UserInterface
 
     private void OKButtonClickedHandler(object sender, System.EventArgs e)
     {
+      if (m_FileNames == null || m_FileNames[0] != m_FilePathBox.Text)
+        m_FileNames = new List<string> { m_FilePathBox.Text };
       DialogResult = DialogResult.OK;
       Close();
     }

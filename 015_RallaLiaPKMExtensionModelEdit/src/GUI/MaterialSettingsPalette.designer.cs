@@ -71,7 +71,6 @@ namespace RallaLia.PKM.Extension.ModelEdit.GUI
             // 
             // m_OKButton
             // 
-            this.m_OKButton.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.m_OKButton.Location = new System.Drawing.Point(126, 242);
             this.m_OKButton.Name = "m_OKButton";
             this.m_OKButton.Size = new System.Drawing.Size(59, 23);

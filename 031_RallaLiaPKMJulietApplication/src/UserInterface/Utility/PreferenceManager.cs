@@ -49,7 +49,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility
 		private bool m_ShowWarningDialogs = true;
 
 		private object m_EventHubKey;
-		private DialogManager m_DialogManager;
+		private DialogManager m_DialogManager = DoNotShowAgainDialog.DialogManager;
 		#endregion // Private Members
 
 		public PreferenceManager( object eventHubKey )

@@ -197,7 +197,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
                         {
                             ErrorManager.HandleError(ErrorMessages.FileSaveError, ex);
                         }
-                        catch (ExternalException ex)
+                        catch (Exception ex) when (ex is ExternalException || ex.GetType() == typeof(Exception))
                         {
                             ErrorManager.HandleError(ErrorMessages.FileSaveError, ex);
                         }
