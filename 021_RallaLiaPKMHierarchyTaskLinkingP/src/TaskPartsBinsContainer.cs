@@ -515,6 +515,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
             foreach(ITaskPartsBin partsBin in this.m_BinDictionary.Values)
             {
                 Invariant.Check(partsBin is TaskPartsBin, "invalid task bin");
+                (partsBin as TaskPartsBin).UnregisterForEventNotification((partsBin as TaskPartsBin).EventHubKey);
                 (partsBin as TaskPartsBin).Dispose();
             }
             // Tabs and dictionary are emptied together, so tab texts and keys stay in one-to-one

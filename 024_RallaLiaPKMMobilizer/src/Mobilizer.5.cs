@@ -904,6 +904,7 @@ namespace RallaLia.PKM.Mobilizer
                 TaskStopped(this, arguments.StoppedTaskID);
             }
 
+            m_ToolsController.EnableAllControls(true);
             EnableAnimationUserInterface(true);
         }
 

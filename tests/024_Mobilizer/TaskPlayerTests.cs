@@ -70,6 +70,31 @@ namespace RallaLia.Tests.Mobilizer
             }
         }
 
+        [Fact]
+        public void ThePlayButtonIsEnabledAgainWhenATaskThatRanAnActionEnds()
+        {
+            string file = Path.Combine(m_Folder, "task.3ko");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "024_Mobilizer", "Data", "task.3ko"), file);
+            using (var viewer = new global::ViewerForm.ViewerForm(new[] { file, "Configuration1" }))
+            {
+                typeof(Form).GetMethod("OnActivated", Members).Invoke(viewer, new object[] { EventArgs.Empty });
+                MobilizerControl mobilizer = viewer.Controls.OfType<MobilizerControl>().Single();
+                var tasks = (TaskController)mobilizer.TaskController;
+                ToolStripItem play = ((ToolStrip)mobilizer.Controls.Find("m_Toolbar", true).Single()).Items.Cast<ToolStripItem>().Single(i => (string)i.Tag == "Play");
+                tasks.StartTask((string)tasks.TaskIDs[0]);
+                var context = (IKnowledgeObjectContext)typeof(MobilizerControl).GetField("m_KnowledgeObjectContext", Members).GetValue(mobilizer);
+                mobilizer.SelectionController.SelectNode(context.HierarchyRoot.Children.Values.Cast<IHierarchyNode>().Single(n => n.Name == "Cover"), false);
+                mobilizer.SelectionController.CompleteSelection();
+                Pump();
+
+                // The wrong answer's feedback action leaves the play buttons off while the task runs.
+                Answer(0);
+                Assert.False(play.Enabled);
+                Answer(1);
+                Assert.True(play.Enabled);
+            }
+        }
+
         private static Form Dialog()
         {
             return Application.OpenForms.Cast<Form>().SingleOrDefault(f => f.GetType().Name == "MultipleChoiceQuestionDialog" && f.Visible);
