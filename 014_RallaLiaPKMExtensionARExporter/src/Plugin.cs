@@ -260,6 +260,8 @@ namespace RallaLia.PKM.Extension.ARExporter
             // Subscribes on each activation, so repeated activations of the same session attach
             // the handler more than once and it runs once per subscription.
             session.FileOpened += FileOpenedHandler;
+            // Save As points the file path at the new file: the finder and manager follow it.
+            session.FileSaved += FileOpenedHandler;
         }
 
         private void ContextDisposedHandler(object sender, EventArgs e)

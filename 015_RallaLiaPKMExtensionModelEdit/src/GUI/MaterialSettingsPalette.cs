@@ -11,6 +11,8 @@ using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Diagnostics;
 using RallaLia.PKM.Framework.Help;
+using RallaLia.PKM.Events;
+using RallaLia.PKM.Framework.Events;
 using NodeCollector = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollector;
 using NodeModifier = RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeModifier;
 
@@ -107,6 +109,8 @@ namespace RallaLia.PKM.Extension.ModelEdit.GUI
                 // Must be cleared before Close, or OnFormClosing would cancel the committed
                 // change.
                 m_PreviewAction = null;
+                EventHubController.Instance[m_ProducerSession.Context.EventHubKey].Events[typeof(ContextModified)].Invoke(this,
+                    new ContextModified.Arguments(new ContextModified.Arguments.Values(m_ProducerSession.Context, true)));
             }
 
             // reselect the previously selected nodes

@@ -1147,17 +1147,19 @@ namespace RallaLia.PKM.Mobilizer.Tasks
             // Get associated step and task
             ITask task = CurrentTask;
             ITaskStep step = CurrentTaskStep;
+            // Go to step and Proceed on fail have no player: a collection's report stands for them.
+            ITaskAction routing = action is ActionCollection ? (action as ActionCollection).FirstOrDefault(a => a is ProceedOnFailAction || a is GoToAction) ?? action : action;
 
             // ProceedOnFail makes the next ContinueTaskProcessing move on to the next step instead
             // of restarting the failed one.
-            if(action is ProceedOnFailAction)
+            if(routing is ProceedOnFailAction)
             {
                 OnStepProceededOnFailure(new TaskStepEventArgs(task, step));
                 m_State = PlayerState.ProceedOnFail;
             }
-            else if(action is GoToAction)
+            else if(routing is GoToAction)
             {
-                GoToAction goAction = action as GoToAction;
+                GoToAction goAction = routing as GoToAction;
                 // GoToAction.StepIndex is mapped to a playlist index. The jump runs when the
                 // action's ActionCompleted reaches ContinueTaskProcessing.
                 int stepIndex = m_Task.GetStepPlaylistIndex(goAction.StepIndex);

@@ -20,6 +20,8 @@ namespace RallaLia.PKM.Framework.Extensibility.Plugins.Tasks
         {
             m_ActionName = ActionName;
             m_ActionType = ShowCalloutActionType;
+            // The seconds box's default; the viewer's timer takes no 0.
+            Duration = 10;
         }
 
         public IList<string> CalloutIDs
