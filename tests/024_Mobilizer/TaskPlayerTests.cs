@@ -6,6 +6,8 @@ using System.Reflection;
 using System.Windows.Forms;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
+using RallaLia.Extensibility.KnowledgeObject.Tasks;
+using RallaLia.PKM.Framework.Extensibility.Plugins.Tasks;
 using RallaLia.PKM.Mobilizer.API.Tasks;
 using Xunit;
 using MobilizerControl = RallaLia.PKM.Mobilizer.Mobilizer;
@@ -92,6 +94,33 @@ namespace RallaLia.Tests.Mobilizer
                 Assert.False(play.Enabled);
                 Answer(1);
                 Assert.True(play.Enabled);
+            }
+        }
+
+        [Fact]
+        public void AGoToStepInAStepsActionCollectionJumpsToItsStep()
+        {
+            string file = Path.Combine(m_Folder, "task.3ko");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "024_Mobilizer", "Data", "task.3ko"), file);
+            using (var viewer = new global::ViewerForm.ViewerForm(new[] { file, "Configuration1" }))
+            {
+                typeof(Form).GetMethod("OnActivated", Members).Invoke(viewer, new object[] { EventArgs.Empty });
+                MobilizerControl mobilizer = viewer.Controls.OfType<MobilizerControl>().Single();
+                var tasks = (TaskController)mobilizer.TaskController;
+                var events = new List<string>();
+                tasks.TaskStepStarted += (sender, e) => events.Add(e.Step.Title);
+                var context = (IKnowledgeObjectContext)typeof(MobilizerControl).GetField("m_KnowledgeObjectContext", Members).GetValue(mobilizer);
+
+                // The question's failure action list, which holds its inline feedback, gets a Go to step to the first step.
+                ITaskStep question = context.ActiveConfiguration.TaskDataManager.GetTask((string)tasks.TaskIDs[0]).StepList[1];
+                ((ActionCollection)question.FailureActions[0]).Add(new GoToAction(question) { StepIndex = 0 });
+                tasks.StartTask((string)tasks.TaskIDs[0]);
+                mobilizer.SelectionController.SelectNode(context.HierarchyRoot.Children.Values.Cast<IHierarchyNode>().Single(n => n.Name == "Cover"), false);
+                mobilizer.SelectionController.CompleteSelection();
+                Pump();
+
+                Answer(0);
+                Assert.Equal(new[] { "Select Cover", "Question", "Select Cover" }, events);
             }
         }
 

@@ -1161,10 +1161,11 @@ namespace RallaLia.PKM.Mobilizer.Tasks
             {
                 GoToAction goAction = routing as GoToAction;
                 // GoToAction.StepIndex is mapped to a playlist index. The jump runs when the
-                // action's ActionCompleted reaches ContinueTaskProcessing.
+                // action's ActionCompleted reaches ContinueTaskProcessing, through CurrentStepIndex,
+                // which resets the failed step's state (a failed last step would end the task).
                 int stepIndex = m_Task.GetStepPlaylistIndex(goAction.StepIndex);
                 SetContinueWith(
-                    () => PlayStep(stepIndex, true /*jump*/));
+                    () => CurrentStepIndex = stepIndex);
             }
 
             if (TaskStepActionCompleted != null && CurrentTask != null && step != null)
