@@ -22,7 +22,7 @@ namespace RallaLia.Tests.Producer
         [Fact]
         public void AdjustedMaterialReachesThePartAndTheReopenedDialog()
         {
-            Assert.Equal("0.3 0.3; reopened 30 30", Run(AdjustCoverMaterial)["material"]);
+            Assert.Equal("False True; 0.3 0.3; reopened 30 30", Run(AdjustCoverMaterial)["material"]);
         }
 
         private static void ResetWarningDialogs()
@@ -38,6 +38,7 @@ namespace RallaLia.Tests.Producer
             KnowledgeObjectContext context = Open("sample.3ko");
             Call(Get(Get(s_Producer, "m_ConfigurationForm"), "m_EventBinder"), "SwitchToModelModeAtomic");
             Pick(context, "Cover", false);
+            bool modifiedBefore = context.ContextModified;
             var palette = new MaterialSettingsPalette(s_Session);
             palette.Shown += (sender, args) =>
             {
@@ -48,7 +49,7 @@ namespace RallaLia.Tests.Producer
             palette.ShowDialog();
             var material = context.HierarchyRoot.Collect(NodeCollector.Selector.PartNodes).Values.Cast<IHierarchyPartNode>().Single(n => n.Name == "Cover").Part.Material;
             palette = new MaterialSettingsPalette(s_Session);
-            Report("material", material.Ambient + " " + material.Specular + "; reopened " + ((TrackBar)Get(palette, "m_AmbientTrackbar")).Value + " " + ((TrackBar)Get(palette, "m_SpecularTrackbar")).Value);
+            Report("material", modifiedBefore + " " + context.ContextModified + "; " + material.Ambient + " " + material.Specular + "; reopened " + ((TrackBar)Get(palette, "m_AmbientTrackbar")).Value + " " + ((TrackBar)Get(palette, "m_SpecularTrackbar")).Value);
             palette.Close();
         }
     }

@@ -113,12 +113,14 @@ namespace RallaLia.PKM.Extension.ModelEdit.GUI
                     new ContextModified.Arguments(new ContextModified.Arguments.Values(m_ProducerSession.Context, true)));
             }
 
+            // Closed first: under Mono the window's menus are off while the dialog shows, and the
+            // file commands the reselection refreshes would stay off.
+            Close();
+
             // reselect the previously selected nodes
             m_ProducerSession.Context.SelectionController.BeginSelectionUpdate();
             ((IHierarchyNodeApply)m_SelectedNodes).Apply(NodeModifier.Modifier.SelectNodes);
             m_ProducerSession.Context.SelectionController.EndSelectionUpdate();
-
-            Close();
         }
 
         private void OnFormClosing(object sender, FormClosingEventArgs e)
