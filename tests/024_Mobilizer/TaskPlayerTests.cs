@@ -124,6 +124,31 @@ namespace RallaLia.Tests.Mobilizer
             }
         }
 
+        [Fact]
+        public void AQuestionAnsweredRightAndPlayedAgainByAGoToStepOpensUnanswered()
+        {
+            string file = Path.Combine(m_Folder, "task.3ko");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "024_Mobilizer", "Data", "task.3ko"), file);
+            using (var viewer = new global::ViewerForm.ViewerForm(new[] { file, "Configuration1" }))
+            {
+                typeof(Form).GetMethod("OnActivated", Members).Invoke(viewer, new object[] { EventArgs.Empty });
+                MobilizerControl mobilizer = viewer.Controls.OfType<MobilizerControl>().Single();
+                var tasks = (TaskController)mobilizer.TaskController;
+                var context = (IKnowledgeObjectContext)typeof(MobilizerControl).GetField("m_KnowledgeObjectContext", Members).GetValue(mobilizer);
+                ITaskStep question = context.ActiveConfiguration.TaskDataManager.GetTask((string)tasks.TaskIDs[0]).StepList[1];
+                question.SuccessAction = ActionCollection.WrapInCollectionIfRequired(new GoToAction(question) { StepIndex = 1 });
+                tasks.StartTask((string)tasks.TaskIDs[0]);
+                mobilizer.SelectionController.SelectNode(context.HierarchyRoot.Children.Values.Cast<IHierarchyNode>().Single(n => n.Name == "Cover"), false);
+                mobilizer.SelectionController.CompleteSelection();
+                Pump();
+
+                // Wrong, then right: the success action's Go to step plays the question again, with no answer chosen.
+                Answer(0);
+                Answer(1);
+                Assert.Empty(Controls(Dialog()).OfType<RadioButton>().Where(r => r.Checked));
+            }
+        }
+
         private static Form Dialog()
         {
             return Application.OpenForms.Cast<Form>().SingleOrDefault(f => f.GetType().Name == "MultipleChoiceQuestionDialog" && f.Visible);

@@ -164,6 +164,8 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
                 // Check whether the user selection was correct
                 if (taskManagerDialogController.IsUserSelectionCorrect(m_CurrentStep.CorrectAnswerIndices))
                 {
+                    // A question played again (Go to step) gets a fresh window, not the answered one.
+                    taskManagerDialogController.StepCompletionState = QuestionCompletionState.Completed;
                     OnStepCompleted();
                 }
                 else
