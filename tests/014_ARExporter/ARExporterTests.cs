@@ -1,11 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using RallaLia.Extensibility.KnowledgeObject.Flows;
+using RallaLia.Extensibility.KnowledgeObject.Tasks;
 using RallaLia.Extensibility.N3DServices;
 using RallaLia.PKM.Extension.ARExporter;
+using RallaLia.PKM.Extension.ARExporter.ExternalResources;
+using RallaLia.PKM.Extension.ARExporter.Flows;
+using RallaLia.PKM.Extension.ARExporter.Tasks;
 using RallaLia.PKM.Framework.DataTransport;
 using RallaLia.PKM.Framework.FileManagement;
 using Xunit;
@@ -82,6 +88,31 @@ namespace RallaLia.Tests.ARExporter
             }
             // The staging folder is gone.
             Assert.False(Directory.Exists(Path.Combine(Path.GetTempPath(), "ArTemp")));
+        }
+
+        [Fact]
+        public void AfterTheARLoadersHaveReadAPackageItCanBeOpenedForWriting()
+        {
+            string package = Path.Combine(m_Folder, "ar.3ko");
+            using (ZipArchive archive = ZipFile.Open(package, ZipArchiveMode.Create))
+            {
+                foreach (string entry in new[] { "AR/Resources/ResourceList.xml", "AR/WorkOrders.xml", "AR/FlowStates.xml" })
+                {
+                    using (var writer = new StreamWriter(archive.CreateEntry(entry).Open()))
+                    {
+                        writer.Write("<Root />");
+                    }
+                }
+            }
+
+            new ResourceLoader().Parse(package);
+            new WorkOrderLoader().Parse(package, new Dictionary<string, ITask>());
+            new FlowStateLoader().Parse(package, new Dictionary<Guid, IFlow>());
+
+            // The Producer locks the file after a Save As, and the AR savers write to it.
+            using (File.Open(package, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+            }
         }
     }
 }

@@ -149,6 +149,25 @@ namespace RallaLia.Tests.Mobilizer
             }
         }
 
+        [Fact]
+        public void AStepWhoseStartShowsACalloutForZeroSecondsStarts()
+        {
+            // Data/callout.3ko: "Task 1", a short-answer question whose start action shows a callout, its seconds set to 0.
+            string file = Path.Combine(m_Folder, "callout.3ko");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "024_Mobilizer", "Data", "callout.3ko"), file);
+            using (var viewer = new global::ViewerForm.ViewerForm(new[] { file, "Configuration1" }))
+            {
+                typeof(Form).GetMethod("OnActivated", Members).Invoke(viewer, new object[] { EventArgs.Empty });
+                MobilizerControl mobilizer = viewer.Controls.OfType<MobilizerControl>().Single();
+                var tasks = (TaskController)mobilizer.TaskController;
+                var events = new List<string>();
+                tasks.TaskStepStarted += (sender, e) => events.Add(e.Step.Title);
+                tasks.StartTask((string)tasks.TaskIDs[0]);
+                Pump();
+                Assert.Equal(new[] { "Question" }, events);
+            }
+        }
+
         private static Form Dialog()
         {
             return Application.OpenForms.Cast<Form>().SingleOrDefault(f => f.GetType().Name == "MultipleChoiceQuestionDialog" && f.Visible);

@@ -13,7 +13,9 @@ namespace RallaLia.PKM.Extension.ARExporter.ExternalResources {
         return new List<ResourceListData>();
       }
       ResourceListParser parser = new ResourceListParser();
-      return parser.Parse(stream);
+      using (stream) {
+        return parser.Parse(stream);
+      }
     }
   }
 }

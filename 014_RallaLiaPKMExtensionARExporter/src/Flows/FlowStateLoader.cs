@@ -29,8 +29,10 @@ namespace RallaLia.PKM.Extension.ARExporter.Flows
             }
 
             FlowStateListParser parser = new FlowStateListParser();
-            // The opened stream is never disposed here.
-            return parser.Parse(stream, flows);
+            using (stream)
+            {
+                return parser.Parse(stream, flows);
+            }
         }
     }
 }

@@ -29,8 +29,10 @@ namespace RallaLia.PKM.Extension.ARExporter.Tasks
             }
 
             WorkOrderListParser parser = new WorkOrderListParser();
-            // The opened stream is never disposed here.
-            return parser.Parse(stream, tasks);
+            using (stream)
+            {
+                return parser.Parse(stream, tasks);
+            }
         }
     }
 }

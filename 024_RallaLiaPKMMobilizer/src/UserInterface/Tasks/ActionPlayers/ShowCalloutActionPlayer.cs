@@ -254,8 +254,8 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks.ActionPlayers
             private Timer CreateAndSetupTimer(int durationMs, EventHandler handler)
             {
                 // A Windows Forms Timer ticks on the UI thread. Interval must be at least 1, so a
-                // duration of 0 throws here.
-                Timer timer = new Timer { Interval = durationMs };
+                // duration of 0 ticks after 1 ms.
+                Timer timer = new Timer { Interval = Math.Max(1, durationMs) };
                 timer.Tick += handler;
                 return timer;
             }
