@@ -35,12 +35,9 @@ namespace RallaLia.Tests.Mobilizer
         [Fact]
         public void TheListedTaskPlaysItsStepsGivesFeedbackOnAWrongAnswerAndFinishesOnTheRightOne()
         {
-            string file = Path.Combine(m_Folder, "task.3ko");
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "024_Mobilizer", "Data", "task.3ko"), file);
-            using (var viewer = new global::ViewerForm.ViewerForm(new[] { file, "Configuration1" }))
+            MobilizerControl mobilizer;
+            using (Open("task.3ko", out mobilizer))
             {
-                typeof(Form).GetMethod("OnActivated", Members).Invoke(viewer, new object[] { EventArgs.Empty });
-                MobilizerControl mobilizer = viewer.Controls.OfType<MobilizerControl>().Single();
                 var tasks = (TaskController)mobilizer.TaskController;
                 var events = new List<string>();
                 tasks.TaskStepStarted += (sender, e) => events.Add(e.Step.Title);
@@ -53,10 +50,8 @@ namespace RallaLia.Tests.Mobilizer
                 Pump();
                 Assert.Equal(new[] { "Select Cover" }, events);
 
-                // A click on the cover in the workspace selects it and ends the selection.
                 var context = (IKnowledgeObjectContext)typeof(MobilizerControl).GetField("m_KnowledgeObjectContext", Members).GetValue(mobilizer);
-                mobilizer.SelectionController.SelectNode(context.HierarchyRoot.Children.Values.Cast<IHierarchyNode>().Single(n => n.Name == "Cover"), false);
-                mobilizer.SelectionController.CompleteSelection();
+                SelectCover(mobilizer, context);
                 Pump();
                 Assert.Equal(new[] { "Select Cover", "Question" }, events);
                 Assert.Contains("Which part covers the base?", Texts(Dialog()).Select(t => t.Trim()));
@@ -75,18 +70,14 @@ namespace RallaLia.Tests.Mobilizer
         [Fact]
         public void ThePlayButtonIsEnabledAgainWhenATaskThatRanAnActionEnds()
         {
-            string file = Path.Combine(m_Folder, "task.3ko");
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "024_Mobilizer", "Data", "task.3ko"), file);
-            using (var viewer = new global::ViewerForm.ViewerForm(new[] { file, "Configuration1" }))
+            MobilizerControl mobilizer;
+            using (Open("task.3ko", out mobilizer))
             {
-                typeof(Form).GetMethod("OnActivated", Members).Invoke(viewer, new object[] { EventArgs.Empty });
-                MobilizerControl mobilizer = viewer.Controls.OfType<MobilizerControl>().Single();
                 var tasks = (TaskController)mobilizer.TaskController;
                 ToolStripItem play = ((ToolStrip)mobilizer.Controls.Find("m_Toolbar", true).Single()).Items.Cast<ToolStripItem>().Single(i => (string)i.Tag == "Play");
                 tasks.StartTask((string)tasks.TaskIDs[0]);
                 var context = (IKnowledgeObjectContext)typeof(MobilizerControl).GetField("m_KnowledgeObjectContext", Members).GetValue(mobilizer);
-                mobilizer.SelectionController.SelectNode(context.HierarchyRoot.Children.Values.Cast<IHierarchyNode>().Single(n => n.Name == "Cover"), false);
-                mobilizer.SelectionController.CompleteSelection();
+                SelectCover(mobilizer, context);
                 Pump();
 
                 // The wrong answer's feedback action leaves the play buttons off while the task runs.
@@ -100,12 +91,9 @@ namespace RallaLia.Tests.Mobilizer
         [Fact]
         public void AGoToStepInAStepsActionCollectionJumpsToItsStep()
         {
-            string file = Path.Combine(m_Folder, "task.3ko");
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "024_Mobilizer", "Data", "task.3ko"), file);
-            using (var viewer = new global::ViewerForm.ViewerForm(new[] { file, "Configuration1" }))
+            MobilizerControl mobilizer;
+            using (Open("task.3ko", out mobilizer))
             {
-                typeof(Form).GetMethod("OnActivated", Members).Invoke(viewer, new object[] { EventArgs.Empty });
-                MobilizerControl mobilizer = viewer.Controls.OfType<MobilizerControl>().Single();
                 var tasks = (TaskController)mobilizer.TaskController;
                 var events = new List<string>();
                 tasks.TaskStepStarted += (sender, e) => events.Add(e.Step.Title);
@@ -115,8 +103,7 @@ namespace RallaLia.Tests.Mobilizer
                 ITaskStep question = context.ActiveConfiguration.TaskDataManager.GetTask((string)tasks.TaskIDs[0]).StepList[1];
                 ((ActionCollection)question.FailureActions[0]).Add(new GoToAction(question) { StepIndex = 0 });
                 tasks.StartTask((string)tasks.TaskIDs[0]);
-                mobilizer.SelectionController.SelectNode(context.HierarchyRoot.Children.Values.Cast<IHierarchyNode>().Single(n => n.Name == "Cover"), false);
-                mobilizer.SelectionController.CompleteSelection();
+                SelectCover(mobilizer, context);
                 Pump();
 
                 Answer(0);
@@ -127,19 +114,15 @@ namespace RallaLia.Tests.Mobilizer
         [Fact]
         public void AQuestionAnsweredRightAndPlayedAgainByAGoToStepOpensUnanswered()
         {
-            string file = Path.Combine(m_Folder, "task.3ko");
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "024_Mobilizer", "Data", "task.3ko"), file);
-            using (var viewer = new global::ViewerForm.ViewerForm(new[] { file, "Configuration1" }))
+            MobilizerControl mobilizer;
+            using (Open("task.3ko", out mobilizer))
             {
-                typeof(Form).GetMethod("OnActivated", Members).Invoke(viewer, new object[] { EventArgs.Empty });
-                MobilizerControl mobilizer = viewer.Controls.OfType<MobilizerControl>().Single();
                 var tasks = (TaskController)mobilizer.TaskController;
                 var context = (IKnowledgeObjectContext)typeof(MobilizerControl).GetField("m_KnowledgeObjectContext", Members).GetValue(mobilizer);
                 ITaskStep question = context.ActiveConfiguration.TaskDataManager.GetTask((string)tasks.TaskIDs[0]).StepList[1];
                 question.SuccessAction = ActionCollection.WrapInCollectionIfRequired(new GoToAction(question) { StepIndex = 1 });
                 tasks.StartTask((string)tasks.TaskIDs[0]);
-                mobilizer.SelectionController.SelectNode(context.HierarchyRoot.Children.Values.Cast<IHierarchyNode>().Single(n => n.Name == "Cover"), false);
-                mobilizer.SelectionController.CompleteSelection();
+                SelectCover(mobilizer, context);
                 Pump();
 
                 // Wrong, then right: the success action's Go to step plays the question again, with no answer chosen.
@@ -153,12 +136,9 @@ namespace RallaLia.Tests.Mobilizer
         public void AStepWhoseStartShowsACalloutForZeroSecondsStarts()
         {
             // Data/callout.3ko: "Task 1", a short-answer question whose start action shows a callout, its seconds set to 0.
-            string file = Path.Combine(m_Folder, "callout.3ko");
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "024_Mobilizer", "Data", "callout.3ko"), file);
-            using (var viewer = new global::ViewerForm.ViewerForm(new[] { file, "Configuration1" }))
+            MobilizerControl mobilizer;
+            using (Open("callout.3ko", out mobilizer))
             {
-                typeof(Form).GetMethod("OnActivated", Members).Invoke(viewer, new object[] { EventArgs.Empty });
-                MobilizerControl mobilizer = viewer.Controls.OfType<MobilizerControl>().Single();
                 var tasks = (TaskController)mobilizer.TaskController;
                 var events = new List<string>();
                 tasks.TaskStepStarted += (sender, e) => events.Add(e.Step.Title);
@@ -166,6 +146,24 @@ namespace RallaLia.Tests.Mobilizer
                 Pump();
                 Assert.Equal(new[] { "Question" }, events);
             }
+        }
+
+        // Opens a copy of the data file in the viewer, as the viewer's start does.
+        private global::ViewerForm.ViewerForm Open(string name, out MobilizerControl mobilizer)
+        {
+            string file = Path.Combine(m_Folder, name);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "024_Mobilizer", "Data", name), file);
+            var viewer = new global::ViewerForm.ViewerForm(new[] { file, "Configuration1" });
+            typeof(Form).GetMethod("OnActivated", Members).Invoke(viewer, new object[] { EventArgs.Empty });
+            mobilizer = viewer.Controls.OfType<MobilizerControl>().Single();
+            return viewer;
+        }
+
+        // A click on the cover in the workspace selects it and ends the selection.
+        private static void SelectCover(MobilizerControl mobilizer, IKnowledgeObjectContext context)
+        {
+            mobilizer.SelectionController.SelectNode(context.HierarchyRoot.Children.Values.Cast<IHierarchyNode>().Single(n => n.Name == "Cover"), false);
+            mobilizer.SelectionController.CompleteSelection();
         }
 
         private static Form Dialog()
