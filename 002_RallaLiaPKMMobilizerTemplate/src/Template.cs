@@ -136,8 +136,8 @@ namespace RallaLia.PKM.MobilizerTemplate
 		}
 
 		/// <summary>
-		/// Removes MobilizerTemplate.xml from the configuration folder inside the package. If the
-		/// entry is absent, nothing changes.
+		/// Removes the template file written by AddTemplateToConfiguration from the configuration
+		/// folder inside the package. If the entry is absent, nothing changes.
 		/// </summary>
 		public static void Delete(Guid configurationID, string filePathTo3KOFile)
 		{
@@ -146,9 +146,9 @@ namespace RallaLia.PKM.MobilizerTemplate
 
 			// Find and remove mobilizerTemplate in the configuration.
 			string configFolderPath = ConfigurationsManager.GetConfigurationFolderPath(filePathTo3KOFile, configurationID);
-			// The inner path is relative, for example ".\\<configFolder>\\MobilizerTemplate.xml",
+			// The inner path is relative, for example ".\\<configFolder>\\mobilizerTemplate.zmd",
 			// and must match the form the zip entries are stored under.
-			string filePath = ".\\" + configFolderPath + "\\" + "MobilizerTemplate.xml";
+			string filePath = ".\\" + configFolderPath + "\\" + MobilizerTemplateFile;
 			if (zipFile.IsInnerFileExist(filePath))
 			{
 				zipFile.DeleteInnerFile(filePath);
