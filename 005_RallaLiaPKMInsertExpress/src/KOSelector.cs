@@ -573,7 +573,7 @@ namespace RallaLia.PKM.InsertExpress
 				{
 					foreach (XmlNode configNode in xmlConfigSection.DocumentElement.ChildNodes)
 					{
-						XmlNode nameNode = configNode.Attributes.GetNamedItem(m_ResourceManager.GetString(ResourceKeys.CONFIG_ATTRIBUTE_NAME));
+						XmlNode nameNode = Information.IsNothing(configNode.Attributes) ? null : configNode.Attributes.GetNamedItem(m_ResourceManager.GetString(ResourceKeys.CONFIG_ATTRIBUTE_NAME));
 						
 						if (!Information.IsNothing(nameNode))
 						{
