@@ -96,18 +96,24 @@ namespace RallaLia.PKM.InsertExpress
                             tempFilename = Conversions.ToString(helpFileObject);
                         }
 
-                        // Relies on the help file existing; when it is absent helpDocument is
-                        // still null here.
-                        helpDocument.Content.Select();
-                        helpApplication.Selection.Copy();
-                        helpApplication.Selection.EndKey(ref missing, ref missing);
+                        // When the help file is absent helpDocument is still null here, and the
+                        // plain HELP_TEXT is used instead.
+                        if (helpDocument != null) {
+                            helpDocument.Content.Select();
+                            helpApplication.Selection.Copy();
+                            helpApplication.Selection.EndKey(ref missing, ref missing);
 
-                        ((Microsoft.Office.Interop.Word._Document)helpDocument).Close(ref missing, ref missing, ref missing);
+                            ((Microsoft.Office.Interop.Word._Document)helpDocument).Close(ref missing, ref missing, ref missing);
+                        }
                         ((Microsoft.Office.Interop.Word._Application)helpApplication).Quit(ref missing, ref missing, ref missing);
 
 
                         textBox.Select(Microsoft.Office.Core.MsoTriState.msoTrue);
-                        textBox.TextFrame.TextRange.Paste();
+                        if (helpDocument != null) {
+                            textBox.TextFrame.TextRange.Paste();
+                        } else {
+                            textBox.TextFrame.TextRange.Text = m_ResourceManager.GetString(ResourceKeys.HELP_TEXT);
+                        }
 
                     } else {
                         textBox.Select(Microsoft.Office.Core.MsoTriState.msoTrue);
