@@ -90,8 +90,9 @@ namespace RallaLia.PKM.InsertExpress
                             tempFilename = Conversions.ToString(helpFileObject);
                         }
 
-                        // Relies on the help file existing; when it is absent helpDocument is
-                        // still null here.
+                        // When the help file is absent helpDocument is still null here and the
+                        // plain help text is inserted instead.
+                        if (helpDocument != null) {
                         helpDocument.Content.Select();
                         app.Selection.Copy();
                         app.Selection.EndKey(ref missing, ref missing);
@@ -104,6 +105,11 @@ namespace RallaLia.PKM.InsertExpress
                         app.Selection.InsertParagraph();
                         app.Selection.Paste();
                         app.Selection.EndKey(ref missing, ref missing);
+                        } else {
+                            app.Selection.InsertParagraph();
+                            app.Selection.InsertParagraph();
+                            app.Selection.InsertAfter(m_ResourceManager.GetString(ResourceKeys.HELP_TEXT));
+                        }
 
                     } else {
                         app.Selection.InsertParagraph();
