@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using System.Resources;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace WebFile
 {
@@ -47,7 +48,14 @@ namespace WebFile
         private static ResourceManager _resourceMgr;
 
         [DllImport("Shlwapi.dll", EntryPoint = "StrFormatByteSize")]
-        public static extern string StrFormatByteSize(int dw, string pszBuf, int cchBuf);
+        private static extern IntPtr NativeStrFormatByteSize(int dw, StringBuilder pszBuf, int cchBuf);
+
+        public static string StrFormatByteSize(int dw, string pszBuf, int cchBuf)
+        {
+            StringBuilder buffer = new StringBuilder(cchBuf);
+            IntPtr result = NativeStrFormatByteSize(dw, buffer, cchBuf);
+            return result == IntPtr.Zero ? null : buffer.ToString();
+        }
 
         internal static int TWO_10 = 1024;
         internal static int TWO_20 = 1024 * 1024;
