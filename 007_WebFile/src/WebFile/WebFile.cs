@@ -387,7 +387,7 @@ namespace WebFile
                 //Get file length
                 length = GetResponse(ResourceAddress, localfilename, cacheTimestamp, strCookie);
 
-                if (length == -1)
+                if (length == -1 && wResp == null)
                 {
                     return null;
                 }
@@ -445,6 +445,7 @@ namespace WebFile
             int attempts = 0;
 
             tsTransferState = TransferStateEnum.Starting;
+            wReq = null;
 
             do
             {
