@@ -193,7 +193,7 @@ namespace RallaLia.PKM.ErrorManagement
         {
             string populateFinal = string.Empty;
 
-            foreach (string keyInList in dictionaryToPopulate.Keys)
+            foreach (object keyInList in dictionaryToPopulate.Keys)
             {
                 // Each entry becomes "- key: value", using the value's string form.
                 populateFinal += (populateFinal == string.Empty ? string.Empty : NewLine)
