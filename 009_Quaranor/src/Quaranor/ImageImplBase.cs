@@ -53,7 +53,7 @@ namespace Quaranor
 		[HandleProcessCorruptedStateExceptions]
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
 		{
-			if (!A_0)
+			if (A_0)
 			{
 				FinalizeInstance();
 			}
