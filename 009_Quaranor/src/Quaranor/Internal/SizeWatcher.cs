@@ -47,14 +47,16 @@ namespace Quaranor.Internal
 		public void Merge(ref Dimensions3D extents)
 		{
 			var offset = new PointInt3D(0, 0, 0);
+			Dimensions3D cur = extents;
 			SizeWatcher p = this;
 			// if this SizeWatcher is not valid, don't go further
 			while (p.m_valid)
 			{
-				Dimensions3D e = Utilities.OffsetAddUtilities.OffsetAdd3D(ref extents, ref offset);
+				Dimensions3D e = Utilities.OffsetAddUtilities.OffsetAdd3D(ref cur, ref offset);
 				var result = Module1.MaxDimensions3D(ref p.m_Extents, ref e);
 
 				p.m_Extents = result;
+				cur = e;
 				// Each step up adds the child's offset, so extents are expressed in the parent's
 				// coordinates.
 				offset = p.Offset;
@@ -91,7 +93,14 @@ namespace Quaranor.Internal
 						parent.InvalidateExtents();
 					
 					if (parent.m_validSSExtents && m_validSSExtents)
-						parent.m_ssExtents.Union(m_ssExtents);
+					{
+						SizeWatcher q = parent;
+						while (q != null && q.m_validSSExtents)
+						{
+							q.m_ssExtents = q.m_ssExtents.Union(m_ssExtents);
+							q = q.mParent;
+						}
+					}
 					else
 						// a new parent must also be marked invalid
 						parent.InvalidateSSExtents();
