@@ -114,7 +114,11 @@ namespace Quaranor
 
         private unsafe void DeleteNativeLight()
         {
-            Module1.delete(m_rlight);
+            if (m_rlight != null)
+            {
+                Module1.delete(m_rlight);
+                m_rlight = null;
+            }
         }
 
 
