@@ -174,7 +174,7 @@ namespace Quaranor
         [return: MarshalAs(UnmanagedType.U1)]
         internal bool ManualFrameTick_get()
         {
-            return Module1.IsLocaleReady();
+            return Module1.IsCacheEnabled();
         }
 
         public void SetSyncUpdates([MarshalAs(UnmanagedType.U1)] bool b)
