@@ -14,7 +14,7 @@ namespace Quaranor.Selection
 		/// <param name="vspace">A reference to the <see cref="T:Quaranor.Selection.VSpace">VSpace</see> object that should become the selection.</param>
 		public unsafe VSpaceSelection(VSpace vspace)
 		{
-			this.m_PointsToData = false;
+			this.m_PointsToData = true;
 			// This is a raw 176-byte block that vgs constructs the iterator in. If new returns
 			// null, the iterator stays null.
 			VPointer* memory = (VPointer*)Module1.@new(176UL);
