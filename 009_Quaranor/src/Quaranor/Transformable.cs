@@ -288,6 +288,8 @@ namespace Quaranor
                     // Read before the flag changes, so the parent chain is still included and the
                     // object keeps its world position.
                     Matrix4x4 worldMatrix = TransformationMatrix_get();
+                    worldMatrix = VectorOps.MultScaleMatrixRight(ref worldMatrix,
+                        1.0 / m_ScalingFactor.X, 1.0 / m_ScalingFactor.Y, 1.0 / m_ScalingFactor.Z);
                     m_CurrentTransform.TransformationMatrix_set(worldMatrix);
                 }
                 m_CurrentTransform.IsRelative_set(value);
