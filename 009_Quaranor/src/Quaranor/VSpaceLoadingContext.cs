@@ -50,6 +50,7 @@ namespace Quaranor
                 // Native teardown runs before the memory is freed.
                 Module1.DestroyEmptyVSpace(em);
                 Module1.delete(em);
+                m_emptyVSpace = null;
             }
             return;
         }
