@@ -97,7 +97,7 @@ namespace Quaranor
         {
             Rect2D dims = this.m_SurfaceDims;
             ScreenPoint topLeft = new ScreenPoint(dims.Left_get(), dims.Top_get());
-            ScreenPoint offset = topLeft.Subtract(location);
+            ScreenPoint offset = location.Subtract(topLeft);
             this.m_SurfaceDims.Translate(offset);
         }
 
@@ -224,6 +224,7 @@ namespace Quaranor
                 this.m_ModelBuffer = this.m_ownerClient.CreateImage(surfaceDims.Width_get(), surfaceDims.Height_get());
             }
             else { this.m_ModelBuffer = null; }
+            this.m_SurfaceDims = surfaceDims;
         }
         // Operators
         [System.Runtime.CompilerServices.SpecialName]
@@ -376,7 +377,7 @@ namespace Quaranor
                 ScreenPoint minPt = new ScreenPoint(0, 0);
                 Rect2D dims = new Rect2D(minPt, maxPt);
                 ((ImageBackground)this.m_AlphaMask).Draw((Surface)null, ref dims);
-                if (!this.m_AlphaMask.IsValid_get())
+                if (this.m_AlphaMask.IsValid_get())
                 {
                     surface.AlphaMask_set(this.m_AlphaMask.Buffer_get());
                 }
@@ -537,6 +538,7 @@ namespace Quaranor
                         Rect2D updateBounds = Module1.RendererGetUpdateBounds(renderer);
                         Rect2D newClip = clipBounds.Union(updateBounds);
                         surface.ClipBounds_set(newClip);
+                        clipBounds = newClip;
                     }
                     else
                     {
