@@ -35,6 +35,11 @@ namespace RallaLia.PKM.Animation
 				keyFramesToAdd.Add(animationManager.CurrentKeyFrameDictionary[timeSpan]);
 			}
 
+			if (keyFramesToAdd.Count == 0)
+			{
+				return null;
+			}
+
 			return CreateAnimationFromGivenKeyFrames(animationName, keyFramesToAdd, context);
 		}
 
