@@ -30,7 +30,7 @@ namespace RallaLia.PKM.Animation.Export.Exporters.AVI
 		/// One or two digits with optional surrounding spaces. The range from 1 to 60 is checked
 		/// separately, so "00" and "99" match this pattern but are still rejected.
 		/// </summary>
-		private static readonly string FrameRateRegexString = @"^\s*(?<FrameRate>\d{1,2})\s*$";
+		private static readonly string FrameRateRegexString = @"^\s*(?<FrameRate>[0-9]{1,2})\s*$";
 		private static readonly string FrameRateRegexGroupName = "FrameRate";
 
 		private static readonly string AviExportHelpAnchor = "exporting-an-animation-to-avi";
@@ -145,7 +145,7 @@ namespace RallaLia.PKM.Animation.Export.Exporters.AVI
 		{
 			// In the case of dialog abortation by Escape key,
 			// validation of all controls has to be omitted.
-			if((keyData & Keys.Escape) == Keys.Escape)
+			if((keyData & Keys.KeyCode) == Keys.Escape)
 			{
 				// Turning off validation on the combo box lets Escape close the dialog even while
 				// it holds an invalid frame rate. Otherwise Validating would cancel the close and
@@ -239,6 +239,7 @@ namespace RallaLia.PKM.Animation.Export.Exporters.AVI
 
 				if(DialogResult == DialogResult.Cancel)
 				{
+					DialogResult = DialogResult.None;
 					return;
 				}
 			}
