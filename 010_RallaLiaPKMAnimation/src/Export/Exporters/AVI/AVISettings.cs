@@ -84,6 +84,7 @@ namespace RallaLia.PKM.Animation.Export.Exporters.AVI
             {
                 m_FrameRate = m_FrameRate,
                 m_OutputFilename = m_OutputFilename,
+                m_OutputLocation = m_OutputLocation,
                 m_TargetHeight = m_TargetHeight,
                 m_TargetWidth = m_TargetWidth
             };
