@@ -203,7 +203,7 @@ namespace RallaLia.PKM.Animation.Export.UserInterface
 			// 
 			// m_StartTimer
 			// 
-			this.m_StartTimer.Enabled = true;
+			this.m_StartTimer.Enabled = false;
 			this.m_StartTimer.SynchronizingObject = this;
 			this.m_StartTimer.Elapsed += new System.Timers.ElapsedEventHandler(this.OnStartTimerTicked);
 			// 
