@@ -2269,9 +2269,10 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.Timeline
         private void ScrubLeftButtonImpl()
         {
             Invariant.ObjectNotNull(m_SelectedIndicators, "m_SelectedIndicators");
-            Invariant.ObjectNotNull(
-                m_SelectedIndicators.Count <= 0,
-                "m_SelectedIndicators.Count <= 0");
+            if (m_SelectedIndicators.Count <= 0)
+            {
+                return;
+            }
             Invariant.ObjectNotNull(m_Indicators, "m_Indicators");
             Invariant.ObjectNotNull(
                 m_CurrentAnimation,
@@ -3483,7 +3484,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.Timeline
             }
             if (m_StartTimeInSeconds < 0)
             {
-                m_EndTimeInSecond -= m_StartTimeInSeconds;
+                endTimeInSeconds -= m_StartTimeInSeconds;
                 m_StartTimeInSeconds = 0;
             }
             m_EndTimeInSecond = endTimeInSeconds;
