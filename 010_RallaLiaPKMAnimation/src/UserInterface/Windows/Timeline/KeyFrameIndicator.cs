@@ -201,7 +201,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.Timeline {
         return Values[index];
       }
       set {
-        Values[index] = value;
+        base[Keys[index]] = value;
       }
     }
     public TimeSpan GetKey(int index) {
