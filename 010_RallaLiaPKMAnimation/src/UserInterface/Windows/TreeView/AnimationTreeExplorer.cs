@@ -598,7 +598,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.TreeView
             DisableSegmentButtons();
             RefreshMoveUpDownButtons();
 
-            if (m_CurrentAnimation.ID == id)
+            if (m_CurrentAnimation != null && m_CurrentAnimation.ID == id)
             {
                 m_CurrentAnimation = null;
             }
@@ -1884,7 +1884,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.TreeView
 
             // The menu key opens the context menu at the selected node's lower-left corner. Key
             // frame nodes get the key frame menu.
-            if ((e.KeyData & Keys.Apps) == Keys.Apps)
+            if (e.KeyCode == Keys.Apps)
             {
                 TreeNode selectedTreeNode = m_AnimationTreeView.SelectedNode;
                 if (selectedTreeNode == null)
