@@ -83,8 +83,9 @@ namespace RallaLia.PKM.DialogManagement
             string preferenceFolder = string.Format(FILE_PATH_FORMAT, directories);
 
 
-            // Only IOException and UnauthorizedAccessException are handled here. The user gets an
-            // error box, and the collection stays empty, so every dialog is shown.
+            // For IOException and UnauthorizedAccessException the user gets an error box, and the
+            // collection stays empty, so every dialog is shown. A malformed preferences file is
+            // ignored the same way, without a box, and the next save rewrites it.
             try
             {
                 if (!Directory.Exists(preferenceFolder))
@@ -122,6 +123,10 @@ namespace RallaLia.PKM.DialogManagement
                     System.Windows.Forms.Application.ProductName, 
                     System.Windows.Forms.MessageBoxButtons.OK, 
                     System.Windows.Forms.MessageBoxIcon.Hand);
+            }
+            catch (XmlException)
+            {
+                m_DialogCollection.Clear();
             }
             catch (UnauthorizedAccessException)
             {
