@@ -48,15 +48,15 @@ namespace RallaLia.Extensibility.Producer.UserInterfaces
         [EditorBrowsable(EditorBrowsableState.Never)]
         public event EventHandler Opened
         {
-            add { m_Opened += value; }
-            remove { m_Opened -= value; }
+            add { m_Opened += value; if (m_MenuStrip is ContextMenuStrip) ((ContextMenuStrip)m_MenuStrip).Opened += value; }
+            remove { m_Opened -= value; if (m_MenuStrip is ContextMenuStrip) ((ContextMenuStrip)m_MenuStrip).Opened -= value; }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         public event ToolStripDropDownClosedEventHandler Closed
         {
-            add { m_Closed += value; }
-            remove { m_Closed -= value; }
+            add { m_Closed += value; if (m_MenuStrip is ContextMenuStrip) ((ContextMenuStrip)m_MenuStrip).Closed += value; }
+            remove { m_Closed -= value; if (m_MenuStrip is ContextMenuStrip) ((ContextMenuStrip)m_MenuStrip).Closed -= value; }
         }
 
         #endregion
