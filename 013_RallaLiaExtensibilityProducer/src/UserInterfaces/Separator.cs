@@ -35,14 +35,17 @@ namespace RallaLia.Extensibility.Producer.UserInterfaces
         public string ParentMenuName
         {
             get { return m_ParentMenuName; }
-            // As in MenuItem, blank input is nulled and then overwritten by the raw value.
+            // Blank input is stored as null; other values are kept as given.
             set
             {
                 if (value == null || value.Trim() == string.Empty)
                 {
                     m_ParentMenuName = null;
                 }
-                m_ParentMenuName = value;
+                else
+                {
+                    m_ParentMenuName = value;
+                }
             }
         }
         #endregion Constructor
