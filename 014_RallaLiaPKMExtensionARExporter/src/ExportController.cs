@@ -90,11 +90,14 @@ namespace RallaLia.PKM.Extension.ARExporter {
         context.ActiveConfiguration.Workspace.Pixel3Scene.Erase(vpc);
       }
       //you gotta save the data from the knowledge object! Not the current workspace scene!
-      manager.Save(finder.Folder, context.ActiveConfiguration.Workspace, true);
-      // The cubes erased above are put back so the editing scene looks the same after the export.
-      // If Save throws, this step never runs.
-      foreach (IVPixelCube vpc in notReferencedVpcs) {
-        context.ActiveConfiguration.Workspace.Pixel3Scene.Insert(vpc);
+      try {
+        manager.Save(finder.Folder, context.ActiveConfiguration.Workspace, true);
+      } finally {
+        // The cubes erased above are put back so the editing scene looks the same after the export.
+        // This step also runs if Save throws.
+        foreach (IVPixelCube vpc in notReferencedVpcs) {
+          context.ActiveConfiguration.Workspace.Pixel3Scene.Insert(vpc);
+        }
       }
       return zipfolder;
     }
