@@ -47,6 +47,7 @@ namespace RallaLia.PKM.Extension.ARExporter
         private IProducerHost m_Host;
         private FileFinder m_SourceFileFinder;
         private AugmentedRealityManager m_ARManager;
+        private KnowledgeObjectContext m_ARContext;
 
         //// Properties
         /// <summary>
@@ -180,6 +181,11 @@ namespace RallaLia.PKM.Extension.ARExporter
 
             var form = new ARExporterForm();
             form.SaveDataRequested += SaveDataHandler;
+            if (m_ARManager == null || !ReferenceEquals(m_ARContext, context))
+            {
+                FileOpenedHandler(this, EventArgs.Empty);
+            }
+
             // Tasks and flows are refreshed from the active configuration on every export, since
             // they may have changed since the file was opened.
             m_ARManager.SetTasks(GetTaskEnumeration(context));
@@ -266,9 +272,10 @@ namespace RallaLia.PKM.Extension.ARExporter
 
         private void ContextDisposedHandler(object sender, EventArgs e)
         {
-            // After disposal the manager is null until the next file open; an export in between
-            // dereferences null.
+            // After disposal the manager is null until the next file open or export rebuilds it
+            // for the active context.
             m_ARManager = null;
+            m_ARContext = null;
         }
 
         private void FileOpenedHandler(object sender, EventArgs eventArgs)
@@ -284,6 +291,7 @@ namespace RallaLia.PKM.Extension.ARExporter
 
             var tasks = GetTaskEnumeration(context);
             m_ARManager = new AugmentedRealityManager(filepath, tasks, context.ActiveConfiguration.FlowManager.Flows, m_SourceFileFinder);
+            m_ARContext = context;
 
             // The equipment name falls back to the model name only when the loaded export data has
             // none, so a stored name is never overwritten.
