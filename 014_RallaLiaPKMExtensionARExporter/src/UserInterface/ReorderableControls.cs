@@ -70,6 +70,8 @@ namespace RallaLia.PKM.Extension.ARExporter.UserInterface
     public void Initialize( IEnumerable<Control> contentControls )
     {
       m_RowArea.Controls.Clear();
+      m_Rows.Clear();
+      m_CurrentSelection = null;
       foreach ( Control contentControl in contentControls )
       {
         CreateAndAddRow( contentControl );
