@@ -453,7 +453,7 @@ namespace RallaLia.PKM.Extension.ModelEdit.GUI
 
             // The reference scale option is enabled only while a reference part is set.
             Binding referencePartScaleRadioButtonBinding = new Binding("Enabled", m_PartInsertSettingsBindingSource, PartInsertSettings.ReferencePartProperty);
-            referencePartScaleRadioButtonBinding.DataSourceUpdateMode = DataSourceUpdateMode.OnPropertyChanged;
+            referencePartScaleRadioButtonBinding.DataSourceUpdateMode = DataSourceUpdateMode.Never;
             referencePartScaleRadioButtonBinding.Format += delegate(object sender, ConvertEventArgs e)
             {
                 if (e.DesiredType != typeof(bool))
@@ -586,6 +586,7 @@ namespace RallaLia.PKM.Extension.ModelEdit.GUI
                     return;
                 }
 
+                currentSetting = (PartInsertSettings)m_PartInsertSettingsBindingSource.Current;
                 IAttachRelationship relationship = m_Context.PrimaryAttachRelationships.GetPrimaryRelationshipByChild(currentSetting.InsertingPart.Part);
 
                 // If the location name is not user specified, display it as empty
