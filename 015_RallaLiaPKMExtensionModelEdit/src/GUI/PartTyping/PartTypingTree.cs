@@ -194,7 +194,7 @@ namespace RallaLia.PKM.Extension.ModelEdit.GUI.PartTyping
             this.m_PartsToTreeNode.Clear();
             if(producerSession == null)
             {
-                this.UnregisterForEventNotification(null);
+                this.UnregisterForEventNotification(this.m_EventHubKey);
                 return;
             }
 
@@ -558,6 +558,7 @@ namespace RallaLia.PKM.Extension.ModelEdit.GUI.PartTyping
                         case Keys.Delete:
                             e.Handled = true;
                             this.DeleteSelectedType();
+                            this.MakeContextDirtyAndUpdateUI();
                             break;
                         case Keys.F2:
                             e.Handled = true;
