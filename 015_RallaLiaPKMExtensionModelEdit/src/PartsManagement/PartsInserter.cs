@@ -283,10 +283,17 @@ namespace RallaLia.PKM.Extension.ModelEdit.PartsManagement
 							{
 								IPhysicalConstraint physicalConstraint = constraint.Clone() as IPhysicalConstraint;
 								physicalConstraint.UpdateConstrainedParts(settings.ReferencePart, settings.InsertingPart);
-								// An inactive clone clears the active constraint on both parts
-								// instead of leaving the old one.
-								physicalConstraint.ConstrainedPart.Part.ActiveConstraint = physicalConstraint.Active ? physicalConstraint : null;
-								physicalConstraint.StaticPart.Part.ActiveConstraint = physicalConstraint.Active ? physicalConstraint : null;
+								// An inactive clone clears the active constraint on the inserted
+								// part only; the other part of the constraint keeps its own.
+								if (physicalConstraint.Active)
+								{
+									physicalConstraint.ConstrainedPart.Part.ActiveConstraint = physicalConstraint;
+									physicalConstraint.StaticPart.Part.ActiveConstraint = physicalConstraint;
+								}
+								else
+								{
+									settings.InsertingPart.Part.ActiveConstraint = null;
+								}
 							}
 						}
 					}
