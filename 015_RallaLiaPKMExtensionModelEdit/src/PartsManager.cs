@@ -225,6 +225,9 @@ namespace RallaLia.PKM.Extension.ModelEdit
                             UpdateAnimationData(configuration.ID, fileFinder);
                         }
                     }
+
+                    // The list is cleared only after every configuration succeeded.
+                    m_DeletedPartsCollection.Clear();
                 }
                 catch (ArgumentException argExc)
                 {
@@ -391,9 +394,9 @@ namespace RallaLia.PKM.Extension.ModelEdit
             // never handle the same part.
             CommitPartInsertions(args.ValueObject.FileFinder);
 
-            // The deleted-parts list is not cleared here. Only a configuration activation or
-            // Dispose empties it, so each later save runs these deletion updates again with the
-            // same parts.
+            // The deleted-parts list is emptied once every configuration has been updated. When
+            // the commit fails, the deleted parts stay pending and are applied again on the next
+            // save.
             CommitPartDeletions(args.ValueObject.FileFinder);
 
         }
