@@ -415,11 +415,11 @@ namespace RallaLia.PKM.Extension.ModelEdit.UndoRedo
                 IAttachRelationship parentRel = attachRel.GetPrimaryRelationshipByChild(relationship.Parent);
                 if (parentRel != null) 
                 {
-                    while (m_DeletingParts.ContainsKey((parentRel.Parent as IPart).AssociatedHierarchyNode)) 
+                    while (parentRel != null && m_DeletingParts.ContainsKey((parentRel.Parent as IPart).AssociatedHierarchyNode)) 
                     {
                         parentRel = attachRel.GetPrimaryRelationshipByChild(parentRel.Parent);
                     }
-                    childToParentTable.Add(relationship.Child, parentRel.Parent);
+                    if (parentRel != null) childToParentTable.Add(relationship.Child, parentRel.Parent);
                 }
             }
 
