@@ -25,6 +25,11 @@ namespace RallaLia.PKM.Flows.Producer
         {
             // Dispose detaches from the manager and the view and disables both buttons.
             m_FlowManager.CurrentFlowChanged -= HandleManagerCurrentFlowChanged;
+            var currentFlow = m_FlowManager.CurrentFlow;
+            if (currentFlow != null)
+            {
+                currentFlow.VisibleChanged -= HandleCurrentFlowVisibleChanged;
+            }
             m_View.HideClicked -= HandleViewHideClicked;
             m_View.ShowClicked -= HandleViewShowClicked;
             m_View.HideEnabled = false;
