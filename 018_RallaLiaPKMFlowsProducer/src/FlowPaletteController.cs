@@ -57,6 +57,32 @@ namespace RallaLia.PKM.Flows.Producer
             this.m_FlowManager.CurrentFlowChanged -= this.HandleManagerCurrentFlowChanged;
             this.m_FlowManipulationState.CurrentChanged -= this.HandleStateCurrentChanged;
             
+            IFlow currentFlow = this.m_FlowManager.CurrentFlow;
+            if (currentFlow != null)
+            {
+                currentFlow.Renamed -= this.HandleFlowRenamed;
+                currentFlow.VertexAdded -= this.HandleFlowVertexAdded;
+                currentFlow.VertexDeleting -= this.HandleFlowVertexDeleting;
+                foreach (IFlowVertex vertex in currentFlow.Vertices)
+                {
+                    vertex.IsSelectedChanged -= this.HandleFlowVertexIsSelectedChanged;
+                }
+            }
+            if (this.m_FlowVisualizationStyle != null)
+            {
+                this.m_FlowVisualizationStyle.IndicatorSpacingChanged -= this.HandleFlowIndicatorSpacingChanged;
+            }
+            if (this.m_AllVisualizationStyle != null)
+            {
+                this.m_AllVisualizationStyle.Dispose();
+                this.m_AllVisualizationStyle = null;
+            }
+            if (this.m_SelectedVisualizationStyle != null)
+            {
+                this.m_SelectedVisualizationStyle.Dispose();
+                this.m_SelectedVisualizationStyle = null;
+            }
+            
             this.m_FlowPaletteView.FlowIndicatorSpacingChanged -= this.HandleViewFlowIndicatorSpacingChanged;
             this.m_FlowPaletteView.AllVerticesIndicatorColorChanged -= this.HandleViewAllVerticesIndicatorColorChanged;
             this.m_FlowPaletteView.AllVerticesIndicatorScaleChanged -= this.HandleViewAllVerticesIndicatorScaleChanged;
