@@ -195,8 +195,11 @@ namespace RallaLia.PKM.Framework.DataTransport
 
 			var size = 0;
 			using (var stream = fileFinder.GetStream(path, ref size))
+			using (var memoryStream = new MemoryStream())
 			{
-				return GetConfigurationData(stream);
+				StreamUtil.Copy(stream, memoryStream);
+				memoryStream.Position = 0;
+				return GetConfigurationData(memoryStream);
 			}
 		}
 
