@@ -58,6 +58,8 @@ namespace RallaLia.PKM.Framework.DataTransport
 				// this DataReferenceProperties object knows nothing about. Because the callers is holding a reference to the
 				// same Version object, the Revision property of m_LatestSupportedVersion could have been set to some unsupported
 				// value, so we return a copy minus revision info.
+				if ( m_LatestSupportedVersion == null )
+					return null;
 				return new Version( m_LatestSupportedVersion.Major, m_LatestSupportedVersion.Minor );
 			}
 
