@@ -214,9 +214,9 @@ namespace RallaLia.PKM.Framework.DataTransport
         IPointInt3D min;
         max = partCube.MaxPoint;
         min = partCube.MinPoint;
-        double ccX = ( max.X + min.X ) / 2;
-        double ccY = ( max.Y + min.Y ) / 2;
-        double ccZ = ( max.Z + min.Z ) / 2;
+        double ccX = ( (double)max.X + min.X ) / 2.0;
+        double ccY = ( (double)max.Y + min.Y ) / 2.0;
+        double ccZ = ( (double)max.Z + min.Z ) / 2.0;
         double dX = ccX - min.X;
         double dY = ccY - min.Y;
         double dZ = ccZ - min.Z;
