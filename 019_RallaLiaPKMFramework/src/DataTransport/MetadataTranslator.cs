@@ -115,7 +115,10 @@ namespace RallaLia.PKM.Framework.DataTransport
 		{
 			// The source is loaded into an XPathDocument first because the transform needs a
 			// navigable input, not a forward-only stream.
-			result = new XPathDocument(TransformAndValidate(new XPathDocument(metadataStream), referenceProperties));
+			using (Stream transformedStream = TransformAndValidate(new XPathDocument(metadataStream), referenceProperties))
+			{
+				result = new XPathDocument(transformedStream);
+			}
 		}
 		else
 		{
@@ -135,7 +138,10 @@ namespace RallaLia.PKM.Framework.DataTransport
 
 		if (referenceProperties.HasStylesheetsAvailable)
 		{
-			result = new XPathDocument(TransformAndValidate(inputDocument, referenceProperties));
+			using (Stream transformedStream = TransformAndValidate(inputDocument, referenceProperties))
+			{
+				result = new XPathDocument(transformedStream);
+			}
 		}
 
 		return result;
@@ -281,7 +287,10 @@ namespace RallaLia.PKM.Framework.DataTransport
 
             if (referenceProperties.HasStylesheetsAvailable)
             {
-               document.Load(TransformAndValidate(new XPathDocument(reader), referenceProperties));
+               using (Stream transformedStream = TransformAndValidate(new XPathDocument(reader), referenceProperties))
+               {
+                  document.Load(transformedStream);
+               }
             }
             else
             {
@@ -320,7 +329,10 @@ namespace RallaLia.PKM.Framework.DataTransport
 				// file is loaded as stored.
 				if (referenceProperties.HasStylesheetsAvailable)
 				{
-					document.Load(TransformAndValidate(new XPathDocument(reader), referenceProperties));
+					using (Stream transformedStream = TransformAndValidate(new XPathDocument(reader), referenceProperties))
+					{
+						document.Load(transformedStream);
+					}
 				}
 				else
 				{
@@ -360,9 +372,9 @@ namespace RallaLia.PKM.Framework.DataTransport
 																									 Version version, Assembly schemaAssembly, StringCollection schemaLocations,
 																									 ArrayList transformCollection, ArrayList xslArgumentsCollection)
 		{
-				 // The calling assembly is captured inside PrepareDataReferenceProperties. When
-				 // schemaAssembly is null, the assembly used is whichever one called that helper.
-				 DataReferenceProperties dataProperties = PrepareDataReferenceProperties(dataReferenceType, version, schemaAssembly,
+				 // The calling assembly is captured here. When schemaAssembly is null, the assembly
+				 // used is whichever one called this method.
+				 DataReferenceProperties dataProperties = PrepareDataReferenceProperties(dataReferenceType, version, schemaAssembly != null ? schemaAssembly : Assembly.GetCallingAssembly(),
                                                                                  schemaLocations,
                                                                                  transformCollection, xslArgumentsCollection);
 				 // Guid.Empty is never passed here, so the file is always found by configuration
@@ -374,7 +386,7 @@ namespace RallaLia.PKM.Framework.DataTransport
 																								Version version, Assembly schemaAssembly, StringCollection schemaLocations,
 																								ArrayList transformCollection, ArrayList xslArgumentsCollection)
 	{
-		DataReferenceProperties dataProperties = PrepareDataReferenceProperties(dataReferenceType, version, schemaAssembly,
+		DataReferenceProperties dataProperties = PrepareDataReferenceProperties(dataReferenceType, version, schemaAssembly != null ? schemaAssembly : Assembly.GetCallingAssembly(),
                                                                                  schemaLocations,
 																																								 transformCollection, xslArgumentsCollection);
 		// Guid.Empty is passed deliberately. A non-null xmlFile skips the configuration lookup, so
@@ -387,7 +399,7 @@ namespace RallaLia.PKM.Framework.DataTransport
                                                     ArrayList transformCollection, ArrayList xslArgumentsCollection)
 	{
 		// Prepare data reference.
-		DataReferenceProperties dataProperties = PrepareDataReferenceProperties(dataReferenceType, version, schemaAssembly,
+		DataReferenceProperties dataProperties = PrepareDataReferenceProperties(dataReferenceType, version, schemaAssembly != null ? schemaAssembly : Assembly.GetCallingAssembly(),
                                                                                  schemaLocations,
                                                                                  transformCollection, xslArgumentsCollection);
 
@@ -402,7 +414,7 @@ namespace RallaLia.PKM.Framework.DataTransport
                                                             ArrayList transformCollection, ArrayList xslArgumentsCollection)
    {
       // Prepare data reference.
-      DataReferenceProperties dataProperties = PrepareDataReferenceProperties(dataReferenceType, version, schemaAssembly,
+      DataReferenceProperties dataProperties = PrepareDataReferenceProperties(dataReferenceType, version, schemaAssembly != null ? schemaAssembly : Assembly.GetCallingAssembly(),
                                                                               schemaLocations,
                                                                               transformCollection, xslArgumentsCollection);
 
@@ -491,9 +503,8 @@ namespace RallaLia.PKM.Framework.DataTransport
 		{
 			// The document is read at the configuration's current version. Any stylesheets
 			// therefore run before the new version is stamped on.
-			XmlDocument document = RetrieveWritableMetadata(fileFinder, configurationProperties.ID, null, dataReferenceType, configurationProperties.Version,
-			                                              	schemaLocations, transformCollection,
-			                                              	xslArgumentsCollection);
+			XmlDocument document = ReadDataReference(fileFinder, xmlFile, dataProperties);
+			Invariant.Check(document.DocumentElement != null, "data reference could not be read");
 
 			// Every element named "metadata" is stamped, at any depth and in any namespace.
 			XmlNodeList nodeList = document.SelectNodes(string.Format(NameSearchPath, Metadata));
