@@ -160,14 +160,14 @@ namespace RallaLia.PKM.Framework.Extensibility.Plugins.Tasks
                         {
                             // The comparison is by reference, so the parent must be the same IPart
                             // instance that is held in AvailableParts.
-                            if (object.ReferenceEquals(attach.Parent, attachedToParentNode.Part) && attach.Location.Equals(location))
+                            if (attachedToParentNode != null && object.ReferenceEquals(attach.Parent, attachedToParentNode.Part) && attach.Location.Equals(location))
                             {
                                 attachRelationship = attach;
                                 break;
                             }
                         }
                     }
-                    else if (!context.ActiveConfiguration.ExcludedNodesManager.IsNodeExcluded(attachedToParentId)
+                    else if (attachedToParentNode != null && !context.ActiveConfiguration.ExcludedNodesManager.IsNodeExcluded(attachedToParentId)
                         && context.AttachRelationships.AttachRelationshipExists(partWithAttachmentNode.Part, attachedToParentNode.Part, location))
                     {
                         attachRelationship = context.AttachRelationships.GetAttachRelationship(partWithAttachmentNode.Part, attachedToParentNode.Part, location);
