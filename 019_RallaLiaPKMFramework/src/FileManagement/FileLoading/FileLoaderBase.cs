@@ -826,9 +826,13 @@ namespace RallaLia.PKM.Framework.FileManagement.FileLoading
                                 Stream stream = m_FileFinder.GetStream(imagePath, ref isDebugPath);
                                 try
                                 {
-                                    // Bitmap is created from the open stream, and the stream is
-                                    // disposed in finally once SetImage has the bitmap.
-                                    Bitmap image = new Bitmap(stream);
+                                    // A copy of the bitmap decoded from the open stream is kept,
+                                    // so the stream can be disposed in finally.
+                                    Bitmap image;
+                                    using (Bitmap source = new Bitmap(stream))
+                                    {
+                                        image = new Bitmap(source);
+                                    }
                                     imageData.Callout.SetImage(image, imageData.ImageName);
                                 }
                                 finally
