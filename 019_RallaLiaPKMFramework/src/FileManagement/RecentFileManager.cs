@@ -65,6 +65,20 @@ namespace RallaLia.PKM.Framework.FileManagement
 
 		#region Private Methods
 
+		private class SubKeyNameComparer : System.Collections.IComparer
+		{
+			public int Compare(object x, object y)
+			{
+				string a = (string) x;
+				string b = (string) y;
+				if (a.Length != b.Length)
+				{
+					return a.Length - b.Length;
+				}
+				return string.CompareOrdinal(a, b);
+			}
+		}
+
 		private void PopulateRecentFileCollection()
 		{
 			try
@@ -75,6 +89,8 @@ namespace RallaLia.PKM.Framework.FileManagement
 				{
 					// Get the subkeynames available
 					string[] keys = applicationKey.GetSubKeyNames();
+					// Restore the saved numeric order (RecentConfig2 before RecentConfig10)
+					Array.Sort(keys, new SubKeyNameComparer());
 
 					// Get the subkeys from applicationKey, which returns the list of configurations recently used i.e Configuration1, Configuration2
 					RegistryKey configurationKey;
