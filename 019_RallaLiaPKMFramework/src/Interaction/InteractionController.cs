@@ -241,10 +241,18 @@ namespace RallaLia.PKM.Framework.Interaction
         
         private void OnContextActivated(object sender, ContextActivated.Arguments args)
         {
-            // Only the context reference changes here. The render canvas subscription stays on the
-            // context passed to Initialize, and the tool is rebuilt on the next state or canvas
+            // The context reference changes here. The render canvas subscription moves to the
+            // new context, and the tool is rebuilt on the next state or canvas
             // event.
+            if (m_Context != null)
+            {
+                m_Context.RenderCanvasChanged -= OnContextRenderCanvasChanged;
+            }
             m_Context = args.ValueObject.NewContext;
+            if (m_Context != null)
+            {
+                m_Context.RenderCanvasChanged += OnContextRenderCanvasChanged;
+            }
         }
     }
 }
