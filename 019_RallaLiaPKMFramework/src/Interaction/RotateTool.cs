@@ -148,6 +148,7 @@ namespace RallaLia.PKM.Framework.Interaction
 
 			// Notify Undo / Redo before we manipulate the object.
 			NotifyBeforeAction(UndoRedoType.RotateAction, new UndoableActionArgs(CurrentContext, null));
+			m_BeforeActionSent = true;
 
 			// Do not pass the event to our base class, we will handle it in MouseMove!
 			return false;
@@ -291,13 +292,14 @@ namespace RallaLia.PKM.Framework.Interaction
 			// Reset member so that it can be used again
 			m_ProcessingMouseEvents = false;
 
-			// The after-action undo step is sent only when the mouse ended somewhere other than
-			// where it was pressed.
-			if (CurrentMousePoint.Equals(InitialMousePoint) == false)
+			// The after-action undo step is sent only when MouseDown sent the matching
+			// before-action undo step and the mouse ended somewhere other than where it was pressed.
+			if (m_BeforeActionSent && CurrentMousePoint.Equals(InitialMousePoint) == false)
 			{
 				// Notify Undo / Redo that we are done manipulating the object.
 				NotifyAfterAction(UndoRedoType.RotateAction, new UndoableActionArgs(CurrentContext, null));
 			}
+			m_BeforeActionSent = false;
 
 			// Sends events that ends updating of selected objects
 			SelectionController.CompleteSelection();
@@ -567,6 +569,7 @@ namespace RallaLia.PKM.Framework.Interaction
 		private IPoint3D m_RotationCenter = N3DFactory.PrimitivesFactory.CreatePoint3D(0, 0, 0);
 		private double m_GuideRotateGain;
 		private bool m_ProcessingMouseEvents;
+		private bool m_BeforeActionSent;
 
 		#region "private methods"
 
