@@ -247,9 +247,11 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransp
                     animationDataContext));
                 formater.Binder = new BinaryCOMBinder();
 
-                keyFrameDictionary = formater.Deserialize(
-                    fileFinder.GetAnimationKeyFramesStream(animationToLoad.ID,
-                        configuration.ID.ToString())) as KeyFrameDictionary;
+                using (Stream keyFramesStream = fileFinder.GetAnimationKeyFramesStream(animationToLoad.ID,
+                        configuration.ID.ToString()))
+                {
+                    keyFrameDictionary = formater.Deserialize(keyFramesStream) as KeyFrameDictionary;
+                }
 
                 //notify about warnings
                 OnKeyFramesLoaded(animationDataContext.AudioMissingWarnings);
