@@ -881,6 +881,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransp
                 {
                     // potentialOrder is the 1-based position of the animation in the file. It is
                     // used only when the metadata has no order attribute.
+                    m_AudioWarnings.Clear();
                     return this.GetAnimationFromXML(animationXML, animationId, animationIds.IndexOf(animationId) + 1);
                 }
             }
