@@ -305,9 +305,9 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
 			// MoveNext leaves the index at Count and reading Key or Value throws
 			// InvalidOperationException.
 			KeyFrameDictionaryEnumerator enumerator = GreatestLowerBound(time) as KeyFrameDictionaryEnumerator;
-			// When the greatest lower bound is at index -1, reading Key throws
-			// InvalidOperationException, so a time before the first key fails here.
-			if (enumerator.Key != time)
+			// When time is before the first key, the greatest lower bound is at index -1, so
+			// stepping once lands on the first key.
+			if (Count == 0 || time < GetKey(0) || enumerator.Key != time)
 			{
 				enumerator.MoveNext();
 			}
@@ -1090,9 +1090,14 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
 			foreach (KeyFrame keyFrame in frames)
 			{
 				// The time indexer is used, so a repeated time overwrites the earlier frame
-				// instead of throwing. Frames restored here are not hooked to name-change events,
-				// and Length is not recomputed.
+				// instead of throwing. Frames restored here are hooked to name-change events,
+				// and Length is recomputed afterward.
 				m_KeyFrames[keyFrame.Time] = keyFrame;
+				KeyFrameAdded(keyFrame);
+			}
+			if (Count > 0)
+			{
+				m_Length = GetKey(Count - 1);
 			}
 
 			// The info is released once the frames are restored, because it is needed only for
