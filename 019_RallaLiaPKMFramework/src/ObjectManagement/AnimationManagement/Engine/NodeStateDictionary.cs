@@ -207,7 +207,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
 
       public INodeState Clone()
       {
-        NodeState returnValue = new NodeState(m_HierarchyNode);
+        NodeState returnValue = m_HierarchyNode != null ? new NodeState(m_HierarchyNode) : new NodeState(m_ID);
 
         if (m_HierarchyNode is HierarchyManagement.HierarchyPartNode)
         {
