@@ -107,6 +107,40 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
 				//Consider angle to be 0
 				axis.Set(1, 0, 0);
 			}
+			else if (System.Math.PI - ang < 0.005)
+			{
+				// Near 180 degrees the antisymmetric part vanishes, so the axis is taken from the
+				// symmetric part, which equals 2 * axis * axis^T - I at exactly 180 degrees.
+				double xx = (m1inv.Get(0, 0) + 1) / 2.0;
+				double yy = (m1inv.Get(1, 1) + 1) / 2.0;
+				double zz = (m1inv.Get(2, 2) + 1) / 2.0;
+				double xy = (m1inv.Get(0, 1) + m1inv.Get(1, 0)) / 4.0;
+				double xz = (m1inv.Get(0, 2) + m1inv.Get(2, 0)) / 4.0;
+				double yz = (m1inv.Get(1, 2) + m1inv.Get(2, 1)) / 4.0;
+				if (xx >= yy && xx >= zz)
+				{
+					double ax = System.Math.Sqrt(xx);
+					axis.Set(ax, xy / ax, xz / ax);
+				}
+				else if (yy >= zz)
+				{
+					double ay = System.Math.Sqrt(yy);
+					axis.Set(xy / ay, ay, yz / ay);
+				}
+				else
+				{
+					double az = System.Math.Sqrt(zz);
+					axis.Set(xz / az, yz / az, az);
+				}
+				IPoint3D anti = N3DFactory.PrimitivesFactory.CreatePoint3D(
+					m1inv.Get(2, 1) - m1inv.Get(1, 2),
+					m1inv.Get(0, 2) - m1inv.Get(2, 0),
+					m1inv.Get(1, 0) - m1inv.Get(0, 1));
+				if (Dot(axis, anti) < 0)
+				{
+					axis.Set(-axis.X, -axis.Y, -axis.Z);
+				}
+			}
 			else
 			{
 				axis.Set(
@@ -184,10 +218,14 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
 			EventHub eventHub = EventHubController.Instance[camera.EventHubKey];
 			eventHub.Events[typeof(LockDisplay)].Invoke(camera, null);
 			camera.ShouldFireEvents = false;
+			CameraViewProperties? restoreState = null;
+			try
+			{
 
 			// This must be captured before GetCameraTransform, because that call applies the given
 			// view to the live camera.
 			CameraViewProperties startState = CopyCameraViewProperties(camera.CurrentView);			
+			restoreState = startState;
 			IMatrix4x4 endCameraTransform = GetCameraTransform(camera, endCameraProperties);
 			IMatrix4x4 startCameraTransform = GetCameraTransform(camera, startCameraProperties);
 			IMatrix4x4 interpolatedCameraTransform = InterpolateMatrix4x4(startCameraTransform, endCameraTransform, keypoint);			
@@ -206,10 +244,22 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
 			res.rotation = camera.Rotation;
 			res.zoom = camera.Zoom;
 			res.target = N3DFactory.PrimitivesFactory.CreatePoint3D(camera.Target.X, camera.Target.Y, camera.Target.Z);
-
-			ApplyCameraViewProperties(camera, startState);
-			camera.ShouldFireEvents = true;
-			eventHub.Events[typeof(UnlockDisplay)].Invoke(camera, null);
+			}
+			finally
+			{
+				try
+				{
+					if (restoreState != null)
+					{
+						ApplyCameraViewProperties(camera, restoreState.Value);
+					}
+				}
+				finally
+				{
+					camera.ShouldFireEvents = true;
+					eventHub.Events[typeof(UnlockDisplay)].Invoke(camera, null);
+				}
+			}
 
 			return res;
 		}
