@@ -203,11 +203,12 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Player
 
                 EventHub eventHub = EventHubController.Instance[this.EventHubKey];
                 Invariant.ObjectNotNull (eventHub, "hub");
-                // The display stays locked through all setup and is unlocked only at the end. An
-                // exception before that point leaves it locked, because there is no finally block
-                // here.
+                // The display stays locked through all setup and is unlocked in the finally block
+                // at the end.
                 eventHub.Events[typeof(LockDisplay)].Invoke (this, null);
 
+                try
+                {
                 // Save off current state
                 PlayerState previousState = m_State;
                 // Set new state
@@ -282,7 +283,11 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Player
 
                 OnPlayerStateChanged();
                 eventHub.Events[typeof(PlayerStateChanged)].Invoke (this, new PlayerStateChanged.Arguments (new PlayerStateChanged.Arguments.Values (m_State, previousState)));
-                eventHub.Events[typeof(UnlockDisplay)].Invoke (this, null);
+                }
+                finally
+                {
+                    eventHub.Events[typeof(UnlockDisplay)].Invoke (this, null);
+                }
             }
         }
 
@@ -456,6 +461,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Player
             {
                 eventHub.Events[typeof(LockDisplay)].Invoke (this, null);
 
+                try
+                {
                 // A time that precedes every keyframe would give a null or empty enumerator here,
                 // so the dictionary is expected to hold a frame at or before every valid time.
                 KeyFrameDictionaryEnumerator found = this.Engine.CurrentKeyFrameDictionary.GreatestLowerBound (time) as KeyFrameDictionaryEnumerator;
@@ -483,8 +490,11 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Player
                 // See: 29966.3 document for design decisions.
                 if (time > found.Value.Time)
                     this.HideAcknowledgedCallouts (found.Value);
-
-                eventHub.Events[typeof(UnlockDisplay)].Invoke (this, null);
+                }
+                finally
+                {
+                    eventHub.Events[typeof(UnlockDisplay)].Invoke (this, null);
+                }
             }
         }
 
