@@ -122,9 +122,9 @@ namespace RallaLia.PKM.Framework.ObjectManagement.Attachments
         public bool HasAttachments(IWorkspaceObject parent)
         {
             Precondition.ArgumentNotNull(parent, "parent");
-            // True as soon as a parent has ever had an attachment added, even if every child was
-            // removed since, because Remove leaves the emptied list in the table.
-            return m_ParentAttachmentsTable.ContainsKey(parent);
+            // Remove leaves the emptied list in the table, so the list must also be non-empty.
+            return m_ParentAttachmentsTable.ContainsKey(parent)
+                && m_ParentAttachmentsTable[parent].Count > 0;
         }
         
         /// <summary>
