@@ -205,8 +205,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.Attachments
             foreach (IWorkspaceObject workspaceObject in m_ActiveAttachmentManager.GetWorkspaceObjects())
             {
                 IActiveAttachment attachmentInformation = DiscoverAttachment(workspaceObject);
-                if (attachmentInformation != null 
-                    && attachmentInformation.Location != string.Empty)
+                if (attachmentInformation != null)
                 {
                     m_AttachmentInformation.Add(attachmentInformation);
                 }
