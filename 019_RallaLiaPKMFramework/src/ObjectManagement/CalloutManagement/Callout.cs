@@ -717,7 +717,9 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
     {
       // Uses the cloning path, so the copy is not registered on the node and starts hidden. The
       // text is copied separately through the model.
-      return new Callout(this.Control, m_Context, m_Node, this.TargetVoxel, this.CalloutBoxSize, this.m_BoxCentreOffset,
+      IPoint3D targetVoxel = this.TargetVoxel == null ? null :
+        N3DFactory.PrimitivesFactory.CreatePoint3D(this.TargetVoxel.X, this.TargetVoxel.Y, this.TargetVoxel.Z);
+      return new Callout(this.Control, m_Context, m_Node, targetVoxel, this.CalloutBoxSize, this.m_BoxCentreOffset,
         this.ID, this.Name, this.Part, m_EventHub, true) { IsVisible = false, m_Model = { RawText = this.RtfText } };
     }
 
