@@ -594,9 +594,10 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
 					// Grow the height of the callout depending on how many rows there are
 					int linesOfText = newCallout.CalloutBox.GetNumberOfLines();
 					double TextHeight = linesOfText * heightOfCharacters;
+					int explicitLinesOfText = calloutTextString.Split('\n').Length;
 
-					// Increase the size of the callout
-					while (newCallout.CalloutBox.AbsoluteCustomRectangle.Height < TextHeight)
+					// Increase the size of the callout while widening can still reduce the line count
+					while (newCallout.CalloutBox.AbsoluteCustomRectangle.Height < TextHeight && linesOfText > explicitLinesOfText)
 					{
 						newCallout.CalloutBox.ResizeDrawing(new Point(2, 0));
 						// We want to grow from the left side
