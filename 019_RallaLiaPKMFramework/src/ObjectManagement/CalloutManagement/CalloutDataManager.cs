@@ -139,7 +139,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
             char[] pathDivideArray = new char[2] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar };
             // Requires a separator somewhere after the first character, so a bare file name or a
             // name whose only separator is at index 0 is rejected.
-            Precondition.Argument(filename.IndexOfAny(pathDivideArray) > 0, "The filename is not a valid path.");
+            Precondition.Argument(filename.LastIndexOfAny(pathDivideArray) > 0, "The filename is not a valid path.");
 
             // Keeps everything up to and including the last separator, so "C:\proj\callouts" gives
             // "C:\proj\" and the result is "C:\proj\calloutimages\". The last segment is only
