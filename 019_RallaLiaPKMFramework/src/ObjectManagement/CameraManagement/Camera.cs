@@ -596,7 +596,11 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CameraManagement
                 // viewId is written into the current view itself, and a copy of the struct is
                 // stored.
                 m_CurrentView.viewId = viewName;
-                m_CustomViews.Add(m_CurrentView);
+                CameraViewProperties savedView = m_CurrentView;
+                savedView.target = N3DFactory.PrimitivesFactory.CreatePoint3D(m_CurrentView.target.X,
+                                                                            m_CurrentView.target.Y,
+                                                                            m_CurrentView.target.Z);
+                m_CustomViews.Add(savedView);
                 added = true;
             }
 
@@ -616,7 +620,10 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CameraManagement
                                                           m_CurrentView.latitude);
             // The new angles come from the unit-radius-free direction plus delta. The radius is
             // recomputed afterwards from the actual location.
-            IPoint3D newCameraDirection = CartesianToSpherical(delta.Add(cameraDirection));
+            IPoint3D newCameraDirection = CartesianToSpherical(N3DFactory.PrimitivesFactory
+                                        .CreatePoint3D(delta.X + cameraDirection.X,
+                                                       delta.Y + cameraDirection.Y,
+                                                       delta.Z + cameraDirection.Z));
             m_CurrentView.longitude = EquivalentAngle(newCameraDirection.X);
             m_CurrentView.latitude = EquivalentAngle(newCameraDirection.Y);
 
@@ -655,13 +662,12 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CameraManagement
             IMatrix4x4 oldTransformation = N3DFactory.PrimitivesFactory.CreateMatrix4x4();
             oldTransformation.AddTransform(m_Camera.TransformationMatrix);
 
-            // The new location is relative to the origin rather than to the target, unlike
-            // SetSphericalCoordinates. The result matches only when the target is at the origin.
+            // The new location is relative to the target, as in SetSphericalCoordinates.
             m_CurrentView.longitude += deltaLongitude;
             m_CurrentView.latitude += deltaLatitude;
             IPoint3D direction = SphericalToCartesian(m_CurrentView.longitude,
                                                     m_CurrentView.latitude);
-            m_Camera.Location = direction;
+            m_Camera.Location = direction.Add(m_CurrentView.target);
             RecalculateUpVector();
             SetLookAt(m_CurrentView.target, UpVector);
 
