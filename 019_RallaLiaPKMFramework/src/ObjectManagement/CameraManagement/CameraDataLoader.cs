@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Specialized;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -200,19 +201,19 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CameraManagement
 					// Extract view properties
 					CameraViewProperties viewProperties = new CameraViewProperties();
 					viewProperties.viewId = id;
-					viewProperties.longitude = Convert.ToDouble(cameraPropertiesIterator.Current.GetAttribute(XmlAttributeLongitude, string.Empty));
-					viewProperties.latitude = Convert.ToDouble(cameraPropertiesIterator.Current.GetAttribute(XmlAttributeLatitude, string.Empty));
-					viewProperties.rotation = Convert.ToDouble(cameraPropertiesIterator.Current.GetAttribute(XmlAttributeRotation, string.Empty));
-					viewProperties.zoom = Convert.ToDouble(cameraPropertiesIterator.Current.GetAttribute(XmlAttributeZoom, string.Empty));
+					viewProperties.longitude = Convert.ToDouble(cameraPropertiesIterator.Current.GetAttribute(XmlAttributeLongitude, string.Empty), CultureInfo.InvariantCulture);
+					viewProperties.latitude = Convert.ToDouble(cameraPropertiesIterator.Current.GetAttribute(XmlAttributeLatitude, string.Empty), CultureInfo.InvariantCulture);
+					viewProperties.rotation = Convert.ToDouble(cameraPropertiesIterator.Current.GetAttribute(XmlAttributeRotation, string.Empty), CultureInfo.InvariantCulture);
+					viewProperties.zoom = Convert.ToDouble(cameraPropertiesIterator.Current.GetAttribute(XmlAttributeZoom, string.Empty), CultureInfo.InvariantCulture);
 					
 					// Camera target
 					XPathNodeIterator targetIterator = XPathCache.Select(XPathChildString + XmlTagTarget, cameraPropertiesIterator.Current, NamespaceManager);
 					blnResult = targetIterator.MoveNext();
 					Precondition.Check(blnResult, "ExtractCameraData: target is missing.");
 					viewProperties.target = N3DFactory.PrimitivesFactory.CreatePoint3D(
-						Convert.ToDouble(targetIterator.Current.GetAttribute(XmlAttributeX, string.Empty)),
-						Convert.ToDouble(targetIterator.Current.GetAttribute(XmlAttributeY, string.Empty)),
-						Convert.ToDouble(targetIterator.Current.GetAttribute(XmlAttributeZ, string.Empty)));
+						Convert.ToDouble(targetIterator.Current.GetAttribute(XmlAttributeX, string.Empty), CultureInfo.InvariantCulture),
+						Convert.ToDouble(targetIterator.Current.GetAttribute(XmlAttributeY, string.Empty), CultureInfo.InvariantCulture),
+						Convert.ToDouble(targetIterator.Current.GetAttribute(XmlAttributeZ, string.Empty), CultureInfo.InvariantCulture));
 
 					// The view is registered with the camera before it goes into the table, so if
 					// Add throws on a duplicate id the camera already holds that view while the
