@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Specialized;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 
@@ -117,36 +118,36 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CameraManagement
 				cameraEl.AppendChild( cameraPropsEl );
 
 				XmlAttribute longAttr = sourceDocument.CreateAttribute( XmlAttributeLongitude );
-				// ToString() formats with the thread's current culture, so whatever reads these
-				// values must parse them with a matching culture.
-				longAttr.Value = cvp.longitude.ToString();
+				// Values are formatted with the invariant culture, so whatever reads these
+				// values must parse them with the invariant culture.
+				longAttr.Value = cvp.longitude.ToString( CultureInfo.InvariantCulture );
 				cameraPropsEl.Attributes.Append( longAttr );
 
 				XmlAttribute latAttr = sourceDocument.CreateAttribute( XmlAttributeLatitude );
-				latAttr.Value = cvp.latitude.ToString();
+				latAttr.Value = cvp.latitude.ToString( CultureInfo.InvariantCulture );
 				cameraPropsEl.Attributes.Append( latAttr );
 
 				XmlAttribute rotAttr = sourceDocument.CreateAttribute( XmlAttributeRotation );
-				rotAttr.Value = cvp.rotation.ToString();
+				rotAttr.Value = cvp.rotation.ToString( CultureInfo.InvariantCulture );
 				cameraPropsEl.Attributes.Append( rotAttr );
 
 				XmlAttribute zoomAttr = sourceDocument.CreateAttribute( XmlAttributeZoom );
-				zoomAttr.Value = cvp.zoom.ToString();
+				zoomAttr.Value = cvp.zoom.ToString( CultureInfo.InvariantCulture );
 				cameraPropsEl.Attributes.Append( zoomAttr );
 
 				XmlElement cameraTargetEl = sourceDocument.CreateElement( CameraNamespacePrefix, XmlTagTarget, CameraNamespaceUri );
 				cameraPropsEl.AppendChild( cameraTargetEl );
 
 				XmlAttribute tgtXAttr = sourceDocument.CreateAttribute( XmlAttributeX );
-				tgtXAttr.Value = cvp.target.X.ToString();
+				tgtXAttr.Value = cvp.target.X.ToString( CultureInfo.InvariantCulture );
 				cameraTargetEl.Attributes.Append( tgtXAttr );
 
 				XmlAttribute tgtYAttr = sourceDocument.CreateAttribute( XmlAttributeY );
-				tgtYAttr.Value = cvp.target.Y.ToString();
+				tgtYAttr.Value = cvp.target.Y.ToString( CultureInfo.InvariantCulture );
 				cameraTargetEl.Attributes.Append( tgtYAttr );
 
 				XmlAttribute tgtZAttr = sourceDocument.CreateAttribute( XmlAttributeZ );
-				tgtZAttr.Value = cvp.target.Z.ToString();
+				tgtZAttr.Value = cvp.target.Z.ToString( CultureInfo.InvariantCulture );
 				cameraTargetEl.Attributes.Append( tgtZAttr );
 			}
 		}
