@@ -446,7 +446,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
                 String numberOfRotations = transformNode.GetAttribute(ConstraintXmlConstants.NumberOfRotationsAttribute, String.Empty);
                 if (numberOfRotations != String.Empty)
                 {
-                    (extractedTransform as BoltEffectTransform).NumberOfRotation = Double.Parse(numberOfRotations);
+                    (extractedTransform as BoltEffectTransform).NumberOfRotation = XmlConvert.ToDouble(numberOfRotations);
                 }
             }
             else if (newTransformType == typeof(TranslationTransform))
