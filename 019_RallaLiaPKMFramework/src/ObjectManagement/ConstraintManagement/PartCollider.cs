@@ -586,9 +586,9 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
 						IConstraint constraint = constraintsToActivate[0];
 						if (constraintsToActivate.Count > 1)
 						{
-							// With several candidates the one chosen is the one with the largest
-							// offset, since the comparison keeps the larger magnitude starting
-							// from double.MinValue; non-physical candidates are skipped and never
+							// With several candidates the one chosen is the one with the smallest
+							// offset, since the comparison keeps the smaller magnitude starting
+							// from double.MaxValue; non-physical candidates are skipped and never
 							// win, so the result can be null.
 							constraint = FindClosestConstraint(constraintsToActivate);
 						}
@@ -627,7 +627,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
 			Precondition.ArgumentNotNull(constraintsToActivate, "constraintsToActivate");
 
 			IConstraint constraintToActivate = null;
-			double offset = double.MinValue;
+			double offset = double.MaxValue;
 
 			constraintsToActivate.ForEach(delegate(IConstraint constraint)
 			{
@@ -659,7 +659,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
 				// and where the static part plus relative matrix puts it; for example a difference
 				// of (3, 4, 0) gives 5.
 				double vectorMagnitude = Math.Sqrt(Math.Pow(finalVector.X, 2) + Math.Pow(finalVector.Y, 2) + Math.Pow(finalVector.Z, 2));
-				if (vectorMagnitude > offset)
+				if (vectorMagnitude < offset)
 				{
 					offset = vectorMagnitude;
 					constraintToActivate = constraint;
