@@ -343,7 +343,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement.Tools
 
       var tool = context.PrimaryCanvas.CurrentInteractionController.Tool;
       // For any tool other than Manipulate or Rotate, or for a Pin without an end point,
-      // relativeTransform stays null and AddTransformAndTrySnapping fails its precondition.
+      // relativeTransform stays null and no transform is applied.
       if (tool is ManipulateTool)
       {
         Precondition.ArgumentNotNull(worldOffset,
@@ -364,6 +364,11 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement.Tools
             startPosition,
             endPosition);
         }  
+      }
+
+      if (relativeTransform == null)
+      {
+        return;
       }
 
       AddTransformAndTrySnapping(context,
