@@ -289,9 +289,9 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement.Transform
                 translation.StartPoint.DistanceBetweenParts;
             resultMatrix.AddTransform(PartLocationCalculator.TranslateAlongAxis(
                 constraint.Orientation, distanceTraveled));
-            // The end matrix gets the rotation, and is stored, only when the travel is positive;
-            // for zero or negative travel nothing is written back.
-            if (distanceTraveled > 0)
+            // The end matrix gets the rotation, and is stored, only when there is travel;
+            // for zero travel nothing is written back.
+            if (distanceTraveled != 0)
             {
                 RotationTransform rotation = FindRotation();
                 Invariant.ObjectNotNull(rotation, "rotation in bolt effect");
