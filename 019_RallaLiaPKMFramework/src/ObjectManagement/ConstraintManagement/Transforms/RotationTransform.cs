@@ -188,7 +188,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement.Transform
                 // With a negative start, for example -90 to 45, the limits normalize to 270 and
                 // 45; the stop is moved to 405, and current angles from 0 to 45 are moved up by
                 // 360 so that they land inside 270..405.
-                if (Math.Sign(startAngle) == -1)
+                if (Math.Sign(startAngle) == -1 && Math.Sign(stopAngle) != -1)
                 {
                     normalizedStopAngle += 360;
 
