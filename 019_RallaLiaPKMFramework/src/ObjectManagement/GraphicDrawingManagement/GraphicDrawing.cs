@@ -96,7 +96,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.GraphicDrawingManagement
 			Precondition.ArgumentRange(Width + offset.X > 0, "width in offset");
 			Precondition.ArgumentRange(Height + offset.Y > 0, "width in offset");
 
-			Rectangle newBounds = Bounds;
+			Rectangle newBounds = AbsoluteCustomRectangle;
 			newBounds.Width += offset.X;
 			newBounds.Height += offset.Y;
 			newBounds = GetResizingBounds(newBounds);
