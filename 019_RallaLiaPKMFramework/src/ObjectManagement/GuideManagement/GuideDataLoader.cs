@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.IO;
 
 using System.Windows.Forms; // For MessageBox.
@@ -234,23 +235,23 @@ namespace RallaLia.PKM.Framework.ObjectManagement.GuideManagement
                             guideID,
                             Convert.ToDouble(
                                 iterator.Current.GetAttribute(
-                                    XML_ATTRIBUTE_TARGET_X, String.Empty)),
+                                    XML_ATTRIBUTE_TARGET_X, String.Empty), CultureInfo.InvariantCulture),
                             Convert.ToDouble(
                                 iterator.Current.GetAttribute(
-                                    XML_ATTRIBUTE_TARGET_Y, String.Empty)),
+                                    XML_ATTRIBUTE_TARGET_Y, String.Empty), CultureInfo.InvariantCulture),
                             Convert.ToDouble(
                                 iterator.Current.GetAttribute(
-                                    XML_ATTRIBUTE_TARGET_Z, String.Empty)),
+                                    XML_ATTRIBUTE_TARGET_Z, String.Empty), CultureInfo.InvariantCulture),
                             N3DFactory.PrimitivesFactory.CreatePoint3D(
                               Convert.ToDouble(
                                 iterator.Current.GetAttribute(
-                                    DirectionXAttribute, String.Empty)),
+                                    DirectionXAttribute, String.Empty), CultureInfo.InvariantCulture),
                             Convert.ToDouble(
                                 iterator.Current.GetAttribute(
-                                    DirectionYAttribute, String.Empty)),
+                                    DirectionYAttribute, String.Empty), CultureInfo.InvariantCulture),
                             Convert.ToDouble(
                                 iterator.Current.GetAttribute(
-                                    DirectionZAttribute, String.Empty))));
+                                    DirectionZAttribute, String.Empty), CultureInfo.InvariantCulture)));
 
                         // The Guide constructor still checks the ID for the axis names, but the
                         // vector read from the direction attributes always overrides that.
