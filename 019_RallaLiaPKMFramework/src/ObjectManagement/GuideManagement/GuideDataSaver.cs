@@ -4,6 +4,7 @@ using System.IO;
 using RallaLia.PKM.Diagnostics;
 using System.Collections;
 using System.Collections.Specialized;
+using System.Globalization;
 using RallaLia.PKM.Framework.DataTransport;
 
 namespace RallaLia.PKM.Framework.ObjectManagement.GuideManagement
@@ -82,29 +83,29 @@ namespace RallaLia.PKM.Framework.ObjectManagement.GuideManagement
 					element.Attributes.Append(id);
 
 					XmlAttribute directionX = guideDocument.CreateAttribute(string.Empty, DirectionXAttribute, string.Empty);
-					// Convert.ToString uses the current culture, so 1.5 is written as "1,5" under
-					// a culture with a comma decimal separator.
-					directionX.Value = Convert.ToString(guide.GuideVector.X);
+					// Convert.ToString is given the invariant culture, so 1.5 is written as "1.5"
+					// whatever the current culture's decimal separator.
+					directionX.Value = Convert.ToString(guide.GuideVector.X, CultureInfo.InvariantCulture);
 					element.Attributes.Append(directionX);
 
 					XmlAttribute directionY = guideDocument.CreateAttribute(string.Empty, DirectionYAttribute, string.Empty);
-					directionY.Value = Convert.ToString(guide.GuideVector.Y);
+					directionY.Value = Convert.ToString(guide.GuideVector.Y, CultureInfo.InvariantCulture);
 					element.Attributes.Append(directionY);
 
 					XmlAttribute directionZ = guideDocument.CreateAttribute(string.Empty, DirectionZAttribute, string.Empty);
-					directionZ.Value = Convert.ToString(guide.GuideVector.Z);
+					directionZ.Value = Convert.ToString(guide.GuideVector.Z, CultureInfo.InvariantCulture);
 					element.Attributes.Append(directionZ);
 
 					XmlAttribute targetX = guideDocument.CreateAttribute(string.Empty, TargetXAttribute, string.Empty);
-					targetX.Value = Convert.ToString(guide.TargetX);
+					targetX.Value = Convert.ToString(guide.TargetX, CultureInfo.InvariantCulture);
 					element.Attributes.Append(targetX);
 
 					XmlAttribute targetY = guideDocument.CreateAttribute(string.Empty, TargetYAttribute, string.Empty);
-					targetY.Value = Convert.ToString(guide.TargetY);
+					targetY.Value = Convert.ToString(guide.TargetY, CultureInfo.InvariantCulture);
 					element.Attributes.Append(targetY);
 
 					XmlAttribute targetZ = guideDocument.CreateAttribute(string.Empty, TargetZAttribute, string.Empty);
-					targetZ.Value = Convert.ToString(guide.TargetZ);
+					targetZ.Value = Convert.ToString(guide.TargetZ, CultureInfo.InvariantCulture);
 					element.Attributes.Append(targetZ);
 
 					// append to the document
