@@ -180,11 +180,20 @@ namespace RallaLia.PKM.Framework.ObjectManagement.GuideManagement
         {
             bool success = false;
 
-            // Contains ignores case but Hashtable.Remove does not. A differently cased ID reports
-            // success without removing anything.
+            // Contains ignores case but Hashtable.Remove does not, so the stored key is looked up
+            // case-insensitively before removing.
             if (Contains(guideID))
             {
-                m_Guides.Remove(guideID);
+                string storedKey = guideID;
+                foreach (string key in m_Guides.Keys)
+                {
+                    if (String.Compare(key, guideID, true) == 0)
+                    {
+                        storedKey = key;
+                        break;
+                    }
+                }
+                m_Guides.Remove(storedKey);
                 success = true;
                 if (m_KnowledgeObjectContext != null)
                 {
