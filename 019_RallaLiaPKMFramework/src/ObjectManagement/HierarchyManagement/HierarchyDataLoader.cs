@@ -211,12 +211,16 @@ namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement
 				// suspend event hub event firing, to prevent event being fired in delegates who are pre/post on subscribed to 
 				// that event - which causes some problems such as the ShapeViewPre/PostDelegate
 				hub.Events[typeof(SuspendHandling)].Invoke(this, null);
-
-				// Recursively create hierarchy nodes under the newly created root hierarchy node
-				PopulateHierarchyCollection(nodesIterator.Current, m_RootNode);
-
-				// resume event hub event firing
-				hub.Events[typeof(ResumeHandling)].Invoke(this, null);
+				try
+				{
+					// Recursively create hierarchy nodes under the newly created root hierarchy node
+					PopulateHierarchyCollection(nodesIterator.Current, m_RootNode);
+				}
+				finally
+				{
+					// resume event hub event firing
+					hub.Events[typeof(ResumeHandling)].Invoke(this, null);
+				}
 			}
 			
 			ArrayList rootNodes = new ArrayList();
