@@ -1248,9 +1248,9 @@ namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement
                         break;
                     }
 
-                    // The exclusion check is against the moved node, not the ancestor, so a node
+                    // The exclusion check is against the ancestor, so a branch
                     // that is in the exclusion set contributes no callouts.
-                    if (nodesToExclude == null || !nodesToExclude.Contains(node.ID))
+                    if (nodesToExclude == null || !nodesToExclude.Contains(parent.ID))
                     {
                         foreach (Callout callout in parent.Details.Callouts)
                         {
