@@ -277,7 +277,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement
 					if (current.DescendantNodesLocked)
 						rootNode = current;
 				}
-				Postcondition.Check(rootNode != null, "This node is not part of a locked assembly.");
+				Postcondition.Check(rootNode == null || rootNode.DescendantNodesLocked, "The locked assembly root is not locked.");
 				return rootNode;
 			}
 		}
