@@ -224,17 +224,25 @@ namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement
                 double yMax = m_Part.Size.Height - 1;
                 double zMax = m_Part.Size.Depth - 1;
 
-                IPoint3D lowCorner = m_Part.WorldHomeLocation.MultiplyPoint(N3DFactory.PrimitivesFactory.CreatePoint3D(xMin, yMin, zMin));
-                IPoint3D highCorner = m_Part.WorldHomeLocation.MultiplyPoint(N3DFactory.PrimitivesFactory.CreatePoint3D(xMax, yMax, zMax));
+                var home = m_Part.WorldHomeLocation;
+                double[] xs = { xMin, xMax };
+                double[] ys = { yMin, yMax };
+                double[] zs = { zMin, zMax };
+                xMin = yMin = zMin = System.Double.MaxValue;
+                xMax = yMax = zMax = System.Double.MinValue;
 
-                // Only the two transformed corners are used. Taking min and max per axis keeps
-                // min<=max even when the home transform mirrors an axis.
-                xMin = Math.Min(lowCorner.X, highCorner.X);
-                yMin = Math.Min(lowCorner.Y, highCorner.Y);
-                zMin = Math.Min(lowCorner.Z, highCorner.Z);
-                xMax = Math.Max(lowCorner.X, highCorner.X);
-                yMax = Math.Max(lowCorner.Y, highCorner.Y);
-                zMax = Math.Max(lowCorner.Z, highCorner.Z);
+                // All eight transformed corners are used. Taking min and max per axis keeps
+                // min<=max even when the home transform rotates or mirrors an axis.
+                for (int i = 0; i < 8; i++)
+                {
+                    IPoint3D corner = home.MultiplyPoint(N3DFactory.PrimitivesFactory.CreatePoint3D(xs[i & 1], ys[(i >> 1) & 1], zs[(i >> 2) & 1]));
+                    xMin = Math.Min(corner.X, xMin);
+                    yMin = Math.Min(corner.Y, yMin);
+                    zMin = Math.Min(corner.Z, zMin);
+                    xMax = Math.Max(corner.X, xMax);
+                    yMax = Math.Max(corner.Y, yMax);
+                    zMax = Math.Max(corner.Z, zMax);
+                }
 
                 IPoint3D stMin = PrimitivesFactory.CreatePoint3D(xMin, yMin, zMin);
                 IPoint3D stMax = PrimitivesFactory.CreatePoint3D(xMax, yMax, zMax);
