@@ -418,6 +418,15 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 				m_TaskDataManager.Dispose();
 				m_TaskDataManager = null;
 			}
+			if (!ReferenceEquals(m_LabelDataManager, null))
+			{
+				IDisposable labelDataManager = m_LabelDataManager as IDisposable;
+				if (!ReferenceEquals(labelDataManager, null))
+				{
+					labelDataManager.Dispose();
+				}
+				m_LabelDataManager = null;
+			}
 			// The workspace and the drawing collection are cleared before being disposed. Every
 			// field is set to null after disposal so a repeated Dispose skips it.
 			if (!ReferenceEquals(m_FrameworkWorkspace, null))
