@@ -127,10 +127,9 @@ namespace RallaLia.PKM.Framework.ObjectManagement.LabelManagement
             Precondition.Check(
                 labelName != null && labelName != string.Empty,
                 "LabelCollection.SetByLabelName: invalid label name.");
-            // An exact, case-sensitive search of the keys, while the NameValueCollection itself
-            // looks keys up without regard to case; "Note" and "note" count as different here but
-            // would share a slot inside.
-            return (Array.IndexOf(m_LabelNameValuePair.AllKeys, labelName) >= 0);
+            // Looks the key up the same way the NameValueCollection does, without regard to case;
+            // stored values are never null, so a null result means the label is absent.
+            return (m_LabelNameValuePair.Get(labelName) != null);
         }
 
         /// <summary>
