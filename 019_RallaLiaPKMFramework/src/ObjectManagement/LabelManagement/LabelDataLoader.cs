@@ -206,7 +206,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.LabelManagement
             {
                 // Used only for pre-7.0 metadata: labels are numbered 0, 1, 2 in document order.
                 int order = 0;
-                ILabelDataManager labelDataManager = m_KnowledgeObjectContext.ActiveConfiguration.LabelDataManager;
+                ILabelDataManager labelDataManager = checkForDuplicate ? m_KnowledgeObjectContext.ActiveConfiguration.LabelDataManager : m_CurrentConfiguration.LabelDataManager;
                 while (xpNodesIterator.MoveNext())
                 {
                     // A missing id attribute yields an empty string, which the Label constructor
@@ -256,7 +256,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.LabelManagement
                     }
                 }
 
-                if (!containsDescription)
+                if (!containsDescription && (!checkForDuplicate || UpdateForUniqueLabelName(DescriptionLabel) == DescriptionLabel))
                 {
                     // The added description label has no node references, so every node gets an
                     // empty description value.
