@@ -111,9 +111,9 @@ namespace RallaLia.PKM.Framework.ObjectManagement.LabelManagement
             Precondition.ArgumentNotEmpty(oldName, "oldName");
             Precondition.ArgumentNotNull(newName, "newName");
             Precondition.ArgumentNotEmpty(newName, "newName");
-            // An unknown old name does nothing. The new name is not checked, so renaming onto an
-            // existing label overwrites its properties and makes node Add fail on the duplicate.
-            if (IsLabelAvailable(oldName))
+            // An unknown old name does nothing, and neither does a new name that is already in
+            // use, so existing labels are never overwritten.
+            if (IsLabelAvailable(oldName) && !IsLabelAvailable(newName))
             {
                 // Move the old label properties.
                 ILabelProperties properties = m_LabelProperties[oldName];
