@@ -25,10 +25,10 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ProgressBarPopupManagement {
         }
 
         public void ChangeTextMessage(ArrayList stringsToShow) {
-            stringsToShow.Clear();
+            m_WordsToShow.Clear();
 
             for (int wordsToShowIndex = 0; wordsToShowIndex < stringsToShow.Count; wordsToShowIndex++) {
-                m_WordsToShow[wordsToShowIndex] = stringsToShow[wordsToShowIndex];
+                m_WordsToShow.Add(stringsToShow[wordsToShowIndex]);
             }
         }
 
