@@ -1462,10 +1462,10 @@ namespace RallaLia.PKM.Framework.ObjectManagement
         /// </param>
         protected override void Dispose(bool disposing)
         {
-            // Disposing a second time throws, because IsDisposed is already set.
+            // Disposing a second time does nothing, because IsDisposed is already set.
             if (IsDisposed)
             {
-                throw new ObjectDisposedException(string.Empty);
+                return;
             }
 
             // Clearing the pressed button first makes any late mouse leave or mouse up handler
@@ -1775,7 +1775,11 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 
             // notify framework
             ViewportClicked.Arguments.Values values = new ViewportClicked.Arguments.Values(m_KnowledgeObjectContext, e.X, e.Y, e.Button);
-            EventHubController.Instance[EventHubKey].Events[typeof(ViewportClicked)].Invoke(this, new ViewportClicked.Arguments(values));
+            EventHub viewportHub = EventHubController.Instance[EventHubKey];
+            if (viewportHub != null)
+            {
+                viewportHub.Events[typeof(ViewportClicked)].Invoke(this, new ViewportClicked.Arguments(values));
+            }
 
             if (EventHubKey != null)
             {
