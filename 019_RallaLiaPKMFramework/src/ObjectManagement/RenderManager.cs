@@ -229,6 +229,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
             }
             else if (arguments.ValueObject.NewContext != null && m_ContextTag.Context == arguments.ValueObject.NewContext)
             {
+                m_DirtyRegion = s_EmptyRegion;
                 this.Render(s_EmptyRegion);
             }
         }
@@ -292,6 +293,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
                         }
                         else
                         {
+                            keepGoing = false;
                             throw;
                         }
                     }
@@ -336,10 +338,10 @@ namespace RallaLia.PKM.Framework.ObjectManagement
                     }
                     else
                     {
-                        IScreenPoint topLeftClip = N3DFactory.PrimitivesFactory.CreateScreenPoint(m_Control.Left, m_Control.Top);
-                        // Right and Bottom are exclusive, so subtracting 1 gives the last pixel
-                        // inside. Example: Left 0 and width 100 give a clip from x 0 to 99.
-                        IScreenPoint bottomRightClip = N3DFactory.PrimitivesFactory.CreateScreenPoint(m_Control.Right - 1, m_Control.Bottom - 1);
+                        IScreenPoint topLeftClip = N3DFactory.PrimitivesFactory.CreateScreenPoint(0, 0);
+                        // Width and Height are exclusive bounds, so subtracting 1 gives the last pixel
+                        // inside. Example: width 100 gives a clip from x 0 to 99.
+                        IScreenPoint bottomRightClip = N3DFactory.PrimitivesFactory.CreateScreenPoint(m_Control.ClientSize.Width - 1, m_Control.ClientSize.Height - 1);
                         IRect2D clip = N3DFactory.PrimitivesFactory.CreateRect2D(topLeftClip, bottomRightClip);
                         region = clip.Intersection(region);
                         // An invalidated area that lies fully outside the control intersects to
