@@ -248,6 +248,10 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ScreenTipManagement
 			Precondition.Check(currentContext.ActiveConfiguration != null, "Active configuration is null.");
 			
 			Location = boxLocation;
+			for (int i = this.Controls.Count - 1; i >= 0; i--)
+			{
+				this.Controls[i].Dispose();
+			}
 			this.Controls.Clear();
 			this.Size = new Size(0, 0);		
 			ILabelDataManager labelDataManager = m_Context.ActiveConfiguration.LabelDataManager;
