@@ -326,10 +326,11 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ScreenTipManagement
 		}
 
 		/// <summary>
-		/// Assumes a live box; in dynamic mode before activation or after close the box is null.
+		/// In dynamic mode before activation or after close the box is null and the event is ignored.
 		/// </summary>
 		private void ChangeScreenTipsVisibilityHandler(object sender, ChangeScreenTipsVisibility.Arguments changeScreenTipsVisibilityArguments)
 		{
+			if(m_ScreenTipsBox == null) { return; }
 			m_ScreenTipsBox.Enabled = changeScreenTipsVisibilityArguments.ValueObject.Visibility;
 		}
 
