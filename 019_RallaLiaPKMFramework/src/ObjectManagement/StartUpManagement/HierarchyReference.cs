@@ -86,7 +86,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.StartUpManagement
                 // that change the returned matrix never alter this reference; assigning back
                 // through the setter is the only way to change it.
                 IMatrix4x4 cloneMatrix = N3DFactory.PrimitivesFactory.CreateMatrix4x4();
-                cloneMatrix.AddTransform(this.m_Transformation);
+                if (this.m_Transformation != null)
+                    cloneMatrix.AddTransform(this.m_Transformation);
                 return cloneMatrix;
             }
             set
