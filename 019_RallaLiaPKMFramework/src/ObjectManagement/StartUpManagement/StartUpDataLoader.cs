@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Drawing;
+using System.Globalization;
 using System.Reflection;
 using System.IO.Compression;
 using System.Xml;
@@ -281,8 +282,14 @@ namespace RallaLia.PKM.Framework.ObjectManagement.StartUpManagement
                             start.BackgroundImageModified = true;
                         }
 
+                        // The image keeps reading its source stream, so it is given an in-memory
+                        // copy that outlives the file stream.
+                        MemoryStream imageData = new MemoryStream();
+                        backgroundImageStream.CopyTo(imageData);
+                        imageData.Position = 0;
+
                         start.BackgroundImage =
-                            new EmbeddedImage(Image.FromStream(backgroundImageStream), storedFileName, embeddedImageId);
+                            new EmbeddedImage(Image.FromStream(imageData), storedFileName, embeddedImageId);
                     }
                 }
             }
@@ -468,10 +475,10 @@ namespace RallaLia.PKM.Framework.ObjectManagement.StartUpManagement
                 XPathNodeIterator clipNodes = clipSetNodes.Current.Select(string.Format(ChildSearchString, LocalNameClip));
                 while (clipNodes.MoveNext())
                 {
-                    double x = Double.Parse(clipNodes.Current.GetAttribute(XML_ATTRIBUTE_X, string.Empty));
-                    double y = Double.Parse(clipNodes.Current.GetAttribute(XML_ATTRIBUTE_Y, string.Empty));
-                    double z = Double.Parse(clipNodes.Current.GetAttribute(XML_ATTRIBUTE_Z, string.Empty));
-                    float dV = float.Parse(clipNodes.Current.GetAttribute(XML_ATTRIBUTE_D_VALUE, string.Empty));
+                    double x = Double.Parse(clipNodes.Current.GetAttribute(XML_ATTRIBUTE_X, string.Empty), CultureInfo.InvariantCulture);
+                    double y = Double.Parse(clipNodes.Current.GetAttribute(XML_ATTRIBUTE_Y, string.Empty), CultureInfo.InvariantCulture);
+                    double z = Double.Parse(clipNodes.Current.GetAttribute(XML_ATTRIBUTE_Z, string.Empty), CultureInfo.InvariantCulture);
+                    float dV = float.Parse(clipNodes.Current.GetAttribute(XML_ATTRIBUTE_D_VALUE, string.Empty), CultureInfo.InvariantCulture);
                     string orientation = clipNodes.Current.GetAttribute(
                             AnimationDataSaver.AttributeOrientation,
                             string.Empty);
@@ -500,14 +507,14 @@ namespace RallaLia.PKM.Framework.ObjectManagement.StartUpManagement
             // A null navigator yields a ViewReference with default values instead of failing.
             if (viewNodeNavigator != null)
             {
-                viewRef.Longitude = Double.Parse(viewNodeNavigator.GetAttribute(XML_ATTRIBUTE_LONGITUDE, ""));
-                viewRef.Latitude = Double.Parse(viewNodeNavigator.GetAttribute(XML_ATTRIBUTE_LATITUDE, ""));
-                viewRef.Rotation = Double.Parse(viewNodeNavigator.GetAttribute(XML_ATTRIBUTE_ROTATION, ""));
-                viewRef.Zoom = Double.Parse(viewNodeNavigator.GetAttribute(XML_ATTRIBUTE_ZOOM, ""));
+                viewRef.Longitude = Double.Parse(viewNodeNavigator.GetAttribute(XML_ATTRIBUTE_LONGITUDE, ""), CultureInfo.InvariantCulture);
+                viewRef.Latitude = Double.Parse(viewNodeNavigator.GetAttribute(XML_ATTRIBUTE_LATITUDE, ""), CultureInfo.InvariantCulture);
+                viewRef.Rotation = Double.Parse(viewNodeNavigator.GetAttribute(XML_ATTRIBUTE_ROTATION, ""), CultureInfo.InvariantCulture);
+                viewRef.Zoom = Double.Parse(viewNodeNavigator.GetAttribute(XML_ATTRIBUTE_ZOOM, ""), CultureInfo.InvariantCulture);
                 viewRef.Target = N3DFactory.PrimitivesFactory.CreatePoint3D(
-                    Double.Parse(viewNodeNavigator.GetAttribute(XML_ATTRIBUTE_TARGET_X, "")),
-                    Double.Parse(viewNodeNavigator.GetAttribute(XML_ATTRIBUTE_TARGET_Y, "")),
-                    Double.Parse(viewNodeNavigator.GetAttribute(XML_ATTRIBUTE_TARGET_Z, "")));
+                    Double.Parse(viewNodeNavigator.GetAttribute(XML_ATTRIBUTE_TARGET_X, ""), CultureInfo.InvariantCulture),
+                    Double.Parse(viewNodeNavigator.GetAttribute(XML_ATTRIBUTE_TARGET_Y, ""), CultureInfo.InvariantCulture),
+                    Double.Parse(viewNodeNavigator.GetAttribute(XML_ATTRIBUTE_TARGET_Z, ""), CultureInfo.InvariantCulture));
             }
             return viewRef;
         }
@@ -691,10 +698,10 @@ namespace RallaLia.PKM.Framework.ObjectManagement.StartUpManagement
                     for (int index = 0; index < 4; ++index)
                     {
                         IVector4 rowVector =
-                            N3DFactory.PrimitivesFactory.CreateVector4(System.Convert.ToDouble(nodeMatrix.Current.GetAttribute(XML_ATTRIBUTE_X, "")),
-                             System.Convert.ToDouble(nodeMatrix.Current.GetAttribute(XML_ATTRIBUTE_Y, "")),
-                             System.Convert.ToDouble(nodeMatrix.Current.GetAttribute(XML_ATTRIBUTE_Z, "")),
-                             System.Convert.ToDouble(nodeMatrix.Current.GetAttribute(XML_ATTRIBUTE_W, "")));
+                            N3DFactory.PrimitivesFactory.CreateVector4(System.Convert.ToDouble(nodeMatrix.Current.GetAttribute(XML_ATTRIBUTE_X, ""), CultureInfo.InvariantCulture),
+                             System.Convert.ToDouble(nodeMatrix.Current.GetAttribute(XML_ATTRIBUTE_Y, ""), CultureInfo.InvariantCulture),
+                             System.Convert.ToDouble(nodeMatrix.Current.GetAttribute(XML_ATTRIBUTE_Z, ""), CultureInfo.InvariantCulture),
+                             System.Convert.ToDouble(nodeMatrix.Current.GetAttribute(XML_ATTRIBUTE_W, ""), CultureInfo.InvariantCulture));
                         for (int x = 0; x < 4; x++)
                         {
                             mat4x4.Set(index, x, rowVector.Get(x));
