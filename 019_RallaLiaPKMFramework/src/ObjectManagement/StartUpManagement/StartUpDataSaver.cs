@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using RallaLia.PKM.Diagnostics;
@@ -341,33 +342,33 @@ namespace RallaLia.PKM.Framework.ObjectManagement.StartUpManagement
                 SCENESTATE_NAMESPACE_URI);
 
             XmlAttribute longitudeAttribute = startUpDocument.CreateAttribute(string.Empty, "Longitude", string.Empty);
-            // View values use ToString() as well, so their text follows the current culture's
-            // number format.
-            longitudeAttribute.Value = view.Longitude.ToString();
+            // View values are written with the invariant culture, so their text does not depend
+            // on the current culture's number format.
+            longitudeAttribute.Value = view.Longitude.ToString(CultureInfo.InvariantCulture);
             viewNode.Attributes.Append(longitudeAttribute);
 
             XmlAttribute latitudeAttribute = startUpDocument.CreateAttribute(string.Empty, "Latitude", string.Empty);
-            latitudeAttribute.Value = view.Latitude.ToString();
+            latitudeAttribute.Value = view.Latitude.ToString(CultureInfo.InvariantCulture);
             viewNode.Attributes.Append(latitudeAttribute);
 
             XmlAttribute rotationAttribute = startUpDocument.CreateAttribute(string.Empty, "Rotation", string.Empty);
-            rotationAttribute.Value = view.Rotation.ToString();
+            rotationAttribute.Value = view.Rotation.ToString(CultureInfo.InvariantCulture);
             viewNode.Attributes.Append(rotationAttribute);
 
             XmlAttribute zoomAttribute = startUpDocument.CreateAttribute(string.Empty, "Zoom", string.Empty);
-            zoomAttribute.Value = view.Zoom.ToString();
+            zoomAttribute.Value = view.Zoom.ToString(CultureInfo.InvariantCulture);
             viewNode.Attributes.Append(zoomAttribute);
 
             XmlAttribute targetXAttribute = startUpDocument.CreateAttribute(string.Empty, "TargetX", string.Empty);
-            targetXAttribute.Value=view.Target.X.ToString();
+            targetXAttribute.Value=view.Target.X.ToString(CultureInfo.InvariantCulture);
             viewNode.Attributes.Append(targetXAttribute);
 
             XmlAttribute targetYAttribute = startUpDocument.CreateAttribute(string.Empty, "TargetY", string.Empty);
-            targetYAttribute.Value = view.Target.Y.ToString();
+            targetYAttribute.Value = view.Target.Y.ToString(CultureInfo.InvariantCulture);
             viewNode.Attributes.Append(targetYAttribute);
 
             XmlAttribute targetZAttribute = startUpDocument.CreateAttribute(string.Empty, "TargetZ", string.Empty);
-            targetZAttribute.Value = view.Target.Z.ToString();
+            targetZAttribute.Value = view.Target.Z.ToString(CultureInfo.InvariantCulture);
             viewNode.Attributes.Append(targetZAttribute);
 
             parentNode.AppendChild(viewNode);
@@ -423,21 +424,21 @@ namespace RallaLia.PKM.Framework.ObjectManagement.StartUpManagement
                                                                          SCENESTATE_NAMESPACE_URI);
 
                     XmlAttribute xAttribute=startUpDocument.CreateAttribute(String.Empty, "x", String.Empty);
-                    // The plane normal and D value are written with ToString(), so their text
-                    // follows the current culture's number format.
-                    xAttribute.Value=clip.NormalVector.X.ToString();
+                    // The plane normal and D value are written with the invariant culture, so their
+                    // text does not depend on the current culture's number format.
+                    xAttribute.Value=clip.NormalVector.X.ToString(CultureInfo.InvariantCulture);
                     clipElement.Attributes.Append(xAttribute);
 
                     XmlAttribute yAttribute=startUpDocument.CreateAttribute(String.Empty, "y", String.Empty);
-                    yAttribute.Value=clip.NormalVector.Y.ToString();
+                    yAttribute.Value=clip.NormalVector.Y.ToString(CultureInfo.InvariantCulture);
                     clipElement.Attributes.Append(yAttribute);
 
                     XmlAttribute zAttribute=startUpDocument.CreateAttribute(String.Empty, "z", String.Empty);
-                    zAttribute.Value=clip.NormalVector.Z.ToString();
+                    zAttribute.Value=clip.NormalVector.Z.ToString(CultureInfo.InvariantCulture);
                     clipElement.Attributes.Append(zAttribute);
 
                     XmlAttribute dAttribute = startUpDocument.CreateAttribute(String.Empty, "DValue", String.Empty);
-                    dAttribute.Value = clip.DValue.ToString();
+                    dAttribute.Value = clip.DValue.ToString(CultureInfo.InvariantCulture);
                     clipElement.Attributes.Append(dAttribute);
 
                     // The orientation is stored as the integer value of the enum, not its name.
@@ -685,7 +686,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.StartUpManagement
                         }
 
                         // Append the element with matrix value to the current row
-                        colElement.Value=transformationMatrix.Get(row, column).ToString();
+                        colElement.Value=transformationMatrix.Get(row, column).ToString(CultureInfo.InvariantCulture);
 
                         // Add the column element to the row element
                         rowElement.Attributes.Append(colElement);
