@@ -749,8 +749,9 @@ namespace RallaLia.PKM.Framework.ObjectManagement.StartUpManagement
             switch (m_ViewState)
             {
                 case StartUpDataManager.ViewStates.Normal:
-                  // Normal clears Context and XRayView. It does not clear the LineDrawing flag.
+                  // Normal clears Context, XRayView and LineDrawing.
                   context.CurrentState &= ~KnowledgeObjectContextState.Context;
+                  context.CurrentState &= ~KnowledgeObjectContextState.LineDrawing;
                   context.CurrentState &= ~KnowledgeObjectContextState.XRayView;
                   break;
                 case StartUpDataManager.ViewStates.XRay:
@@ -765,19 +766,21 @@ namespace RallaLia.PKM.Framework.ObjectManagement.StartUpManagement
                 case StartUpDataManager.ViewStates.Context:
                     if (context.IsInXRayView)
                         context.CurrentState &= ~KnowledgeObjectContextState.XRayView;
+                    context.CurrentState &= ~KnowledgeObjectContextState.LineDrawing;
                     context.CurrentState |= KnowledgeObjectContextState.Context;
                     break;
                 case StartUpDataManager.ViewStates.LineDrawing:
                     if (context.IsInXRayView)
                         context.CurrentState &= ~KnowledgeObjectContextState.XRayView;
+                    context.CurrentState &= ~KnowledgeObjectContextState.Context;
                     context.CurrentState |= KnowledgeObjectContextState.LineDrawing;
                     break;
                 case StartUpDataManager.ViewStates.LineDrawingContext:
                     if (context.IsInXRayView)
                         context.CurrentState &= ~KnowledgeObjectContextState.XRayView;
-                    // For LineDrawingContext only XRay is cleared. The Context and LineDrawing
-                    // flags are left as they already were.
-                    context.CurrentState = context.CurrentState;
+                    // For LineDrawingContext XRay is cleared and both the Context and LineDrawing
+                    // flags are set.
+                    context.CurrentState |= KnowledgeObjectContextState.Context | KnowledgeObjectContextState.LineDrawing;
                     break;
                 default:
                   break;
