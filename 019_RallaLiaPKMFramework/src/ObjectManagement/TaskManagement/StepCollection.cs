@@ -257,9 +257,15 @@ namespace RallaLia.PKM.Framework.ObjectManagement.TaskManagement
             // check, even when count is 0.
             Precondition.ArgumentRange((index >= 0) && (index < m_StepArray.Count), "index");
             Precondition.ArgumentRange(((index + count) <= m_StepArray.Count), "index + count");
-            // This removes the steps without taking off their handlers and without raising
-            // ChildrenModification, unlike Remove.
+            // Like Remove, this takes off the handler of each removed step and raises
+            // ChildrenModification for it.
+            ArrayList removedSteps = new ArrayList(m_StepArray.GetRange(index, count));
             m_StepArray.RemoveRange(index, count);
+            foreach (ITaskStep step in removedSteps)
+            {
+                step.TaskStepUpdated -= new EventHandler(OnStepPropertyChange);
+                OnChildrenModified(step, false);
+            }
         }
 
         private void OnStepPropertyChange(object sender, EventArgs e)
