@@ -476,7 +476,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.TaskManagement
 						{
 							// An unknown failure action type still takes up a slot as a NoAction.
 							// This keeps the count and order of failure actions matching the XML.
-							step.FailureActions.Add(new NoAction(step));
+							step.FailureActions.Add(ActionCollection.WrapInCollectionIfRequired(new NoAction(step)));
 						}
 					} while (failureActionNodes.MoveToNext());
 				}
