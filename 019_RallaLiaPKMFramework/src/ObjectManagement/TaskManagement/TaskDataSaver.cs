@@ -683,8 +683,13 @@ namespace RallaLia.PKM.Framework.ObjectManagement.TaskManagement
             string selectString = String.Format(LocalNameAndAttributeMatchString, TaskStepElementName, StepTypeAttributeName,
                                                 ConstraintStep.ConstraintStepType);
             XmlNodeList constraintSteps = sourceDocument.DocumentElement.SelectNodes(selectString);
+            List<XmlElement> constraintStepElements = new List<XmlElement>();
+            foreach (XmlElement selectedStep in constraintSteps)
+            {
+                constraintStepElements.Add(selectedStep);
+            }
 
-            foreach (XmlElement step in constraintSteps)
+            foreach (XmlElement step in constraintStepElements)
             {
                 // Each constraint step is assumed to carry an involved-constraints list, because
                 // constraintList is used below without a null check. The descendant axis finds the
