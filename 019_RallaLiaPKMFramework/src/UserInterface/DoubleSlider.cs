@@ -407,7 +407,7 @@ namespace RallaLia.PKM.Framework.UserInterface
 		{
 			if (m_LeftSliderPressed)
 			{
-				m_LeftSliderPressed= true;
+				m_LeftSliderPressed= false;
 				return;
 			}
 			m_RightSliderPressed = true;
