@@ -65,9 +65,9 @@ namespace RallaLia.PKM.Framework.UserInterface
             Precondition.ArgumentNotNull(nodeCollection, "node collection specified in Remove");
             Invariant.ObjectNotNull(m_NodeIndex, "indexed node collection in Remove");
             
-            // Only this node's tag is unindexed. Removing a node that has children drops them from
-            // the tree while their tags stay in the table.
-            m_NodeIndex.Remove(node.Tag);
+            // This node's tag and the tags of all its descendants are unindexed, since removing a
+            // node that has children drops them from the tree too.
+            UnindexNode(node);
             nodeCollection.Remove(node);
 
             Postcondition.Check(!m_NodeIndex.Contains(node.Tag),
@@ -76,6 +76,13 @@ namespace RallaLia.PKM.Framework.UserInterface
                 "Node not properly removed from the tree node collection.");
             Postcondition.Check(m_TreeView.GetNodeCount(true) == m_NodeIndex.Count,
                 "Collections out of sync in Remove.");
+        }
+
+        private void UnindexNode(TreeNode node)
+        {
+            m_NodeIndex.Remove(node.Tag);
+            foreach (TreeNode child in node.Nodes)
+                UnindexNode(child);
         }
 
         public TreeNode FindTreeNode(IHierarchyNode tag)
