@@ -282,9 +282,9 @@ namespace RallaLia.PKM.Framework.Utility
 			{
 				// Calculate angle between fromDir and toDir
 				double dotProd = MathLibrary.Dot(fromDir, toDir);
-				// Dot of unit vectors can drift slightly past 1 through rounding, and Acos then
-				// returns NaN.
-				double acos = Math.Acos(dotProd);
+				// Dot of unit vectors can drift slightly past 1 through rounding, so it is clamped
+				// to the valid Acos range.
+				double acos = Math.Acos(Math.Max(-1.0, Math.Min(1.0, dotProd)));
 
 				// Convert to 180 degree base
 				angle = acos / Math.PI * 180.0;
@@ -353,15 +353,10 @@ namespace RallaLia.PKM.Framework.Utility
 		/// the limits of floating point precision in the default .NET calculator.
 		/// </para>
 		/// <para>
-		/// The value of 2ˆ60, or more appropriately, 1.E-18 was chosen because this is close
-		/// enough to be considered zero, and rapidly approaches zero as sum squares of the
-		/// difference approaches 2. Two exactly (well up to float precision) opposite
-		/// vectors differ by basically 2, and their component wise difference squared would
-		/// be 4. If we see, on average, a difference of 1.E-18 in a resulting approximately 2
-		/// for example, then the two vectors are basically opposite and 1.E-18 is sufficiently
-		/// small to be like zero. In short, the two vectors are opposite within float precision.
+		/// The rotation epsilon is used, which lies well above the rounding error left by
+		/// normalizing vectors of different lengths, so opposite vectors are still detected.
 		/// </para>
 		/// </remarks>
-		private static readonly double OppositeVectorEpsilon = Math.Pow(2.0, -60.0);
+		private static readonly double OppositeVectorEpsilon = rotationEpsilon;
 	}
 }
