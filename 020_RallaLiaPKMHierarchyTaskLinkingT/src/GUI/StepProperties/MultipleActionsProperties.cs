@@ -324,7 +324,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StepProperties
                         // attempts already built, this one becomes "3. Failure Attempt".
                         node.Text = GetAttemptName(m_ActionList.Nodes.Count + 1);
                         // A fresh collection copies only ResetToStartState. The children live as
-                        // tree nodes and are added into this collection again by GetActions.
+                        // tree nodes and are added into a fresh copy of this collection by GetActions.
                         var newCollection = new ActionCollection(m_Step);
                         newCollection.ResetToStartState = collection.ResetToStartState;
                         node.Tag = new AttemptTag(newCollection);
@@ -675,12 +675,14 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StepProperties
                 return actions;
             }
             
-            // In attempt mode each root node yields its AttemptTag's own collection, which also
-            // carries settings edited through m_AttemptProperties.
+            // In attempt mode each root node yields a fresh collection, which also carries the
+            // settings edited through m_AttemptProperties on its AttemptTag's collection.
             foreach (TreeNode node in m_ActionList.Nodes)
             {
                 Invariant.Check(node.Tag is AttemptTag, "Invalid node type");
-                ActionCollection collection = (node.Tag as AttemptTag).Attempt;
+                ActionCollection attempt = (node.Tag as AttemptTag).Attempt;
+                var collection = new ActionCollection(m_Step);
+                collection.ResetToStartState = attempt.ResetToStartState;
                 PopulateActionCollection(node.Nodes, collection);
                 actions.Add(collection);
             }
