@@ -2041,9 +2041,9 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI
         private void OnKeyDown(object sender, KeyEventArgs e)
         {
             // Delete key deletes selection.
-            if (e.KeyCode == Keys.Delete)
+            if (e.KeyCode == Keys.Delete && ShouldAllowDeleteStep)
             {
-                DeleteSelectedItems();
+                DeleteConfirmedTaskStep();
             }
         }
 
@@ -2600,6 +2600,8 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI
                 if (ctrl is TransitionalAnimationTool)
                 {
                     this.Controls.Remove(ctrl);
+                    ctrl.MouseClick -= TransitionalAnimationToolMouseClick;
+                    ctrl.Dispose();
                 }
             }
         }
