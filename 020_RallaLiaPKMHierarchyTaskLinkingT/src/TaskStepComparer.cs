@@ -62,6 +62,10 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task
                     // Both casts assume any step whose StepType is the attach/detach type is an
                     // AttachDetachStep. A detach step is placed ahead, so a piece is detached
                     // while its attachment still exists.
+                    if ((step1 as AttachDetachStep).ActionType == (step2 as AttachDetachStep).ActionType)
+                    {
+                        return 0;
+                    }
                     if ((step1 as AttachDetachStep).ActionType == StepType.Detach ||
                         (step2 as AttachDetachStep).ActionType == StepType.Attach)
                     {
