@@ -990,7 +990,10 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
                 TabPage page = this.GetPageAtPoint(args.Location);
                 // Selecting on right-button down makes the context menu act on the tab under the
                 // pointer, not on the previously selected tab.
-                PartBinsTabs.SelectTab(page);
+                if (page != null)
+                {
+                    PartBinsTabs.SelectTab(page);
+                }
             }
         }        
         /// <summary>
