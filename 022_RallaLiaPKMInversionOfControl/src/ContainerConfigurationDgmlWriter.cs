@@ -136,10 +136,7 @@ namespace RallaLia.PKM.InversionOfControl
                 if (contractType == componentType)
                 {
                     string id = GetPrettyName(contractType);
-                    // Dictionary.Add throws on a duplicate key, so a type registered twice, or
-                    // used as the contract of one registration and the component of another, makes
-                    // the export fail with an ArgumentException.
-                    nodeIdsByType.Add(contractType, id);
+                    nodeIdsByType[contractType] = id;
                     return;
                 }
 
@@ -155,8 +152,8 @@ namespace RallaLia.PKM.InversionOfControl
                     componentTypeId = "(I)" + componentTypeId;
                 }
 
-                nodeIdsByType.Add(contractType, contractTypeId);
-                nodeIdsByType.Add(componentType, componentTypeId);
+                nodeIdsByType[contractType] = contractTypeId;
+                nodeIdsByType[componentType] = componentTypeId;
             });
 
             return nodeIdsByType;
