@@ -338,13 +338,14 @@ namespace RallaLia.PKM.InversionOfControl
             // runs then, after every instance in the batch has been registered.
             if ((--this.m_RegistrationResolveTrackingSemaphore) != 0)
                 return;
-            if (this.m_PendingStartables.Count != 0)
+            while (this.m_PendingStartables.Count != 0)
             {
-                foreach (RallaLia.PKM.Extensibility.InversionOfControl.IStartable startable in this.m_PendingStartables)
+                RallaLia.PKM.Extensibility.InversionOfControl.IStartable[] startables = this.m_PendingStartables.ToArray();
+                this.m_PendingStartables.Clear();
+                foreach (RallaLia.PKM.Extensibility.InversionOfControl.IStartable startable in startables)
                 {
                     startable.Start();
                 }
-                this.m_PendingStartables.Clear();
             }
         }
     }
