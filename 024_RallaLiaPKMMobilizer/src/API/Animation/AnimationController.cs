@@ -211,6 +211,10 @@ namespace RallaLia.PKM.Mobilizer.API.Animation
                     eventHub.UnRegisterAsListenerForEvent(
                         typeof(RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Events.PlayerStateChanged),
                         new RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Events.PlayerStateChanged.Delegate(this.PlayerStateChangedHandler));
+
+                    eventHub.UnRegisterAsListenerForEvent(
+                        typeof(RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Events.PlayerTimeChanged),
+                        new RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Events.PlayerTimeChanged.Delegate(this.PlayerTimeChangedHandler));
                 }
 
                 // Stopping here raises a Stopped state change, unless the player is already
