@@ -133,6 +133,7 @@ namespace RallaLia.PKM.Mobilizer.API.Camera
 				m_Context.ActiveViewport.ActiveCamera == null)
 			{
 				m_Timer.Stop();
+				m_IsRunning = false;
 				return;
 			}
 			TimeSpan timeSpan = DateTime.Now - m_StartTime;
