@@ -239,10 +239,13 @@ namespace RallaLia.PKM.Mobilizer.API.Hierarchy
 
                 // Uses the same flattening as NodeIDs, so the order matches NodeIDs for the same
                 // model.
-                ArrayList nodes = GetCompleteFlatListNodes(HierarchyManager.HierarchyRoot);
-                foreach (IHierarchyNode node in nodes)
+                if (HierarchyManager != null && HierarchyManager.HierarchyRoot != null)
                 {
-                    theNodes.Add(new HierarchyNodeProperties(node, m_ParentMobilizer));
+                    ArrayList nodes = GetCompleteFlatListNodes(HierarchyManager.HierarchyRoot);
+                    foreach (IHierarchyNode node in nodes)
+                    {
+                        theNodes.Add(new HierarchyNodeProperties(node, m_ParentMobilizer));
+                    }
                 }
                 return theNodes;
             }
@@ -259,7 +262,7 @@ namespace RallaLia.PKM.Mobilizer.API.Hierarchy
                 HierarchyNodeProperties hierarchyNodeProperties = null;
                 // A new wrapper is created on each read, so two reads return different objects for
                 // the same root.
-                if (HierarchyManager.HierarchyRoot != null)
+                if (HierarchyManager != null && HierarchyManager.HierarchyRoot != null)
                 {
                     hierarchyNodeProperties = 
                         new HierarchyNodeProperties(HierarchyManager.HierarchyRoot, m_ParentMobilizer);
@@ -615,7 +618,7 @@ namespace RallaLia.PKM.Mobilizer.API.Hierarchy
             {
                 IHierarchyDataManager hierarchyManager = null;
 
-                if (Context != null)
+                if (Context != null && Context.ActiveConfiguration != null)
                 {
                     // HierarchyManager is null whenever no model is open, and callers check for
                     // that.
