@@ -421,6 +421,8 @@ namespace RallaLia.PKM.Mobilizer.FileLoading
                 m_PartManager,
                 "m_PartManager");
 
+            bool isMassAccessStarted = false;
+
             try
             {
                 EventHub hub =
@@ -455,6 +457,7 @@ namespace RallaLia.PKM.Mobilizer.FileLoading
 
                 // Do this separate of loading - it's an order of magnitude faster.
                 FileFinder.Folder.StartMassAccessForReading();
+                isMassAccessStarted = true;
 
                 // Each stage runs only while retVal is true and neither the context-closed flag
                 // nor the monitor reports a cancel. m_LoadingMonitor is created in
@@ -569,6 +572,7 @@ namespace RallaLia.PKM.Mobilizer.FileLoading
 
                 // Done reading from the folder...
                 FileFinder.Folder.StopMassAccess();
+                isMassAccessStarted = false;
 
                 // Only finish up the UI setup if the user hasn't canceled
                 // the loading of the model...
@@ -615,6 +619,11 @@ namespace RallaLia.PKM.Mobilizer.FileLoading
             }
             catch
             {
+                if (isMassAccessStarted)
+                {
+                    FileFinder.Folder.StopMassAccess();
+                }
+
                 // A null context, or any exception once the load was canceled, is reported as a
                 // plain false; every other exception propagates with its original stack through
                 // the bare throw.
@@ -1467,10 +1476,14 @@ namespace RallaLia.PKM.Mobilizer.FileLoading
 
             // The lookup key is m_FullPath, the same string queued in the constructor, so the two
             // must stay identical. A missing key, a null local path or an incomplete download
-            // marks the KO invalid and returns without invoking the completion callback.
+            // marks the KO invalid, invokes the completion callback and returns.
             if (!downloadResult.IsCompleted || !localFiles.ContainsKey(this.m_FullPath) || localFiles[this.m_FullPath] == null)
             {
                 m_IsValidKO = false;
+                if (this.m_DownloadCompletionCallback != null)
+                {
+                    this.m_DownloadCompletionCallback(null);
+                }
                 return;
             }
 
