@@ -241,9 +241,9 @@ namespace RallaLia.PKM.Mobilizer {
             var context = this.parentMobilizer.KnowledgeObjectContext;
             Invariant.ObjectNotNull(context, "knowledgeObjectContext");
 
-            // OpenFile calls ReleaseLoadResources before raising the event, so on that path the
-            // loaders replaced here are already disposed. All loaders share the manager's hub key
-            // and this context.
+            // Any loaders that still exist are disposed before they are replaced. All loaders share
+            // the manager's hub key and this context.
+            ReleaseLoadResources();
             m_ConfigurationDataLoader = new ConfigurationDataLoader(EventHubKey, context);
             m_HierarchyDataLoader = new HierarchyDataLoader(EventHubKey, context);
             m_LinkDataLoader = new LinkDataLoader(EventHubKey, context);
