@@ -697,13 +697,13 @@ namespace RallaLia.PKM.Mobilizer
 		private static double GetMaximumKeyFrameScale(IEnumerable<KeyFrameScaler> keyframes, IViewport viewport)
 		{
 			Precondition.ObjectNotNull(keyframes, "keyframes");
-			// Takes the largest per-frame limit. An empty list returns 0.
-			double minimum = 0;
+			// Takes the smallest per-frame limit. An empty list returns double.MaxValue.
+			double minimum = double.MaxValue;
 
 			foreach (KeyFrameScaler scaler in keyframes)
 			{
 				double currentMinimum = GetMaximumScaleWithCameraProperties(scaler.CameraProperties, viewport);
-				minimum = Math.Max(minimum, currentMinimum);
+				minimum = Math.Min(minimum, currentMinimum);
 			}
 
 			return minimum;
