@@ -724,10 +724,13 @@ namespace RallaLia.PKM.Mobilizer.Tasks
                 m_Context.ActiveConfiguration.TaskDataManager.IsTaskPlaying = false;
                 lock (m_CurrentActionPlayers)
                 {
-                    foreach (ITaskActionPlayer player in m_CurrentActionPlayers.Values)
+                    Dictionary<ITaskAction, ITaskActionPlayer> currentActionPlayers =
+                        new Dictionary<ITaskAction, ITaskActionPlayer>(m_CurrentActionPlayers);
+                    foreach (KeyValuePair<ITaskAction, ITaskActionPlayer> player in currentActionPlayers)
                     {
+                        UnregisterTaskAction(player.Key);
                         // Stop the current player if executing an action.
-                        player.Stop();
+                        player.Value.Stop();
                     }
                     m_CurrentActionPlayers.Clear();
                 }
