@@ -847,6 +847,12 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Explorers
                 components.Dispose();
             }
 
+            if (disposing && m_EventHub != null)
+            {
+                m_EventHub.UnRegisterAsListenerForEvent(typeof(SelectAnimation), new SelectAnimation.Delegate(OnSelectAnimation));
+                m_EventHub = null;
+            }
+
             base.Dispose(disposing);
         }
 
