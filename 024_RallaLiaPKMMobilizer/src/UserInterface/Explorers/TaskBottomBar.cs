@@ -58,7 +58,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Explorers
             m_Context = context;
             m_TaskManager = m_TaskController.TaskManager;
 
-            // Each handler added here is removed in Dispose; the two lists must stay in step.
+            // Each handler added here is removed in Uninitialize and Dispose; the lists must stay in step.
             m_TaskManager.TaskStarted += OnTaskStarted;
             m_TaskManager.TaskPaused += OnTaskStateChanged;
             m_TaskManager.TaskResumed += OnTaskStateChanged;
@@ -86,6 +86,20 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Explorers
             if (m_StepListDropDown != null)
             {
                 m_StepListDropDown.DropDownItems.Clear();
+            }
+
+            if (m_TaskManager != null)
+            {
+                m_TaskManager.TaskStarted -= OnTaskStarted;
+                m_TaskManager.TaskPaused -= OnTaskStateChanged;
+                m_TaskManager.TaskResumed -= OnTaskStateChanged;
+                m_TaskManager.TaskStopped -= OnTaskStateChanged;
+
+                m_TaskManager.TaskStepStarted -= OnTaskStepStarted;
+                m_TaskManager.TaskStepProceededOnFailure -= OnTaskStepProceededOnFailure;
+                m_TaskManager.TaskStepCompleted -= OnTaskStepCompleted;
+
+                m_TaskManager.StepFailed -= OnStepFailed;
             }
 
             m_Context = null;
@@ -480,14 +494,14 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Explorers
             // Play is enabled only while paused; when idle it shows but stays disabled, and a task
             // starts by choosing it in the list.
             m_PlayButton.Enabled = m_TaskController.State == TaskControllerState.Paused;
-            m_PlayButton.Visible = m_TaskController.State != TaskControllerState.Started;
+            m_PlayButton.Visible = ShowTaskPlaybackControl && m_TaskController.State != TaskControllerState.Started;
             m_PlayButton.ToolTipText = m_TaskController.State == TaskControllerState.None
                 ? StartTaskTooltip
                 : ResumeTaskTooltip;
 
             m_PauseButton.Enabled = m_TaskController.State == TaskControllerState.Started;
-            // Pause is visible exactly when Play is hidden, that is, while Started.
-            m_PauseButton.Visible = !m_PlayButton.Visible;
+            // Pause is visible only while Started, when playback controls are shown.
+            m_PauseButton.Visible = ShowTaskPlaybackControl && m_TaskController.State == TaskControllerState.Started;
 
             m_StopButton.Enabled = m_TaskController.State != TaskControllerState.None;
 
