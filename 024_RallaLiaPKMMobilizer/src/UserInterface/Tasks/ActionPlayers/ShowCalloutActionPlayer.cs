@@ -107,6 +107,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks.ActionPlayers
             // Once m_Disposed is set, ActionComplete returns early, so no completion events are
             // raised after this point.
             m_Disposed = true;
+            Stop();
             m_Host = null;
 
             if (m_ActionInProgress != null)
