@@ -598,7 +598,9 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
                 // Both angles are brought into 0 to 360 before comparing, with 7.5 degrees
                 // allowed. An end angle of -90 becomes 270, so a current angle of 265 passes.
                 double endAngle = GetPositiveAngle(data.EndAngle);
-                return (Math.Abs(currentAngle - endAngle) <= RotationToleranceDegree);
+                double angleDifference = Math.Abs(currentAngle - endAngle);
+                angleDifference = Math.Min(angleDifference, MaximumDegreeOfRotation - angleDifference);
+                return (angleDifference <= RotationToleranceDegree);
             }
 
             return HandleNonDefaultTolerance(constraint, data, currentAngle, constrained, staticPart);
@@ -632,6 +634,12 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
                 data.EndToleranceAngle) + predictedAngle);
             double maximumAngle = GetPositiveAngle(Math.Max(data.StartToleranceAngle,
                 data.EndToleranceAngle) + predictedAngle);
+
+            // A window that wraps past zero degrees ends up with its minimum above its maximum.
+            if (minimumAngle > maximumAngle)
+            {
+                return (minimumAngle <= currentAngle || currentAngle <= maximumAngle);
+            }
 
             return (minimumAngle <= currentAngle && currentAngle <= maximumAngle);
         }
