@@ -545,6 +545,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
             UnregisterHandlers();
 
             EnableDragAttachOperations();
+            m_Context.PrimaryCanvas.DragMoveEnabled = true;
 
             // Restore statuses and clear collections
             RestoreClickedPartsHighlightInContextViewStatusAndClearCollection();
