@@ -130,7 +130,7 @@ namespace RallaLia.PKM.N3DServices.KnowledgeFolder
 				FileStream reservation = cacheFile )
 			{
 				// If file record already exists => remove old record
-				if (ContainsFile(downloadAddress))
+				if (m_Cache.Contains(downloadAddress))
 				{
 					// An existing entry for the address is dropped first, deleting its old file,
 					// so each address maps to one file only.
@@ -186,7 +186,7 @@ namespace RallaLia.PKM.N3DServices.KnowledgeFolder
 				FileStream reservation = cacheFile )
 			{
 				// If file record already exists => remove old record
-				if (ContainsFile(downloadAddress))
+				if (m_Cache.Contains(downloadAddress))
 				{
 					DeleteFile(downloadAddress);
 				}
@@ -308,7 +308,7 @@ namespace RallaLia.PKM.N3DServices.KnowledgeFolder
 
 		private string CreateCacheFilename(string suggestedName)
 		{
-			if (!File.Exists(Path.Combine(m_Directory, suggestedName)))
+			if (!File.Exists(Path.Combine(m_Directory, suggestedName)) && !m_Cache.ContainsValue(suggestedName))
 			{
 				return suggestedName;
 			}
@@ -333,7 +333,7 @@ namespace RallaLia.PKM.N3DServices.KnowledgeFolder
 				{
 					string attempt = string.Format(format, namePart, i.ToString(), extentionPart);
 
-					if (!File.Exists(Path.Combine(m_Directory, attempt)))
+					if (!File.Exists(Path.Combine(m_Directory, attempt)) && !m_Cache.ContainsValue(attempt))
 					{
 						return attempt;
 					}
@@ -412,7 +412,7 @@ namespace RallaLia.PKM.N3DServices.KnowledgeFolder
 					// Write access with only read sharing keeps other writers out; readers opening
 					// with ReadWrite sharing can still read.
 					FileStream reservation = File.Open(CacheIndexPath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read );
-					return reservation;
+					return ReloadCache(reservation);
 				}
 				catch(IOException)
 				{
@@ -424,6 +424,25 @@ namespace RallaLia.PKM.N3DServices.KnowledgeFolder
 			}
 
 			return null;
+		}
+
+		private FileStream ReloadCache(FileStream reservation)
+		{
+			try
+			{
+				m_Cache.Clear();
+				m_CacheDocument = null;
+				if (reservation.Length > 0)
+				{
+					PopulateCache();
+				}
+				return reservation;
+			}
+			catch
+			{
+				reservation.Close();
+				throw;
+			}
 		}
 
 		private void WriteCacheIndexFile(FileStream cacheFileStream)
