@@ -22,9 +22,9 @@ namespace RallaLia.PKM.N3DServices.KnowledgeFolder
         private static readonly string FileNameOfConfigurationsList = "configurationsList.xml";
         private static readonly string WebDirectorySeperator = "/";
         /// <summary>
-        /// Equal to the web separator, so the replace in FileSize leaves a path unchanged.
+        /// Replaced by the web separator in FileSize when a path is turned into a remote URI.
         /// </summary>
-        private static readonly string FileSystemDirectorySeperator = @"/";
+        private static readonly string FileSystemDirectorySeperator = @"\";
         private static readonly string XmlMetadataElement = "configurationsList:metadata";
         private static readonly string XmlConfigurationElement = "configurationsList:configuration";
         private static readonly string XmlModelElement = "configurationsList:model";
