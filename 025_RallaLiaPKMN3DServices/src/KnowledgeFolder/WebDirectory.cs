@@ -151,6 +151,8 @@ namespace RallaLia.PKM.N3DServices.KnowledgeFolder
             {
                 // We do not expect this to fail, since we are dealing with local streams.
                 m_HasFailed = true;
+                // Nothing was copied into the native buffer, so report no bytes read.
+                m_LastReadCount = 0;
             }
 
             // Keep track of how many total bytes read.
