@@ -367,24 +367,28 @@ namespace RallaLia.PKM.N3DServices
 
 
             // Erasing must come before the save and the matching Insert after it, so the scene is
-            // left as it was; if Save throws, neither the parents nor the erased vpcs are
-            // restored.
+            // left as it was; the parents and the erased vpcs are restored even if Save throws.
             foreach (NG.IVPixelCube excludedVpc in excludedVpcs)
             {
                 scene.Erase(excludedVpc);// Remove vpc so it doesn't get saved
             }
 
-            scene.Save(knowledgeFolder, modelsToSave);
-
-            // Restores the parents changed above, in the same set of vpcs.
-            foreach (KeyValuePair<VPixelCube, Transformable> pair in oldParents)
+            try
             {
-                pair.Key.Parent = pair.Value;
+                scene.Save(knowledgeFolder, modelsToSave);
             }
-
-            foreach (NG.IVPixelCube excludedVpc in excludedVpcs)
+            finally
             {
-                scene.Insert(excludedVpc); // Add back the vpc
+                // Restores the parents changed above, in the same set of vpcs.
+                foreach (KeyValuePair<VPixelCube, Transformable> pair in oldParents)
+                {
+                    pair.Key.Parent = pair.Value;
+                }
+
+                foreach (NG.IVPixelCube excludedVpc in excludedVpcs)
+                {
+                    scene.Insert(excludedVpc); // Add back the vpc
+                }
             }
         }
 
