@@ -155,6 +155,7 @@ namespace RallaLia.PKM.N3DServices
             // This object is only support the case of 1 and only 1 object per VPC.  If you have more than one object
             // in the VPC you will get your PartID thrown away and 1 will be assigned instead.
             Invariant.Check(!i.MoveNext(), "This VPC has more than one part.");
+            m_HighlightColor = ApplyDefaultTransparency(DefaultHighlightColor);
         }
 
         /// <summary>
@@ -162,8 +163,7 @@ namespace RallaLia.PKM.N3DServices
         /// </summary>
         protected VoxelObject()
         {
-            // Only this constructor sets the highlight colour; the public constructor leaves it at
-            // its default value until HighlightColor is set.
+            // Both constructors set the highlight colour to the default until HighlightColor is set.
             m_HighlightColor = ApplyDefaultTransparency(DefaultHighlightColor);
         }
 
