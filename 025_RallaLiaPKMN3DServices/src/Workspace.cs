@@ -491,6 +491,7 @@ namespace RallaLia.PKM.N3DServices
 			}
 			catch( Quaranor.Exceptions.Base )
 			{
+				throw;
 			}
 			finally
 			{
@@ -580,9 +581,11 @@ namespace RallaLia.PKM.N3DServices
 			}
 			catch( System.IO.IOException )
 			{
+				throw;
 			}
 			catch( Quaranor.Exceptions.Base )
 			{
+				throw;
 			}
 			finally
 			{
