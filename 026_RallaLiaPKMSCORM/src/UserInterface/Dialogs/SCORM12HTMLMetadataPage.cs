@@ -677,6 +677,17 @@ namespace RallaLia.PKM.SCORM.UserInterface.Dialogs
                             System.Diagnostics.Process.GetCurrentProcess ().Close ();
                         }
 
+                        catch (UnauthorizedAccessException)
+                        {
+                            DisplayErrorMessageBox
+                                (SCORMResourceManager.GetString ("ERROR_NO_PERMISSION"));
+                        }
+
+                        catch (IOException ex)
+                        {
+                            DisplayErrorMessageBox (ex.Message);
+                        }
+
                         finally
                         {
                             // clean up
