@@ -399,6 +399,14 @@ namespace RallaLia.PKM.SCORM.UserInterface.Dialogs
                         {
                             DisplayErrorMessageBox(SCORMResourceManager.GetString("ERROR_NO_PERMISSION"));
                         }
+                        catch (UnauthorizedAccessException)
+                        {
+                            DisplayErrorMessageBox(SCORMResourceManager.GetString("ERROR_NO_PERMISSION"));
+                        }
+                        catch (IOException)
+                        {
+                            DisplayErrorMessageBox(SCORMResourceManager.GetString("ERROR_NO_PERMISSION"));
+                        }
                         catch (InvalidOperationException exc)
                         {
                             DisplayErrorMessageBox(exc.Message);
