@@ -162,8 +162,8 @@ namespace RallaLia.PKM.UndoRedo
             }
 
             /// <summary>
-            /// The world transform is multiplied by the inverse of the attached node's world
-            /// transform. For example, if the parent sits at translation (10,0,0) and the saved
+            /// The world transform is multiplied by the inverse of the attached node's saved world
+            /// transform, or its current one if none was saved. For example, if the parent sits at translation (10,0,0) and the saved
             /// world position is (12,0,0), the relative translation comes out as (2,0,0), assuming
             /// AddTransform composes in that order. With no snap-to node, the world matrix is used
             /// as the relative one.
@@ -175,7 +175,12 @@ namespace RallaLia.PKM.UndoRedo
                 {
                     IMatrix4x4 result = KnowledgeObjectContext.N3DFactory.PrimitivesFactory.CreateMatrix4x4();
                     result.AddTransform(worldTransform);
-                    result.AddTransform(attachedToNode.Part.WorldTransform.Inverse());
+                    IMatrix4x4 attachedWorldTransform;
+                    if (!m_BeforeGroupTransformationMatrices.TryGetValue(attachedToNode, out attachedWorldTransform))
+                    {
+                        attachedWorldTransform = attachedToNode.Part.WorldTransform;
+                    }
+                    result.AddTransform(attachedWorldTransform.Inverse());
 
                     return result;
                 }
