@@ -166,9 +166,9 @@ namespace RallaLia.PKM.UndoRedo
 			IHierarchyPartNode partNode = node as IHierarchyPartNode;
 			if (partNode != null)
 			{
-				// Hashtable.Add throws on a duplicate key, so a part node reached twice in one
-				// move would fail here.
-				m_RelativeTransformBefore.Add(node, partNode.Part.RelativeTransform);
+				// The indexer overwrites an existing key, so a part node reached twice in one
+				// move keeps a single entry.
+				m_RelativeTransformBefore[node] = partNode.Part.RelativeTransform;
 			}
 		}
 
