@@ -195,14 +195,14 @@ namespace RallaLia.PKM.UndoRedo
                         // this mirrors the nodes collected in ChangeStateData.
                         if (this.m_ChangeStateData.IsVisible && !c.IsFloatingCallout)
                         {
-                            // The "as" cast yields null for other node types, and node is then
-                            // dereferenced without a check.
+                            // The "as" cast yields null for other node types, which are left as
+                            // they are.
                             HierarchyPartNode node = c.Node  as HierarchyPartNode;
-                            if (node.IsLocked)
+                            if (node != null && node.IsLocked)
                             {
                                 ((IHierarchyNodeApply)((IHierarchyNodeCollect)node.LockedAssemblyRoot).Collect(NodeCollector.Selector.DescendantNodesOnly)).Apply(NodeModifier.Modifier.ShowParts);
                             }
-                            else
+                            else if (node != null)
                             {
                                 node.Visible = true;
                             }
@@ -240,13 +240,13 @@ namespace RallaLia.PKM.UndoRedo
 			}
 
 			/// <summary>
-			/// Check if the command is valid. Always true.
+			/// Check if the command is valid: true when at least one callout changes.
 			/// </summary>
 			public override bool Valid
 			{
 				get
 				{
-					bool ret=true;
+					bool ret=this.m_ChangeStateData.AllChangedCallouts.Count > 0;
 					return ret;
 				}
 			}
