@@ -60,8 +60,11 @@ namespace RallaLia.PKM.UserInterface.Controls.ToolStrips
                 }
 
                 // The old list is released before the new one is stored, so m_Editors never holds
-                // a stale list.
-                RemoveOldEditors();
+                // a stale list. Reassigning the same list keeps it intact.
+                if (!ReferenceEquals(value, m_Editors))
+                {
+                    RemoveOldEditors();
+                }
 
                 m_Editors = value;
 
