@@ -59,7 +59,7 @@ namespace RallaLia.PKM.UserInterface.Controls.ToolStrips
                     // The old editors must be unsubscribed before the new list replaces m_Editors,
                     // because unsubscribing walks m_Editors.
                     RemoveOldEditors();
-                    m_Editors = value;
+                    m_Editors = new List<IRichTextEditor>( value );
                     RegisterEditorEvents();
                     // Runs before Enabled is set so the strip shows the new editor's formatting as
                     // soon as it becomes usable.
@@ -89,7 +89,7 @@ namespace RallaLia.PKM.UserInterface.Controls.ToolStrips
                     // Selection events are registered only in the single-editor case, so multiple
                     // editors are read only when the margin drop-down opens.
                     RemoveOldEditors();
-                    m_Editors = value;
+                    m_Editors = new List<IRichTextEditor>( value );
                 }
             }
         }
@@ -103,7 +103,7 @@ namespace RallaLia.PKM.UserInterface.Controls.ToolStrips
         void OnFontTypeComboBoxSelectionChangeCommitted( object sender, EventArgs unused )
         {
             // do nothing is selection already exists and has not been changed
-            if( FontTypesComboBox.SelectedItem == null )
+            if( m_UpdatingUI || FontTypesComboBox.SelectedItem == null )
             {
                 return;
             }
@@ -125,7 +125,7 @@ namespace RallaLia.PKM.UserInterface.Controls.ToolStrips
         void OnFontSizeComboBoxSelectionChangeCommitted( object sender, EventArgs unused )
         {
             // do nothing is selection already exists and has not been changed
-            if( FontSizeComboBox.SelectedItem == null )
+            if( m_UpdatingUI || FontSizeComboBox.SelectedItem == null )
             {
                 return;
             }
@@ -327,6 +327,7 @@ namespace RallaLia.PKM.UserInterface.Controls.ToolStrips
             // set font size
             // set style (including bullet)
             // set text margins
+            m_UpdatingUI = true;
             Font selectionFont = m_Editors[0].SelectionFont;
             if( selectionFont != null )
             {
@@ -360,6 +361,7 @@ namespace RallaLia.PKM.UserInterface.Controls.ToolStrips
                 ItalicTextToolStripButton.Checked = false;
                 UnderlineTextToolStripButton.Checked = false;
             }
+            m_UpdatingUI = false;
             // Bullets and margins are read outside the font check because they do not depend on
             // SelectionFont.
             BulletPointsToolStripButton.Checked = m_Editors[0].SelectionBullet;
@@ -385,8 +387,8 @@ namespace RallaLia.PKM.UserInterface.Controls.ToolStrips
         }
 
         /// <summary>
-        /// Clears the list after unsubscribing. The list is the same instance the caller passed to
-        /// Editors, so the caller's collection is emptied as well.
+        /// Clears the list after unsubscribing. The list is a copy made when Editors was set, so
+        /// the caller's collection is left untouched.
         /// </summary>
         void RemoveOldEditors()
         {
@@ -657,6 +659,7 @@ namespace RallaLia.PKM.UserInterface.Controls.ToolStrips
         #region Fields
 
         private IList<IRichTextEditor> m_Editors;
+        private bool m_UpdatingUI;
 
         #endregion
     }
