@@ -17,6 +17,8 @@ namespace RallaLia.PKM.UserInterface.Docking.Pane
         public event EventHandler WindowBeginDrag;
         public event EventHandler WindowEndDrag;
 
+        private bool isDragging;
+
         /// <summary>
         /// Initializes an instance of <see cref="FloatingDockingWindow"/> that hosts the given
         /// <paramref name="controlsToFloat"/>.
@@ -98,6 +100,19 @@ namespace RallaLia.PKM.UserInterface.Docking.Pane
         }
 
         /// <summary>
+        /// Reports the end of a drag once the user has finished moving the window.
+        /// </summary>
+        protected override void OnResizeEnd(EventArgs e)
+        {
+            base.OnResizeEnd(e);
+
+            if (isDragging)
+            {
+                EndDragInternal();
+            }
+        }
+
+        /// <summary>
         /// Gets the window creation parameter.
         /// </summary>
         protected override CreateParams CreateParams
@@ -146,6 +161,7 @@ namespace RallaLia.PKM.UserInterface.Docking.Pane
         //
         private void BeginDragInternal()
         {
+            isDragging = true;
             OnBeginDrag();
         }
 
@@ -153,6 +169,7 @@ namespace RallaLia.PKM.UserInterface.Docking.Pane
         //
         private void EndDragInternal()
         {
+            isDragging = false;
             OnEndDrag();
         }
 
