@@ -471,7 +471,7 @@ namespace RallaLia.PKM.UserInterface.Docking.Pane
                     if (dockDirection == DockStyle.Left)
                     {
                         // Dock left
-                        if (newContainer.Width > DefaultHorizontalDockableAreaSize)
+                        if (newContainer.Width > DefaultVerticalDockableAreaSize)
                         {
                             if (originalControl == this.WorkPanel)
                             {
@@ -490,7 +490,7 @@ namespace RallaLia.PKM.UserInterface.Docking.Pane
                     else
                     {
                         // Dock right
-                        if (newContainer.Width > DefaultHorizontalDockableAreaSize)
+                        if (newContainer.Width > DefaultVerticalDockableAreaSize)
                         {
                             if (originalControl == this.WorkPanel)
                             {
@@ -673,11 +673,8 @@ namespace RallaLia.PKM.UserInterface.Docking.Pane
             {
                 m_DockedControls.Remove(control);
                 // When a control is undocked from a window that is already floating, it is still
-                // in the floating map; checking first avoids the duplicate key exception from Add.
-                if (!m_FloatingControls.ContainsKey(control))
-                {
-                    m_FloatingControls.Add(control, floatWindow.FloatingPanel);
-                }
+                // in the floating map; the indexer replaces its entry with the new window's panel.
+                m_FloatingControls[control] = floatWindow.FloatingPanel;
             }
 
             // The floating window is owned by the main form, so it stays above that form and
