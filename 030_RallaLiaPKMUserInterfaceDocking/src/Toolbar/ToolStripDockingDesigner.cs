@@ -61,7 +61,10 @@ namespace RallaLia.PKM.UserInterface.Docking.Toolbar
                 if (!m_DockableToolStrips.Contains(toolStrip))
                 {
                     m_DockableToolStrips.Add(toolStrip);
-                    toolStrip.SetDockableAreas(m_DockablePanels);
+                    if (m_DockablePanels.Count > 0)
+                    {
+                        toolStrip.SetDockableAreas(m_DockablePanels);
+                    }
                 }
             }
             else
