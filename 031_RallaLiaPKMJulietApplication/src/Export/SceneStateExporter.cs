@@ -106,9 +106,9 @@ namespace RallaLia.PKM.JulietApplication.Export
             //          We look into all of the ones we will encounter for safety.
             string version = string.Empty;
             bool isOldXml = IsOldXml(sceneStateXml, ref version);
-            // The old "id" attribute is used only for old files whose version is not 1.1; version
-            // 1.1 and newer files use "hierarchyNodeId".
-            string idAttribute = isOldXml == true && version != versionOneOne ? oldAttributeId : XmlAttributeNodeId;
+            // The old "id" attribute is used for old files, including version 1.1; newer files
+            // use "hierarchyNodeId".
+            string idAttribute = isOldXml == true ? oldAttributeId : XmlAttributeNodeId;
             XmlNodeList nodeList = sceneStateXml.SelectNodes(nodeSearchString);
             foreach (XmlNode node in nodeList)
             {
