@@ -496,9 +496,8 @@ namespace RallaLia.PKM.JulietApplication.FileManager
 
             foreach (ITask task in context.ActiveConfiguration.TaskDataManager.Tasks)
             {
-                // Unlike the step states, task.StartState is not checked for null. A null start
-                // state fails the keyFrame precondition.
-                if (KeyFrameUsesConstraint(task.StartState, constraint))
+                // Like the step states, task.StartState is checked for null before it is read.
+                if (task.StartState != null && KeyFrameUsesConstraint(task.StartState, constraint))
                 {
                     return true;
                 }
