@@ -249,15 +249,20 @@ namespace RallaLia.PKM.JulietApplication.FileManager
 
 				Dictionary<IPart, IMatrix4x4> partHomeLocations = this.SetPartsToHomeLocation();
 
-				// the model
-				base.FireUpdateStatusBarEvent(String.Format(Juliet.GetString(SavingMessage), Geometry) + Juliet.GetString(SavingGeometryAddition));
-				// ResaveModel is cleared only after the model saves without error, so a failed
-				// save keeps the flag set.
-				m_ModelDataManager.Save(fileFinder.Folder, context.ActiveConfiguration.Workspace, context.KnowledgeObject.ResaveModel);
-				context.KnowledgeObject.ResaveModel = false;
-
-				// Restore the part locations to their last active state.
-				this.RestorePartLocations(partHomeLocations);
+				try
+				{
+					// the model
+					base.FireUpdateStatusBarEvent(String.Format(Juliet.GetString(SavingMessage), Geometry) + Juliet.GetString(SavingGeometryAddition));
+					// ResaveModel is cleared only after the model saves without error, so a failed
+					// save keeps the flag set.
+					m_ModelDataManager.Save(fileFinder.Folder, context.ActiveConfiguration.Workspace, context.KnowledgeObject.ResaveModel);
+					context.KnowledgeObject.ResaveModel = false;
+				}
+				finally
+				{
+					// Restore the part locations to their last active state.
+					this.RestorePartLocations(partHomeLocations);
+				}
 
 				m_GuideDataSaver = new GuideDataSaver(EventHubKey, context);
 
