@@ -226,6 +226,11 @@ namespace RallaLia.PKM.JulietApplication.FileManager
 		/// </summary>
 		private bool m_IsEvalutionProducer;
 
+		/// <summary>
+		/// Stores whether the last save as operation reported an error.
+		/// </summary>
+		private bool m_SaveAsFailed;
+
       #region Constructor
 
         /// <summary>
@@ -1601,6 +1606,11 @@ namespace RallaLia.PKM.JulietApplication.FileManager
                                 this.CopyConfiguration(fileFinder, configurationID, new Guid((newRow[Resources.Strings.JulietApplicationStrings.Copied]).ToString()), configManager);  
                             }
 
+                            else
+                            {
+                                continue;
+                            }
+
                             // Raise event revealing the active configuration
                             if(eventHub != null)
                             {
@@ -2403,6 +2413,8 @@ namespace RallaLia.PKM.JulietApplication.FileManager
                 return false;
             }
 
+            this.m_SaveAsFailed = false;
+
             if (FileAccessTools.CanAccessFile(filePath, FileAccess.ReadWrite))
             {
                 this.m_EventFiringManager.UpdateStatusBar(Resources.Strings.ConstantStrings.SavingStatusBarMessage);
@@ -2447,9 +2459,9 @@ namespace RallaLia.PKM.JulietApplication.FileManager
                 fileFinder.Folder.StartMassAccessForWriting();
             }
 
-            // Returns true even if the save hit an I/O or permission error that PerformSaveAsFile
+            // Returns false if the save hit an I/O or permission error that PerformSaveAsFile
             // handled.
-            return true;
+            return !this.m_SaveAsFailed;
         }
 
         /// <summary>
@@ -2565,11 +2577,13 @@ namespace RallaLia.PKM.JulietApplication.FileManager
             }
             catch (System.IO.IOException ioe)
             {
+                this.m_SaveAsFailed = true;
                 ErrorManager.HandleError(
 					Resources.Strings.ErrorMessages.FileSaveError, ioe);
             }
             catch (System.UnauthorizedAccessException)
             {
+                this.m_SaveAsFailed = true;
                 // User does not have rights to save here.
                 DisplayMessage(Resources.Strings.ErrorMessages.FileSaveNoPermission);
             }
