@@ -140,7 +140,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             base.OnVisibleChanged(e);
             // The fields are refreshed only while the palette is enabled. A disabled palette keeps
             // the values it last showed.
-            if ( LayoutPanel.Enabled )
+            if ( LayoutPanel.Enabled && m_Camera != null )
             {
                 UpdateCameraFieldValues();
             }
@@ -553,7 +553,12 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 
 
             m_ViewToListItemMap.Remove( cameraViewToDelete );
+            int removedIndex = PresetsComboBox.SelectedIndex;
             PresetsComboBox.Items.Remove( PresetsComboBox.SelectedItem );
+            if ( removedIndex != DefaultNoSelectionIndex && m_NoSelectionIndex > removedIndex )
+            {
+                m_NoSelectionIndex--;
+            }
             // After deletion the palette moves to Front and applies that view to the camera.
             PresetsComboBox.SelectedItem = SR.Front;
 
@@ -665,7 +670,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             EventArgs unused )
         {
             // Edits are ignored while no configuration is active.
-            if ( m_CurrentContext.ActiveConfiguration == null )
+            if ( m_CurrentContext == null || m_CurrentContext.ActiveConfiguration == null )
             {
                 return;
             }
@@ -716,7 +721,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             object sender,
             EventArgs unused )
         {
-            if ( m_CurrentContext.ActiveConfiguration == null )
+            if ( m_CurrentContext == null || m_CurrentContext.ActiveConfiguration == null )
             {
                 return;
             }
@@ -759,7 +764,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             object sender,
             EventArgs unused )
         {
-            if ( m_CurrentContext.ActiveConfiguration == null )
+            if ( m_CurrentContext == null || m_CurrentContext.ActiveConfiguration == null )
             {
                 return;
             }
@@ -801,7 +806,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             object sender,
             EventArgs unused )
         {
-            if ( m_CurrentContext.ActiveConfiguration == null )
+            if ( m_CurrentContext == null || m_CurrentContext.ActiveConfiguration == null )
             {
                 return;
             }
@@ -1418,7 +1423,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
         /// <param name="unused"></param>
         private void TargetXTextBox_AfterExitEditMode( object sender, EventArgs unused )
         {
-            if ( m_CurrentContext.ActiveConfiguration == null )
+            if ( m_CurrentContext == null || m_CurrentContext.ActiveConfiguration == null )
             {
                 return;
             }
@@ -1428,7 +1433,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 
         private void TargetYTextBox_AfterExitEditMode( object sender, EventArgs unused )
         {
-            if ( m_CurrentContext.ActiveConfiguration == null )
+            if ( m_CurrentContext == null || m_CurrentContext.ActiveConfiguration == null )
             {
                 return;
             }
@@ -1438,7 +1443,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 
         private void TargetZTextBox_AfterExitEditMode( object sender, EventArgs unused )
         {
-            if ( m_CurrentContext.ActiveConfiguration == null )
+            if ( m_CurrentContext == null || m_CurrentContext.ActiveConfiguration == null )
             {
                 return;
             }
@@ -1448,7 +1453,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 
         private void TargetXTextBox_KeyDown( object sender, KeyEventArgs keyEventArgument )
         {
-            if ( m_CurrentContext.ActiveConfiguration == null )
+            if ( m_CurrentContext == null || m_CurrentContext.ActiveConfiguration == null )
             {
                 return;
             }
@@ -1462,7 +1467,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 
         private void TargetYTextBox_KeyDown( object sender, KeyEventArgs keyEventArgument )
         {
-            if ( m_CurrentContext.ActiveConfiguration == null )
+            if ( m_CurrentContext == null || m_CurrentContext.ActiveConfiguration == null )
             {
                 return;
             }
@@ -1475,7 +1480,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 
         private void TargetZTextBox_KeyDown( object sender, KeyEventArgs keyEventArgument )
         {
-            if ( m_CurrentContext.ActiveConfiguration == null )
+            if ( m_CurrentContext == null || m_CurrentContext.ActiveConfiguration == null )
             {
                 return;
             }
