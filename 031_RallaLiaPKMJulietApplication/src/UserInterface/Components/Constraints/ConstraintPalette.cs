@@ -181,6 +181,12 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints
                 m_EventRegistrationManager = null;
             }
             m_Context = null;
+            if (null != m_EditingConstraint)
+            {
+                m_EditingConstraint.PositionChanged -= new EventHandler(OnConstraintLineDetailsChanged);
+                m_EditingConstraint.OrientationChanged -= new EventHandler(OnConstraintLineDetailsChanged);
+                m_EditingConstraint.StaticPartChanged -= new EventHandler(OnStaticPartChanged);
+            }
             m_EditingConstraint = null;
             base.Dispose(disposing);
         }
@@ -266,8 +272,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints
         {
             Invariant.ObjectNotNull(m_EditingConstraint, "m_EditingConstraint");
             
-            m_EditingConstraint.CaptureEndPoint(ConstraintUtility.InnerBoundaryName);
             bool hasEndPointTwo = (null != m_EditingConstraint.GetEndPoint(ConstraintUtility.InnerBoundaryName));
+            m_EditingConstraint.CaptureEndPoint(ConstraintUtility.InnerBoundaryName);
             if (!hasEndPointTwo && (null != m_EditingConstraint.GetEndPoint(ConstraintUtility.OuterBoundaryName)))
             {
                 m_Utility.AddPureTranslationalTransform();
