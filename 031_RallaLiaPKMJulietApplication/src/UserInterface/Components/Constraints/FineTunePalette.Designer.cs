@@ -82,6 +82,11 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             base.OnFormClosed(e);
+            if (m_EventRegistrationManager.IsRegistered(typeof(ViewportClicked), new ViewportClicked.Delegate(OnViewportClicked)))
+            {
+                m_ConstraintUtility.Context.CurrentState = m_LastState;
+                StopListenForViewportClick();
+            }
             if (m_ModalParent != null)
             {
                 EnableWindow(new HandleRef(m_ModalParent, m_ModalParent.Handle).Handle, true);
