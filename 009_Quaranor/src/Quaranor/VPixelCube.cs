@@ -494,14 +494,14 @@ namespace Quaranor
 		[SecuritySafeCritical]
 		private unsafe void Finalizer([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			// Clip planes are released only when the handle is set; the pointer is not cleared
-			// afterwards, so this runs at most once per object only if callers keep to the dispose
-			// pattern.
+			// Clip planes are released only when the handle is set; the pointer is then cleared,
+			// so a second dispose releases nothing.
 			NativeInterop.ClipPlaneHandle* clipPlanes = this.m_ClipPlanes;
 			if (clipPlanes != null)
 			{
 				Module1.qzc(clipPlanes);
 				Module1.delete((void*)clipPlanes);
+				this.m_ClipPlanes = null;
 			}
 		}
 
