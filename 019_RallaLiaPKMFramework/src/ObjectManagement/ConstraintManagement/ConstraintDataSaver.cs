@@ -8,6 +8,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
@@ -191,9 +192,9 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
             Precondition.ArgumentNotNull(vector, "vector");
 
             XmlElement vectorElement = CreateXmlElement(vectorElementName, sourceDocument);
-            vectorElement.SetAttribute(ConstraintXmlConstants.VectorXAttribute, vector.X.ToString());
-            vectorElement.SetAttribute(ConstraintXmlConstants.VectorYAttribute, vector.Y.ToString());
-            vectorElement.SetAttribute(ConstraintXmlConstants.VectorZAttribute, vector.Z.ToString());
+            vectorElement.SetAttribute(ConstraintXmlConstants.VectorXAttribute, vector.X.ToString(CultureInfo.InvariantCulture));
+            vectorElement.SetAttribute(ConstraintXmlConstants.VectorYAttribute, vector.Y.ToString(CultureInfo.InvariantCulture));
+            vectorElement.SetAttribute(ConstraintXmlConstants.VectorZAttribute, vector.Z.ToString(CultureInfo.InvariantCulture));
             return vectorElement;
         }
 
@@ -212,10 +213,10 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
             {
                 XmlElement rowVectorElement = CreateXmlElement(ConstraintXmlConstants.RowVectorElementName, sourceDocument);
 
-                rowVectorElement.SetAttribute(ConstraintXmlConstants.VectorXAttribute, matrix.Get(i, 0).ToString());
-                rowVectorElement.SetAttribute(ConstraintXmlConstants.VectorYAttribute, matrix.Get(i, 1).ToString());
-                rowVectorElement.SetAttribute(ConstraintXmlConstants.VectorZAttribute, matrix.Get(i, 2).ToString());
-                rowVectorElement.SetAttribute(ConstraintXmlConstants.VectorWAttribute, matrix.Get(i, 3).ToString());
+                rowVectorElement.SetAttribute(ConstraintXmlConstants.VectorXAttribute, matrix.Get(i, 0).ToString(CultureInfo.InvariantCulture));
+                rowVectorElement.SetAttribute(ConstraintXmlConstants.VectorYAttribute, matrix.Get(i, 1).ToString(CultureInfo.InvariantCulture));
+                rowVectorElement.SetAttribute(ConstraintXmlConstants.VectorZAttribute, matrix.Get(i, 2).ToString(CultureInfo.InvariantCulture));
+                rowVectorElement.SetAttribute(ConstraintXmlConstants.VectorWAttribute, matrix.Get(i, 3).ToString(CultureInfo.InvariantCulture));
                 matrixElement.AppendChild(rowVectorElement);
             }
 
@@ -234,7 +235,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
             {
                 XmlElement transformPointElement = CreateXmlElement(ConstraintXmlConstants.TransformPointElementName, sourceDocument);
                 transformPointElement.SetAttribute(ConstraintXmlConstants.TransformPointNameAttribute, endPoint.Name);
-                transformPointElement.SetAttribute(ConstraintXmlConstants.TransformPointDistanceBetweenPartsAttribute, endPoint.DistanceBetweenParts.ToString());
+                transformPointElement.SetAttribute(ConstraintXmlConstants.TransformPointDistanceBetweenPartsAttribute, endPoint.DistanceBetweenParts.ToString(CultureInfo.InvariantCulture));
                 transformPointElement.SetAttribute(ConstraintXmlConstants.TransformPointBehaviorAttribute, endPoint.Behavior.ToString());
                 transformPointElement.AppendChild(CreateMatrixElement(ConstraintXmlConstants.TransformPointConstrainedPartTransformElementName, sourceDocument, endPoint.ConstrainedPartMatrix));
                 transformPointElement.AppendChild(CreateMatrixElement(ConstraintXmlConstants.TransformPointStaticPartTransformElementName, sourceDocument, endPoint.StaticPartMatrix));
@@ -298,8 +299,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
             }
             else if (transform is RotationTransform)
             {
-                transformElement.SetAttribute(ConstraintXmlConstants.RotationTransformStartAngleAttribute, (transform as RotationTransform).StartAngle.ToString());
-                transformElement.SetAttribute(ConstraintXmlConstants.RotationTransformStopAngleAttribute, (transform as RotationTransform).StopAngle.ToString());
+                transformElement.SetAttribute(ConstraintXmlConstants.RotationTransformStartAngleAttribute, (transform as RotationTransform).StartAngle.ToString(CultureInfo.InvariantCulture));
+                transformElement.SetAttribute(ConstraintXmlConstants.RotationTransformStopAngleAttribute, (transform as RotationTransform).StopAngle.ToString(CultureInfo.InvariantCulture));
             }
             else if (transform is BoltEffectTransform)
             {
@@ -314,7 +315,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
                     childTransformCollection.AppendChild(BuildTransformElement(childTransform, sourceDocument));
                 }
                 transformElement.SetAttribute(ConstraintXmlConstants.BoltTypeAttribute, boltTransform.ThreadType.ToString());
-                transformElement.SetAttribute(ConstraintXmlConstants.NumberOfRotationsAttribute, boltTransform.NumberOfRotation.ToString());
+                transformElement.SetAttribute(ConstraintXmlConstants.NumberOfRotationsAttribute, boltTransform.NumberOfRotation.ToString(CultureInfo.InvariantCulture));
                 transformElement.AppendChild(childTransformCollection);
             }
 
