@@ -66,8 +66,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints.Wi
             }
             else
             {
-                // This subscription is never removed in the shown code, so the constraint keeps a
-                // reference to this form.
+                // Removed again in Dispose, so the constraint keeps no reference to this form.
                 m_ConstraintUtility.Constraint.StaticPartChanged += OnStaticPartChanged;
             }
         }
@@ -271,6 +270,10 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints.Wi
             {
                 if (control is WizardPageBase)
                     (control as WizardPageBase).Cleanup();
+            }
+            if (m_ConstraintUtility != null)
+            {
+                m_ConstraintUtility.Constraint.StaticPartChanged -= OnStaticPartChanged;
             }
 
             base.Dispose(disposing);
