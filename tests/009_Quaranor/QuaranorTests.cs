@@ -126,6 +126,19 @@ namespace RallaLia.Tests.Quaranor
         }
 
         [Fact]
+        public void ScaledSceneChildKeepsItsSizeWhenDetached()
+        {
+            Scene scene = new Scene();
+            VPixelCube cube = new VPixelCube(new VSpace(new PointInt3D(2, 2, 2), 0));
+            cube.LocalScale = new Point3D(2, 2, 2);
+
+            scene.Insert(cube);
+            Assert.Equal(2, cube.TransformationMatrix.Scale_get().X, 9);
+            scene.Erase(cube);
+            Assert.Equal(2, cube.TransformationMatrix.Scale_get().X, 9);
+        }
+
+        [Fact]
         public void RectanglesAndPointsCombineAsCallersExpect()
         {
             Rect2D a = new Rect2D(new ScreenPoint(0, 0), new ScreenPoint(9, 9));

@@ -199,6 +199,29 @@ namespace RallaLia.Tests.Animation
             }
         }
 
+        [Fact]
+        public void TheExplorerDropsAnAnimationDeletedWhileNoneIsSelected()
+        {
+            using (System.Windows.Forms.Form window = new System.Windows.Forms.Form())
+            {
+                var explorer = new RallaLia.PKM.Animation.UserInterface.Windows.TreeView.AnimationTreeExplorer(m_Manager);
+                window.Controls.Add(explorer);
+                window.Show();
+                explorer.RegisterForEventNotification(m_Context.EventHubKey);
+                m_Hub.Events[typeof(ContextActivated)].Invoke(this,
+                    new ContextActivated.Arguments(new ContextActivated.Arguments.Values(m_Context, null)));
+                Raise(typeof(CreateAnimation), new CreateAnimation.Arguments(new CreateAnimation.Arguments.Values("Animation")));
+                Raise(typeof(CreateAnimation), new CreateAnimation.Arguments(new CreateAnimation.Arguments.Values("Animation")));
+
+                // No animation selected, then the first one is deleted.
+                Raise(typeof(AnimationSelected), new AnimationSelected.Arguments(new AnimationSelected.Arguments.Values(null)));
+                Raise(typeof(AnimationDeleted), new AnimationDeleted.Arguments(new AnimationDeleted.Arguments.Values(Named("Animation").ID)));
+                System.Windows.Forms.Application.DoEvents();
+                System.Windows.Forms.TreeView tree = Find<System.Windows.Forms.TreeView>(explorer);
+                Assert.Equal(new[] { "Animation 2 (00:00.0)" }, tree.Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text).ToArray());
+            }
+        }
+
         private static T Find<T>(System.Windows.Forms.Control parent) where T : System.Windows.Forms.Control
         {
             foreach (System.Windows.Forms.Control child in parent.Controls)

@@ -14,12 +14,11 @@ namespace RallaLia.Tests.DialogManagement
     {
         private const string HiddenId = "RallaLia.Tests.HiddenDialog";
 
-        [Fact]
-        public void HiddenDialogStaysHiddenAfterReload()
+        // DialogManager reads the version folder from the entry assembly, which every program
+        // run has and the test domain lacks; so the checks run in a domain started from an
+        // empty program.
+        private static AppDomain StartProgramDomain()
         {
-            // DialogManager reads the version folder from the entry assembly, which every program
-            // run has and the test domain lacks; so the check runs in a domain started from an
-            // empty program.
             string folder = Path.Combine(Path.GetTempPath(), "RallaLiaDialogHost");
             Directory.CreateDirectory(folder);
             AssemblyBuilder program = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("DialogHost"), AssemblyBuilderAccess.Save, folder);
@@ -32,9 +31,16 @@ namespace RallaLia.Tests.DialogManagement
 
             AppDomain domain = AppDomain.CreateDomain("DialogHost", null,
                 new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
+            domain.ExecuteAssembly(Path.Combine(folder, "DialogHost.exe"));
+            return domain;
+        }
+
+        [Fact]
+        public void HiddenDialogStaysHiddenAfterReload()
+        {
+            AppDomain domain = StartProgramDomain();
             try
             {
-                domain.ExecuteAssembly(Path.Combine(folder, "DialogHost.exe"));
                 domain.DoCallBack(HideSaveAndReload);
                 Assert.Equal(true, domain.GetData("keptAcrossReload"));
                 Assert.Equal(DialogResult.Yes, domain.GetData("answerWhileHidden"));
@@ -43,6 +49,49 @@ namespace RallaLia.Tests.DialogManagement
             finally
             {
                 AppDomain.Unload(domain);
+            }
+        }
+
+        [Fact]
+        public void PreferencesFileCutShortIsIgnoredAndRewrittenByTheNextSave()
+        {
+            AppDomain domain = StartProgramDomain();
+            try
+            {
+                domain.DoCallBack(LoadCutShortFileAndSave);
+                Assert.Equal(false, domain.GetData("keptFromCutShortFile"));
+                Assert.Equal(true, domain.GetData("keptAfterNextSave"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void LoadCutShortFileAndSave()
+        {
+            DialogManager manager = new DialogManager();
+            if (!manager.Contains(HiddenId))
+                manager.Add(new DialogViewPreference(HiddenId));
+            manager.SaveDialogPreferences();
+            string path = (string)typeof(DialogManager).GetField("m_PreferencePath", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
+            string saved = File.ReadAllText(path);
+            // A save broken off halfway leaves the file cut short.
+            File.WriteAllText(path, saved.Substring(0, saved.Length / 2));
+            try
+            {
+                DialogManager reloaded = new DialogManager();
+                AppDomain.CurrentDomain.SetData("keptFromCutShortFile", reloaded.Contains(HiddenId));
+                reloaded.Add(new DialogViewPreference(HiddenId));
+                reloaded.SaveDialogPreferences();
+                AppDomain.CurrentDomain.SetData("keptAfterNextSave", new DialogManager().Contains(HiddenId));
+            }
+            finally
+            {
+                File.WriteAllText(path, saved);
+                DialogManager cleaned = new DialogManager();
+                cleaned.Remove(HiddenId);
+                cleaned.SaveDialogPreferences();
             }
         }
 

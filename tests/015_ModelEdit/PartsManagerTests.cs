@@ -161,6 +161,37 @@ namespace RallaLia.Tests.ModelEdit
         }
 
         [Fact]
+        public void UndoingASavedDeletionPutsThePartBackIntoTheOtherConfigurationOnTheNextSave()
+        {
+            const string second = "00000000-0000-0000-0000-000000000002/";
+            string ko = Sample((name, xml) => xml);
+            using (var mobilizer = new MobilizerControl())
+            {
+                KnowledgeObjectContext context = Open(mobilizer, ko);
+                var stack = new UndoStack();
+                using (var manager = new PartsManager(new ProducerHost { Context = context, UndoRedoStack = stack }))
+                {
+                    Part(context, "Cover").Selected = true;
+                    AnswerYes(manager.DeleteParts);
+                    Saved(context, ko);
+                    using (ZipArchive archive = ZipFile.OpenRead(ko))
+                    {
+                        Assert.DoesNotContain("partID=\"2\"", Inner(archive.GetEntry(second + "hierarchy.zmd")));
+                    }
+
+                    // The deletion already saved is undone and the file saved again.
+                    stack.Undo();
+                    Saved(context, ko);
+                }
+            }
+
+            using (ZipArchive archive = ZipFile.OpenRead(ko))
+            {
+                Assert.Contains("partID=\"2\"", Inner(archive.GetEntry(second + "hierarchy.zmd")));
+            }
+        }
+
+        [Fact]
         public void SavingAfterAnInsertionGivesTheOtherConfigurationsTheNewPartBesideItsReference()
         {
             // The second configuration does not have the "Cover" part (ID 2) yet.

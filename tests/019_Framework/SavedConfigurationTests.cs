@@ -1,10 +1,13 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
+using Timer = System.Windows.Forms.Timer;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
 using RallaLia.Extensibility.KnowledgeObject.Camera;
@@ -159,6 +162,44 @@ namespace RallaLia.Tests.Framework
         }
 
         [Fact]
+        public void AnAnimationShowsItsFirstKeyFrameBeforeThatFramesTime()
+        {
+            using (var mobilizer = new MobilizerControl())
+            {
+                KnowledgeObjectContext context = Open(mobilizer, Sample);
+                KeyFrameDictionary animation = new KeyFrameDictionary(context.EventHubKey) { Name = "Late start" };
+                for (int second = 1; second < 3; second++)
+                {
+                    KeyFrame frame = new KeyFrame(context, context.EventHubKey) { Time = TimeSpan.FromSeconds(second) };
+                    animation.Add(frame.Time, frame);
+                }
+                context.ActiveConfiguration.AnimationManager.CreateAnimationWithoutUI(animation);
+
+                var engine = (Engine)context.ActiveConfiguration.AnimationManager.Engine;
+                engine.SetKeyFrameDictionary(animation);
+
+                Assert.Same(animation[TimeSpan.FromSeconds(1)], engine.FindInterpolatedFrame(500));
+            }
+        }
+
+        [Fact]
+        public void RenamingALabelToANameInUseKeepsBothLabels()
+        {
+            using (var mobilizer = new MobilizerControl())
+            {
+                KnowledgeObjectContext context = Open(mobilizer, Sample);
+                var labels = context.ActiveConfiguration.LabelDataManager;
+                labels.AddLabel("Outer");
+                Cover(context).Details.Labels.SetByLabelName("Outer", "Lid");
+
+                labels.RenameLabel("Outer", "Description");
+
+                Assert.Equal(new[] { "Description", "Outer" }, labels.GetAllLabelNames(false).OrderBy(n => n));
+                Assert.Equal("Lid", Cover(context).Details.Labels.GetByLabelName("Outer"));
+            }
+        }
+
+        [Fact]
         public void TheEngineMovesAPartHalfwayBetweenTwoKeyFrames()
         {
             using (var mobilizer = new MobilizerControl())
@@ -186,13 +227,67 @@ namespace RallaLia.Tests.Framework
             }
         }
 
+        [Fact]
+        public void ACameraViewSavedWhereTheDecimalSeparatorIsACommaIsReadBackUnchanged()
+        {
+            string folder = Path.Combine(m_Folder, "ko");
+            ZipFile.ExtractToDirectory(Sample, folder);
+            string saved = Path.Combine(m_Folder, "saved.3ko");
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            using (var mobilizer = new MobilizerControl())
+            {
+                KnowledgeObjectContext context = Open(mobilizer, Sample);
+                ((CameraDataManager)context.ActiveConfiguration.CameraDataManager).AddNewCameraSetting(new CameraViewProperties
+                {
+                    viewId = "Tilted", latitude = 12.5, zoom = 1.5, target = N3DFactory.PrimitivesFactory.CreatePoint3D(0.25, 4, 4)
+                });
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    using (var saver = new Saver { CamerasOnly = true })
+                    {
+                        Assert.True(saver.SaveConfiguration(context, new FileFinder(Path.Combine(folder, "model.dko"), null)));
+                    }
+                }
+                finally { Thread.CurrentThread.CurrentCulture = culture; }
+            }
+            ZipFile.CreateFromDirectory(folder, saved);
+
+            using (var mobilizer = new MobilizerControl())
+            {
+                var tilted = (CameraViewProperties)((CameraDataManager)Open(mobilizer, saved).ActiveConfiguration.CameraDataManager).AllCustomViews["Tilted"];
+                Assert.Equal(new[] { 12.5, 1.5, 0.25 }, new[] { tilted.latitude, tilted.zoom, tilted.target.X });
+            }
+        }
+
+        [Fact]
+        public void AStartUpStateSavedInNormalViewLeavesTheLineDrawingView()
+        {
+            using (var mobilizer = new MobilizerControl())
+            {
+                KnowledgeObjectContext context = Open(mobilizer, Sample);
+                var state = new RallaLia.PKM.Framework.ObjectManagement.StartUpManagement.StartUpState();
+                state.SetData(context, new HierarchyNodeCollection());
+                context.CurrentState |= KnowledgeObjectContextState.LineDrawing;
+
+                state.LoadData(context);
+
+                Assert.False(context.IsInLineDrawingView);
+            }
+        }
+
         // Saves every kind of configuration data, as the authoring program's file saver does.
         private sealed class Saver : FileSaverBase
         {
+            // Saves only the camera views.
+            public bool CamerasOnly { get; set; }
+
             public override bool SaveConfiguration(KnowledgeObjectContext context, FileFinder fileFinder)
             {
                 RegisterForEventNotification(context.EventHubKey);
                 PrepareSaving(context, ConfigurationsListDataLoader.GetConfigurationProperties(fileFinder, context.ActiveConfiguration.ID), fileFinder);
+                if (CamerasOnly)
+                    return SaveCameraData(fileFinder);
                 return SaveHierarchyData(fileFinder) && SaveCameraData(fileFinder) && SaveStartUpData(fileFinder) && SaveLinksData(fileFinder)
                     && SaveLabelsData(fileFinder) && SaveCalloutsData(fileFinder) && SaveTasksData(fileFinder) && SaveAnimationsData(fileFinder) && SaveConstraintsData(fileFinder) && SaveSnapshotData(fileFinder);
             }

@@ -54,5 +54,37 @@ namespace RallaLia.Tests.PartsBin
                 File.Delete(sample);
             }
         }
+
+        [Fact]
+        public void ARightClickOnTheTabStripBesideTheTabsKeepsTheSelectedBin()
+        {
+            string sample = Path.Combine(Path.GetTempPath(), "bin-" + Guid.NewGuid().ToString("N") + ".3ko");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../024_Mobilizer/Data/sample.3ko"), sample);
+            try
+            {
+                using (var mobilizer = new MobilizerControl())
+                using (var bins = new TaskPartsBinsContainer())
+                {
+                    mobilizer.Filename = sample;
+                    mobilizer.CurrentConfiguration = "Configuration1";
+                    var context = (KnowledgeObjectContext)typeof(MobilizerControl).GetProperty("KnowledgeObjectContext",
+                        BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mobilizer, null);
+                    bins.Initialize(context, context.RenderCanvas, true);
+                    var tabs = (TabControl)typeof(TaskPartsBinsContainer).GetField("PartBinsTabs",
+                        BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bins);
+                    TabPage selected = tabs.SelectedTab;
+
+                    // What the tab strip does on a right-button press where no tab lies under the pointer.
+                    bins.GetType().GetMethod("OnPartBinsTabsMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(bins, new object[] { tabs, new MouseEventArgs(MouseButtons.Right, 1, 5000, 5000, 0) });
+
+                    Assert.Same(selected, tabs.SelectedTab);
+                }
+            }
+            finally
+            {
+                File.Delete(sample);
+            }
+        }
     }
 }

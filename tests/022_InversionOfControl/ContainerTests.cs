@@ -21,6 +21,20 @@ namespace RallaLia.Tests.InversionOfControl
             public Car(IEngine engine) { Engine = engine; }
         }
 
+        public class Radio : IStartable
+        {
+            public int Starts;
+            public void Start() { Starts++; }
+        }
+
+        public class Dashboard : IStartable
+        {
+            readonly IContainerInstance m_Container;
+            public int Starts;
+            public Dashboard(IContainerInstance container) { m_Container = container; }
+            public void Start() { Starts++; m_Container.Resolve<Radio>(); }
+        }
+
         [Fact]
         public void ResolvesRegisteredComponentWithItsDependencies()
         {
@@ -33,6 +47,19 @@ namespace RallaLia.Tests.InversionOfControl
             Assert.Same(container.Resolve<IEngine>(), car.Engine);
             Assert.Same(car, container.Resolve<Car>());
             Assert.Throws<InvalidOperationException>(() => container.Resolve<string>());
+        }
+
+        [Fact]
+        public void AStartableThatResolvesAnotherStartableStartsEachOnce()
+        {
+            ContainerConfiguration configuration = new ContainerConfiguration();
+            configuration.Register<Radio>().ProvidedBy(() => new Radio());
+            configuration.Register<Dashboard>().ProvidedBy((IContainerInstance container) => new Dashboard(container));
+            ContainerInstance container = new ContainerInstance(configuration);
+
+            Dashboard dashboard = container.Resolve<Dashboard>();
+            Assert.Equal(1, dashboard.Starts);
+            Assert.Equal(1, container.Resolve<Radio>().Starts);
         }
 
         [Fact]

@@ -184,6 +184,24 @@ namespace RallaLia.Tests.N3DServices
         }
 
         [Fact]
+        public void DownloadCachesOnTheSameFolderKeepEachOthersFiles()
+        {
+            string folder = Path.Combine(m_Dir, "cache") + Path.DirectorySeparatorChar;
+            string file = Path.Combine(m_Dir, "About.xml");
+            File.WriteAllText(file, "<about/>");
+
+            // Two programs using the same cache folder each add a file.
+            var first = new RallaLia.PKM.N3DServices.KnowledgeFolder.DownloadCache(folder);
+            var second = new RallaLia.PKM.N3DServices.KnowledgeFolder.DownloadCache(folder);
+            first.AddFile("http://server/a/About.xml", file);
+            second.AddFile("http://server/b/About.xml", file);
+
+            var reopened = new RallaLia.PKM.N3DServices.KnowledgeFolder.DownloadCache(folder);
+            Assert.True(reopened.ContainsFile("http://server/a/About.xml"));
+            Assert.True(reopened.ContainsFile("http://server/b/About.xml"));
+        }
+
+        [Fact]
         public void KnowledgeFolderReadsAWebFolderThroughItsFileListing()
         {
             string folder = Path.Combine(m_Dir, "site", "model");

@@ -48,5 +48,21 @@ namespace RallaLia.Tests.Docking
             Assert.Same(container.CenterArea, container.Controls[0]);
             Assert.False(container.ContainsControl(explorer));
         }
+
+        [Fact]
+        public void AControlDocksRightOfALayoutNarrowerThanASidePanel()
+        {
+            var container = new SplittableDockContainer { Size = new Size(250, 400) };
+            var explorer = new Label { Text = "Explorer" };
+
+            container.DockControls(new Control[] { explorer }, explorer, DockStyle.Right);
+
+            // Too narrow for the 300 pixels a side panel takes, the split stays in the middle.
+            var split = (SplitContainer)container.Controls[0];
+            Assert.Same(container.CenterArea, split.Panel1.Controls[0]);
+            Assert.Same(HostPanel(explorer), split.Panel2.Controls[0]);
+            Assert.Equal(125, split.SplitterDistance);
+            Assert.True(container.ContainsControl(explorer));
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using RallaLia.Extensibility.KnowledgeObject.Constraint;
 using RallaLia.PKM.Framework.ObjectManagement;
 using Xunit;
 
@@ -31,6 +32,37 @@ namespace RallaLia.Tests.Producer
             string before = "save " + save.Enabled;
             Call(wizard, "OnWizardFinished", null, EventArgs.Empty);
             Report("hinge", before + "; finished: save " + save.Enabled);
+        }
+
+        [Fact]
+        public void ACustomConstraintMadeWithThePaletteIsEditedAgain()
+        {
+            var results = Run(MakeAndEditCustomConstraint);
+            Assert.Equal("Cover: edited", results["custom"]);
+        }
+
+        // Constraint > Custom on Base, Cover chosen with the palette's Static Part button, OK; then the constraints
+        // panel's Edit on that constraint and OK in the palette it opens.
+        private static void MakeAndEditCustomConstraint()
+        {
+            KnowledgeObjectContext context = Open("sample.3ko");
+            Call(Get(Get(s_Producer, "m_ConfigurationForm"), "m_EventBinder"), "SwitchToModelModeAtomic");
+            object form = Get(s_Producer, "m_ModelForm");
+            Pick(context, "Base", false);
+            Call(Get(form, "m_EventBinder"), "CreateConstraintWithPalette");
+            Form palette = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "ConstraintPalette");
+            Pick(context, "Cover", false);
+            Call(palette, "OnStaticPartButtonClicked", null, EventArgs.Empty);
+            Call(palette, "OnOkButtonClick", null, EventArgs.Empty);
+
+            object panel = Get(form, "m_ConstraintsPanel");
+            var tree = (TreeView)Get(panel, "m_ConstraintsTreeView");
+            Call(tree, "SelectNode", tree.Nodes[0]);
+            Call(panel, "OnEditMenuItemClick", null, EventArgs.Empty);
+            palette = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "ConstraintPalette");
+            Call(palette, "OnOkButtonClick", null, EventArgs.Empty);
+            IConstraint constraint = context.ConstraintManager.AvailableConstraints.Single();
+            Report("custom", ((IPhysicalConstraint)constraint).StaticPart.Name + ": edited");
         }
     }
 }
