@@ -57,31 +57,7 @@ namespace RallaLia.PKM.Flows.Producer
             this.m_FlowManager.CurrentFlowChanged -= this.HandleManagerCurrentFlowChanged;
             this.m_FlowManipulationState.CurrentChanged -= this.HandleStateCurrentChanged;
             
-            IFlow currentFlow = this.m_FlowManager.CurrentFlow;
-            if (currentFlow != null)
-            {
-                currentFlow.Renamed -= this.HandleFlowRenamed;
-                currentFlow.VertexAdded -= this.HandleFlowVertexAdded;
-                currentFlow.VertexDeleting -= this.HandleFlowVertexDeleting;
-                foreach (IFlowVertex vertex in currentFlow.Vertices)
-                {
-                    vertex.IsSelectedChanged -= this.HandleFlowVertexIsSelectedChanged;
-                }
-            }
-            if (this.m_FlowVisualizationStyle != null)
-            {
-                this.m_FlowVisualizationStyle.IndicatorSpacingChanged -= this.HandleFlowIndicatorSpacingChanged;
-            }
-            if (this.m_AllVisualizationStyle != null)
-            {
-                this.m_AllVisualizationStyle.Dispose();
-                this.m_AllVisualizationStyle = null;
-            }
-            if (this.m_SelectedVisualizationStyle != null)
-            {
-                this.m_SelectedVisualizationStyle.Dispose();
-                this.m_SelectedVisualizationStyle = null;
-            }
+            this.DetachFromFlow(this.m_FlowManager.CurrentFlow);
             
             this.m_FlowPaletteView.FlowIndicatorSpacingChanged -= this.HandleViewFlowIndicatorSpacingChanged;
             this.m_FlowPaletteView.AllVerticesIndicatorColorChanged -= this.HandleViewAllVerticesIndicatorColorChanged;
@@ -100,12 +76,10 @@ namespace RallaLia.PKM.Flows.Producer
         }
         
         /// <summary>
-        /// Detaches everything tied to the old flow before attaching to the new one, so no handler
-        /// stays subscribed to a flow that is no longer current.
+        /// Removes the handlers tied to the given flow (the old one, or the current one at dispose) and disposes its aggregate styles.
         /// </summary>
-        private void HandleManagerCurrentFlowChanged(object sender, EventArgs<IFlow, IFlow> e)
+        private void DetachFromFlow(IFlow oldFlow)
         {
-            IFlow oldFlow = e.Value1;
             if (oldFlow != null)
             {
                 oldFlow.Renamed -= this.HandleFlowRenamed;
@@ -137,6 +111,15 @@ namespace RallaLia.PKM.Flows.Producer
                 this.m_SelectedVisualizationStyle.Dispose();
                 this.m_SelectedVisualizationStyle = null;
             }
+        }
+        
+        /// <summary>
+        /// Detaches everything tied to the old flow before attaching to the new one, so no handler
+        /// stays subscribed to a flow that is no longer current.
+        /// </summary>
+        private void HandleManagerCurrentFlowChanged(object sender, EventArgs<IFlow, IFlow> e)
+        {
+            this.DetachFromFlow(e.Value1);
             
             IFlow newFlow = e.Value2;
             if (newFlow == null)

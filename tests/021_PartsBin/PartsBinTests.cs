@@ -19,44 +19,46 @@ namespace RallaLia.Tests.PartsBin
         [Fact]
         public void ASelectedPartDraggedIntoABinLeavesTheMainViewAndComesBackWhenRemoved()
         {
-            string sample = Path.Combine(Path.GetTempPath(), "bin-" + Guid.NewGuid().ToString("N") + ".3ko");
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../024_Mobilizer/Data/sample.3ko"), sample);
-            try
+            WithSampleInBins((context, bins) =>
             {
-                using (var mobilizer = new MobilizerControl())
-                using (var bins = new TaskPartsBinsContainer())
-                {
-                    mobilizer.Filename = sample;
-                    mobilizer.CurrentConfiguration = "Configuration1";
-                    var context = (KnowledgeObjectContext)typeof(MobilizerControl).GetProperty("KnowledgeObjectContext",
-                        BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mobilizer, null);
-                    bins.Initialize(context, context.RenderCanvas, true);
-                    ITaskPartsBin bin = bins.Bins.First();
-                    IHierarchyPartNode cover = context.HierarchyRoot.Children.Values.OfType<IHierarchyPartNode>().Single(n => n.Name == "Cover");
-                    context.CurrentState = KnowledgeObjectContextState.stateManipulation;   // the Move Parts tool
-                    context.SelectionController.SelectNode(cover, true);
+                ITaskPartsBin bin = bins.Bins.First();
+                IHierarchyPartNode cover = context.HierarchyRoot.Children.Values.OfType<IHierarchyPartNode>().Single(n => n.Name == "Cover");
+                context.CurrentState = KnowledgeObjectContextState.stateManipulation;   // the Move Parts tool
+                context.SelectionController.SelectNode(cover, true);
 
-                    // What the bin's canvas does when a drag from the main view enters it.
-                    bin.GetType().GetMethod("OnPartsBinRenderCanvasDragEnter", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(bin, new object[] { bin.PartsBinCanvas, new DragEventArgs(null, 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move) });
+                // What the bin's canvas does when a drag from the main view enters it.
+                bin.GetType().GetMethod("OnPartsBinRenderCanvasDragEnter", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(bin, new object[] { bin.PartsBinCanvas, new DragEventArgs(null, 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move) });
 
-                    Assert.Equal(new[] { cover }, bin.Parts);
-                    Assert.False(context.PrimaryCanvas.TargetWorkspace.Contains(cover.Part));
+                Assert.Equal(new[] { cover }, bin.Parts);
+                Assert.False(context.PrimaryCanvas.TargetWorkspace.Contains(cover.Part));
 
-                    bin.RemovePart(cover, true);
+                bin.RemovePart(cover, true);
 
-                    Assert.Empty(bin.Parts);
-                    Assert.True(context.PrimaryCanvas.TargetWorkspace.Contains(cover.Part));
-                }
-            }
-            finally
-            {
-                File.Delete(sample);
-            }
+                Assert.Empty(bin.Parts);
+                Assert.True(context.PrimaryCanvas.TargetWorkspace.Contains(cover.Part));
+            });
         }
 
         [Fact]
         public void ARightClickOnTheTabStripBesideTheTabsKeepsTheSelectedBin()
+        {
+            WithSampleInBins((context, bins) =>
+            {
+                var tabs = (TabControl)typeof(TaskPartsBinsContainer).GetField("PartBinsTabs",
+                    BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bins);
+                TabPage selected = tabs.SelectedTab;
+
+                // What the tab strip does on a right-button press where no tab lies under the pointer.
+                bins.GetType().GetMethod("OnPartBinsTabsMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(bins, new object[] { tabs, new MouseEventArgs(MouseButtons.Right, 1, 5000, 5000, 0) });
+
+                Assert.Same(selected, tabs.SelectedTab);
+            });
+        }
+
+        // A copy of the sample opened in the viewer control, with the parts bins set up on it.
+        private static void WithSampleInBins(Action<KnowledgeObjectContext, TaskPartsBinsContainer> check)
         {
             string sample = Path.Combine(Path.GetTempPath(), "bin-" + Guid.NewGuid().ToString("N") + ".3ko");
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../024_Mobilizer/Data/sample.3ko"), sample);
@@ -70,15 +72,7 @@ namespace RallaLia.Tests.PartsBin
                     var context = (KnowledgeObjectContext)typeof(MobilizerControl).GetProperty("KnowledgeObjectContext",
                         BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mobilizer, null);
                     bins.Initialize(context, context.RenderCanvas, true);
-                    var tabs = (TabControl)typeof(TaskPartsBinsContainer).GetField("PartBinsTabs",
-                        BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bins);
-                    TabPage selected = tabs.SelectedTab;
-
-                    // What the tab strip does on a right-button press where no tab lies under the pointer.
-                    bins.GetType().GetMethod("OnPartBinsTabsMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(bins, new object[] { tabs, new MouseEventArgs(MouseButtons.Right, 1, 5000, 5000, 0) });
-
-                    Assert.Same(selected, tabs.SelectedTab);
+                    check(context, bins);
                 }
             }
             finally

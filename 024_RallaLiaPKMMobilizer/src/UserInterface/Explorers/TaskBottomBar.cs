@@ -88,6 +88,16 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Explorers
                 m_StepListDropDown.DropDownItems.Clear();
             }
 
+            UnregisterTaskManagerEvents();
+
+            m_Context = null;
+            m_TaskManager = null;
+        }
+
+        #endregion
+
+        private void UnregisterTaskManagerEvents()
+        {
             if (m_TaskManager != null)
             {
                 m_TaskManager.TaskStarted -= OnTaskStarted;
@@ -101,12 +111,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Explorers
 
                 m_TaskManager.StepFailed -= OnStepFailed;
             }
-
-            m_Context = null;
-            m_TaskManager = null;
         }
-
-        #endregion
 
         #region Overriden Methods
 
@@ -121,21 +126,8 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Explorers
                 components.Dispose();
             }
 
-            if (m_TaskManager != null)
-            {
-                m_TaskManager.TaskStarted -= OnTaskStarted;
-                m_TaskManager.TaskPaused -= OnTaskStateChanged;
-                m_TaskManager.TaskResumed -= OnTaskStateChanged;
-                m_TaskManager.TaskStopped -= OnTaskStateChanged;
-
-                m_TaskManager.TaskStepStarted -= OnTaskStepStarted;
-                m_TaskManager.TaskStepProceededOnFailure -= OnTaskStepProceededOnFailure;
-                m_TaskManager.TaskStepCompleted -= OnTaskStepCompleted;
-
-                m_TaskManager.StepFailed -= OnStepFailed;
-
-                m_TaskManager = null;
-            }
+            UnregisterTaskManagerEvents();
+            m_TaskManager = null;
 
 
             m_TaskController = null;
