@@ -650,6 +650,10 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints.Wi
             // - that is where the wizard is cancelled and events are removed. 
             m_Wizard.HideOtherPartsChecked = false;
             m_Wizard.HideOtherPartsCheckedChanged -= OnHideOtherPartsCheckedChanged;
+            m_Wizard.PageFinished -= new EventHandler(OnWizardPageFinished);
+            m_Wizard.BackRequested -= new EventHandler(OnWizardBackRequested);
+            m_Wizard.AnimationPage.ConfigurationChosen -= OnConfigurationChosen;
+            m_Wizard.AnimationPage.AnimationChosen -= OnAnimationChosen;
         }
 
         #endregion
