@@ -93,6 +93,11 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints.Wi
 
             // Runs each time the page loads, so the text box shows whatever default name the
             // utility settles on, not the value set in the constructor.
+            if (m_ConstraintUtility == null)
+            {
+                return;
+            }
+
             m_ConstraintUtility.UpdateDefaultName (m_OriginalConstraintName, m_IsEditing);
 
             this.ConstraintNameTextBox.Text = m_ConstraintUtility.Constraint.Name;
