@@ -155,7 +155,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
         private void OnWorkspaceClosed(object sender, EventArgs e)
         {
             Invariant.ObjectNotNull(m_Workspace, "m_Workspace");
-            if (m_Workspace.KnowledgeObjectContext != null)
+            if (m_Workspace.KnowledgeObjectContext != null &&
+                m_Workspace.KnowledgeObjectContext.ActiveConfiguration != null)
             {
                 m_Workspace.KnowledgeObjectContext
                     .ActiveConfiguration.CameraDataManager.BaseRegionSizeChanged -=
