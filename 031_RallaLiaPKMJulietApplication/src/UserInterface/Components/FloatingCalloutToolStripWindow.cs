@@ -178,10 +178,11 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 
         protected override void OnVisibleChanged(EventArgs e)
         {
-            // Nothing is repositioned when the window hides; the base handler is also skipped in
+            // Nothing is repositioned when the window hides; the base handler still runs in
             // that case.
             if (!Visible)
             {
+                base.OnVisibleChanged(e);
                 return;
             }
 
@@ -205,6 +206,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
                     {
                         if (screen.Bounds.Contains(thisRectangle))
                         {
+                            base.OnVisibleChanged(e);
                             return;
                         }
                     }
@@ -300,9 +302,13 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
                 // are changed, the callout mode must be syncronized back to NonHotspot (i.e. "Default") to prevent different callouts with
                 // different modes from having different default attributes.
 
-                foreach (ICalloutBox box in m_ShapeFormattingToolStrip.GraphicDrawings)
+                foreach (IGraphicDrawing drawing in m_ShapeFormattingToolStrip.GraphicDrawings)
                 {
-                    box.CurrentMode = CalloutMode.NonHotspot;
+                    ICalloutBox box = drawing as ICalloutBox;
+                    if (box != null)
+                    {
+                        box.CurrentMode = CalloutMode.NonHotspot;
+                    }
                 }
             }
         }
