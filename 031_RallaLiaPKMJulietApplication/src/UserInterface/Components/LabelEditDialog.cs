@@ -375,6 +375,19 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
                     }
                 }
 
+                // Renamed labels first move to unique interim names, so no final name is still held
+                // by another label when the renames below are applied.
+                Dictionary<string, string> interimNames = new Dictionary<string, string>();
+                foreach (KeyValuePair<string, string> entry in m_LabelsHashtable)
+                {
+                    if (!entry.Value.Equals(String.Empty) && !entry.Value.Equals(entry.Key))
+                    {
+                        string interimName = entry.Value + "_" + Guid.NewGuid().ToString("N");
+                        labelDataManager.RenameLabel(entry.Value, interimName);
+                        interimNames[entry.Key] = interimName;
+                    }
+                }
+
                 // iterate through labels and processes accordingly
                 foreach (DataGridViewRow row in m_LabelPropertiesTable.Rows)
                 {
@@ -394,7 +407,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
                         else if (!oldLabelName.Equals(newLabelName))
                         {
                             // label changed, tell data manager
-                            labelDataManager.RenameLabel(oldLabelName, newLabelName);
+                            labelDataManager.RenameLabel(interimNames[newLabelName], newLabelName);
                         }
                     }
 
