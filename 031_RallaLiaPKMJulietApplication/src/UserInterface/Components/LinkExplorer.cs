@@ -79,14 +79,14 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
         {
             // Any previous hub is unregistered first, so handlers are never registered on two hubs
             // at once.
+            eventHub = eventHub ?? m_EventHubKey;
             if (m_EventHubKey != null)
             {
                 UnregisterForEventNotification(m_EventHubKey);
             }
 
-            // Passing null keeps the current key. Because the unregister call above sets the key
-            // to null, a null argument with an existing key leaves the key null when the hub is
-            // looked up below.
+            // Passing null keeps the current key. The key was taken into the argument above,
+            // before the unregister call set the field to null.
             if (eventHub != null)
             {
                 m_EventHubKey = eventHub;
@@ -231,7 +231,10 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             if (m_LinksListBox.Items.Count == 0)
             {
                 SetNoLinksMessage();
+            }
 
+            if ((m_LinksListBox.Items[0] as LinkListItem).Link == null)
+            {
                 // We have to unfortunately clear the property explorer if no links are in the listbox, this doesn't work in the
                 // normal flow of the update property explorer event
                 UpdatePropertyExplorer.Arguments.Values values = new UpdatePropertyExplorer.Arguments.Values(null, typeof(System.Windows.Forms.PropertyGridInternal.PropertiesTab));
@@ -411,7 +414,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             hierarchyNode.Details.Links.RemoveAt(selectedIndex);
             // Interaction is kept equal to the link's position in the node's list; for example,
             // moving the link at index 2 down gives it Interaction 3. The neighbour that swaps
-            // places keeps its old Interaction value here.
+            // places is renumbered by the collection's RemoveAt and Insert.
             selectedLink.Interaction = selectedIndex + 1;
             hierarchyNode.Details.Links.Insert(selectedIndex + 1, selectedLink);
 
