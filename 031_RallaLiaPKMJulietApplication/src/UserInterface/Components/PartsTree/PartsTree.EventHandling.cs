@@ -652,7 +652,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.PartsTree
                 // as the node being dragged,
                 // prevent drag and drop
                 if (ParentForm is ConfigurationModeForm
-                    || (ParentForm as ModelModeForm).IsModelInEdit)
+                    || (ParentForm as ModelModeForm).IsModelInEdit
+                    || nodesToMove == null)
                 {
                     drgevent.Effect = DragDropEffects.None;
                     m_NodeDraggedOver = null;
