@@ -288,16 +288,6 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.PartsTree
                     disableAll = true;
                     return;
                 }
-
-                // Stops scanning once every visibility mix has been seen, since no later node can
-                // change the results.
-                if (containsInvisibleNodes
-                    && containsVisibleNodes
-                    && containsVisibleCallouts
-                    && containsInvisibleCallouts)
-                {
-                    break;
-                }
             }
 
             // Show and hide of parts are both disabled in context view.
