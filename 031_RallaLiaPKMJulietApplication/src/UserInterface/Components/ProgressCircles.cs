@@ -62,11 +62,11 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 			
 			//	Draw line in lighter grey for shading effect
 			g.DrawLine(shadowPen,
-				new Point(Left,halfHeight),
-				new Point(Right,halfHeight));
+				new Point(0,halfHeight),
+				new Point(Width,halfHeight));
 
 			//	Starting point for circles
-			int curX = Right - START_RIGHT;
+			int curX = Width - START_RIGHT;
 			// Centres the dots on the boundary between the two background halves; with DIAMETER 10
 			// the top edge sits 5 pixels above halfHeight.
 			int curY = halfHeight - (DIAMETER/2);
