@@ -82,6 +82,11 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 
 		private void OnOkClick(object sender, EventArgs unused)
 		{
+			if (m_SelectedConfigurationName == null)
+			{
+				DialogResult = DialogResult.Cancel;
+				return;
+			}
 			Invariant.ObjectNotNull(m_SelectedConfigurationName, "m_SelectedConfigurationName");
 			DialogResult = DialogResult.OK;
 		}
