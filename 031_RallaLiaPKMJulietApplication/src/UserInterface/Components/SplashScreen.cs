@@ -36,7 +36,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
         /// </summary>
         public static void ShowForm() {
             m_SplashScreen = new SplashScreen();
-            m_SplashScreen.Parent = m_Parent;
+            m_SplashScreen.Owner = m_Parent != null ? m_Parent.FindForm() : null;
             m_SplashScreen.Cursor = Cursors.WaitCursor;
             m_SplashScreen.FormBorderStyle = FormBorderStyle.None;
             m_SplashScreen.TopMost = true;
