@@ -878,7 +878,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
                 m_CalloutCreator.EndAddCalloutAction(true, true);
             }
 
-            if (m_Step != null)
+            if (m_Step != null && !m_Task.StepList.Contains(m_Step))
             {
                 DeleteStepCallouts(m_Step);
             }
