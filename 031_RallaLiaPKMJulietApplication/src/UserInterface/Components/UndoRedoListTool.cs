@@ -58,6 +58,9 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             get {
                 // Reads the stack itself, not Items, so the result holds even when the list is
                 // capped at NumberOfItemsToShow or has not been rebuilt yet.
+                if (m_MainWindow.SessionManager.UndoRedoStack == null) {
+                    return true;
+                }
                 int stackCount = m_IsUndo ?
                     m_MainWindow.SessionManager.UndoRedoStack.GetUndoStack().Count :
                     m_MainWindow.SessionManager.UndoRedoStack.GetRedoStack().Count;
