@@ -223,6 +223,12 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
                     m_DisplayFrameManager = null;
                 }
 
+                if ( m_ParentSession != null )
+                {
+                    m_ParentSession.FileManager.BeforeSave3KO -= new EventHandler( OnBeforeSave );
+                    m_ParentSession.FileManager.AfterSave3KO -= new EventHandler( OnAfterSave );
+                }
+
                 if ( value != null )
                 {
                     m_DisplayFrameManager = new DisplayFrameManager( value, this.EventHubKey );
@@ -827,7 +833,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
                 return;
             }
 
-            if( m_ScreenTipsManager.ScreenTipsBox.Enabled )
+            if( m_ScreenTipsManager != null && m_ScreenTipsManager.ScreenTipsBox.Enabled )
             {
                 RallaLia.Extensibility.N3DServices.IWorkspaceObject target = null;
 
