@@ -155,6 +155,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.CalloutStyles
       newObj.TextColor				= m_TextColor;
       newObj.FillColor				= m_FillColor;
       newObj.TextAlignment        = m_TextAlignment;
+      newObj.m_DefaultFont = m_DefaultFont;
       newObj.ImageName = m_ImageName;
       newObj.ImageAlignment = m_ImageAlignment;
       if (m_Image != null)
