@@ -653,6 +653,15 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.CalloutStyles
                 m_CalloutStyles = null;
             }
 
+            if (m_Context != null)
+            {
+                CalloutManager calloutManager = m_Context.CalloutManager as CalloutManager;
+                if (calloutManager != null)
+                {
+                    calloutManager.CalloutStylesChanging -= OnCalloutStylesChanged;
+                }
+            }
+
             // Client is owned elsewhere, just clear the memory ref
             m_Context = null;
 
