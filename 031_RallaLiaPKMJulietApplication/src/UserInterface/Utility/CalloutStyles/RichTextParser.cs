@@ -52,7 +52,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.CalloutStyles
         #region Font Table
         private const string FontTable_Start = @"fonttbl";
         // Here, f is the font ID, fcharset is the character set, fnil are the font family names.
-        private const string FontTable_EntryPattern = @"\\f([0-9]+)\\(fnil|froman|fmodern|fscript|fdecor|ftech|fbidi)\\fcharset([0-9]+) (.*?);";
+        private const string FontTable_EntryPattern = @"\\f([0-9]+)\\(fnil|froman|fswiss|fmodern|fscript|fdecor|ftech|fbidi)(?:\\fprq[0-9]+)?\\fcharset([0-9]+) (.*?);";
         private const char FontTable_AtomSplitter = '\\';
         private const char FontTable_EntryEnd = ';';
         private const string FontEntry_UsedPattern = @"\\f([0-9]+)";
@@ -63,9 +63,9 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.CalloutStyles
         private const int FontSplit = 4;
         #endregion
         #region RTF Tags
-        private const string RtfTag_Bold = @"\\b";
-        private const string RtfTag_Italic = @"\\i";
-        private const string RtfTag_Underline = @"\\ul";
+        private const string RtfTag_Bold = @"\\b0?";
+        private const string RtfTag_Italic = @"\\i0?";
+        private const string RtfTag_Underline = @"\\ul(?:none|0)?";
         private const string RtfTag_Strikeout = @"\\strike";
 
         /// <summary>
@@ -320,12 +320,12 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.CalloutStyles
             foreach (Match match in matches)
             {
                 string[] atoms = match.ToString().Split(FontTable_AtomSplitter);
-                if (atoms.Length == FontSplit)
+                if (atoms.Length >= FontSplit)
                 {
                     string fontIdString = atoms[1];
                     // The split is limited to two parts, so font names containing spaces, such as
                     // "Times New Roman", stay whole after the charset number.
-                    string[] fontNames = atoms[3].Trim().Split(new char[] { Space }, 2);
+                    string[] fontNames = atoms[atoms.Length - 1].Trim().Split(new char[] { Space }, 2);
                     string fontName = fontNames[1].TrimEnd(FontTable_EntryEnd);
 
                     // Dictionary.Add throws on a duplicate id. This happens when the same font id
@@ -411,15 +411,15 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.CalloutStyles
             Match boldMatch = GetClosestMatch(RtfTag_Bold, rtfText, plainText, false);
             // Bold assigns the style directly, while the later attributes combine with it using
             // OR. This order works only because bold is checked first.
-            if (boldMatch != null && boldMatch.Index < indexOfPlainText)
+            if (boldMatch != null && boldMatch.Index < indexOfPlainText && boldMatch.Value != @"\b0")
                 style = FontStyle.Bold;
 
             Match italicMatch = GetClosestMatch(RtfTag_Italic, rtfText, plainText, false);
-            if (italicMatch != null && italicMatch.Index < indexOfPlainText)
+            if (italicMatch != null && italicMatch.Index < indexOfPlainText && italicMatch.Value != @"\i0")
                 style |= FontStyle.Italic;
 
             Match underlineMatch = GetClosestMatch(RtfTag_Underline, rtfText, plainText, false);
-            if (underlineMatch != null && underlineMatch.Index < indexOfPlainText)
+            if (underlineMatch != null && underlineMatch.Index < indexOfPlainText && underlineMatch.Value != @"\ulnone" && underlineMatch.Value != @"\ul0")
                 style |= FontStyle.Underline;
 
             Match strikeoutMatch = GetClosestMatch(RtfTag_Strikeout, rtfText, plainText, false);
