@@ -348,7 +348,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.Constraints
 			foreach (IConstraint constraint in constraints)
 			{
 				// Only physical constraints get gizmos; others are skipped silently.
-				if (constraint is IPhysicalConstraint)
+				if (constraint is IPhysicalConstraint && !m_Gizmos.ContainsKey(constraint))
 				{
 					CreateNewGizmo(constraint as IPhysicalConstraint);
 				}
