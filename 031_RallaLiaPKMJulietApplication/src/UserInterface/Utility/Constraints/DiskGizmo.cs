@@ -284,7 +284,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.Constraints
             }
             else
             {
-                partVector = this.GetPartVector(constraint, constraint.StaticPart.Part.WorldTransform);
+                partVector = this.GetPartVector(constraint, endPoint.StaticPartMatrix);
             }
             // Signed angle in the constraint's frame; SetEndPoint negates it when rotating about
             // Y.
