@@ -142,8 +142,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility
             // For example, a base region of 800x600 on a 1000x700 canvas gives 808x608; on a
             // 700x500 canvas the size is clamped to 700x500.
             Size frameSize = new Size(
-                Math.Min(baseRegionWidth + FrameLineWidth * 2, ((Control)m_Context.PrimaryCanvas).Width),
-                Math.Min(baseRegionHeight + FrameLineWidth * 2, ((Control)m_Context.PrimaryCanvas).Height)
+                Math.Max(1, Math.Min(baseRegionWidth + FrameLineWidth * 2, ((Control)m_Context.PrimaryCanvas).Width)),
+                Math.Max(1, Math.Min(baseRegionHeight + FrameLineWidth * 2, ((Control)m_Context.PrimaryCanvas).Height))
                 );
             // With no clamping the offset is FrameLineWidth/2 - ... ; for a clamped 800 width on a
             // 700 canvas, X = (800-700)/2 + 4 = 54, which shifts the drawing to centre the visible
