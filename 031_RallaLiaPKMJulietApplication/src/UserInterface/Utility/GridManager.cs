@@ -202,6 +202,11 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility
         {
             Invariant.ObjectNotNull(m_ParentWorkspace, "parent workspace in SetGridToViewportBackground");
 
+            if (m_GridBitmap == null)
+            {
+                return;
+            }
+
             IImage bitmapImage = 
                 m_ParentWorkspace.KnowledgeObjectContext.ActiveViewport.Client.CreateImageFromSystemImage(m_GridBitmap,
                     m_N3DFactory.PrimitivesFactory.CreateRect2D());
