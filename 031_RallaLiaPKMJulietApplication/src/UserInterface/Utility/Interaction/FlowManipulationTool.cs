@@ -318,8 +318,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.Interaction
 
 					// Relocation is relative, moving from the last effective point to the new one,
 					// so a move is only applied when the constrained point differs from the last
-					// raw point.
-					if (constrainedMousePoint != this.LastMousePoint)
+					// effective point.
+					if (constrainedMousePoint != this.LastEffectiveMouseState.Point)
 					{
 						// Only the first movement of a drag records pre-movement locations; later
 						// calls return early, so the whole drag becomes one undo step.
