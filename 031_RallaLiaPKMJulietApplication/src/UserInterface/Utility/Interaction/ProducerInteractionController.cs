@@ -29,6 +29,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.Interaction
 
 		public override void Dispose()
 		{
+			m_Workspace.EditingConstraintChanged -= OnWorkspaceEditingConstraintChanged;
 			base.Dispose();
 			m_Workspace = null;
 		}
