@@ -839,7 +839,10 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.PartGizmo
         private void HandleRenderCanvasMouseUp(object sender, MouseEventArgs e)
         {
             m_IsMouseDown = false;
-            m_GizmoPieces.Visible = ShouldShowGizmo();
+            if (m_GizmoPieces != null)
+            {
+                m_GizmoPieces.Visible = ShouldShowGizmo();
+            }
         }
 
         /// <summary>
