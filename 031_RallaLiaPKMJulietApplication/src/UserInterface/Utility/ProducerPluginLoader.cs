@@ -72,9 +72,19 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility
         /// <returns>THe successfully constructed plugin instances.</returns>
         public List<IProducerPlugin> LoadPlugins()
         {
-            // Activate runs once per found type; if any activation throws, the exception
-            // propagates and no list is returned.
-            return FindPlugins(typeof(IProducerPlugin)).Select(Activate).ToList();
+            // Activate runs once per found type; a type whose activation throws is skipped.
+            List<IProducerPlugin> plugins = new List<IProducerPlugin>();
+            foreach (Type type in FindPlugins(typeof(IProducerPlugin)))
+            {
+                try
+                {
+                    plugins.Add(Activate(type));
+                }
+                catch (Exception)
+                {
+                }
+            }
+            return plugins;
         }
     }
 }
