@@ -125,8 +125,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.Undo
 			Precondition.ObjectNotNull(description, "description");
 			Precondition.ArgumentNotEmpty(description, "description");
 
-			// A start point starts out committed and an end point does not.
-			m_Comitted = isStartPoint;
+			// An end point starts out committed and a start point does not.
+			m_Comitted = !isStartPoint;
 			m_IsStartPoint = isStartPoint;
 			m_Description = description;
 			m_UndoManager = undoManager;
