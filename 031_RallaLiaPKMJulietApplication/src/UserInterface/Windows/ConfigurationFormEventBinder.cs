@@ -425,8 +425,9 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
 
                     m_EventFiringManager.ChangeMouseCursor(Cursors.WaitCursor);
 
-                    // The export reads the file path captured before any save. The status bar and
+                    // The export reads the file path as it stands after any save. The status bar and
                     // cursor are reset only after the export returns.
+                    knowledgeObjectFilePath = m_MainForm.SessionManager.Workspace.KnowledgeObjectContext.KnowledgeObject.KnowledgeObjectFilePath;
                     KOExpander.ExportDKO(knowledgeObjectFilePath, folderPath);
 
                     m_EventFiringManager.UpdateStatusBar(String.Empty);
