@@ -290,10 +290,10 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
                     ToolStripPanelRow row =
                         TopToolStripPanel.Rows[TopToolStripPanel.Rows.Length - 1];
 
-                    // Takes the second-to-last control of the last row as the anchor for the new
+                    // Takes the last control of the last row as the anchor for the new
                     // strip's position.
                     Control lastStrip =
-                        row.Controls[row.Controls.Length - 2];
+                        row.Controls[row.Controls.Length - 1];
                     location.X = lastStrip.Right;
                     location.Y = lastStrip.Top;
                 }
@@ -1665,7 +1665,10 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
             m_ConstraintsPanel.SetWorkspace(arguments.Workspace);
             // Canvas switches change which buttons apply, because many depend on
             // IsPrimaryCanvasActive.
-            arguments.Workspace.KnowledgeObjectContext.RenderCanvasChanged += OnRenderCanvasChanged;
+            if (arguments.Workspace != null && arguments.Workspace.KnowledgeObjectContext != null)
+            {
+                arguments.Workspace.KnowledgeObjectContext.RenderCanvasChanged += OnRenderCanvasChanged;
+            }
         }
 
         private void OnWorkspaceClosed(object sender, EventArgs e)
