@@ -85,7 +85,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
         {
             Invariant.ObjectNotNull(m_MainForm, "m_MainForm");
             Invariant.ObjectNotNull(m_MainForm.SessionManager, "m_MainForm.SessionManager");
-            SetItemsEnabledState(true);
+            SetItemsEnabledState(false);
             m_MainForm.SessionManager.Workspace.EditingConstraintChanged -= OnEditingConstraintChanged;
         }
 
