@@ -2771,12 +2771,6 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
             foreach (HierarchyNodeBase hiNode in m_Context.HierarchyRoot.Enumerate(SelectionController.ExplicitlySelectedNodes))
             {
                 CheckNodeAttributes(hiNode, ref haveInvisible, ref haveVisible, ref haveDetached, ref disableAll);
-                // The scan stops early once all three flags are set, because later nodes cannot
-                // change them.
-                if (haveInvisible && haveVisible && haveDetached)
-                {
-                    break;
-                }
             }
 
             enableViews = !haveInvisible;
