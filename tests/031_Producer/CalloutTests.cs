@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.PKM.Framework.ObjectManagement;
+using RallaLia.PKM.JulietApplication.UserInterface.Utility.CalloutStyles;
 using Xunit;
 using ProducerContext = RallaLia.PKM.JulietApplication.UserInterface.Windows.Producer;
 
@@ -39,6 +40,38 @@ namespace RallaLia.Tests.Producer
         public void ACalloutShowsWithItsTextInAPictureOfTheView()
         {
             Assert.Equal("fill: True, text: True", Run(DrawACalloutIntoAPicture)["picture"]);
+        }
+
+        [Fact]
+        public void ACopyOfACalloutStyleKeepsTheStylesFont()
+        {
+            Assert.Equal("Bold; copy: Bold", Run(SaveAndCopyACalloutStyle)["fonts"]);
+        }
+
+        // A callout's bold text saved as a style as the Save Style dialog's OK does (DrawingUIController), then the
+        // style copied with Manage Styles' Copy; both styles are deleted again from the user's settings.
+        private static void SaveAndCopyACalloutStyle()
+        {
+            KnowledgeObjectContext context = Open("sample.3ko");
+            PlaceACallout(context);
+            ICallout callout = context.CalloutManager.Callouts.Cast<ICallout>().Single();
+            IRichTextEditor editor = callout.CalloutBox.View.RichTextEditor;
+            Call(Get(editor, "RichTextBox"), "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0));
+            editor.SelectedText = "Hello";
+            editor.Select(0, 5);
+            editor.ChangeFontStyleOfSelectedText(FontStyle.Bold);
+            Call(Get(Get(s_Session, "Workspace"), "ShapeController"), "ClearSelection");
+            var styles = (CalloutStyleManager)Get(s_Session, "CalloutStyleManager");
+            CalloutStyle style = styles.AvailableStyles[styles.CreateStyleFromCallout(callout, "Bold text", false)];
+            var manage = (Form)typeof(CalloutStyle).Assembly.GetType(typeof(CalloutStyle).Namespace + ".ManageStyles").GetMethod("GetInstance").Invoke(null, new object[] { styles });
+            manage.Show();
+            ((ListBox)Get(manage, "m_StyleList")).SelectedItem = style;
+            ((Button)Get(manage, "m_CopyButton")).PerformClick();
+            CalloutStyle copy = styles.AvailableStyles.Values.Single(s => s.Name == "Bold text (Copy)");
+            Report("fonts", style.DefaultFont.Style + "; copy: " + copy.DefaultFont.Style);
+            manage.Close();
+            styles.DeleteStyle(copy.ID);
+            styles.DeleteStyle(style.ID);
         }
 
         // The Callout tool, then a click in the middle of the 3D view.

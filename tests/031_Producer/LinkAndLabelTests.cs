@@ -23,6 +23,39 @@ namespace RallaLia.Tests.Producer
             Assert.Equal("Description: Base desc", Run(AddALabelSaveAndReopen)["reopened"]);
         }
 
+        [Fact]
+        public void TwoLabelsSwappedThroughATemporaryNameAreSavedSwapped()
+        {
+            Assert.Equal("A: b, B: a", Run(SwapTwoLabelsSaveAndReopen)["reopened"]);
+        }
+
+        // Edit Labels...: A renamed to T, B to A, then T to B in the name column, then Submit.
+        private static void SwapTwoLabelsSaveAndReopen()
+        {
+            KnowledgeObjectContext context = Open("sample.3ko");
+            foreach (string label in new[] { "A", "B" })
+            {
+                context.ActiveConfiguration.LabelDataManager.AddLabel(label);
+                Part(context, "Base").Details.Labels.SetByLabelName(label, label.ToLower());
+            }
+            Answering(() => ((Form)New("UserInterface.Components.LabelEditDialog", context)).ShowDialog(), form =>
+            {
+                var grid = (DataGridView)Get(form, "m_LabelPropertiesTable");
+                foreach (string[] rename in new[] { new[] { "A", "T" }, new[] { "B", "A" }, new[] { "T", "B" } })
+                {
+                    grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == rename[0]).Cells[0];
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = rename[1];
+                    grid.EndEdit();
+                }
+                ((Button)Get(form, "m_SubmitButton")).PerformClick();
+            });
+            s_Session.SaveFile(context);
+            Call(Get(s_Session, "Workspace"), "Close");
+            var labels = Part(Open("sample.3ko"), "Base").Details.Labels;
+            Report("reopened", "A: " + labels.GetByLabelName("A") + ", B: " + labels.GetByLabelName("B"));
+        }
+
         // OK on the empty editor, then Cancel once its message is closed.
         private static void AddAnEmptyLink()
         {

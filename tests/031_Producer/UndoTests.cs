@@ -20,6 +20,31 @@ namespace RallaLia.Tests.Producer
             Assert.Equal("Cover hidden; 2 snapshots; model", results["redone"]);
         }
 
+        [Fact]
+        public void AHideMadeInABatchOfAPlugInIsUndoneAndRedoneAsOne()
+        {
+            Assert.Equal("Base hidden, Cover hidden; undone: Base hidden, Cover shown; redone: Base hidden, Cover hidden", Run(HideInABatch)["states"]);
+        }
+
+        // Two hides of the Edit menu, the second inside a plug-in's batch on the session's undo stack (IUndoStack.StartBatchAction).
+        private static void HideInABatch()
+        {
+            KnowledgeObjectContext context = Open("sample.3ko");
+            var hide = (ToolStripMenuItem)Get(Get(s_Producer, "m_ConfigurationForm"), "HideCommandButton");
+            Func<string> states = () => string.Join(", ", context.HierarchyRoot.Children.Values.Cast<IHierarchyNode>().OrderBy(n => n.Name).Select(n => n.Name + (n.Visible ? " shown" : " hidden")));
+            Pick(context, "Base", false);
+            hide.PerformClick();
+            s_Session.UndoRedoStack.StartBatchAction("Hide cover");
+            Pick(context, "Cover", false);
+            hide.PerformClick();
+            s_Session.UndoRedoStack.EndBatchAction();
+            string result = states();
+            s_Session.UndoRedoStack.Undo();
+            result += "; undone: " + states();
+            s_Session.UndoRedoStack.Redo();
+            Report("states", result + "; redone: " + states());
+        }
+
         private static void EditUndoAndRedo()
         {
             KnowledgeObjectContext context = Open("sample.3ko");
