@@ -1,5 +1,5 @@
 // Stand-in for Office's core interop (office.dll): command bars with buttons that record their
-// caption and picture and raise Click when executed, and the enumerations 005 passes.
+// caption and picture and raise Click when executed, and the enumerations RallaLia.PKM.InsertExpress passes.
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
 // Stand-in for PowerPoint's interop assembly: a presentation whose slides record the shapes (controls
-// and text boxes) put on them, and the window's slide selection. Only what 005 calls.
+// and text boxes) put on them, and the window's slide selection. Only what RallaLia.PKM.InsertExpress calls.
 using System;
 using System.Collections.Generic;
 using Microsoft.Office.Core;

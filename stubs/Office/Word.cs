@@ -1,5 +1,5 @@
 // Stand-in for Word's interop assembly: an application with documents that record their text and the
-// controls inserted into them, a selection, and a clipboard of its own. Only what 005 calls.
+// controls inserted into them, a selection, and a clipboard of its own. Only what RallaLia.PKM.InsertExpress calls.
 using System;
 using System.Collections.Generic;
 using System.IO;

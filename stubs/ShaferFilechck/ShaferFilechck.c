@@ -1,7 +1,7 @@
-/* Stand-in for ShaferFilechck.dll, the licence library that 027 RallaLia.PKM.ShaferWrapper calls
+/* Stand-in for ShaferFilechck.dll, the licence library that RallaLia.PKM.ShaferWrapper calls
  * through P/Invoke. It holds no licence and reaches no server: the library opens, the licence status
  * it reports is "not found", and every activation, certificate import or return fails. Only the
- * functions the wrapper reaches are here. Built by 027's project into bin/ as libShaferFilechck.so. */
+ * functions the wrapper reaches are here. Built by RallaLia.PKM.ShaferWrapper's project into bin/ as libShaferFilechck.so. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
