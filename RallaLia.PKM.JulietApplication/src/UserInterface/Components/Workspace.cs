@@ -417,7 +417,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 
             if ( PartsBins != null )
             {
-                //BUG:326427 - This call removes the external resource cleanup handler from every part in the parts bins
+                // This call removes the external resource cleanup handler from every part in the parts bins
                 PartsBins.RemoveAllParts();
             }
 
@@ -785,7 +785,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
         {
            this.Text = arguments.ValueObject.Configuration.Name;
 
-           //BUGFIX - 890934 - If a bad file is opened the workspace is disposing manually during the load, need to recreate it if it does not exist
+           // If a bad file is opened the workspace is disposing manually during the load, need to recreate it if it does not exist
            if ( this.m_ConstraintGizmo == null )
            {
               m_ConstraintGizmo = new ConstraintGizmoView( this );

@@ -1872,7 +1872,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility
 			m_EventRegistrationManager.ContextActivated += OnContextActivated;
 			m_EventRegistrationManager.ContextClosed += OnContextClosed;
 
-			// Needed for the fix in this file for a bug in Team Foundation
+			// Needed for the undo fix in OnConfigurationChanged
 			m_EventRegistrationManager.ConfigurationChanged += this.OnConfigurationChanged;
 		}
 
