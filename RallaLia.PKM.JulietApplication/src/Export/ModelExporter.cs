@@ -85,8 +85,7 @@ namespace RallaLia.PKM.JulietApplication.Export
         {
             Precondition.ArgumentNotNull(inputVPC, "inputVPC");
             long minPos = Math.Min(Math.Min(inputVPC.VSpaceGeometry.Size.Width, inputVPC.VSpaceGeometry.Size.Height), inputVPC.VSpaceGeometry.Size.Depth);
-            double minScale = 1.0 / minPos;
-            return minScale;
+            return 1.0 / minPos;
         }
         /// <summary>
         /// Remove the ngn files from the workspace folder.

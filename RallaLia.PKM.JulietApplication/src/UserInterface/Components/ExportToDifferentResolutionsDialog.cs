@@ -515,8 +515,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
         /// <returns></returns>
         private double GetCurrentScalingRatio()
         {
-            double ratio = Convert.ToDouble(Math.Max(m_MinScaleRatio, Convert.ToDouble(this.m_ScaleSelector.Value)));
-            return ratio;
+            return Convert.ToDouble(Math.Max(m_MinScaleRatio, Convert.ToDouble(this.m_ScaleSelector.Value)));
         }
 
         /// <summary>

@@ -924,8 +924,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.PropertiesObject
                 if (attr.EditorBaseTypeName == editorBaseType.AssemblyQualifiedName)
                 {
                     Type type = Type.GetType(attr.EditorTypeName);
-                    object o = Activator.CreateInstance(type);
-                    return o;
+                    return Activator.CreateInstance(type);
                 }
             }
             return base.GetEditor(editorBaseType);

@@ -2119,8 +2119,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility
 			// (0,0,30,15).
 			int left = Math.Min(rect1.Left, rect2.Left);
 			int top = Math.Min(rect1.Top, rect2.Top);
-			Rectangle rect = new Rectangle(left, top, Math.Max(rect1.Right, rect2.Right) - left, Math.Max(rect1.Bottom, rect2.Bottom) - top);
-			return rect;
+			return new Rectangle(left, top, Math.Max(rect1.Right, rect2.Right) - left, Math.Max(rect1.Bottom, rect2.Bottom) - top);
 		}
 		#endregion Framework event subscription
 

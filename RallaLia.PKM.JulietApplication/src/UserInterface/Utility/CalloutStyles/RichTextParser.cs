@@ -376,8 +376,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.CalloutStyles
                 // The RTF size is in half-points, so "\fs24" gives 12 points. Integer sizes are
                 // cast to float first so odd values keep the half point, for example 21 gives
                 // 10.5.
-                float fontSizeInPoints = (float)fontSize / RtfSizeToPointFactor;
-                return fontSizeInPoints;
+                return (float)fontSize / RtfSizeToPointFactor;
             }
             catch (FormatException)
             {
