@@ -780,11 +780,11 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
 
         private TreeNode GetTreeNodeFromKey( string key )
         {
-            TreeNode[] array = m_NewTree.Nodes.Find( key, true );
+            TreeNode[] matchingNodes = m_NewTree.Nodes.Find( key, true );
             // Node names must be unique across the whole tree. A duplicate or missing name fails
             // the invariant.
-            Invariant.Check( array.Length == 1, "wrong number of tree nodes." );
-            return array[ 0 ];
+            Invariant.Check( matchingNodes.Length == 1, "wrong number of tree nodes." );
+            return matchingNodes[ 0 ];
         }
 
         private void LoadPanelInformation()

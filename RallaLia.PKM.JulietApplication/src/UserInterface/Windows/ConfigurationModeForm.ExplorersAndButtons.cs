@@ -485,10 +485,10 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
 
         private void ToggleLineDrawingPalette()
         {
-            // wasVisible is true when the palette is currently hidden, meaning it is about to be
+            // willBeVisible is true when the palette is currently hidden, meaning it is about to be
             // shown. The command button's Checked state then matches the palette's new visibility.
-            bool wasVisible = !LineDrawingPalette.Visible;
-            if ( wasVisible )
+            bool willBeVisible = !LineDrawingPalette.Visible;
+            if ( willBeVisible )
             {
                 LineDrawingPalette.Show( this );
             }
@@ -499,7 +499,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
                 Focus();
             }
 
-            LineDrawingSettingCommandButton.Checked = wasVisible;
+            LineDrawingSettingCommandButton.Checked = willBeVisible;
         }
 
         #region Initialization

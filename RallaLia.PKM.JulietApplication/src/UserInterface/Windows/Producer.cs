@@ -612,7 +612,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Windows
             }
         }
 
-        private void OnChangeFilePathHandler(object obj, SessionManager.FilePathChangedEventArguments filePathArgument)
+        private void OnChangeFilePathHandler(object sender, SessionManager.FilePathChangedEventArguments filePathArgument)
         {
             if (m_ConfigurationForm.Visible)
             {
