@@ -674,7 +674,7 @@ namespace RallaLia.PKM.JulietApplication.FileManager
 
 				// Masks clear both the Unloading and PartEditing flags and leave every other state
 				// flag unchanged. For example, state Unloading|X becomes X.
-				context.CurrentState = (RallaLia.Extensibility.KnowledgeObject.KnowledgeObjectContextState)(context.CurrentState & (RallaLia.Extensibility.KnowledgeObject.KnowledgeObjectContextState)CurrentState & (RallaLia.Extensibility.KnowledgeObject.KnowledgeObjectContextState)PartState);
+				context.CurrentState = context.CurrentState & (RallaLia.Extensibility.KnowledgeObject.KnowledgeObjectContextState)CurrentState & (RallaLia.Extensibility.KnowledgeObject.KnowledgeObjectContextState)PartState;
 				context.RenderCanvas = context.PrimaryCanvas;
 				context.SelectionController.DeselectAll();				
 				// The old configuration is told it is closing and unregistered from events before

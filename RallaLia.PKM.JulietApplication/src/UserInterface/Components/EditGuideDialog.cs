@@ -544,7 +544,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             IPickedObject pickedObject = m_N3DFactory.WorkspaceFactory.CreatePickedObject(
                 viewportClickedArguments.ValueObject.Context.Client,
                 viewportClickedArguments.ValueObject.ScreenX,
-                viewportClickedArguments.ValueObject.ScreenY) as IPickedObject;
+                viewportClickedArguments.ValueObject.ScreenY);
             
             // Make sure this picked object points to a valid entity in the workspace
             if (pickedObject.PointsToAVoxel())

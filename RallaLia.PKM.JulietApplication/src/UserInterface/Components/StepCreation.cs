@@ -822,8 +822,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             {
                 // Only enables. Once a part has been selected, clearing the selection does not
                 // disable Next again.
-                m_NextButton.Enabled = ((IHierarchyNodeCollection) m_Context.HierarchyRoot.Collect(
-                    NodeCollector.Selector.PartNodes & NodeCollector.Selector.SelectedNodes)).Count > 0;
+                m_NextButton.Enabled = m_Context.HierarchyRoot.Collect(
+                    NodeCollector.Selector.PartNodes & NodeCollector.Selector.SelectedNodes).Count > 0;
             }
         }
 
@@ -1081,8 +1081,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             {
                 CreateStepType createStepType = mainControl as CreateStepType;
                 enabled = (createStepType.StepType != CreateStepType.StepTypes.None) &&
-                    ((IHierarchyNodeCollection) m_Context.HierarchyRoot.Collect(NodeCollector.Selector.PartNodes & 
-                    NodeCollector.Selector.SelectedNodes)).Count > 0;
+                    m_Context.HierarchyRoot.Collect(NodeCollector.Selector.PartNodes & 
+                    NodeCollector.Selector.SelectedNodes).Count > 0;
             }
 
             m_NextButton.Enabled = enabled;

@@ -1270,7 +1270,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
                 // it is not allowed to put a branch node into one of its descendants.
                 // it is not allowed to drop a branch into a locked branch
                 if (node.Parent == target || node == target || (node is HierarchyBranchNode && target.IsDescendantOf(node as HierarchyBranchNode))
-                    || (target as IHierarchyNode).DescendantNodesLocked == true)
+                    || target.DescendantNodesLocked == true)
                 {
                     moveAllowed = false;
                     break;
@@ -3360,7 +3360,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.HierarchyTree
                 HierarchyBranchNode branch = node as HierarchyBranchNode;
                 // Only branches whose lock state actually changes are collected. Grouping an
                 // already-grouped branch does nothing.
-                if (branch != null && toGroup != (branch as HierarchyBranchNode).DescendantNodesLocked)
+                if (branch != null && toGroup != branch.DescendantNodesLocked)
                 {
                     nodesToChange.Add(branch);
                 }

@@ -377,8 +377,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.PartsTree
             if (nodeNameAfter.Trim() == String.Empty)
             {
                 string message = ErrorMessages.BlankPartNameMessage;
-                ShowMessage(message as string);
-                args.Node.Text = (nodeNameBefore as string);
+                ShowMessage(message);
+                args.Node.Text = nodeNameBefore;
                 return;
             }
             else if (nodeNameAfter != treeNodeTag.Name)
@@ -1166,7 +1166,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.PartsTree
         /// <param name="args">The <see cref="RallaLia.PKM.Framework.Events.CalloutCreated.Arguments"/> instance containing the event data.</param>
         private void OnCalloutCreated(object sender, RallaLia.PKM.Framework.Events.CalloutCreated.Arguments args)
         {
-            UpdateCalloutIcon(args.ValueObject.Node as IHierarchyNode);
+            UpdateCalloutIcon(args.ValueObject.Node);
         }
 
         /// <summary>
@@ -1201,7 +1201,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.PartsTree
         /// <param name="args">The <see cref="RallaLia.PKM.Framework.Events.CalloutDeleted.Arguments"/> instance containing the event data.</param>
         private void OnCalloutDeleted(object sender, RallaLia.PKM.Framework.Events.CalloutDeleted.Arguments args)
         {
-            UpdateCalloutIcon(args.ValueObject.Node as IHierarchyNode);
+            UpdateCalloutIcon(args.ValueObject.Node);
         }
 
         /// <summary>
@@ -1681,9 +1681,9 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.PartsTree
             {
                 // Parts already shown are not inserted again; InsertNodeToTreeView would move
                 // them.
-                if (!m_HierarchyNodeMap.ContainsKey(nodeToAdd as IHierarchyPartNode))
+                if (!m_HierarchyNodeMap.ContainsKey(nodeToAdd))
                 {
-                    InsertNodeToTreeView(nodeToAdd as IHierarchyPartNode);
+                    InsertNodeToTreeView(nodeToAdd);
                 }
             }
 

@@ -322,7 +322,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.PartsTree
             // Visibility is read only until both a visible and a hidden node have been found.
             if (!containsInvisibleNodes || !containsVisibleNodes)
             {
-                IHierarchyPartNode part = node as IHierarchyPartNode;
+                IHierarchyPartNode part = node;
                 if (part.Visible)
                 {
                     containsVisibleNodes = true;
@@ -687,7 +687,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.PartsTree
                 }
             }
 
-            IHierarchyPartNode part = node as IHierarchyPartNode;
+            IHierarchyPartNode part = node;
             
             // Part visibility is read on every call, unlike the callouts above.
             containsInvisibleNodes = containsInvisibleNodes || !part.Visible;
