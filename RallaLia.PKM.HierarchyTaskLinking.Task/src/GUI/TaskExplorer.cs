@@ -407,7 +407,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI
                 //  we cannot trust this value and it should be set to false...
 
                 // If we can trust this value and it is set, then 'Task N' does not update to 
-                //  'Task N ', and editing has not occurred...  (see defect #80460).
+                //  'Task N ', and editing has not occurred...
                 m_SelectedTask = null;
             }
 
