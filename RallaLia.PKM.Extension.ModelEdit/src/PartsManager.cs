@@ -477,7 +477,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
                     foreach (HierarchyPartNode partNode in m_DeletedPartsCollection)
                     {
                         //find deleted parts (tagname could be cached)
-                        string refNodesPattern = String.Format(LocalNameAndAttributeMatchString, NodeReferenceTagName, NodeIdAttributeName, ((HierarchyNodeBase)partNode).ID);
+                        string refNodesPattern = String.Format(LocalNameAndAttributeMatchString, NodeReferenceTagName, NodeIdAttributeName, partNode.ID);
 
                         // get the new list of nodes
                         XmlNodeList refNodes = inputDataDoc.DocumentElement.SelectNodes(refNodesPattern);
@@ -528,7 +528,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
                     foreach (HierarchyPartNode partNode in m_DeletedPartsCollection)
                     {
                         //find deleted parts (tagname could be cached)
-                        String refNodesPattern = String.Format(LocalNameAndAttributeMatchString, NodeReferenceTagName, NodeIdAttributeName, ((HierarchyNodeBase)partNode).ID);
+                        String refNodesPattern = String.Format(LocalNameAndAttributeMatchString, NodeReferenceTagName, NodeIdAttributeName, partNode.ID);
 
                         // retrieve nodes
                         XmlNodeList refNodes = inputDataDoc.DocumentElement.SelectNodes(refNodesPattern);
@@ -604,7 +604,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
                     foreach (HierarchyPartNode hier_partNode in m_DeletedPartsCollection)
                     {
                         //find deleted parts nodes by id
-                        string nodePathToBeRemoved = String.Format(LocalNameAndAttributeMatchString, HierarchyPartNodeTagName, HierarchyPartIDAttributeName, ((HierarchyNodeBase)hier_partNode).ID);
+                        string nodePathToBeRemoved = String.Format(LocalNameAndAttributeMatchString, HierarchyPartNodeTagName, HierarchyPartIDAttributeName, hier_partNode.ID);
 
                         // retrieve the specific nodes
                         XmlNode partNode = inputDataDoc.DocumentElement.SelectSingleNode(nodePathToBeRemoved);
@@ -707,7 +707,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
                     foreach (HierarchyPartNode partNode in m_DeletedPartsCollection)
                     {
                         //find deleted parts nodes by hierarchynodeid
-                        string nodePathToBeRemoved = String.Format(LocalNameAndAttributeMatchString, HierarchyNodeTagName, HierarchyNodeIdAttribute, ((HierarchyNodeBase)partNode).ID);
+                        string nodePathToBeRemoved = String.Format(LocalNameAndAttributeMatchString, HierarchyNodeTagName, HierarchyNodeIdAttribute, partNode.ID);
 
                         // retrieve the specific nodes
                         XmlNodeList nodeElements = inputDataDoc.DocumentElement.SelectNodes(nodePathToBeRemoved);
@@ -755,7 +755,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
                     foreach (HierarchyPartNode partNode in m_DeletedPartsCollection)
                     {
                         //find deleted parts nodes by id
-                        string nodePathToBeRemoved = String.Format(LocalNameAndAttributeMatchString, AnchoredCalloutTagName, CalloutPartIdAttributeName, ((HierarchyNodeBase)partNode).ID);
+                        string nodePathToBeRemoved = String.Format(LocalNameAndAttributeMatchString, AnchoredCalloutTagName, CalloutPartIdAttributeName, partNode.ID);
 
                         // retrieve the specific nodes
                         XmlNodeList nodeElements = inputDataDoc.DocumentElement.SelectNodes(nodePathToBeRemoved);
@@ -804,7 +804,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
                     {
                         // find the nodes carrying the deleted part's id
 
-                        string nodePathToBeRemoved = String.Format(AnyAttributeMatchString, IdAttributeName, ((HierarchyNodeBase)partNode).ID);
+                        string nodePathToBeRemoved = String.Format(AnyAttributeMatchString, IdAttributeName, partNode.ID);
 
                         // retrieve the specific nodes
                         XmlNodeList nodeElements = inputDataDoc.DocumentElement.SelectNodes(nodePathToBeRemoved);
@@ -817,7 +817,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
 
                         // Task entries can name a part either by id or by hierarchyNodeId, so both
                         // attributes are searched and any match is removed.
-                        nodePathToBeRemoved = String.Format(AnyAttributeMatchString, HierarchyNodeIdAttribute, ((HierarchyNodeBase)partNode).ID);
+                        nodePathToBeRemoved = String.Format(AnyAttributeMatchString, HierarchyNodeIdAttribute, partNode.ID);
 
                         // retrieve the specific nodes
                         nodeElements = inputDataDoc.DocumentElement.SelectNodes(nodePathToBeRemoved);
@@ -869,7 +869,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
                         foreach (HierarchyPartNode partNode in m_DeletedPartsCollection)
                         {
                             //find deleted parts nodes by id
-                            string nodePathToBeRemoved = String.Format(AnyAttributeMatchString, HierarchyNodeIdAttribute, ((HierarchyNodeBase)partNode).ID);
+                            string nodePathToBeRemoved = String.Format(AnyAttributeMatchString, HierarchyNodeIdAttribute, partNode.ID);
 
                             // retrieve the specific nodes
                             XmlNodeList nodeElements = inputDataDoc.DocumentElement.SelectNodes(nodePathToBeRemoved);
@@ -920,7 +920,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
                         foreach (HierarchyPartNode partNode in m_DeletedPartsCollection)
                         {
                             //find deleted parts nodes by id
-                            string nodePathToBeRemoved = String.Format(AnyAttributeMatchString, HierarchyNodeIdAttribute, ((HierarchyNodeBase)partNode).ID);
+                            string nodePathToBeRemoved = String.Format(AnyAttributeMatchString, HierarchyNodeIdAttribute, partNode.ID);
 
                             // retrieve the specific nodes
                             XmlNodeList nodeElements = inputDataDoc.DocumentElement.SelectNodes(nodePathToBeRemoved);

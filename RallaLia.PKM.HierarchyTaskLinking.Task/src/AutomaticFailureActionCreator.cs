@@ -563,7 +563,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task
 			vp.HideOverscaledVPCs();
 			try
 			{
-				workspaceObj = ((IWorkspace)m_Context.ActiveConfiguration.Workspace).SelectWorkspaceObject(
+				workspaceObj = m_Context.ActiveConfiguration.Workspace.SelectWorkspaceObject(
 					e.Location, out intersectionPoint);
 			}
 			finally
@@ -609,7 +609,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task
 
 						m_AutoFailureCalloutId = m_Context.CalloutManager.CreateNewCallout(
 							m_Context.PrimaryCanvas as Control,
-							part as IHierarchyNode, intersectionPoint, new System.Drawing.Point(x, y),
+							part, intersectionPoint, new System.Drawing.Point(x, y),
 							new System.Drawing.Size(m_Context.CalloutManager.DEFAULT_CALLOUTBOX_WIDTH, 
 							m_Context.CalloutManager.DEFAULT_CALLOUTBOX_HEIGHT), null,
 							string.Format(CultureInfo.CurrentCulture, CalloutNameFormatting,

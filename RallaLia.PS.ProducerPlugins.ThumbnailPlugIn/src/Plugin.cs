@@ -199,7 +199,7 @@ namespace RallaLia.PS.ProducerPlugins.ThumbnailPlugIn
             int curWidth = 0, curHeight = 0;
 
             // Load Current Screen Shot
-            Bitmap curImage = (Bitmap)m_Host.CurrentSession.Context.ActiveViewport.CurrentImage(
+            Bitmap curImage = m_Host.CurrentSession.Context.ActiveViewport.CurrentImage(
                 m_Host.CurrentSession.Context.ActiveViewport.Size.Width,
                 m_Host.CurrentSession.Context.ActiveViewport.Size.Height,
                 PixelFormat.Format32bppArgb);
@@ -304,7 +304,7 @@ namespace RallaLia.PS.ProducerPlugins.ThumbnailPlugIn
             Console.WriteLine("Context Activated!");
             // The key is stored so that the later handlers and OnContextDisposed reach the same
             // hub.
-            m_EventHubKey = ((RallaLia.Extensibility.Plugins.IHost)m_Host).Context.EventHubKey;
+            m_EventHubKey = m_Host.Context.EventHubKey;
             m_Host.CurrentSession.Context.ConfigurationInitialized += new EventHandler(OnConfigurationInitialized);
         }
 

@@ -141,7 +141,7 @@ namespace RallaLia.PKM.Animation.Events
 					// Arguments type. A null argument passes the cast and reaches listeners as
 					// null. Listeners run in registration order, and an exception in one stops the
 					// rest.
-					this.m_MethodPointers((System.Object) sender, (AnimationCopied.Arguments) arguments);
+					this.m_MethodPointers(sender, (AnimationCopied.Arguments) arguments);
 				}
 			}
 			catch (System.InvalidCastException)

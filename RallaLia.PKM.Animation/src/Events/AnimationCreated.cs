@@ -120,7 +120,7 @@ namespace RallaLia.PKM.Animation.Events
 				{
 					// A wrong Arguments type raises InvalidCastException before any listener runs.
 					// Once listeners start, a throwing listener prevents later ones from running.
-					this.m_MethodPointers((System.Object) sender, (AnimationCreated.Arguments) arguments);
+					this.m_MethodPointers(sender, (AnimationCreated.Arguments) arguments);
 				}
 			}
 			catch (System.InvalidCastException)

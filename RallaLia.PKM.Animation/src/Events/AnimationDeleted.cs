@@ -134,7 +134,7 @@ namespace RallaLia.PKM.Animation.Events
 					// InvalidCastException if arguments is not AnimationDeleted.Arguments.
 					// Listeners run in the order they were added, and the first exception aborts
 					// the remaining ones.
-					this.m_MethodPointers((System.Object) sender, (AnimationDeleted.Arguments) arguments);
+					this.m_MethodPointers(sender, (AnimationDeleted.Arguments) arguments);
 				}
 			}
 			catch (System.InvalidCastException)

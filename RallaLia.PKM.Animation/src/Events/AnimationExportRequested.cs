@@ -139,7 +139,7 @@ namespace RallaLia.PKM.Animation.Events
 					// A mismatched Arguments type throws InvalidCastException before any listener
 					// runs. An exception from one listener skips the listeners registered after
 					// it.
-					this.m_MethodPointers((System.Object) sender, (AnimationExportRequested.Arguments) arguments);
+					this.m_MethodPointers(sender, (AnimationExportRequested.Arguments) arguments);
 				}
 			}
 			catch (System.InvalidCastException)

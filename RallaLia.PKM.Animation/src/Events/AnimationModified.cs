@@ -139,7 +139,7 @@ namespace RallaLia.PKM.Animation.Events
 					// InvalidCastException if arguments belongs to another event. Listeners are
 					// called in registration order, and a throwing listener stops the ones after
 					// it.
-					this.m_MethodPointers((System.Object) sender, (AnimationModified.Arguments) arguments);
+					this.m_MethodPointers(sender, (AnimationModified.Arguments) arguments);
 				}
 			}
 			catch (System.InvalidCastException)

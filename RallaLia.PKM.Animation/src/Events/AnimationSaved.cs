@@ -163,7 +163,7 @@ namespace RallaLia.PKM.Animation.Events
 				{
 					// The cast fails with InvalidCastException for a mismatched Arguments type. A
 					// listener's exception prevents later listeners from running.
-					this.m_MethodPointers((System.Object) sender, (AnimationSaved.Arguments) arguments);
+					this.m_MethodPointers(sender, (AnimationSaved.Arguments) arguments);
 				}
 			}
 			catch (System.InvalidCastException)

@@ -138,7 +138,7 @@ namespace RallaLia.PKM.Animation.Events
 				{
 					// InvalidCastException for a wrong Arguments type. Listeners run in
 					// registration order, and an exception stops the rest.
-					this.m_MethodPointers((System.Object) sender, (AnimationTreeNodesSelected.Arguments) arguments);
+					this.m_MethodPointers(sender, (AnimationTreeNodesSelected.Arguments) arguments);
 				}
 			}
 			catch (InvalidCastException)

@@ -158,7 +158,7 @@ namespace RallaLia.PKM.Animation.Events
 				{
 					// InvalidCastException if arguments is not CopyAnimation.Arguments. The first
 					// listener exception aborts the remaining calls.
-					this.m_MethodPointers((System.Object) sender, (CopyAnimation.Arguments) arguments);
+					this.m_MethodPointers(sender, (CopyAnimation.Arguments) arguments);
 				}
 			}
 			catch (System.InvalidCastException)

@@ -102,7 +102,7 @@ namespace RallaLia.PKM.Animation.Events
 				{
 					// A wrong Arguments type throws InvalidCastException. Listeners run in order,
 					// and one that throws stops the rest.
-					this.m_MethodPointers((System.Object) sender, (CopyKeyFrame.Arguments) arguments);
+					this.m_MethodPointers(sender, (CopyKeyFrame.Arguments) arguments);
 				}
 			}
 			catch (System.InvalidCastException)

@@ -129,7 +129,7 @@ namespace RallaLia.PKM.Animation.Events
 				{
 					// InvalidCastException for a mismatched Arguments type. A throwing listener
 					// stops the later ones.
-					this.m_MethodPointers((System.Object) sender, (CreateAnimation.Arguments) arguments);
+					this.m_MethodPointers(sender, (CreateAnimation.Arguments) arguments);
 				}
 			}
 			catch (System.InvalidCastException)

@@ -135,7 +135,7 @@ namespace RallaLia.PKM.Animation.Events
 				{
 					// A wrong Arguments type throws InvalidCastException. A listener exception
 					// skips the rest.
-					this.m_MethodPointers((System.Object) sender, (CreateReverseAnimation.Arguments) arguments);
+					this.m_MethodPointers(sender, (CreateReverseAnimation.Arguments) arguments);
 				}
 			}
 			catch (System.InvalidCastException)

@@ -101,7 +101,7 @@ namespace RallaLia.PKM.Animation.Events
 				{
 					// InvalidCastException for a mismatched Arguments type. Listeners run in order
 					// until one throws.
-					this.m_MethodPointers((System.Object) sender, (CutKeyFrame.Arguments) arguments);
+					this.m_MethodPointers(sender, (CutKeyFrame.Arguments) arguments);
 				}
 			}
 			catch (System.InvalidCastException)

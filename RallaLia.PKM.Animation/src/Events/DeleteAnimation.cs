@@ -122,7 +122,7 @@ namespace RallaLia.PKM.Animation.Events
 				{
 					// InvalidCastException if arguments belongs to another event. A listener's
 					// exception stops the remaining calls.
-					this.m_MethodPointers((System.Object) sender, (DeleteAnimation.Arguments) arguments);
+					this.m_MethodPointers(sender, (DeleteAnimation.Arguments) arguments);
 				}
 			}
 			catch (System.InvalidCastException)

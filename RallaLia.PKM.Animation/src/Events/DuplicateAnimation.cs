@@ -135,7 +135,7 @@ namespace RallaLia.PKM.Animation.Events
 				{
 					// A wrong Arguments type throws InvalidCastException. The first listener
 					// exception aborts the rest.
-					this.m_MethodPointers((System.Object) sender, (DuplicateAnimation.Arguments) arguments);
+					this.m_MethodPointers(sender, (DuplicateAnimation.Arguments) arguments);
 				}
 			}
 			catch (System.InvalidCastException)

@@ -149,7 +149,7 @@ namespace RallaLia.PKM.Animation.Events
 				{
 					// InvalidCastException for a mismatched Arguments type. Listeners run in
 					// registration order until one throws.
-					this.m_MethodPointers((System.Object) sender, (DuplicateKeyFrame.Arguments) arguments);
+					this.m_MethodPointers(sender, (DuplicateKeyFrame.Arguments) arguments);
 				}
 			}
 			catch (System.InvalidCastException)

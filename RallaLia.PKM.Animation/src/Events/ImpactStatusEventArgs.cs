@@ -53,7 +53,7 @@ namespace RallaLia.PKM.Animation.Events
             List<IHierarchyNode> affectingList = new List<IHierarchyNode>();
             // The node collection is read as a dictionary and only its values are taken, so a cast
             // failure throws InvalidCastException.
-            foreach (IHierarchyNode node in ((IDictionary)affectingNodes).Values)
+            foreach (IHierarchyNode node in affectingNodes.Values)
             {
                 affectingList.Add(node);
             }

@@ -100,7 +100,7 @@ namespace RallaLia.PKM.Animation.Events
 				{
 					// A wrong Arguments type throws InvalidCastException. A throwing listener
 					// stops those registered after it.
-					this.m_MethodPointers((System.Object) sender, (InitializeCopyKeyFrame.Arguments) arguments);
+					this.m_MethodPointers(sender, (InitializeCopyKeyFrame.Arguments) arguments);
 				}
 			}
 			catch (System.InvalidCastException)

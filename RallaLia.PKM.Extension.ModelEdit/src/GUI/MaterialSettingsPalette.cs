@@ -93,7 +93,7 @@ namespace RallaLia.PKM.Extension.ModelEdit.GUI
 
             // reselect the previously selected nodes
             m_ProducerSession.Context.SelectionController.BeginSelectionUpdate();
-            ((IHierarchyNodeApply)m_SelectedNodes).Apply(NodeModifier.Modifier.SelectNodes);
+            m_SelectedNodes.Apply(NodeModifier.Modifier.SelectNodes);
             m_ProducerSession.Context.SelectionController.EndSelectionUpdate();
 
             Close();
@@ -119,7 +119,7 @@ namespace RallaLia.PKM.Extension.ModelEdit.GUI
 
             // reselect the previously selected nodes
             m_ProducerSession.Context.SelectionController.BeginSelectionUpdate();
-            ((IHierarchyNodeApply)m_SelectedNodes).Apply(NodeModifier.Modifier.SelectNodes);
+            m_SelectedNodes.Apply(NodeModifier.Modifier.SelectNodes);
             m_ProducerSession.Context.SelectionController.EndSelectionUpdate();
         }
 

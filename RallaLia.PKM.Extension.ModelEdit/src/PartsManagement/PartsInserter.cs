@@ -146,26 +146,26 @@ namespace RallaLia.PKM.Extension.ModelEdit.PartsManagement
 				insertingPartNode.Part.SetParentPartNode(insertingPartNode);
 
 				// highlight part for the bounding box
-				(insertingPartNode.Part as IWorkspaceObject).HighlightBoundingBox = true;
-				(insertingPartNode.Part as IWorkspaceObject).BoundingBoxColor = DefaultBoundingBoxColor;
+				insertingPartNode.Part.HighlightBoundingBox = true;
+				insertingPartNode.Part.BoundingBoxColor = DefaultBoundingBoxColor;
 
 				// Add the world home to the parts that has the attach relationship where it is as the child
 				IViewport viewport = m_Context.RenderCanvas.ActiveViewport;
 				// With a ratio of 0.25 on an 800x600 viewport the point is (200, 450): a quarter
 				// in from the left and a quarter up from the bottom in screen coordinates.
 				PointF initialPoint = new PointF(viewport.Size.Width * PartPositionRatio, viewport.Size.Height * (1 - PartPositionRatio));
-				IMatrix4x4 worldTransform = (insertingPartNode.Part as IWorkspaceObject).WorldTransform;
+				IMatrix4x4 worldTransform = insertingPartNode.Part.WorldTransform;
 				// The view offset is added to the part's own transform from the file rather than
 				// replacing it, so the layout within the file is kept.
 				worldTransform.AddTransform(GetWorldTransform(initialPoint, viewport));
-				(insertingPartNode.Part as IWorkspaceObject).SetWorldTransform(worldTransform, false);
+				insertingPartNode.Part.SetWorldTransform(worldTransform, false);
 				// The placed transform becomes the part's world home, so a return to home goes to
 				// this view position and not to the file's.
 				insertingPartNode.Part.SetWorldHomeLocation(worldTransform);
 				// Any parent links carried over from the file are removed first, so the part ends
 				// up with exactly one primary parent, the base part.
-				m_Context.AttachRelationships.DeleteAllAttachRelationshipsForChild((IWorkspaceObject)insertedPart);
-				IAttachRelationship attachRelationship = m_Context.AttachRelationships.NewAttachRelationship(AttachRelationshipTypes.Primary, (IWorkspaceObject)insertedPart, (IWorkspaceObject)basePartNode.Part);
+				m_Context.AttachRelationships.DeleteAllAttachRelationshipsForChild(insertedPart);
+				IAttachRelationship attachRelationship = m_Context.AttachRelationships.NewAttachRelationship(AttachRelationshipTypes.Primary, insertedPart, basePartNode.Part);
 				// The relative transform is taken after the attachment exists, because the
 				// relationship computes it from the current world transforms.
 				insertingPartNode.Part.SetAttachedLocationRelative(attachRelationship.RelativeChildTransform, attachRelationship.Parent as IPart);
@@ -217,7 +217,7 @@ namespace RallaLia.PKM.Extension.ModelEdit.PartsManagement
 
 			foreach (PartInsertSettings settings in m_PartInsertSettings)
 			{
-				(settings.InsertingPart.Part as IWorkspaceObject).HighlightBoundingBox = false;
+				settings.InsertingPart.Part.HighlightBoundingBox = false;
 
 				m_Context.KnowledgeObject.AvailableParts.Remove(settings.InsertingPart);
 				m_Context.ActiveConfiguration.Workspace.Remove(settings.InsertingPart.Part);
@@ -228,7 +228,7 @@ namespace RallaLia.PKM.Extension.ModelEdit.PartsManagement
 
 				// The attachments are copied into a read-only snapshot before they are deleted, so
 				// removing them does not change the collection being looped over.
-				ReadOnlyCollection<IAttachRelationship> removedAttachments = new List<IAttachRelationship>(m_Context.AttachRelationships.GetAttachRelationshipsForChild(settings.InsertingPart.Part as IWorkspaceObject)).AsReadOnly();
+				ReadOnlyCollection<IAttachRelationship> removedAttachments = new List<IAttachRelationship>(m_Context.AttachRelationships.GetAttachRelationshipsForChild(settings.InsertingPart.Part)).AsReadOnly();
 				foreach (IAttachRelationship attachment in removedAttachments)
 				{
 					m_Context.AttachRelationships.DeleteAttachRelationship(attachment);
@@ -250,7 +250,7 @@ namespace RallaLia.PKM.Extension.ModelEdit.PartsManagement
 			// name".
 			foreach (PartInsertSettings settings in m_PartInsertSettings)
 			{
-				(settings.InsertingPart.Part as IWorkspaceObject).Name = PartNamePrefix + (settings.InsertingPart.Part as IWorkspaceObject).Name;
+				settings.InsertingPart.Part.Name = PartNamePrefix + settings.InsertingPart.Part.Name;
 
 				if (settings.ReferencePart != null)
 				{
@@ -360,7 +360,7 @@ namespace RallaLia.PKM.Extension.ModelEdit.PartsManagement
 					if (x != null) return 1;
 					else return -1;
 				}
-				return (x.InsertingPart as IHierarchyNode).Name.CompareTo((y.InsertingPart as IHierarchyNode).Name);
+				return x.InsertingPart.Name.CompareTo(y.InsertingPart.Name);
 			}
 
 			#endregion

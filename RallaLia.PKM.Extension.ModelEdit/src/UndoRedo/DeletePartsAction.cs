@@ -309,8 +309,8 @@ namespace RallaLia.PKM.Extension.ModelEdit.UndoRedo
                 if (empty) 
                 {
                     IHierarchyBranchNode branchNode = node.Parent;
-                    int branchPartCount = ((IHierarchyNodeCollect)node.Parent).Collect(NodeCollector.Selector.PartNodes).Count;
-                    while (branchNode != null && ((IHierarchyNodeCollect)branchNode).Collect(NodeCollector.Selector.PartNodes).Count == branchPartCount) 
+                    int branchPartCount = node.Parent.Collect(NodeCollector.Selector.PartNodes).Count;
+                    while (branchNode != null && branchNode.Collect(NodeCollector.Selector.PartNodes).Count == branchPartCount) 
                     {
                         if (branchNode.DescendantNodesLocked) currBranchlist.Add(branchNode);
                         branchNode = branchNode.Parent;
@@ -387,7 +387,7 @@ namespace RallaLia.PKM.Extension.ModelEdit.UndoRedo
 
                 // was last part in branch node?
                 IHierarchyBranchNode branchNode = node.Parent;
-                while (branchNode != null && ((IHierarchyNodeCollect)branchNode).Collect(NodeCollector.Selector.PartNodes).Count == 0) 
+                while (branchNode != null && branchNode.Collect(NodeCollector.Selector.PartNodes).Count == 0) 
                 {
                     if (nodesToUnhide.Contains(branchNode)) nodesToUnhide.Remove(branchNode);
                     branchNode = branchNode.Parent;

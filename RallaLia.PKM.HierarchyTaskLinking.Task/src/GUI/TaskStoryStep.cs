@@ -407,7 +407,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI
             // non-part values are skipped.
             if (TaskStep.StepType == SelectionStep.SelectionStepType)
             {
-                foreach (object item in ((IDictionary)TaskStep.Parts).Values)
+                foreach (object item in TaskStep.Parts.Values)
                 {
                     IHierarchyPartNode node = item as IHierarchyPartNode;
                     if (node != null)

@@ -48,7 +48,7 @@ namespace RallaLia.PKM.Animation.Export.Rendering
 
 		public void OnDisconnect()
 		{
-			((IDisposable)m_Image).Dispose();
+			m_Image.Dispose();
 			// After this, Render fails its m_Canvas check until OnConnect runs again.
 			m_Image = null;
 			m_Canvas = null;

@@ -627,7 +627,7 @@ namespace RallaLia.PKM.Extension.ModelEdit.GUI.PartTyping
                         this.Nodes.Add(part.Classification, part.Classification);
                     }
 
-                    TreeNode addNode = this.Nodes[part.Classification].Nodes.Add(((IWorkspaceObject)part).Name, ((IWorkspaceObject)part).Name);
+                    TreeNode addNode = this.Nodes[part.Classification].Nodes.Add(part.Name, part.Name);
                     this.m_PartsToTreeNode.Add(part, addNode);
                     addNode.Tag = part;
                 }
@@ -725,7 +725,7 @@ namespace RallaLia.PKM.Extension.ModelEdit.GUI.PartTyping
 
                     // A part node's key and text are the part's workspace name, the same form
                     // OnPartsInserted and OnNodeNameChanged use.
-                    TreeNode addNode = this.Nodes[part.Classification].Nodes.Add(((IWorkspaceObject)part).Name, ((IWorkspaceObject)part).Name);
+                    TreeNode addNode = this.Nodes[part.Classification].Nodes.Add(part.Name, part.Name);
                     addNode.Tag = part;
                     this.m_PartsToTreeNode.Add(part, addNode);
                 }
@@ -798,7 +798,7 @@ namespace RallaLia.PKM.Extension.ModelEdit.GUI.PartTyping
 
                 if(treeNode == null)
                 {
-                    treeNode = overNode.Nodes.Add(((IWorkspaceObject)part).Name, ((IWorkspaceObject)part).Name);
+                    treeNode = overNode.Nodes.Add(part.Name, part.Name);
                     treeNode.Tag = part;
                 }
                 else

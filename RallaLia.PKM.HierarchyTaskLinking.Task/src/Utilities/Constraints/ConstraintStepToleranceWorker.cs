@@ -510,7 +510,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.Utilities.Constraints
                 constraintActionData.ToleranceVisible = true;
 
                 // perform the physical transformation
-                ((TaskStepBase)m_ConstraintStep).EndState.Invoke();
+                m_ConstraintStep.EndState.Invoke();
 
                 // set up visibility so that we have a constraint shown in the view
                 m_ConstraintInToleranceSetup.Visible = true;
@@ -534,7 +534,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.Utilities.Constraints
             try
             {
                 // Move the parts back to the step's end position
-                ((TaskStepBase)m_ConstraintStep).EndState.Invoke();
+                m_ConstraintStep.EndState.Invoke();
 
                 // Hide the constraint in the view again
                 m_ConstraintInToleranceSetup.Visible = false;

@@ -64,7 +64,7 @@ namespace RallaLia.PKM.Animation.Export.Exporters.AVI
 			w.Write(Encoding.ASCII.GetBytes("LIST")); w.Write(4 + 64 + 12 + 64 + 48); w.Write(Encoding.ASCII.GetBytes("hdrl"));
 			// Main header.
 			w.Write(Encoding.ASCII.GetBytes("avih")); w.Write(56);
-			w.Write((int)(1000000 / m_FrameRate)); w.Write(frameSize * m_FrameRate); w.Write(0);
+			w.Write(1000000 / m_FrameRate); w.Write(frameSize * m_FrameRate); w.Write(0);
 			w.Write(0x10); w.Write(frames); w.Write(0); w.Write(1); w.Write(frameSize);
 			w.Write(m_Width); w.Write(m_Height); w.Write(0); w.Write(0); w.Write(0); w.Write(0);
 			// Stream header and format.

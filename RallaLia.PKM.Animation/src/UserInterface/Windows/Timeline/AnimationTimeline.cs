@@ -1078,7 +1078,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.Timeline
             AnimationSelected.Arguments arguments)
         {
             KeyFrameDictionary selectedKeyFrameDictionary =
-                arguments.ValueObject.SelectedKeyFrameDictionary as KeyFrameDictionary;
+                arguments.ValueObject.SelectedKeyFrameDictionary;
 
             if (selectedKeyFrameDictionary != null)
             {
@@ -1720,7 +1720,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.Timeline
         private TimeSpan IndicatorPositionToTime(int xCoordinate, Point autoScrollPosition, bool isMilliSecondKeyFrame)
         {
             double time = m_StartTimeInSeconds +
-                (-1 * autoScrollPosition.X + (int) xCoordinate) / (SpacePerInterval / m_ChangeInSecond);
+                (-1 * autoScrollPosition.X + xCoordinate) / (SpacePerInterval / m_ChangeInSecond);
 
             if (m_IsInExpandMode || isMilliSecondKeyFrame)
             {
@@ -2534,7 +2534,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.Timeline
                     finalPosition = endScreenPosition;
                 }
 
-                newMousePosition.X += (int)(newPosX - m_SelectedIndicators[0].Left - deltaPosition);
+                newMousePosition.X += newPosX - m_SelectedIndicators[0].Left - deltaPosition;
 
                 int oldPositionX = m_SelectedIndicators[0].Location.X;
                 foreach (var selectedIndicator in m_SelectedIndicators.Values)
@@ -3671,9 +3671,9 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.Timeline
             //conditon on having parts in the scene and any indicators selected
             m_UpdateKeyFramePartsTransformMenuItem.Enabled = m_UpdateKeyFramePartsVisibilityMenuItem.Enabled =
                 (m_SelectedIndicators.Count > 0) &&
-                (((ICollection)m_CurrentContext.HierarchyRoot.Collect(
+                (m_CurrentContext.HierarchyRoot.Collect(
                     NodeCollector.Selector.SelectedNodes &
-                    NodeCollector.Selector.PartNodes)).Count > 0);
+                    NodeCollector.Selector.PartNodes).Count > 0);
             m_UpdateKeyFrameFlowVisibilitiesMenuItem.Enabled = (m_SelectedIndicators.Count > 0);
             //condition on having any number in the new cut buffer
             m_PasteKeyFrameMenuItem.Enabled = m_ClipboardDictionary.Count > 0;

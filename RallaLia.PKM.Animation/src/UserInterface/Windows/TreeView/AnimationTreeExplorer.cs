@@ -1661,7 +1661,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.TreeView
                     ShowMessageBox(Strings.Messages.BlankAnimationNameMessage);
                     e.Node.Text = CreateAnimationDisplayText(animation);
                 }
-                else if (newName != ((KeyFrameDictionaryMetadata)animation).Name)
+                else if (newName != animation.Name)
                 {
                     e.Node.BeginEdit();
                     FireAnimationRenamedEvents(e.Node.Tag as KeyFrameDictionary, newName);
@@ -2028,8 +2028,8 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.TreeView
             m_UpdateKeyFrameViewMenuItem.Enabled = m_SelectedPartsTransformMenuItem.Enabled =
                 m_SelectedPartsVisibilityMenuItem.Enabled = 
                 m_SelectedKeyFrameNodes.Count > 0 &&
-                    ((ICollection)m_Context.HierarchyRoot.Collect(NodeCollector.Selector.PartNodes &
-                        NodeCollector.Selector.SelectedNodes)).Count > 0;
+                    m_Context.HierarchyRoot.Collect(NodeCollector.Selector.PartNodes &
+                        NodeCollector.Selector.SelectedNodes).Count > 0;
             m_UpdateKeyFrameFlowVisibilitiesMenuItem.Enabled = m_SelectedKeyFrameNodes.Count > 0;
         }
 

@@ -167,7 +167,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StoryBoard.ContextMenus
                         NodeCollector.Selector.PartNodes & NodeCollector.Selector.SelectedNodes);
                 // The collection is read through IDictionary values, so each entry is expected to
                 // be a HierarchyPartNode; an empty selection leaves the part items disabled.
-                foreach (HierarchyPartNode hierarchyPart in ((IDictionary)hierarchyPartList).Values)
+                foreach (HierarchyPartNode hierarchyPart in hierarchyPartList.Values)
                 {
                     // Determine if the part is in the workspace
                     bool partInWorkspace = context.PrimaryCanvas.TargetWorkspace.Contains(hierarchyPart.Part);
