@@ -219,31 +219,31 @@ namespace RallaLia.PS.ProducerPlugins.ThumbnailPlugIn
             }
             // Re-size image
             Bitmap img = new Bitmap(width, height);
-            using (Graphics grpr = Graphics.FromImage(img))
+            using (Graphics graphics = Graphics.FromImage(img))
             {
-                grpr.DrawImage(curImage, 0, 0, width, height);
+                graphics.DrawImage(curImage, 0, 0, width, height);
             }
 
             // Add Thumbnail into 3KO
-            MemoryStream m_ms = new MemoryStream();
+            MemoryStream thumbnailStream = new MemoryStream();
             try
             {
                 // The thumbnail is written into the package file of the active content, at the
                 // path it reports.
-                ZipFile m_ngo = new ZipFile(m_Host.CurrentSession.Context.KnowledgeObject.KnowledgeObjectFilePath);
-                img.Save(m_ms, ImageFormat.Jpeg);
+                ZipFile packageFile = new ZipFile(m_Host.CurrentSession.Context.KnowledgeObject.KnowledgeObjectFilePath);
+                img.Save(thumbnailStream, ImageFormat.Jpeg);
                 // Saving leaves the stream position at its end, so rewind it before the package
                 // reads it.
-                m_ms.Seek(0, SeekOrigin.Begin);
+                thumbnailStream.Seek(0, SeekOrigin.Begin);
                 // Replace an existing thumbnail entry rather than adding a second one with the
                 // same name.
-                if (m_ngo.IsInnerFileExist(ThumbnailImageFilename))
+                if (packageFile.IsInnerFileExist(ThumbnailImageFilename))
                 {
-                    m_ngo.EditInnerFile(ThumbnailImageFilename, m_ms);
+                    packageFile.EditInnerFile(ThumbnailImageFilename, thumbnailStream);
                 }
                 else
                 {
-                    m_ngo.AddInnerFile(ThumbnailImageFilename, m_ms);
+                    packageFile.AddInnerFile(ThumbnailImageFilename, thumbnailStream);
                 }
 
                 // Refresh View : 
@@ -259,8 +259,8 @@ namespace RallaLia.PS.ProducerPlugins.ThumbnailPlugIn
             {
                 // Runs on success and on failure, so the stream and both bitmaps are released
                 // either way.
-                m_ms.Close();
-                m_ms.Dispose();
+                thumbnailStream.Close();
+                thumbnailStream.Dispose();
                 curImage.Dispose();
                 img.Dispose();
             }
