@@ -97,7 +97,7 @@ namespace RallaLia.PKM.Animation.Export.Exporters.AVI
 
       try
       {
-        long hnsInSecond = 10000000;
+        long hnsInSecond = TimeSpan.TicksPerSecond;
         // Integer division truncates, so the frame duration is rounded up below when the division
         // leaves a remainder. Example: at 30 fps, 10000000 / 30 = 333333 remainder 10, giving
         // 333334 ticks per frame.
