@@ -414,8 +414,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
 
             int iErrorCode = 0;
             // The error code set by GetStream is not checked here.
-            Stream returnStream = fileFinder.GetStream(dataReferecePath, ref iErrorCode);
-            return returnStream;
+            return fileFinder.GetStream(dataReferecePath, ref iErrorCode);
         }
 
         private void SaveDataToXmlFile(FileFinder fileFinder, String outputDataPath, XmlElement outputData)

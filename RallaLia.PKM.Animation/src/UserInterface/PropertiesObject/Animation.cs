@@ -251,8 +251,7 @@ namespace RallaLia.PKM.Animation.UserInterface.PropertiesObject
          PropertyDescriptor[] filteredDescriptors = list.ToArray();
          // A new collection is built from the filtered array, so the base collection is never
          // modified.
-         PropertyDescriptorCollection result = new PropertyDescriptorCollection(filteredDescriptors);
-         return result;
+         return new PropertyDescriptorCollection(filteredDescriptors);
       }
 
       private KeyFrameDictionary m_ParentDictionary;

@@ -195,8 +195,7 @@ namespace RallaLia.PKM.Animation.Export.Exporters.AVI
       case VideoWriter.RenderState.ErrorAborted:
         DeleteFileNoException ( m_AVISettings.OutputFilename );
 
-        string undeterminedException = Strings.Messages.AVIExportGenericErrorMessage;
-        throw new ExportException ( undeterminedException );
+        throw new ExportException ( Strings.Messages.AVIExportGenericErrorMessage );
 
       case VideoWriter.RenderState.Cancelled:
         DeleteFileNoException ( m_AVISettings.OutputFilename );
@@ -420,9 +419,7 @@ namespace RallaLia.PKM.Animation.Export.Exporters.AVI
       // Total time is extrapolated linearly from elapsed time. Example: 20 s elapsed at progress
       // 0.25 gives 80 s total and 60 s left.
       TimeSpan estimatedTime = TimeSpan.FromSeconds ( timeElapsed.TotalSeconds / progress );
-      TimeSpan estimateLeft  = estimatedTime - timeElapsed;
-
-      return estimateLeft;
+      return estimatedTime - timeElapsed;
     }
 
     private static RallaLia.Extensibility.N3D.IRect2D CreateRect2D ( int width, int height )

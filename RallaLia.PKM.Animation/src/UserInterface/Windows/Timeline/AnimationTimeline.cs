@@ -1733,8 +1733,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.Timeline
                 time = Math.Floor(time);
             }
 
-            TimeSpan seconds = TimeSpan.FromSeconds(time);
-            return seconds;
+            return TimeSpan.FromSeconds(time);
         }
 
         /// <summary>
@@ -2134,8 +2133,7 @@ namespace RallaLia.PKM.Animation.UserInterface.Windows.Timeline
 
                 RenderCanvas canvas = m_CurrentContext.RenderCanvas as RenderCanvas;
 
-                Bitmap snapshot = canvas.GetScaledSnapshot(IndicatorWidth, IndicatorHeight, scale, true);
-                return snapshot;
+                return canvas.GetScaledSnapshot(IndicatorWidth, IndicatorHeight, scale, true);
             }
             finally
             {
