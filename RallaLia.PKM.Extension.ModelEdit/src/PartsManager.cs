@@ -414,8 +414,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
 
             int iErrorCode = 0;
             // The error code set by GetStream is not checked here.
-            Stream returnStream = fileFinder.GetStream(dataReferecePath, ref iErrorCode);
-            return returnStream;
+            return fileFinder.GetStream(dataReferecePath, ref iErrorCode);
         }
 
         private void SaveDataToXmlFile(FileFinder fileFinder, String outputDataPath, XmlElement outputData)
@@ -477,7 +476,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
                     foreach (HierarchyPartNode partNode in m_DeletedPartsCollection)
                     {
                         //find deleted parts (tagname could be cached)
-                        string refNodesPattern = String.Format(LocalNameAndAttributeMatchString, NodeReferenceTagName, NodeIdAttributeName, ((HierarchyNodeBase)partNode).ID);
+                        string refNodesPattern = String.Format(LocalNameAndAttributeMatchString, NodeReferenceTagName, NodeIdAttributeName, partNode.ID);
 
                         // get the new list of nodes
                         XmlNodeList refNodes = inputDataDoc.DocumentElement.SelectNodes(refNodesPattern);
@@ -528,7 +527,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
                     foreach (HierarchyPartNode partNode in m_DeletedPartsCollection)
                     {
                         //find deleted parts (tagname could be cached)
-                        String refNodesPattern = String.Format(LocalNameAndAttributeMatchString, NodeReferenceTagName, NodeIdAttributeName, ((HierarchyNodeBase)partNode).ID);
+                        String refNodesPattern = String.Format(LocalNameAndAttributeMatchString, NodeReferenceTagName, NodeIdAttributeName, partNode.ID);
 
                         // retrieve nodes
                         XmlNodeList refNodes = inputDataDoc.DocumentElement.SelectNodes(refNodesPattern);
@@ -604,7 +603,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
                     foreach (HierarchyPartNode hier_partNode in m_DeletedPartsCollection)
                     {
                         //find deleted parts nodes by id
-                        string nodePathToBeRemoved = String.Format(LocalNameAndAttributeMatchString, HierarchyPartNodeTagName, HierarchyPartIDAttributeName, ((HierarchyNodeBase)hier_partNode).ID);
+                        string nodePathToBeRemoved = String.Format(LocalNameAndAttributeMatchString, HierarchyPartNodeTagName, HierarchyPartIDAttributeName, hier_partNode.ID);
 
                         // retrieve the specific nodes
                         XmlNode partNode = inputDataDoc.DocumentElement.SelectSingleNode(nodePathToBeRemoved);
@@ -707,7 +706,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
                     foreach (HierarchyPartNode partNode in m_DeletedPartsCollection)
                     {
                         //find deleted parts nodes by hierarchynodeid
-                        string nodePathToBeRemoved = String.Format(LocalNameAndAttributeMatchString, HierarchyNodeTagName, HierarchyNodeIdAttribute, ((HierarchyNodeBase)partNode).ID);
+                        string nodePathToBeRemoved = String.Format(LocalNameAndAttributeMatchString, HierarchyNodeTagName, HierarchyNodeIdAttribute, partNode.ID);
 
                         // retrieve the specific nodes
                         XmlNodeList nodeElements = inputDataDoc.DocumentElement.SelectNodes(nodePathToBeRemoved);
@@ -755,7 +754,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
                     foreach (HierarchyPartNode partNode in m_DeletedPartsCollection)
                     {
                         //find deleted parts nodes by id
-                        string nodePathToBeRemoved = String.Format(LocalNameAndAttributeMatchString, AnchoredCalloutTagName, CalloutPartIdAttributeName, ((HierarchyNodeBase)partNode).ID);
+                        string nodePathToBeRemoved = String.Format(LocalNameAndAttributeMatchString, AnchoredCalloutTagName, CalloutPartIdAttributeName, partNode.ID);
 
                         // retrieve the specific nodes
                         XmlNodeList nodeElements = inputDataDoc.DocumentElement.SelectNodes(nodePathToBeRemoved);
@@ -804,7 +803,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
                     {
                         // find the nodes carrying the deleted part's id
 
-                        string nodePathToBeRemoved = String.Format(AnyAttributeMatchString, IdAttributeName, ((HierarchyNodeBase)partNode).ID);
+                        string nodePathToBeRemoved = String.Format(AnyAttributeMatchString, IdAttributeName, partNode.ID);
 
                         // retrieve the specific nodes
                         XmlNodeList nodeElements = inputDataDoc.DocumentElement.SelectNodes(nodePathToBeRemoved);
@@ -817,7 +816,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
 
                         // Task entries can name a part either by id or by hierarchyNodeId, so both
                         // attributes are searched and any match is removed.
-                        nodePathToBeRemoved = String.Format(AnyAttributeMatchString, HierarchyNodeIdAttribute, ((HierarchyNodeBase)partNode).ID);
+                        nodePathToBeRemoved = String.Format(AnyAttributeMatchString, HierarchyNodeIdAttribute, partNode.ID);
 
                         // retrieve the specific nodes
                         nodeElements = inputDataDoc.DocumentElement.SelectNodes(nodePathToBeRemoved);
@@ -869,7 +868,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
                         foreach (HierarchyPartNode partNode in m_DeletedPartsCollection)
                         {
                             //find deleted parts nodes by id
-                            string nodePathToBeRemoved = String.Format(AnyAttributeMatchString, HierarchyNodeIdAttribute, ((HierarchyNodeBase)partNode).ID);
+                            string nodePathToBeRemoved = String.Format(AnyAttributeMatchString, HierarchyNodeIdAttribute, partNode.ID);
 
                             // retrieve the specific nodes
                             XmlNodeList nodeElements = inputDataDoc.DocumentElement.SelectNodes(nodePathToBeRemoved);
@@ -920,7 +919,7 @@ namespace RallaLia.PKM.Extension.ModelEdit
                         foreach (HierarchyPartNode partNode in m_DeletedPartsCollection)
                         {
                             //find deleted parts nodes by id
-                            string nodePathToBeRemoved = String.Format(AnyAttributeMatchString, HierarchyNodeIdAttribute, ((HierarchyNodeBase)partNode).ID);
+                            string nodePathToBeRemoved = String.Format(AnyAttributeMatchString, HierarchyNodeIdAttribute, partNode.ID);
 
                             // retrieve the specific nodes
                             XmlNodeList nodeElements = inputDataDoc.DocumentElement.SelectNodes(nodePathToBeRemoved);
