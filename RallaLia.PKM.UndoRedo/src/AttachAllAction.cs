@@ -40,7 +40,7 @@ namespace RallaLia.PKM.UndoRedo
             this.m_BeforeMoveMatricesNonAnchor = new Dictionary<IHierarchyPartNode, IMatrix4x4>();
             IHierarchyBranchNode hierarchyRoot = this.m_KnowledgeObjectContext.HierarchyRoot;
 
-            foreach (IHierarchyPartNode nodeMove in hierarchyRoot.Enumerate((IHierarchyNodeSelector)(NodeCollector.Selector.PartNodes)))
+            foreach (IHierarchyPartNode nodeMove in hierarchyRoot.Enumerate(NodeCollector.Selector.PartNodes))
             {
                 // A new matrix built from the current transform, so the stored value does not
                 // follow later changes made to the part.
@@ -50,7 +50,7 @@ namespace RallaLia.PKM.UndoRedo
                 // enumeration only once.
                 this.m_BeforeMoveMatricesNonAnchor.Add(nodeMove, matrix4x4);
             }
-            return (IUndoRedoOperation)null;
+            return null;
         }
 
         /// <summary>
@@ -63,12 +63,12 @@ namespace RallaLia.PKM.UndoRedo
         {
             this.m_KnowledgeObjectContext = ((UndoableActionArgs)arguments).CurrentKnowledgeObjectContext;
             string id = this.m_KnowledgeObjectContext.ID;
-            IUndoRedoOperation undoRedoOperation = (IUndoRedoOperation)new AttachAllAction.UndoableCommand(this.m_KnowledgeObjectContext, this.m_BeforeMoveMatricesAnchor, this.m_BeforeMoveMatricesNonAnchor);
+            IUndoRedoOperation undoRedoOperation = new AttachAllAction.UndoableCommand(this.m_KnowledgeObjectContext, this.m_BeforeMoveMatricesAnchor, this.m_BeforeMoveMatricesNonAnchor);
             if (undoRedoOperation.Valid)
             {
                 return undoRedoOperation;
             }
-            return (IUndoRedoOperation)null;
+            return null;
         }
 
         /// <summary>
@@ -106,16 +106,16 @@ namespace RallaLia.PKM.UndoRedo
                 : base(context)
             {
                 this.m_SelectedNodes = new StringCollection();
-                foreach (HierarchyNodeBase hierarchyNodeBase in context.HierarchyRoot.Enumerate((IHierarchyNodeSelector)NodeCollector.Selector.SelectedNodes))
+                foreach (HierarchyNodeBase hierarchyNodeBase in context.HierarchyRoot.Enumerate(NodeCollector.Selector.SelectedNodes))
                     this.m_SelectedNodes.Add(hierarchyNodeBase.ID);
                 this.m_BeforeMoveTransformationMatrixAnchor = beforeMoveMatricesAnchor;
                 this.m_BeforeMoveTransformationMatrixNonAnchor = beforeMoveMatricesNonAnchor;
                 this.m_SortedAnchorNodesDetached = new ArrayList();
                 foreach (IHierarchyPartNode hierarchyPartNode in this.m_BeforeMoveTransformationMatrixAnchor.Keys)
-                    this.m_SortedAnchorNodesDetached.Add((object)hierarchyPartNode);
+                    this.m_SortedAnchorNodesDetached.Add(hierarchyPartNode);
                 // Sorted by hierarchy level so anchors are visited in a stable parent-before-child
                 // order.
-                this.m_SortedAnchorNodesDetached.Sort((IComparer)new HierarchyLevelSortComparer());
+                this.m_SortedAnchorNodesDetached.Sort(new HierarchyLevelSortComparer());
             }
 
             protected override void RefreshSelectedNodes()
@@ -133,22 +133,22 @@ namespace RallaLia.PKM.UndoRedo
                 Invariant.Check(this.m_KnowledgeObjectContext is KnowledgeObjectContext, "Unsupported type");
                 EventHub eventHub = EventHubController.Instance[this.m_KnowledgeObjectContext.EventHubKey];
                 if (eventHub != null)
-                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.LockDisplay)].Invoke((object)this, (IEventArgument)null);
-                IHierarchyPartNode key2 = (IHierarchyPartNode)null;
+                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.LockDisplay)].Invoke(this, null);
+                IHierarchyPartNode key2 = null;
                 // Only parts present at OnBefore are restored. Parts added since then keep their
                 // current transform.
                 foreach (KeyValuePair<IHierarchyPartNode, IMatrix4x4> keyValuePair in this.m_BeforeMoveTransformationMatrixNonAnchor)
                 {
                     key2 = keyValuePair.Key;
                     key2.Part.RelativeTransform = keyValuePair.Value;
-                    Invariant.ObjectNotNull((object)key2.Part.RelativeTransform, "RelativeTransform");
+                    Invariant.ObjectNotNull(key2.Part.RelativeTransform, "RelativeTransform");
                     
                 }
                
                 if (eventHub != null)
                 {
-                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.InvalidateRegion)].Invoke((object)this, (IEventArgument)RallaLia.PKM.Framework.Events.InvalidateRegion.InvalidateAll);
-                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.UnlockDisplay)].Invoke((object)this, (IEventArgument)null);
+                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.InvalidateRegion)].Invoke(this, RallaLia.PKM.Framework.Events.InvalidateRegion.InvalidateAll);
+                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.UnlockDisplay)].Invoke(this, null);
                 }
                 this.UpdateContext();
             }
@@ -159,13 +159,13 @@ namespace RallaLia.PKM.UndoRedo
                 Invariant.Check(this.m_KnowledgeObjectContext is KnowledgeObjectContext, "Unsupported type");
                 EventHub eventHub = EventHubController.Instance[this.m_KnowledgeObjectContext.EventHubKey];
                 if (eventHub != null)
-                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.LockDisplay)].Invoke((object)this, (IEventArgument)null);
+                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.LockDisplay)].Invoke(this, null);
                 // Redo does not replay recorded positions. It sends everything home and rebuilds
                 // attachments from those locations.
                 this.m_KnowledgeObjectContext.ActiveConfiguration.HierarchyDataManager.HierarchyRoot.ReturnToHome();
                 this.m_KnowledgeObjectContext.ActiveAttachments.InterpretUsingCurrentLocations();
                 if (eventHub != null)
-                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.UnlockDisplay)].Invoke((object)this, (IEventArgument)null);
+                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.UnlockDisplay)].Invoke(this, null);
                 this.UpdateContext();
             }
         }

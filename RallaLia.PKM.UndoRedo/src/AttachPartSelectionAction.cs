@@ -30,13 +30,13 @@ namespace RallaLia.PKM.UndoRedo
             this.m_BeforeMoveMatrices = new Dictionary<IHierarchyPartNode, IMatrix4x4>();
             // Only parts that are selected are snapshotted. Undo indexes this by each selected
             // node, so the two sets must match.
-            foreach (HierarchyPartNode nodeMove in this.m_KnowledgeObjectContext.HierarchyRoot.Enumerate((IHierarchyNodeSelector)(NodeCollector.Selector.SelectedNodes & NodeCollector.Selector.PartNodes)))
+            foreach (HierarchyPartNode nodeMove in this.m_KnowledgeObjectContext.HierarchyRoot.Enumerate(NodeCollector.Selector.SelectedNodes & NodeCollector.Selector.PartNodes))
             {
                 IMatrix4x4 matrix4x4 = BaseAction.m_N3DFactory.PrimitivesFactory.CreateMatrix4x4();
                 matrix4x4.AddTransform(nodeMove.Part.RelativeTransform);
-                this.m_BeforeMoveMatrices.Add((IHierarchyPartNode)nodeMove, matrix4x4);
+                this.m_BeforeMoveMatrices.Add(nodeMove, matrix4x4);
             }
-            return (IUndoRedoOperation)null;
+            return null;
         }
 
         public override IUndoRedoOperation OnAfter(
@@ -47,12 +47,12 @@ namespace RallaLia.PKM.UndoRedo
             string id = this.m_KnowledgeObjectContext.ID;
             // Valid needs at least one selected node. With an empty selection no undo entry is
             // recorded.
-            IUndoRedoOperation undoRedoOperation = (IUndoRedoOperation)new AttachPartSelectionAction.UndoableCommand(this.m_KnowledgeObjectContext, this.m_BeforeMoveMatrices);
+            IUndoRedoOperation undoRedoOperation = new AttachPartSelectionAction.UndoableCommand(this.m_KnowledgeObjectContext, this.m_BeforeMoveMatrices);
             if (undoRedoOperation.Valid)
             {
                 return undoRedoOperation;
             }
-            return (IUndoRedoOperation)null;
+            return null;
         }
 
         public class UndoableCommand : BaseUndoableInteraction
@@ -87,7 +87,7 @@ namespace RallaLia.PKM.UndoRedo
                 // Sorts the current selection into anchor and non-anchor lists. The anchor list is
                 // then ordered by hierarchy level.
                 this.OrganizeSelectedNodes(this.m_SelectedNodes, this.m_SelectedAnchorNodes);
-                this.m_SelectedAnchorNodes.Sort((IComparer)new HierarchyLevelSortComparer());
+                this.m_SelectedAnchorNodes.Sort(new HierarchyLevelSortComparer());
                 this.m_BeforeMoveTransformationMatrix = beforeMoveMatrices;
             }
 
@@ -111,16 +111,16 @@ namespace RallaLia.PKM.UndoRedo
                 Invariant.Check(this.m_KnowledgeObjectContext is KnowledgeObjectContext, "Unsupported type");
                 EventHub eventHub = EventHubController.Instance[this.m_KnowledgeObjectContext.EventHubKey];
                 if (eventHub != null)
-                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.LockDisplay)].Invoke((object)this, (IEventArgument)null);
+                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.LockDisplay)].Invoke(this, null);
 
                 // The dictionary indexer throws KeyNotFoundException if a selected node was not
                 // snapshotted in OnBefore.
                 foreach (HierarchyPartNode hierarchyPartNode in this.m_SelectedNodes)
-                    hierarchyPartNode.Part.RelativeTransform = this.m_BeforeMoveTransformationMatrix[(IHierarchyPartNode)hierarchyPartNode];
+                    hierarchyPartNode.Part.RelativeTransform = this.m_BeforeMoveTransformationMatrix[hierarchyPartNode];
                 if (eventHub != null)
                 {
-                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.InvalidateRegion)].Invoke((object)this, (IEventArgument)RallaLia.PKM.Framework.Events.InvalidateRegion.InvalidateAll);
-                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.UnlockDisplay)].Invoke((object)this, (IEventArgument)null);
+                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.InvalidateRegion)].Invoke(this, RallaLia.PKM.Framework.Events.InvalidateRegion.InvalidateAll);
+                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.UnlockDisplay)].Invoke(this, null);
                 }
                 this.UpdateContext();
             }
@@ -131,24 +131,24 @@ namespace RallaLia.PKM.UndoRedo
                 Invariant.Check(this.m_KnowledgeObjectContext is KnowledgeObjectContext, "Unsupported type");
                 EventHub eventHub = EventHubController.Instance[this.m_KnowledgeObjectContext.EventHubKey];
                 if (eventHub != null)
-                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.LockDisplay)].Invoke((object)this, (IEventArgument)null);
-                foreach (RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.HierarchyPartNode hierarchyPartNode in (IEnumerable)this.m_SelectedAnchorNodes)
+                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.LockDisplay)].Invoke(this, null);
+                foreach (RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.HierarchyPartNode hierarchyPartNode in this.m_SelectedAnchorNodes)
                 {
                     // A selected anchor's snap target is sent home first when it is also selected
                     // and not attached. Each anchor then goes home itself.
                     IHierarchyPartNode snapToNode = hierarchyPartNode.Part.GetSnapToNode();
-                    if (this.m_SelectedAnchorNodes.Contains((object)snapToNode) && !((IHierarchyNode)snapToNode).Attached)
-                        ((IHierarchyNode)snapToNode).ReturnToHome();
-                    ((HierarchyNodeBase)hierarchyPartNode).ReturnToHome();
+                    if (this.m_SelectedAnchorNodes.Contains(snapToNode) && !snapToNode.Attached)
+                        snapToNode.ReturnToHome();
+                    hierarchyPartNode.ReturnToHome();
                 }
                 foreach (HierarchyNodeBase hierarchyNodeBase in this.m_SelectedNodes)
                     hierarchyNodeBase.ReturnToHome();
                 // Anchors are reinterpreted before the other nodes so their locations are settled
                 // first.
-                this.m_KnowledgeObjectContext.ActiveAttachments.InterpretUsingCurrentLocationsForHierarchyNodes((ICollection)this.m_SelectedAnchorNodes);
-                this.m_KnowledgeObjectContext.ActiveAttachments.InterpretUsingCurrentLocationsForHierarchyNodes((ICollection)this.m_SelectedNodes);
+                this.m_KnowledgeObjectContext.ActiveAttachments.InterpretUsingCurrentLocationsForHierarchyNodes(this.m_SelectedAnchorNodes);
+                this.m_KnowledgeObjectContext.ActiveAttachments.InterpretUsingCurrentLocationsForHierarchyNodes(this.m_SelectedNodes);
                 if (eventHub != null)
-                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.UnlockDisplay)].Invoke((object)this, (IEventArgument)null);
+                    eventHub.Events[typeof(RallaLia.PKM.Framework.Events.UnlockDisplay)].Invoke(this, null);
                 this.UpdateContext();
             }
         }

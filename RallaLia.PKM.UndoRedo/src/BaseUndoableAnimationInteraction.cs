@@ -78,9 +78,9 @@ namespace RallaLia.PKM.UndoRedo
             this.m_Animation.Add(keyFrame.Time, keyFrame);
             KeyFrameDictionary keyFrameDictionary = this.m_Animation as KeyFrameDictionary;
             TimeSpan time1 = keyFrame.Time;
-            KeyFrameCreated.Arguments.Values values1 = new KeyFrameCreated.Arguments.Values((IKeyFrameDictionary)keyFrameDictionary, time1);
+            KeyFrameCreated.Arguments.Values values1 = new KeyFrameCreated.Arguments.Values(keyFrameDictionary, time1);
             KeyFrameCreated.Arguments e = new KeyFrameCreated.Arguments(values1);
-            this.EventHub.Events[typeof(KeyFrameCreated)].Invoke((object)this, e);
+            this.EventHub.Events[typeof(KeyFrameCreated)].Invoke(this, e);
             this.m_Animation.InformUpdate();
         }
 
@@ -91,15 +91,15 @@ namespace RallaLia.PKM.UndoRedo
         protected void AddKeyFrames(IList<IKeyFrame> keyFrames)
         {
             Precondition.ArgumentNotNull(keyFrames, "keyFrames");
-            this.EventHub.Events[typeof(LockDisplay)].Invoke((object)this, (IEventArgument)null);
+            this.EventHub.Events[typeof(LockDisplay)].Invoke(this, null);
             try
             {
-                foreach (IKeyFrame keyFrame in (IEnumerable<IKeyFrame>)keyFrames)
+                foreach (IKeyFrame keyFrame in keyFrames)
                     this.AddKeyFrame(keyFrame.Clone());
             }
             finally
             {
-                this.EventHub.Events[typeof(UnlockDisplay)].Invoke((object)this, (IEventArgument)null);
+                this.EventHub.Events[typeof(UnlockDisplay)].Invoke(this, null);
             }
         }
 
@@ -112,17 +112,17 @@ namespace RallaLia.PKM.UndoRedo
             if (keyFrames.Count <= 0)
                 return;
             List<TimeSpan> timeSpans = new List<TimeSpan>();
-            foreach (IKeyFrame keyFrame in (IEnumerable<IKeyFrame>)keyFrames)
+            foreach (IKeyFrame keyFrame in keyFrames)
             {
                 if (this.m_Animation.Contains(keyFrame.Time))
                     timeSpans.Add(keyFrame.Time);
             }
             DeleteKeyFrame.Arguments.Values values1 = new DeleteKeyFrame.Arguments.Values(timeSpans);
             DeleteKeyFrame.Arguments e = new DeleteKeyFrame.Arguments(values1);
-            this.EventHub.Events[typeof(DeleteKeyFrame)].Invoke((object)this, e);
-            Invariant.ObjectNotNull((object)this.m_KnowledgeObjectContext, "m_KnowledgeObjectContext");
-            Invariant.ObjectNotNull((object)this.m_KnowledgeObjectContext.ActiveConfiguration, "active configuration");
-            Invariant.ObjectNotNull((object)this.m_KnowledgeObjectContext.ActiveConfiguration.AnimationManager, "animation manager");
+            this.EventHub.Events[typeof(DeleteKeyFrame)].Invoke(this, e);
+            Invariant.ObjectNotNull(this.m_KnowledgeObjectContext, "m_KnowledgeObjectContext");
+            Invariant.ObjectNotNull(this.m_KnowledgeObjectContext.ActiveConfiguration, "active configuration");
+            Invariant.ObjectNotNull(this.m_KnowledgeObjectContext.ActiveConfiguration.AnimationManager, "animation manager");
             
             // The time selection is cleared after deleting, so it cannot point at removed times.
             m_KnowledgeObjectContext.ActiveConfiguration.AnimationManager.SelectedTimeSpans.Clear();
@@ -141,7 +141,7 @@ namespace RallaLia.PKM.UndoRedo
             toFrame.Invoke();
             Animation[time].BuildCommands(this.m_KnowledgeObjectContext, true);
             Animation[time].AudioPath = toFrame.AudioPath;
-            this.EventHub.Events[typeof(KeyFrameUpdated)].Invoke((object)this, (IEventArgument)new KeyFrameUpdated.Arguments(new KeyFrameUpdated.Arguments.Values(time)));
+            this.EventHub.Events[typeof(KeyFrameUpdated)].Invoke(this, new KeyFrameUpdated.Arguments(new KeyFrameUpdated.Arguments.Values(time)));
             this.m_Animation.InformUpdate();
         }
 
@@ -152,7 +152,7 @@ namespace RallaLia.PKM.UndoRedo
             // Pairs are matched by index. For example times [1s, 2s] with frames [A, B] updates 1s
             // from A and 2s from B.
             Precondition.Check(frameTimes.Count == toFrameStates.Count, "Number of timespans must be equal to number of frames.");
-            this.EventHub.Events[typeof(LockDisplay)].Invoke((object)this, (IEventArgument)null);
+            this.EventHub.Events[typeof(LockDisplay)].Invoke(this, null);
             try
             {
                 for (int index = 0; index < frameTimes.Count; ++index)
@@ -160,7 +160,7 @@ namespace RallaLia.PKM.UndoRedo
             }
             finally
             {
-                this.EventHub.Events[typeof(UnlockDisplay)].Invoke((object)this, (IEventArgument)null);
+                this.EventHub.Events[typeof(UnlockDisplay)].Invoke(this, null);
             }
         }
 
@@ -176,8 +176,8 @@ namespace RallaLia.PKM.UndoRedo
                 return;
 
             KeyFrameDictionary keyframeDictionary = this.m_Animation as KeyFrameDictionary;
-            this.EventHub.Events[typeof(SelectAnimation)].Invoke((object)this, (IEventArgument)new SelectAnimation.Arguments(new SelectAnimation.Arguments.Values(keyframeDictionary)));
-            this.EventHub.Events[typeof(AnimationSelected)].Invoke((object)this, (IEventArgument)new AnimationSelected.Arguments(new AnimationSelected.Arguments.Values(keyframeDictionary)));
+            this.EventHub.Events[typeof(SelectAnimation)].Invoke(this, new SelectAnimation.Arguments(new SelectAnimation.Arguments.Values(keyframeDictionary)));
+            this.EventHub.Events[typeof(AnimationSelected)].Invoke(this, new AnimationSelected.Arguments(new AnimationSelected.Arguments.Values(keyframeDictionary)));
         }
     }
 }

@@ -84,7 +84,7 @@ namespace RallaLia.PKM.UndoRedo
             // The root is excluded, and every node goes to the non-anchor list. The anchor list
             // passed in stays as it is.
             foreach (HierarchyPartNode node in this.m_KnowledgeObjectContext.HierarchyRoot.Enumerate(!NodeCollector.Selector.Root & NodeCollector.Selector.SelectedNodes & NodeCollector.Selector.PartNodes))
-                this.InsertNodeBasedOnAnchorStatus((HierarchyNodeBase)node, selectedNonAnchorNodesList, selectedAnchorNodesList);
+                this.InsertNodeBasedOnAnchorStatus(node, selectedNonAnchorNodesList, selectedAnchorNodesList);
         }
 
         private void InsertNodeBasedOnAnchorStatus(
@@ -93,8 +93,8 @@ namespace RallaLia.PKM.UndoRedo
             ArrayList selectedAnchorNodesList)
         {
             Precondition.ArgumentNotNull(node, "node");
-            Precondition.ArgumentNotNull((object)selectedNonAnchorNodesList, "selectedNonAnchorNodesList");
-            selectedNonAnchorNodesList.Add((object)node);
+            Precondition.ArgumentNotNull(selectedNonAnchorNodesList, "selectedNonAnchorNodesList");
+            selectedNonAnchorNodesList.Add(node);
         }
     }
 }
