@@ -77,9 +77,7 @@ namespace RallaLia.PKM.UndoRedo
             Precondition.Check(!this.m_Animation.Contains(keyFrame.Time), "Animation must not contain already contain a frame at the given time.");
             this.m_Animation.Add(keyFrame.Time, keyFrame);
             KeyFrameDictionary keyFrameDictionary = this.m_Animation as KeyFrameDictionary;
-            TimeSpan time1 = keyFrame.Time;
-            KeyFrameCreated.Arguments.Values values1 = new KeyFrameCreated.Arguments.Values(keyFrameDictionary, time1);
-            KeyFrameCreated.Arguments e = new KeyFrameCreated.Arguments(values1);
+            KeyFrameCreated.Arguments e = new KeyFrameCreated.Arguments(new KeyFrameCreated.Arguments.Values(keyFrameDictionary, keyFrame.Time));
             this.EventHub.Events[typeof(KeyFrameCreated)].Invoke(this, e);
             this.m_Animation.InformUpdate();
         }
@@ -117,8 +115,7 @@ namespace RallaLia.PKM.UndoRedo
                 if (this.m_Animation.Contains(keyFrame.Time))
                     timeSpans.Add(keyFrame.Time);
             }
-            DeleteKeyFrame.Arguments.Values values1 = new DeleteKeyFrame.Arguments.Values(timeSpans);
-            DeleteKeyFrame.Arguments e = new DeleteKeyFrame.Arguments(values1);
+            DeleteKeyFrame.Arguments e = new DeleteKeyFrame.Arguments(new DeleteKeyFrame.Arguments.Values(timeSpans));
             this.EventHub.Events[typeof(DeleteKeyFrame)].Invoke(this, e);
             Invariant.ObjectNotNull(this.m_KnowledgeObjectContext, "m_KnowledgeObjectContext");
             Invariant.ObjectNotNull(this.m_KnowledgeObjectContext.ActiveConfiguration, "active configuration");

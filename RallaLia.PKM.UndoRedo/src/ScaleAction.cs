@@ -68,8 +68,7 @@ namespace RallaLia.PKM.UndoRedo
 			{
 				get
 				{
-					bool ret = true;
-					return ret;
+					return true;
 				}
 			}
 

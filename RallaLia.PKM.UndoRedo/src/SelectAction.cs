@@ -131,8 +131,7 @@ namespace RallaLia.PKM.UndoRedo
 			{
 				get
 				{
-					string m_Description="Change Part Selection";
-					return m_Description;
+					return "Change Part Selection";
 				}
 			}
 

@@ -246,8 +246,7 @@ namespace RallaLia.PKM.UndoRedo
 			{
 				get
 				{
-					bool ret=this.m_ChangeStateData.AllChangedCallouts.Count > 0;
-					return ret;
+					return this.m_ChangeStateData.AllChangedCallouts.Count > 0;
 				}
 			}
 

@@ -218,8 +218,7 @@ namespace RallaLia.PKM.UndoRedo
 			{
 				get
 				{
-					bool ret=true;
-					return ret;
+					return true;
 				}
 			}
 
