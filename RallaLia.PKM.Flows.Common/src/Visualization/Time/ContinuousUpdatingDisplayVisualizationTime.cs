@@ -47,8 +47,7 @@ namespace RallaLia.PKM.Flows.Common.Visualization.Time
     public static bool IsNeededGiven(System.Collections.ICollection acquiredVisualizationTimes)
     {
       bool hasAnyTimers = acquiredVisualizationTimes.Count > 0;
-      bool timeWillBeInvalidated = hasAnyTimers;
-      return timeWillBeInvalidated;
+      return hasAnyTimers;
     }
 
     public TimeSpan Elapsed
