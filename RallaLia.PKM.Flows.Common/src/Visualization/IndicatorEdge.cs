@@ -59,7 +59,7 @@ namespace RallaLia.PKM.Flows.Common.Visualization
 
             // Maps a style scale of 160 to a local scale of 1, so an arrow of scale 160 spans its
             // full modelled length.
-            const double SizeScaleFactor = 1d / 160;
+            const double SizeScaleFactor = 1d / ArrowLength;
 
             Precondition.Argument(effectiveFlowVisualizationStyle.IndicatorColor.HasValue, "effectiveFlowVisualizationStyle IndicatorColor must have a value.");
             Precondition.Argument(effectiveFlowVisualizationStyle.IndicatorScale.HasValue, "effectiveFlowVisualizationStyle IndicatorScale must have a value.");
