@@ -134,14 +134,14 @@ namespace RallaLia.PKM.UndoRedo
                 EventHub eventHub = EventHubController.Instance[this.m_KnowledgeObjectContext.EventHubKey];
                 if (eventHub != null)
                     eventHub.Events[typeof(RallaLia.PKM.Framework.Events.LockDisplay)].Invoke(this, null);
-                IHierarchyPartNode key2 = null;
+                IHierarchyPartNode partNode = null;
                 // Only parts present at OnBefore are restored. Parts added since then keep their
                 // current transform.
                 foreach (KeyValuePair<IHierarchyPartNode, IMatrix4x4> keyValuePair in this.m_BeforeMoveTransformationMatrixNonAnchor)
                 {
-                    key2 = keyValuePair.Key;
-                    key2.Part.RelativeTransform = keyValuePair.Value;
-                    Invariant.ObjectNotNull(key2.Part.RelativeTransform, "RelativeTransform");
+                    partNode = keyValuePair.Key;
+                    partNode.Part.RelativeTransform = keyValuePair.Value;
+                    Invariant.ObjectNotNull(partNode.Part.RelativeTransform, "RelativeTransform");
                     
                 }
                

@@ -98,10 +98,10 @@ namespace RallaLia.PKM.UndoRedo
             protected override void RefreshSelectedNodes()
             {
                 StringCollection selectedNodesOrdered = new StringCollection();
-                foreach (HierarchyNodeBase hierarchyNodeBase1 in this.m_SelectedAnchorNodes)
-                    selectedNodesOrdered.Add(hierarchyNodeBase1.ID);
-                foreach (HierarchyNodeBase hierarchyNodeBase2 in this.m_SelectedNodes)
-                    selectedNodesOrdered.Add(hierarchyNodeBase2.ID);
+                foreach (HierarchyNodeBase anchorNode in this.m_SelectedAnchorNodes)
+                    selectedNodesOrdered.Add(anchorNode.ID);
+                foreach (HierarchyNodeBase selectedNode in this.m_SelectedNodes)
+                    selectedNodesOrdered.Add(selectedNode.ID);
                 this.m_KnowledgeObjectContext.RefreshSelectedNodes(selectedNodesOrdered);
             }
 
