@@ -35,14 +35,14 @@ namespace RallaLia.PKM.UndoRedo
             object sender,
             EventArgs e)
         {
-            return (IUndoRedoOperation)null;
+            return null;
         }
 
         public virtual IUndoRedoOperation OnAfter(
             object sender,
             EventArgs e)
         {
-            return (IUndoRedoOperation)null;
+            return null;
         }
     }
 }

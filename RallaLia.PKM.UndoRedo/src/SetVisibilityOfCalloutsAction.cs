@@ -83,7 +83,7 @@ namespace RallaLia.PKM.UndoRedo
 					{
 						if(c.IsVisible != isvisible)
 						{
-							this.m_AllChangedCallouts.Add((ICallout)c);
+							this.m_AllChangedCallouts.Add(c);
 							IHierarchyNode node=c.Node;
 							Precondition.ArgumentNotNull(node,"SetVisibilityOfCalloutsAction.ChangeStateData: each callout must associate with a node.");
 							if(node.IsLocked)

@@ -103,7 +103,7 @@ namespace RallaLia.PKM.UndoRedo
 											Invariant.Check(!this.m_AllChangedCallouts.Contains(c.ID),"SetVisibilityOfNodesAction.ChangeStateData: A callout can't belong to two different nodes");
 											if(c.IsVisible)
 											{
-												this.m_AllChangedCallouts.Add((ICallout)c);
+												this.m_AllChangedCallouts.Add(c);
 											}
 										}
 									}
