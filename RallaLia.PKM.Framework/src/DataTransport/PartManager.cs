@@ -394,7 +394,7 @@ namespace RallaLia.PKM.Framework.DataTransport
 				// remove the id assigned by the hierarchy node.  the manager
 				// are responsible for giving the node and part unique ids
 				id = m_ModelDataManager.AddModelDataItem(inPart.ModelData, null);
-				// bug 3950:  set the part id because the id assigned the hierarchy node of the part
+				// set the part id because the id assigned the hierarchy node of the part
 				// is now outdated
 				inPart.SetID(id);
 			}

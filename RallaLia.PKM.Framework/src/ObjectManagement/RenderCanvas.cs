@@ -2042,7 +2042,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
                 int delta = -480;
                 try
                 {
-                    // Raised in Team Task M-04152010-1357: AMD Video Card Processing MouseWheel HWND has a negative value, 2 bytes of data which is not accounted for in .NET.
+                    // AMD Video Card Processing MouseWheel HWND has a negative value, 2 bytes of data which is not accounted for in .NET.
                     // Using a try-catch statement until the W-Param Exception can be corrected in Core's interaction validation code. 
                     // Expected value for mouse events, but not crunched to the 16-bit value (0-150) like .NET is expecting.  (0x13c0 == 5056)
                     delta = m.WParam.ToInt32();
@@ -2274,7 +2274,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
             // The corners are inclusive, so the bottom-right corner is Width-1 and Height-1.
             IScreenPoint bottomRight = N3DFactory.PrimitivesFactory.CreateScreenPoint(Width - 1, Height - 1);
 
-            // Bug BW2963036: Overwriting size of canvases that are docked to the bottom of a container, causes
+            // Overwriting size of canvases that are docked to the bottom of a container, causes
             // appears due to overflowing into past-the-bottom pixels.
             // Some code and logic is needed to prevent a 0,0 size position from being set.
             // We will have a minimum 2x2 viewport, regardless of the screen resolution that actually needs to be updated.
@@ -2325,7 +2325,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
             Precondition.ArgumentNotNull(location, "location");
             Invariant.ObjectNotNull(m_KnowledgeObjectContext, "m_KnowledgeObjectContext");
 
-            // Bug 2959018 fix - Components appear to get auto selected after doing a frame all.
+            // Components appear to get auto selected after doing a frame all.
             // The context render canvas is switched to this one, because the selection was really in the last render canvas.
             if (this != m_KnowledgeObjectContext.RenderCanvas)
             {
@@ -2567,7 +2567,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
         /// <param name="e">The <see cref="RallaLia.PKM.Framework.Events.SetZorder.Arguments"/> instance containing the event data.</param>
         private void OnSetZorder(object sender, SetZorder.Arguments e)
         {
-            // EAT Bug 3134864: This notification for Configuration level callouts/drawings was being picked up by every
+            // This notification for Configuration level callouts/drawings was being picked up by every
             // RenderCanvas, causing the SetZorder arrangement to happen more than once, leading to issues with tab stops
             // vs. default Zorder on startup.  The duplication is prevented by only
             // respecting the notification on the primary canvas, since that is its only intended usage right now.

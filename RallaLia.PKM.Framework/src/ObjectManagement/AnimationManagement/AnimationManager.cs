@@ -138,7 +138,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement
         }
 
         /// <summary>
-        /// (CR_2008_03_05) handler for the KeyFrameIndicatorsSelected event.
+        /// Handler for the KeyFrameIndicatorsSelected event.
         /// </summary>
         /// <param name="sender">sender of the event</param>
         /// <param name="arguments">arguments of the event</param>
@@ -171,7 +171,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement
         }
 
         /// <summary>
-        /// (CR_2008_03_05) handler for the KeyFrameNodesSelected event.
+        /// Handler for the KeyFrameNodesSelected event.
         /// </summary>
         /// <param name="sender">sender of the event</param>
         /// <param name="arguments">arguments of the event</param>

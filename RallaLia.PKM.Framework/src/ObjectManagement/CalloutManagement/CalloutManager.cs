@@ -977,7 +977,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
       if( viewportResizedArguments.ValueObject.Viewport != m_Context.PrimaryViewport )
         return;
 
-      //BUGZID: 9566: Disabling the display for Callouts while the Callouts re-init themselves internally
+      //Disabling the display for Callouts while the Callouts re-init themselves internally
       //            prevent updating operations taking place on the Viewport while this happens.
 
       ViewportResized.Arguments.Values viewportResized = viewportResizedArguments.ValueObject;
@@ -1023,7 +1023,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
           {
             if( visibilityValues.HideAllOthers )
             {
-              //bugzid: 10218 When more then 20 callout queries are initiated, we have too many callout boxes. 
+              //When more then 20 callout queries are initiated, we have too many callout boxes. 
               //When system exceeds 438 callout boxes, then an error occurs. This piece of code attempts to hide 
               //these callout boxes while trying to show the current callout
               foreach( ICallout callout in m_Callouts )

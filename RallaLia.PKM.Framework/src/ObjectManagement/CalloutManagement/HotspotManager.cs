@@ -54,7 +54,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
             m_DefaultBorderColor = Color.FromArgb(Transparency, Color.Red.R, Color.Red.G, Color.Red.B);
 
             // Don't just set the private field to false, as the logic in the setter (disabling
-            // all selected hotspots) won't be executed. Issue #5956
+            // all selected hotspots) won't be executed.
             IsEditingEnabled = false;
         }
 

@@ -832,7 +832,6 @@ namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement
 
 		/// <summary>
 		/// unsets the snap to node so that we reference the world home location
-		/// see BUG#25716/26166
 		/// </summary>
 		public void SetSnapToNodeToNull()
 		{

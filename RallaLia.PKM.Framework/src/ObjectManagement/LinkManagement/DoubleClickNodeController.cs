@@ -50,7 +50,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.LinkManagement
                 {
                     IViewport viewport = m_KnowledgeObjectContext.ActiveViewport;
                     IWorkspaceObject workspaceObject;
-                    // hide the VPCs temporily because these VPCs are not a part of any PA (VIR-1398)
+                    // hide the VPCs temporily because these VPCs are not a part of any PA
                     viewport.HideOverscaledVPCs();
                     // The finally guarantees the hidden VPCs are shown again even when picking
                     // throws.

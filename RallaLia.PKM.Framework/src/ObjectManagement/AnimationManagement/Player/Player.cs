@@ -91,8 +91,6 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Player
         private IKnowledgeObjectContext m_Context;
         /// <summary>
         /// Stores the selection style independent of engine changes.
-        /// This prevents issues like:
-        /// PR&D:129124
         /// </summary>
         private SelectionStyle m_SelectionStyle;
         /// <summary>
@@ -195,7 +193,6 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Player
                 EventHubController.Instance[this.EventHubKey].Events[typeof(ToggleAllControls)].Invoke (this, new ToggleAllControls.Arguments (new ToggleAllControls.Arguments.Values (false)));
 
                 // Save off any current selection style independent of the engine.
-                // This prevents issues like: PR&D:129124
                 m_SelectionStyle = m_Context.SelectionController.SelectionStyle;
                 // Selection is ignored during playback so clicks cannot change the selection. The
                 // saved style is restored by Stop and Pause.
@@ -218,7 +215,6 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Player
                 m_Context.PrimaryCanvas.RedrawChildrenOnInvalidate = false;
 
                 // Make sure time is within bounds
-                // Pretty sure this handles: PR&D:124432
                 if (m_CurrentTime.TotalMilliseconds < 0 ||
                     m_CurrentTime > Duration)
                 {
@@ -307,7 +303,6 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Player
             if (m_State != PlayerState.Stopped)
             {
                 // Restore the saved off selection style.
-                // This prevents issues like PR&D:129124
                 m_Context.SelectionController.SelectionStyle = m_SelectionStyle;
 
                 // Save off current state
@@ -378,7 +373,6 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Player
             if (m_State != PlayerState.Paused)
             {
                 // Restore the saved off selection style.
-                // This prevents issues like PR&D:129124
                 m_Context.SelectionController.SelectionStyle = m_SelectionStyle;
 
                 // Save off current state
@@ -424,10 +418,10 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Player
 
             // Invoke the keyframe with constraint movement to get rid of
             // possible clear object constraints problems when current time
-            // is withing acknowledement callouts limit (see: PR&D:146840)
+            // is withing acknowledement callouts limit
             this.InvokeKeyFrameWithConstraint (interpolated);
 
-            // Only dispose if not added to the KeyFrameDictionary in the29966.3 DCR
+            // Only dispose if not added to the KeyFrameDictionary
             if (m_Engine.CurrentKeyFrameDictionary.Contains (interpolated.Time) == false)
             {
                 interpolated.Dispose ();
@@ -478,7 +472,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Player
 
                 this.ShowInterpolatedFrame (time);
 
-                // 29966.3 DCR - test the time passed to see if we're after the time of the
+                // Test the time passed to see if we're after the time of the
                 // keyframe we have just shown. If we are, then callouts that are acknowledgeable MUST be hidden
                 // so that the user can't act on them. If they can see and move these callouts, then it will
                 // in turn move the attachment, and we don't want that. If this is a callout acknowledgement scenario,
@@ -487,7 +481,6 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Player
                 // be done. However, in the code after the InvokeKeyFrameWithConstraint method is invoked, the
                 // acknowledgeable callouts are hidden. So, acknowledgeable callouts are hidden twice in this process
                 // which is fine.
-                // See: 29966.3 document for design decisions.
                 if (time > found.Value.Time)
                     this.HideAcknowledgedCallouts (found.Value);
                 }
@@ -1184,7 +1177,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Player
                 TimeSpan time = m_CurrentTime;
                 m_IsConstraintMovementEnabled = true;
 
-                // 29966.3 - restrictions need to to take into account current time.
+                // Restrictions need to to take into account current time.
                 // Reset state to proper time for restrictions to work properly.
                 // We will just set the time while invoking the frame.
                 m_CurrentTime = keyframe.Time;
@@ -1193,9 +1186,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Player
                 // fails the invariant above.
                 keyframe.Invoke ();
 
-                // 29966.3 DCR - test this like ShowKeyInterpolatedFrame does of a keyframe exists
+                // Test this like ShowKeyInterpolatedFrame does of a keyframe exists
                 // at the current time, and if it does, then hide callouts awaiting acknowledgement.
-                // See: 29966.3 document for design decisions.
                 if (this.IsAnimationTimeAtEnd ())
                     this.HideAcknowledgedCallouts (keyframe);
 
