@@ -422,25 +422,25 @@ namespace RallaLia.PKM.Framework.ObjectManagement
                 
 				// The guide indicator is hidden in X-ray view, while an animation is playing, or
 				// when there is no active guide. It is shown in every other case.
-				bool flag = true;
+				bool showGuideIndicator = true;
                 				
 				if ((value & KnowledgeObjectContextState.InXRayView) == KnowledgeObjectContextState.InXRayView 
 					|| (m_ActiveConfiguration != null && m_ActiveConfiguration.AnimationManager.Player != null 
 					&& m_ActiveConfiguration.AnimationManager.Player.CurrentState == PlayerState.Playing))
 				{
-					flag = false;
+					showGuideIndicator = false;
 				}
 				// there is no selected part, don't display the ruler
 				else if (m_ActiveGuide == null)
 				{
-					flag = false;
+					showGuideIndicator = false;
 				}
 
 				// The indicator exists only after the configuration is initialized, so early state
 				// changes skip this step.
 				if(this.m_ActiveConfiguration!= null && m_ActiveConfiguration.GuideIndicator != null)
 				{
-					m_ActiveConfiguration.GuideIndicator.Visible = flag;
+					m_ActiveConfiguration.GuideIndicator.Visible = showGuideIndicator;
 				}
                 
 				m_CurrentState = value;
@@ -1472,14 +1472,14 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 
 			if(guide != null)
 			{
-				bool flag = true;
+				bool showGuideIndicator = true;
 
 				if((CurrentState & KnowledgeObjectContextState.InXRayView) == KnowledgeObjectContextState.InXRayView)
 				{
-					flag = false;
+					showGuideIndicator = false;
 				}
 
-				m_ActiveConfiguration.GuideIndicator.Visible = flag;
+				m_ActiveConfiguration.GuideIndicator.Visible = showGuideIndicator;
 				m_ActiveConfiguration.GuideIndicator.Update(guide);
 			}
 			else

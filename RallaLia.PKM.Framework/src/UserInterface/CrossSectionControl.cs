@@ -976,7 +976,7 @@ namespace RallaLia.PKM.Framework.UserInterface
         {
           // This is to keep track of what will be added to the selection
           // so we don't add the same part node multiple times.
-          ArrayList temp = new ArrayList();
+          ArrayList selectedNodes = new ArrayList();
 
           foreach (string partID in m_ExplicitPartsToClip)
           {
@@ -991,10 +991,10 @@ namespace RallaLia.PKM.Framework.UserInterface
 
             // Several captured parts can share one locked root, so each node is selected only
             // once.
-            if (!temp.Contains(nodeToSelect))
+            if (!selectedNodes.Contains(nodeToSelect))
             {
               m_KnowledgeObjectContext.SelectionController.SelectNode(nodeToSelect, true);
-              temp.Add(nodeToSelect);
+              selectedNodes.Add(nodeToSelect);
             }
           }
         }

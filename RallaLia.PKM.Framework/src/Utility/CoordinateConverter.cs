@@ -44,15 +44,15 @@ namespace RallaLia.PKM.Framework.Utility {
             else {
                 double hypotenuseInverse = 1 / hypotenuse;
 
-                double temp = p1.X * hypotenuseInverse;
+                double sinLongitude = p1.X * hypotenuseInverse;
                 // Clamped because rounding can push the ratio just past 1, which would make Asin
                 // return NaN.
-                if( temp < -1 )
-                    temp = -1;
-                else if( temp > 1 )
-                    temp = 1;
+                if( sinLongitude < -1 )
+                    sinLongitude = -1;
+                else if( sinLongitude > 1 )
+                    sinLongitude = 1;
 
-                double longitude = Math.Asin( temp ) * 180 / Math.PI;
+                double longitude = Math.Asin( sinLongitude ) * 180 / Math.PI;
 
                 // The above call to asin() will return an
                 // angle between +90 and -90 degrees.

@@ -473,17 +473,17 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement
                 return;
             }
 
-            string s = keyframedictionary.ID;
+            string animationId = keyframedictionary.ID;
 
             // One sound manager is kept per animation ID and reused, so sound data for an
             // animation survives reselection.
-            if (m_SoundManagers.ContainsKey(s))
+            if (m_SoundManagers.ContainsKey(animationId))
             {
-                m_CurrentSoundManager = m_SoundManagers[s];
+                m_CurrentSoundManager = m_SoundManagers[animationId];
             }
             else
             {
-                m_CurrentSoundManager = new SoundManager(s, this.m_IsAnimationDataReadOnly);
+                m_CurrentSoundManager = new SoundManager(animationId, this.m_IsAnimationDataReadOnly);
                 m_SoundManagers.Add(m_CurrentSoundManager.ID, m_CurrentSoundManager);
             }
 

@@ -941,7 +941,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CameraManagement
                 }
             }
 
-            double angleEquivalent = 0, temp;
+            double angleEquivalent = 0, wrappedAngle;
             // Angles within [-180, 180] pass through unchanged. Others are wrapped with %, which
             // keeps the sign in C#. Example: 370 % 360 = 10, and -200 % 360 = -200, which becomes
             // 160.
@@ -951,15 +951,15 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CameraManagement
             }
             else
             {
-                temp = angle % 360;
-                angleEquivalent = temp;
-                if (temp < -180)
+                wrappedAngle = angle % 360;
+                angleEquivalent = wrappedAngle;
+                if (wrappedAngle < -180)
                 {
-                    angleEquivalent = temp + 360;
+                    angleEquivalent = wrappedAngle + 360;
                 }
-                else if (temp > 180)
+                else if (wrappedAngle > 180)
                 {
-                    angleEquivalent = temp - 360;
+                    angleEquivalent = wrappedAngle - 360;
                 }
             }
 
@@ -1236,10 +1236,10 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CameraManagement
 
             IPoint3D longLat = N3DFactory.PrimitivesFactory.CreatePoint3D();
 
-            double temp = Math.Sqrt(normalizedTargetToCamera.X * normalizedTargetToCamera.X
+            double horizontalLength = Math.Sqrt(normalizedTargetToCamera.X * normalizedTargetToCamera.X
                                   + normalizedTargetToCamera.Z * normalizedTargetToCamera.Z);
-            // if temp == 0 we are almost at the poles; in this case the longitude is set to 0 and the latitude just short of +/-90.
-            if (temp < Epsilon)
+            // if horizontalLength == 0 we are almost at the poles; in this case the longitude is set to 0 and the latitude just short of +/-90.
+            if (horizontalLength < Epsilon)
             {
                 longLat.X = 0;
                 if (targetToCamera.Y >= 0)
@@ -1249,8 +1249,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CameraManagement
             }
             else
             {
-                double invTemp = 1 / temp;
-                double input = normalizedTargetToCamera.X * invTemp;
+                double inverseHorizontalLength = 1 / horizontalLength;
+                double input = normalizedTargetToCamera.X * inverseHorizontalLength;
 
                 // The input is clamped because floating-point error can push the ratio just
                 // outside [-1, 1], and Math.Asin would then return NaN.

@@ -110,13 +110,13 @@ namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement
 		/// </returns>
 		public ICollection<IPart> GetTopDownOrderedList()
 		{
-			List<IPart> temp = new List<IPart>();
+			List<IPart> orderedParts = new List<IPart>();
 
 			// The root is skipped because it has no part. The list holds each node before its
 			// children, in depth-first order following insertion.
-			AddToList(m_Root, temp);
+			AddToList(m_Root, orderedParts);
 
-			return temp;
+			return orderedParts;
 		}
 		// ==========================================================
 		//  GetTopDownOrderedList  ( END )

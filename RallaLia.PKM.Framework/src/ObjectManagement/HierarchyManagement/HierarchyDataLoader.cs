@@ -393,10 +393,10 @@ namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement
 		/// <returns>The boolean attribute value.</returns>
 		private bool GetBooleanAttribute(string attributeName, XPathNavigator nodeNavigator)
 		{
-			string temp = nodeNavigator.GetAttribute(attributeName, string.Empty);
+			string attributeValue = nodeNavigator.GetAttribute(attributeName, string.Empty);
 			// bool.Parse ignores case, so "True" and "true" both give true. Any other non-empty
 			// value throws FormatException.
-			return (temp == string.Empty) ? false : bool.Parse(temp);
+			return (attributeValue == string.Empty) ? false : bool.Parse(attributeValue);
 		}
 
 		/// <summary>

@@ -206,9 +206,9 @@ namespace RallaLia.PKM.Framework.ObjectManagement.SnapshotManagement
                 // information to reconstruct the id and image name for loading the backrgound image.
                 if(backgroundImagePathNode != null)
                 {
-                    string temp = backgroundImagePathNode.GetAttribute(SnapshotXmlConstants.ImageGuidAttribute, string.Empty);
+                    string imageIdText = backgroundImagePathNode.GetAttribute(SnapshotXmlConstants.ImageGuidAttribute, string.Empty);
                     // A malformed guid string throws FormatException and stops the whole load.
-                    Guid imageId = string.IsNullOrEmpty(temp) ? Guid.Empty : new Guid(temp);
+                    Guid imageId = string.IsNullOrEmpty(imageIdText) ? Guid.Empty : new Guid(imageIdText);
                     // Keep the original file name
                     string imageName = backgroundImagePathNode.GetAttribute(SnapshotXmlConstants.ImageNameAttribute, string.Empty);
                     string fullImagePath = ImageIO.GetFullImagePath(SnapshotManager.GetBackgroundImageFolderPath(fileFinder, m_CurrentConfiguration.ID), imageId, imageName);

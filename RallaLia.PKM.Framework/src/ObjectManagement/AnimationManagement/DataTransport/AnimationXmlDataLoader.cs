@@ -310,8 +310,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransp
             while (animationIter.MoveNext())
             {
                 XPathNodeIterator metadataIterator = XPathCache.Select(XPATH_CHILD_STRING + XML_TAG_METADATA, animationIter.Current, namespaceManager);
-                bool flag = metadataIterator.MoveNext();
-                Precondition.Check(flag, "animationData.metadata is missing.");
+                bool found = metadataIterator.MoveNext();
+                Precondition.Check(found, "animationData.metadata is missing.");
                 XPathNavigator metadataNavigator = metadataIterator.Current;
 
                 animations.Add(metadataNavigator.GetAttribute(XML_ATTRIBUTE_ANIMATION_ID, string.Empty),
@@ -396,9 +396,9 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransp
             KeyFrame keyFrame = new KeyFrame(m_KnowledgeObjectContext, EventHubKey, true, audio_str, constrainsInfoDictionary);
             // Convert.ToInt16 of an empty attribute throws, so every key frame must carry
             // knowledgeObjectContextState.
-            int cv = System.Convert.ToInt16(keyFrameData.GetAttribute(XML_ATTRIBUTE_CONTEXT_STATE, string.Empty));
+            int contextState = System.Convert.ToInt16(keyFrameData.GetAttribute(XML_ATTRIBUTE_CONTEXT_STATE, string.Empty));
 
-            keyFrame.CurrentState = (KnowledgeObjectContextState)cv;
+            keyFrame.CurrentState = (KnowledgeObjectContextState)contextState;
             if (!NamespaceManager.HasNamespace(namespacePrefix))
             {
                 NamespaceManager.AddNamespace(namespacePrefix, namespaceUri);
@@ -474,29 +474,29 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransp
                     {
                         XPathNodeIterator materialsIter = XPathCache.Select(
                             string.Format(XPathChildFormat, namespacePrefix) + XML_TAG_MATERIALS, setNodeHighlightIter.Current, NamespaceManager);
-                        bool flag = materialsIter.MoveNext();
+                        bool found = materialsIter.MoveNext();
                         // In the legacy form all four material children are required. A missing
                         // one fails the precondition rather than defaulting.
-                        Precondition.Check(flag, "keyFrameData.commands.setNodeHighlight.materials is missing.");
+                        Precondition.Check(found, "keyFrameData.commands.setNodeHighlight.materials is missing.");
                         XPathNodeIterator conIter = XPathCache.Select(
                             string.Format(XPathChildFormat, namespacePrefix) + XML_TAG_HIGHLIGHT_SIZE, materialsIter.Current, NamespaceManager);
-                        flag = conIter.MoveNext();
-                        Precondition.Check(flag, "keyFrameData.commands.setNodeHighlight.materials.highlightSize is missing.");
+                        found = conIter.MoveNext();
+                        Precondition.Check(found, "keyFrameData.commands.setNodeHighlight.materials.highlightSize is missing.");
                         material.HighlightSize = Convert.ToDouble(conIter.Current.GetAttribute(XML_ATTRIBUTE_VALUE, string.Empty));
                         conIter = XPathCache.Select(
                             string.Format(XPathChildFormat, namespacePrefix) + XML_TAG_DIFFUSE, materialsIter.Current, NamespaceManager);
-                        flag = conIter.MoveNext();
-                        Precondition.Check(flag, "keyFrameData.commands.setNodeHighlight.materials.diffuse is missing.");
+                        found = conIter.MoveNext();
+                        Precondition.Check(found, "keyFrameData.commands.setNodeHighlight.materials.diffuse is missing.");
                         material.Diffuse = Convert.ToDouble(conIter.Current.GetAttribute(XML_ATTRIBUTE_VALUE, string.Empty));
                         conIter = XPathCache.Select(
                             string.Format(XPathChildFormat, namespacePrefix) + XML_TAG_SPECULAR, materialsIter.Current, NamespaceManager);
-                        flag = conIter.MoveNext();
-                        Precondition.Check(flag, "keyFrameData.commands.setNodeHighlight.materials.specular is missing.");
+                        found = conIter.MoveNext();
+                        Precondition.Check(found, "keyFrameData.commands.setNodeHighlight.materials.specular is missing.");
                         material.Specular = Convert.ToDouble(conIter.Current.GetAttribute(XML_ATTRIBUTE_VALUE, string.Empty));
                         conIter = XPathCache.Select(
                             string.Format(XPathChildFormat, namespacePrefix) + XML_TAG_AMBIENT, materialsIter.Current, NamespaceManager);
-                        flag = conIter.MoveNext();
-                        Precondition.Check(flag, "keyFrameData.commands.setNodeHighlight.materials.ambient is missing.");
+                        found = conIter.MoveNext();
+                        Precondition.Check(found, "keyFrameData.commands.setNodeHighlight.materials.ambient is missing.");
                         material.Ambient = Convert.ToDouble(conIter.Current.GetAttribute(XML_ATTRIBUTE_VALUE, string.Empty));
 
                         isSet = (material).Equals(BaseVoxelObject.HighlightMaterial);
@@ -978,8 +978,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransp
             {
                 XPathNodeIterator metadataIterator =
                     XPathCache.Select(XPATH_CHILD_STRING + XML_TAG_METADATA, animationIterator.Current, NamespaceManager);
-                bool flag = metadataIterator.MoveNext();
-                Precondition.Check(flag, "animationData.metadata is missing.");
+                bool found = metadataIterator.MoveNext();
+                Precondition.Check(found, "animationData.metadata is missing.");
 
                 animationIds.Add(metadataIterator.Current.GetAttribute(XML_ATTRIBUTE_ANIMATION_ID, string.Empty));
             }
@@ -1011,8 +1011,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransp
             {
                 XPathNodeIterator metadataIterator =
                     XPathCache.Select(XPATH_CHILD_STRING + XML_TAG_METADATA, animationIterator.Current, NamespaceManager);
-                bool flag = metadataIterator.MoveNext();
-                Precondition.Check(flag, "animationData.metadata is missing.");
+                bool found = metadataIterator.MoveNext();
+                Precondition.Check(found, "animationData.metadata is missing.");
                 XPathNavigator metadataNavigator = metadataIterator.Current;
 
                 // The version is captured for every animation scanned, including ones before the
@@ -1023,8 +1023,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransp
                 {
                     XPathNodeIterator keyFramesIterator =
                         XPathCache.Select(XPATH_CHILD_STRING + XML_TAG_KEYFRAMES, animationIterator.Current, NamespaceManager);
-                    flag = keyFramesIterator.MoveNext();
-                    Precondition.Check(flag, "animationData.keyFrames is missing.");
+                    found = keyFramesIterator.MoveNext();
+                    Precondition.Check(found, "animationData.keyFrames is missing.");
 
                     m_CurrentAnimationName = metadataNavigator.GetAttribute(XML_ATTRIBUTE_ANIMATION_NAME, string.Empty);
                     // Node setup is begun before key frames are read and ended after ReturnToHome.

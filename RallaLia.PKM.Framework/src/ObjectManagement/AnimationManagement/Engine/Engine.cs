@@ -1361,11 +1361,11 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
         /// (column 3, rows 0 to 2) uses TranslationEpsilon. Every other element uses the tighter
         /// RotationEpsilon. For example, translations differing by 0.0005 still count as similar,
         /// but a rotation term differing by 0.0005 does not. The break only leaves the inner loop;
-        /// once the flag is false it stays false, so the result is still correct.
+        /// once isSimilar is false it stays false, so the result is still correct.
         /// </summary>
         private static bool IsMatrixSimilar(IMatrix4x4 m1, IMatrix4x4 m2)
         {
-            bool flag = true;
+            bool isSimilar = true;
             for (int i = 0; i < 4; i++)
             {
                 for (int j = 0; j < 4; j++)
@@ -1376,12 +1376,12 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
                     double epsilon = j == 3 && i != 3 ? TranslationEpsilon : RotationEpsilon;
                     if (System.Math.Abs(m1.Get(i, j) - m2.Get(i, j)) > epsilon)
                     {
-                        flag = false;
+                        isSimilar = false;
                         break;
                     }
                 }
             }
-            return flag;
+            return isSimilar;
         }
 
         /// <summary>

@@ -121,32 +121,32 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
                 if (m_IsDisposed)
                     throw new ObjectDisposedException(String.Empty);
                 Precondition.ArgumentNotNull(value, "AudioPath.value");
-                string s = value.Trim();
+                string audioPath = value.Trim();
 
                 EventHub hub = EventHubController.Instance[EventHubKey];
                 Invariant.ObjectNotNull(hub, "hub");
 
                 // Check for web audio and download
-                if (!s.Equals(String.Empty) && IsWebPath(s) && hub != null) {
-                    string ext = Path.GetExtension(s);
+                if (!audioPath.Equals(String.Empty) && IsWebPath(audioPath) && hub != null) {
+                    string ext = Path.GetExtension(audioPath);
                     String source = RallaLia.PKM.N3DServices.TemporaryFile.CreateTempFile();
                     File.Move(source, source + ext);
                     source += ext;
                     try {
                         hub.Events[typeof(RequestDownload)].Invoke(this,
-                            new RequestDownload.Arguments(new RequestDownload.Arguments.Values(s, source)));
-                        s = source.Trim();
+                            new RequestDownload.Arguments(new RequestDownload.Arguments.Values(audioPath, source)));
+                        audioPath = source.Trim();
                     }
                     catch (Exception) {
                     }
                 }
-                string fileExt = Path.GetExtension(s).ToLower();
+                string fileExt = Path.GetExtension(audioPath).ToLower();
                 // An empty path clears the audio. Any extension other than .wav or .mp3 leaves the
                 // previous path unchanged and only shows a message.
-                if ((s == String.Empty) || fileExt.Equals(WavExtension) || fileExt.Equals(Mp3Extension))
+                if ((audioPath == String.Empty) || fileExt.Equals(WavExtension) || fileExt.Equals(Mp3Extension))
                 {
                     string oldValue = m_AudioPath;
-                    m_AudioPath = s;
+                    m_AudioPath = audioPath;
 
                     // A non-empty path creates the sound at this keyframe's time. Clearing a path
                     // that was set deletes it.
@@ -2705,7 +2705,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
             Precondition.Check(graphicIndicator.Snapshot.PixelFormat == PixelFormat.Format32bppArgb,
                                "Unexpected pixel format");
 
-            bool rv = true;
+            bool isEmpty = true;
             Bitmap image = graphicIndicator.Snapshot;
             BitmapData bitmapData = image.LockBits(new Rectangle(0, 0, image.Width, image.Height),
                                                    ImageLockMode.ReadOnly, image.PixelFormat);
@@ -2723,11 +2723,11 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
                         byte alphaLevel = *(rowStart + column*4 + 3);
                         if (alphaLevel > 0)
                         {
-                            rv = false;
+                            isEmpty = false;
                             break;
                         }
                     }
-                    if (!rv)
+                    if (!isEmpty)
                         break;
                 }
             }
@@ -2736,7 +2736,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
                 image.UnlockBits(bitmapData);
             }
 
-            return rv;
+            return isEmpty;
         }
 
         private void SetGraphicIndicator(IGraphicIndicator srcGraphicIndicator, bool checkDrawnOn, bool cloneSrcGraphicIndicator)
