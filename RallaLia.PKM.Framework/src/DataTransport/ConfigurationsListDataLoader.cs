@@ -246,8 +246,7 @@ namespace RallaLia.PKM.Framework.DataTransport
                 using (Stream configurationListDataStream = fileFinder.GetStream(KOFiles.ConfigurationList))
                 {
                     XPathDocument configurationListDataDocument = ConfigurationsListDataLoader.GetConfigurationListDataXPathDocument(configurationListDataStream);
-                    Hashtable retVal =  ConfigurationsListDataLoader.GetConfigurationsProperties(configurationListDataDocument);
-                    return retVal;
+                    return ConfigurationsListDataLoader.GetConfigurationsProperties(configurationListDataDocument);
                 }
             }
             else

@@ -185,9 +185,7 @@ namespace RallaLia.PKM.Framework.DataTransport
     {
       ICube3D bounding = CalculateAvailablePartsBoundingBox();
       // Convert.ToInt32 rounds halves to even, so 12.5 becomes 12 and 13.5 becomes 14.
-      int result = Convert.ToInt32( Math.Max( bounding.Width, Math.Max( bounding.Height, bounding.Depth ) ) );
-
-      return result;
+      return Convert.ToInt32( Math.Max( bounding.Width, Math.Max( bounding.Height, bounding.Depth ) ) );
     }
     #endregion //Public Methods
 

@@ -716,8 +716,7 @@ namespace RallaLia.PKM.Framework.DataTransport
 		private static ArrayList PrepareTransformCollections()
 		{
 			// An empty list means the parts file is read with no transforms applied.
-			ArrayList xmlTransformList = new ArrayList();
-			return xmlTransformList;
+			return new ArrayList();
 		}
 
 

@@ -603,8 +603,7 @@ namespace RallaLia.PKM.Framework.Interaction
 			double overlapFraction = attachedBoundingRect.Width*attachedBoundingRect.Height;
 			double intersectionArea = intersection.Width*intersection.Height;
 			// The size of the part is measured as it would be when attached
-			double ratio = intersectionArea/overlapFraction;
-			return ratio;
+			return intersectionArea/overlapFraction;
 		}
 
 		private IRect2D FindPartProjectedRectangle(IHierarchyPartNode part)

@@ -154,8 +154,7 @@ namespace RallaLia.PKM.Framework.UserInterface
             {
                 // Returns a copy of the keys, so callers, including loops in this class that
                 // change the selection while iterating, never enumerate the live dictionary.
-                List<TreeNode> selectionList = new List<TreeNode>(m_SelectedNodes.Keys);
-                return selectionList;
+                return new List<TreeNode>(m_SelectedNodes.Keys);
             }
         }
 

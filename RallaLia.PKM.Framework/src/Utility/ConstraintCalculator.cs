@@ -242,8 +242,7 @@ namespace RallaLia.PKM.Framework.Utility {
 
         public static IRect2D FindPartProjectedRectangle( IRenderCanvas canvas, IHierarchyPartNode part ) {
 
-            IRect2D rect = canvas.ActiveViewport.RenderViewport.GetBoundingRectangle( part.Part );
-            return rect;
+            return canvas.ActiveViewport.RenderViewport.GetBoundingRectangle( part.Part );
         }
 
         /// <summary>

@@ -367,8 +367,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
           // Converts the endpoint-relative box centre into Y-up coordinates from the viewport
           // centre. For example, an 800x600 view, endpoint (500,200) and offset (20,-10) give
           // (120, 110).
-          Point centre = new Point(m_TargetEndpoint.X - halfViewWidth + m_BoxCentreOffset.X, -(m_TargetEndpoint.Y - halfViewHeight + m_BoxCentreOffset.Y));
-          return centre;
+          return new Point(m_TargetEndpoint.X - halfViewWidth + m_BoxCentreOffset.X, -(m_TargetEndpoint.Y - halfViewHeight + m_BoxCentreOffset.Y));
         }
       }
       set

@@ -425,9 +425,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
 			double targetVoxelY = Double.Parse(targetVoxelYString);
 			double targetVoxelZ = Double.Parse(targetVoxelZString);
 
-			IPoint3D targetPoint = N3DFactory.PrimitivesFactory.CreatePoint3D(targetVoxelX, targetVoxelY, targetVoxelZ);
-
-			return targetPoint;
+			return N3DFactory.PrimitivesFactory.CreatePoint3D(targetVoxelX, targetVoxelY, targetVoxelZ);
 		}
 
 		private static Point ExtractCalloutCentreOffset(XPathNavigator navigator)

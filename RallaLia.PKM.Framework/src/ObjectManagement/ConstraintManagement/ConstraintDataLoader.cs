@@ -243,8 +243,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
 
             // Matching ignores case, so "forward" and "Forward" parse alike; unknown text makes
             // Enum.Parse throw.
-            ConstraintPointBehavior result = (ConstraintPointBehavior)Enum.Parse(typeof(ConstraintPointBehavior), behaviorText, true);
-            return result;
+            return (ConstraintPointBehavior)Enum.Parse(typeof(ConstraintPointBehavior), behaviorText, true);
         }
 
         /// <summary>
@@ -341,9 +340,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
         {
             XPathNavigator positionNode = constraintNode.SelectSingleNode(String.Format(DescendantNodeLocalNameMatchingSearchString, nameOfNodeToSearch));
 
-            IPoint3D point = N3DFactory.PrimitivesFactory.CreatePoint3D(XmlConvert.ToDouble(positionNode.GetAttribute(ConstraintXmlConstants.VectorXAttribute, String.Empty)), XmlConvert.ToDouble(positionNode.GetAttribute(ConstraintXmlConstants.VectorYAttribute, String.Empty)), XmlConvert.ToDouble(positionNode.GetAttribute(ConstraintXmlConstants.VectorZAttribute, String.Empty)));
-
-            return point;
+            return N3DFactory.PrimitivesFactory.CreatePoint3D(XmlConvert.ToDouble(positionNode.GetAttribute(ConstraintXmlConstants.VectorXAttribute, String.Empty)), XmlConvert.ToDouble(positionNode.GetAttribute(ConstraintXmlConstants.VectorYAttribute, String.Empty)), XmlConvert.ToDouble(positionNode.GetAttribute(ConstraintXmlConstants.VectorZAttribute, String.Empty)));
         }
 
         /// <summary>
@@ -481,8 +478,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
             // fails here before parsing.
             Precondition.Check(Enum.IsDefined(typeof(ConstraintType), constraintTypeAttribute), "Invalid constraint type in XML");
 
-            ConstraintType newConstraintType = (ConstraintType)Enum.Parse(typeof(ConstraintType), constraintTypeAttribute);
-            return newConstraintType;
+            return (ConstraintType)Enum.Parse(typeof(ConstraintType), constraintTypeAttribute);
         }
         #endregion
     }

@@ -145,9 +145,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
 
 			// The version filled in by GetStream is not used.
 			int dataVersion = 0;
-			Stream dataStream = this.m_FileFinder.GetStream(dataReferecePath, ref dataVersion);
-
-			return dataStream;
+			return this.m_FileFinder.GetStream(dataReferecePath, ref dataVersion);
 		}
 
 		/// <summary>

@@ -1105,8 +1105,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
                 return null;
             }
             // apply distance translation
-            IMatrix4x4 target = transform.ComputeConstrainedTransform(node, amount);
-            return target;
+            return transform.ComputeConstrainedTransform(node, amount);
         }
 
         /// <summary>
@@ -1126,8 +1125,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
             }
 
             // apply distance translation
-            IMatrix4x4 target = transform.ComputeConstrainedTransform(node, forceVector);
-            return target;
+            return transform.ComputeConstrainedTransform(node, forceVector);
         }
 
         /// <summary>
@@ -1176,8 +1174,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
             }
 
             // apply rotation
-            IMatrix4x4 target = transform.ComputeConstrainedTransform(node, rotationAngle);
-            return target;
+            return transform.ComputeConstrainedTransform(node, rotationAngle);
         }
 
         /// <summary>
@@ -1197,8 +1194,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement
                 return null;
             }
             // apply rotation
-            IMatrix4x4 target = transform.ComputeConstrainedTransformWithCap(node, rotationAngle);
-            return target;
+            return transform.ComputeConstrainedTransformWithCap(node, rotationAngle);
         }
 
         /// <summary>

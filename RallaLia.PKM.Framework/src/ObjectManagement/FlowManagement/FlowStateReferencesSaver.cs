@@ -41,8 +41,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.FlowManagement {
         /// </summary>
         private static FlowStateReferencesData Map(IFlowStateReferences references) {
             var mapper = new FlowStateReferencesDataMapper();
-            FlowStateReferencesData data = mapper.Map(references);
-            return data;
+            return mapper.Map(references);
         }
     }
 }

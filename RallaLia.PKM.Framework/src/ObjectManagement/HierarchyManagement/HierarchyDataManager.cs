@@ -315,8 +315,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement
             if (m_IsDisposed)
                 throw new System.ObjectDisposedException(string.Empty);
 
-            IHierarchyNode node = InternalFindNode(HierarchyRoot, nodeID);
-            return node;
+            return InternalFindNode(HierarchyRoot, nodeID);
         }
 
         /// <summary>

@@ -296,8 +296,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement
 		public virtual bool Contains( IHierarchyNode node )
 		{
 			Precondition.ArgumentNotNull( node, "node" );
-			bool contains = Contains( node.ID );
-			return contains;
+			return Contains( node.ID );
 		}
 
 		/// <summary>

@@ -107,8 +107,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.SnapshotManagement
         /// </summary>
         internal static ArrayList PrepareTransformCollections(Version versionToBeLoaded)
         {
-            ArrayList TransformCollection = new ArrayList();
-            return TransformCollection;
+            return new ArrayList();
         }
 
         public static string GetBackgroundImageFileName
@@ -170,8 +169,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.SnapshotManagement
             {
                 return new List<ISnapshot>();
             }
-            ICollection<ISnapshot> allSnapshots = m_RootFolder.GetSnapshots();
-            return allSnapshots;
+            return m_RootFolder.GetSnapshots();
         }
 
         /// <summary>

@@ -80,8 +80,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.TaskManagement
         /// <remarks>The function return -1 if the step isn't part of the collection.</remarks>
         public int GetIndexOf(ITaskStep step)
         {
-            int index = m_StepArray.IndexOf(step);
-            return index;
+            return m_StepArray.IndexOf(step);
         }
 
         /// <summary>

@@ -993,8 +993,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransp
                           XML_TAG_ANIMATIONS + @"/" +
                           ANIMATION_NAMESPACE_PREFIX + @":" +
                           XML_TAG_ANIMATION_DATA;
-            XPathNodeIterator animationIter = XPathCache.Select(animationsPath, animationXML.CreateNavigator(), NamespaceManager);
-            return animationIter;
+            return XPathCache.Select(animationsPath, animationXML.CreateNavigator(), NamespaceManager);
         }
 
         private IKeyFrameDictionary GetAnimationFromXML(XPathDocument animationXML, string animationID, int potentialOrder)
@@ -1339,9 +1338,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransp
             // The schema resource is parsed, but the result is not used.
             XmlSchema.Read(animationAssembly.GetManifestResourceStream(SchemaLocation), null);
 
-            DataReferenceProperties properties = new DataReferenceProperties(ANIMATION_XML_NAME, new Version(ThreeKOKnowledgeObject.CurrentDataVersion));
-
-            return properties;
+            return new DataReferenceProperties(ANIMATION_XML_NAME, new Version(ThreeKOKnowledgeObject.CurrentDataVersion));
         }
 
         /// <summary>

@@ -1876,8 +1876,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
                     // doubles, so the target must keep three components.
                     foreach (double value in properties.target.ToArray())
                     {
-                        double d = value;
-                        writer.Write(d);
+                        writer.Write(value);
                     }
                 }
 
@@ -2004,8 +2003,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
 
                         foreach (double value in relative.Translation.ToArray())
                         {
-                            double d = value;
-                            writer.Write((float)d);
+                            writer.Write((float)value);
                         }
                     }
                 }
@@ -2051,8 +2049,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
 
             foreach (double value in data.Translation.ToArray())
             {
-                double d = value;
-                writer.Write((float)d);
+                writer.Write((float)value);
             }
         }
 

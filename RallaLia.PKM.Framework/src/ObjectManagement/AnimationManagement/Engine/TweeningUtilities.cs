@@ -290,8 +290,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
 		{
 			Precondition.ObjectNotNull(camera, "camera");
 			ApplyCameraViewProperties(camera, properties);			
-			IMatrix4x4 res = camera.Transformation.Clone();
-			return res;
+			return camera.Transformation.Clone();
 		}
 
 		private static void ApplyCameraViewProperties(Camera camera, CameraViewProperties properties)
@@ -385,9 +384,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
 			double y = System.Math.Sqrt(m01 * m01 + m11 * m11 + m21 * m21);
 			double z = System.Math.Sqrt(m02 * m02 + m12 * m12 + m22 * m22);
 						
-			IPoint3D res = N3DFactory.PrimitivesFactory.CreatePoint3D(x, y, z);
-
-			return res;
+			return N3DFactory.PrimitivesFactory.CreatePoint3D(x, y, z);
 		}
 
 		private static bool ViewsSimilar(CameraViewProperties view1, CameraViewProperties view2)

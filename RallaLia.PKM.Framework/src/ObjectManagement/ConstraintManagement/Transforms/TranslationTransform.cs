@@ -111,9 +111,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement.Transform
 
             // This overload applies no end-point limit; callers that need one use the force-vector
             // overload.
-            IMatrix4x4 transform = PartLocationCalculator.TranslateAlongAxis((node.Part.ActiveConstraint as IPhysicalConstraint).Orientation, amount);
-            
-            return transform;
+            return PartLocationCalculator.TranslateAlongAxis((node.Part.ActiveConstraint as IPhysicalConstraint).Orientation, amount);
         }
 
         public IMatrix4x4 ComputeConstrainedTransform(IHierarchyPartNode node, IPoint3D forceVector)
