@@ -191,7 +191,7 @@ namespace  RallaLia.PKM.Framework.DataTransport
 			Precondition.ArgumentNotEmpty(referencePath, "referencePath");
 
 			// Create new data reference element
-			XmlElement referenceElement = (XmlElement)configurationDocument.CreateElement(CONFIGURATION_NAMESPACE_PREFIX, XML_TAG_DATA_REFERENCE, CONFIGURATION_NAMESPACE_URI);
+			XmlElement referenceElement = configurationDocument.CreateElement(CONFIGURATION_NAMESPACE_PREFIX, XML_TAG_DATA_REFERENCE, CONFIGURATION_NAMESPACE_URI);
 
 			// Create a new attribute called type
 			XmlAttribute typeAttribute = configurationDocument.CreateAttribute(XML_ATTRIBUTE_TYPE);

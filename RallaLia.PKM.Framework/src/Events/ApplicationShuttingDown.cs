@@ -87,7 +87,7 @@ namespace RallaLia.PKM.Framework.Events
                 // Subscribers run in the order they were added; with no subscribers nothing
                 // happens, and arguments that are not ApplicationShuttingDown.Arguments raise
                 // InvalidCastException.
-                if (m_MethodPointers != null) m_MethodPointers((Object)sender, (Arguments)arguments);
+                if (m_MethodPointers != null) m_MethodPointers(sender, (Arguments)arguments);
             }
             catch (InvalidCastException)
             {

@@ -84,7 +84,7 @@ namespace RallaLia.PKM.Framework.Events
 			{                
                 // With no subscribers the event is a no-op; arguments of another event's type
                 // raise InvalidCastException.
-                if (m_MethodPointers != null) m_MethodPointers((Object)sender, (Arguments)arguments);
+                if (m_MethodPointers != null) m_MethodPointers(sender, (Arguments)arguments);
             }
             catch (InvalidCastException)
             {

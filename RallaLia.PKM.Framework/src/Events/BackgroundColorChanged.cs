@@ -112,7 +112,7 @@ namespace RallaLia.PKM.Framework.Events
             try
             {
                 // Listeners run in subscription order and share one Values instance.
-                if (m_MethodPointers != null) m_MethodPointers((Object)sender, (Arguments)arguments);
+                if (m_MethodPointers != null) m_MethodPointers(sender, (Arguments)arguments);
             }
             catch (InvalidCastException)
             {

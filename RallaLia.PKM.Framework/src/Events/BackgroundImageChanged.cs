@@ -84,7 +84,7 @@ namespace RallaLia.PKM.Framework.Events
             try
             {
                 // Invoking with no subscribers does nothing.
-                if (m_MethodPointers != null) m_MethodPointers((Object)sender, (Arguments)arguments);
+                if (m_MethodPointers != null) m_MethodPointers(sender, (Arguments)arguments);
             }
             catch (InvalidCastException)
             {

@@ -115,7 +115,7 @@ namespace RallaLia.PKM.Framework.Events
 			try
 			{                
                 // Arguments must be BaseRegionSizeChanged.Arguments or the cast throws.
-                if (m_MethodPointers != null) m_MethodPointers((Object)sender, (Arguments)arguments);
+                if (m_MethodPointers != null) m_MethodPointers(sender, (Arguments)arguments);
             }
             catch (InvalidCastException)
             {

@@ -12,7 +12,7 @@ namespace RallaLia.PKM.Framework.Events
 		public void Invoke(object sender, IEventArgument arguments)
 		{
 			// Does nothing when no one is subscribed.
-			if (m_MethodPointers != null) m_MethodPointers((Object)sender, (Arguments)arguments);
+			if (m_MethodPointers != null) m_MethodPointers(sender, (Arguments)arguments);
 		}
 
 		#endregion

@@ -13,7 +13,7 @@ namespace RallaLia.PKM.Framework.Events
 		{
 			// Unlike the other events, a wrong argument type is not caught and rethrown here; the
 			// InvalidCastException simply propagates.
-			if (m_MethodPointers != null) m_MethodPointers((Object)sender, (Arguments)arguments);
+			if (m_MethodPointers != null) m_MethodPointers(sender, (Arguments)arguments);
 		}
 
 		#endregion

@@ -115,7 +115,7 @@ namespace RallaLia.PKM.Framework.Events
 		public void AddListener(System.Delegate delegateObject)
 		{
 			try
-			{ m_MethodPointers += (Delegate)(Delegate)delegateObject; }
+			{ m_MethodPointers += (Delegate)delegateObject; }
 			catch (System.InvalidCastException ex)
 			{ throw; }
 		}
@@ -132,7 +132,7 @@ namespace RallaLia.PKM.Framework.Events
 				// leaves the chain unchanged.
 				if (m_MethodPointers != null)
 				{
-					m_MethodPointers -= (Delegate)(Delegate)delegateObject; 
+					m_MethodPointers -= (Delegate)delegateObject; 
 				}
 			}
 			catch (System.InvalidCastException ex)

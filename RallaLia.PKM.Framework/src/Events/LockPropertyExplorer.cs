@@ -47,7 +47,7 @@ namespace RallaLia.PKM.Framework.Events
 		public void AddListener(System.Delegate delegateObject)
 		{
 			try
-			{ m_MethodPointers += (Delegate)(Delegate)delegateObject; }
+			{ m_MethodPointers += (Delegate)delegateObject; }
 			catch (System.InvalidCastException)
 			{ }
 		}
@@ -59,7 +59,7 @@ namespace RallaLia.PKM.Framework.Events
 		public void RemoveListener(System.Delegate delegateObject)
 		{
 			try
-			{ m_MethodPointers -= (Delegate)(Delegate)delegateObject; }
+			{ m_MethodPointers -= (Delegate)delegateObject; }
 			catch (System.InvalidCastException)
 			{ }
 		}

@@ -61,7 +61,7 @@ namespace RallaLia.PKM.Framework.Events
 		public void AddListener(System.Delegate delegateObject)
 		{
 			try
-			{ m_MethodPointers += (Delegate)(Delegate)delegateObject; }
+			{ m_MethodPointers += (Delegate)delegateObject; }
 			catch (System.InvalidCastException ex)
 			{ throw; }
 		}
@@ -73,7 +73,7 @@ namespace RallaLia.PKM.Framework.Events
 				if (m_MethodPointers != null)
 				{
 					// This is skipped while the chain is null.
-					m_MethodPointers -= (Delegate)(Delegate)delegateObject; 
+					m_MethodPointers -= (Delegate)delegateObject; 
 				}
 			}
 			catch (System.InvalidCastException ex)

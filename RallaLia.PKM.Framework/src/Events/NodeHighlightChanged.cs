@@ -81,7 +81,7 @@ namespace RallaLia.PKM.Framework.Events
 		public void AddListener(System.Delegate delegateObject)
 		{
 			try
-			{ m_MethodPointers += (Delegate)(Delegate)delegateObject; }
+			{ m_MethodPointers += (Delegate)delegateObject; }
 			catch (System.InvalidCastException ex)
 			{ throw; }
 		}
@@ -97,7 +97,7 @@ namespace RallaLia.PKM.Framework.Events
 				if (m_MethodPointers != null)
 				{
 					// Removing an absent delegate leaves the chain unchanged.
-					m_MethodPointers -= (Delegate)(Delegate)delegateObject; 
+					m_MethodPointers -= (Delegate)delegateObject; 
 				}
 			}
 			catch (System.InvalidCastException ex)

@@ -76,7 +76,7 @@ namespace RallaLia.PKM.Framework.Events
 		public void AddListener(System.Delegate delegateObject)
 		{
 			try
-			{ m_MethodPointers += (Delegate)(Delegate)delegateObject; }
+			{ m_MethodPointers += (Delegate)delegateObject; }
 			catch (System.InvalidCastException ex)
 			{ throw; }
 		}
@@ -92,7 +92,7 @@ namespace RallaLia.PKM.Framework.Events
 				if (m_MethodPointers != null)
 				{
 					// This is skipped while no listener is registered.
-					m_MethodPointers -= (Delegate)(Delegate)delegateObject; 
+					m_MethodPointers -= (Delegate)delegateObject; 
 				}
 			}
 			catch (System.InvalidCastException ex)

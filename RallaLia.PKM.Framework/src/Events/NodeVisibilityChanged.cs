@@ -83,7 +83,7 @@ namespace RallaLia.PKM.Framework.Events
 		{
 			// A delegate of another type makes this throw to the subscriber.
 			try
-			{ m_MethodPointers += (Delegate)(Delegate)delegateObject; }
+			{ m_MethodPointers += (Delegate)delegateObject; }
 			catch (System.InvalidCastException ex)
 			{ throw; }
 		}
@@ -99,7 +99,7 @@ namespace RallaLia.PKM.Framework.Events
 				if (m_MethodPointers != null)
 				{
 					// An absent delegate leaves the chain unchanged.
-					m_MethodPointers -= (Delegate)(Delegate)delegateObject; 
+					m_MethodPointers -= (Delegate)delegateObject; 
 				}
 			}
 			catch (System.InvalidCastException ex)

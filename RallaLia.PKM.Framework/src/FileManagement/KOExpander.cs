@@ -111,7 +111,7 @@ namespace RallaLia.PKM.Framework.FileManagement
             string validDKO = null;
 
             //Find a DKO.
-            ArrayList fileList = (ArrayList)source3KOFile.GetFileNames(String.Empty);
+            ArrayList fileList = source3KOFile.GetFileNames(String.Empty);
             foreach(Object s in fileList)
             {
                 string extension = Path.GetExtension(s.ToString());

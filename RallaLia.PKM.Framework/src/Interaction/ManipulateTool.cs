@@ -187,7 +187,7 @@ namespace RallaLia.PKM.Framework.Interaction
 				if ( CurrentContext.RenderCanvas.DragAttachEnabled && m_HasMouseMoved )
 				{
 					Invariant.ObjectNotNull(m_PartNodeUnderCursor, "m_PartNodeUnderCursor");
-					IHierarchyNode node = m_PartNodeUnderCursor as IHierarchyNode;
+					IHierarchyNode node = m_PartNodeUnderCursor;
 
 					IWorkspaceObject basePart = m_KnowledgeObjectContext.GetBasePart();
 
@@ -563,7 +563,7 @@ namespace RallaLia.PKM.Framework.Interaction
 			}
 			// A ratio of exactly DragToAttachRatio qualifies.
 			if (greatestRatio >= ManipulateTool.DragToAttachRatio)
-				return bestSnap as IAttachRelationship;
+				return bestSnap;
 			return null;
 		}
 

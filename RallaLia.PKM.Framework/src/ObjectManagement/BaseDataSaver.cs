@@ -201,7 +201,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
     {
       // When no hub is registered under the key, or it is not an EventHub, no status is shown and
       // no error is raised.
-      EventHub hub = EventHubController.Instance[m_EventHubKey] as EventHub;
+      EventHub hub = EventHubController.Instance[m_EventHubKey];
       if (hub != null)
       {
         hub.Events[typeof(UpdateStatusBar)].Invoke(this, new UpdateStatusBar.Arguments(

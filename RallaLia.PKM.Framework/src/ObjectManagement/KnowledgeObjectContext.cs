@@ -839,7 +839,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 		/// </summary>
 		public void ToggleVisible()
 		{
-			IHierarchyNodeCollection parts = (IHierarchyNodeCollection)this.HierarchyRoot.Collect(NodeCollector.Selector.SelectedNodes);
+			IHierarchyNodeCollection parts = this.HierarchyRoot.Collect(NodeCollector.Selector.SelectedNodes);
 			bool visible = !parts.TrueForAny(HierarchyNodeBase.IsNodeVisible);
 			ChangeVisibility(visible);
 		}

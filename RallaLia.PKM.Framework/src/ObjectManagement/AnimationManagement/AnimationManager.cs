@@ -284,9 +284,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement
                 {
                     throw new ObjectDisposedException(string.Empty);
                 }
-                // The cast always succeeds because the field is declared as this exact type;
-                // callers receive the live dictionary, not a copy.
-                return (Dictionary<string, ISoundManager>)this.m_SoundManagers;
+                // Callers receive the live dictionary, not a copy.
+                return this.m_SoundManagers;
             }
         }
 

@@ -922,7 +922,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
     private void UpdateCalloutPositions( object sender, HierarchyNodeMoved.Arguments nodeMovedArguments )
     {
       HierarchyNodeMoved.Arguments.Values movedValues = nodeMovedArguments.ValueObject;
-      HierarchyNodeBase node = movedValues.Node as HierarchyNodeBase;
+      HierarchyNodeBase node = movedValues.Node;
       Precondition.Check( node != null, "Invalid node" );
       foreach( ICallout callout in node.Details.Callouts )
       {

@@ -159,7 +159,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.GraphicDrawingManagement
 
 			// A vertical or horizontal drag is padded to MinSize, so the rectangle never has zero
 			// width or height.
-			Rectangle newCustomRect = new Rectangle(Math.Min(startPoint.X, endPoint.X), Math.Min(startPoint.Y, endPoint.Y), Math.Max(Math.Abs(startPoint.X - endPoint.X), (int)MinSize.Width), Math.Max(Math.Abs(startPoint.Y - endPoint.Y), (int)MinSize.Height));
+			Rectangle newCustomRect = new Rectangle(Math.Min(startPoint.X, endPoint.X), Math.Min(startPoint.Y, endPoint.Y), Math.Max(Math.Abs(startPoint.X - endPoint.X), MinSize.Width), Math.Max(Math.Abs(startPoint.Y - endPoint.Y), MinSize.Height));
 			if (!newCustomRect.Equals(AbsoluteCustomRectangle)) {
 				AbsoluteCustomRectangle = newCustomRect;
 			}
@@ -316,11 +316,11 @@ namespace RallaLia.PKM.Framework.ObjectManagement.GraphicDrawingManagement
 			// A span equal to the minimum size collapses to its midpoint, giving a straight
 			// vertical or horizontal line. Example: X 0 and 6 both become 3. X is checked first,
 			// so only one axis collapses.
-			if (Math.Abs(xDis) == (int)MinSize.Height) 
+			if (Math.Abs(xDis) == MinSize.Height) 
 			{
 				startPoint.X = endPoint.X = (endPoint.X + startPoint.X)/2;
 			}
-			else if (Math.Abs(yDis) == (int)MinSize.Width) 
+			else if (Math.Abs(yDis) == MinSize.Width) 
 			{
 				startPoint.Y = endPoint.Y = (endPoint.Y + startPoint.Y)/2;
 			}

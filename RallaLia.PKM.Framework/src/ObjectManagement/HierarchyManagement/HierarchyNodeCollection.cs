@@ -180,7 +180,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement
 			{
 				foreach( HierarchyNodeBase node in uiMessageStructures )
 				{
-					OnChildrenModified( node as HierarchyNodeBase, false );
+					OnChildrenModified( node, false );
 				}
 			}
 		}

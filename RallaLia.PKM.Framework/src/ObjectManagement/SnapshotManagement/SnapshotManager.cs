@@ -182,7 +182,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.SnapshotManagement
             Precondition.ArgumentNotNull(snapshot, "snapshot");
             Precondition.ObjectNotNull(m_Context, "m_Context");
                         
-            EventHub eventHub = EventHubController.Instance[( object)EventHubKey];
+            EventHub eventHub = EventHubController.Instance[EventHubKey];
             Invariant.ObjectNotNull(eventHub, "event hub");
             // Part links are removed before callout references, both keyed by the snapshot ID.
             LinkDataManager.RemoveSnapshotFromPartLinks(((ISnapshotBase)snapshot).ID, m_Context,

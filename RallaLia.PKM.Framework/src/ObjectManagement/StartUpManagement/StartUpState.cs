@@ -542,7 +542,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.StartUpManagement
         private void RecursiveLoadNodeReferenceData(IHierarchyNode nodeToUpdate, IKnowledgeObjectContext context, ref IHierarchyNodeCollection selectedNodes, ref Hashtable nodesToMove, ref ArrayList nodesToHide)
         {
             IHierarchyReference reference = null;
-            ((Dictionary<string, IHierarchyReference>)m_HierarchyReferenceCollection).TryGetValue(nodeToUpdate.ID, out reference);
+            m_HierarchyReferenceCollection.TryGetValue(nodeToUpdate.ID, out reference);
 
             var cur = nodeToUpdate as IHierarchyPartNode;
             if (reference != null && cur != null)

@@ -519,7 +519,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.TaskManagement
 					// The current state of the parts bin for the start of the step.
 					foreach (ITaskPartsBinData pb in endPartsBinState)
 					{
-						ITaskPartsBinData newBin = (ITaskPartsBinData) pb.Clone(true);
+						ITaskPartsBinData newBin = pb.Clone(true);
 						startPartsBinState.Add(newBin);
 					}
 				}

@@ -546,7 +546,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.DataTransp
             XPathNodeIterator graphicDrawingKeyFrameRoots = XPathCache.Select(GraphicDrawingSearchString, keyFrameData);
             while (graphicDrawingKeyFrameRoots.MoveNext())
             {
-                IGraphicDrawing dataDrawing = GraphicDrawingManagement.Serializer.Deserialize(graphicDrawingKeyFrameRoots.Current, (IKnowledgeObjectContext)m_KnowledgeObjectContext);
+                IGraphicDrawing dataDrawing = GraphicDrawingManagement.Serializer.Deserialize(graphicDrawingKeyFrameRoots.Current, m_KnowledgeObjectContext);
 
                 if (dataDrawing != null && !keyFrame.GraphicDrawingsInZorder.Contains(dataDrawing))
                 {

@@ -654,7 +654,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
 			result.CopyMetadataFrom(this);
 			foreach (IKeyFrame keyFrame in m_KeyFrames.Values)
 			{
-				result.Add(keyFrame.Time, (IKeyFrame)keyFrame.Clone());
+				result.Add(keyFrame.Time, keyFrame.Clone());
 			}
 
 			return result;

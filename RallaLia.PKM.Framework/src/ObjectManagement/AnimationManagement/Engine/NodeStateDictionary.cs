@@ -362,7 +362,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
       {
         Remove(key);
       }
-      BaseAdd((string)key, state);
+      BaseAdd(key, state);
     }
 
     /// <summary>

@@ -450,8 +450,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement.Tools
       var relativeTransform = oldWorldMatrix.Inverse();
       relativeTransform.AddTransform(constraint.ConstrainedPart.Part.WorldTransform);
 
-      var nodes = (context.HierarchyRoot.Collect(NodeCollector.Selector.SelectedNodes &
-        NodeCollector.Selector.PartNodes)) as IHierarchyNodeCollection;
+      var nodes = context.HierarchyRoot.Collect(NodeCollector.Selector.SelectedNodes &
+        NodeCollector.Selector.PartNodes);
 
       // The constrained part is skipped because SnapPart has already moved it.
       foreach (IHierarchyPartNode node in nodes.Values)

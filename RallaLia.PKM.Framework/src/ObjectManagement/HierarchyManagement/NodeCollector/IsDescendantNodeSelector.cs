@@ -21,7 +21,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollec
 		public IsDescendantNodeSelector(IHierarchyNode parentNode)
 		{
 			Precondition.ArgumentNotNull(parentNode, "parentNode");
-			m_ParentNode = parentNode as IHierarchyNode;
+			m_ParentNode = parentNode;
 		}
 
 		#endregion Constructors and destructors

@@ -20,7 +20,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeCollec
 		public IsNodeSelector(IHierarchyNode nodeToSelect)
 		{
 			Precondition.ArgumentNotNull(nodeToSelect, "nodeToSelect");
-			m_NodeToSelect = nodeToSelect as IHierarchyNode;
+			m_NodeToSelect = nodeToSelect;
 		}
 
 		#endregion Constructors and destructors

@@ -111,7 +111,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement.NodeModifi
             branchNodes.Push(rootBranchNode);
             while (branchNodes.Count > 0)
 			{
-                IHierarchyBranchNode branchNode = branchNodes.Pop() as IHierarchyBranchNode;
+                IHierarchyBranchNode branchNode = branchNodes.Pop();
                 Invariant.Check(branchNode != null, "Node is null or not a branch node.");
                 // A branch with a null Children collection is treated as a leaf.
                 if (branchNode.Children != null)

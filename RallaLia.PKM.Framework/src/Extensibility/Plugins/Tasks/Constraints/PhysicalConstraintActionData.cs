@@ -17,7 +17,7 @@ namespace RallaLia.PKM.Framework.Extensibility.Plugins.Tasks.Constraints
         /// This is an absolute tolerance for both distances and angles. For example, 10.000 and
         /// 10.004 differ by 0.004 and count as equal, while 10.000 and 10.005 do not.
         /// </summary>
-        private static readonly double NumberTolerance = (double)0.005;
+        private static readonly double NumberTolerance = 0.005;
 
         /// <summary>
         /// The movement range is immutable after construction; only the tolerances and their
