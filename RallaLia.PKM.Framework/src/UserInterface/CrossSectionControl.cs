@@ -1157,7 +1157,7 @@ namespace RallaLia.PKM.Framework.UserInterface
       }
       else if (numericUpDown == m_RightNUD)
       {
-        m_WidthDoubleSlider.RightSliderPositionInPercent = 100d - (double)numericUpDown.Value;
+        m_WidthDoubleSlider.RightSliderPositionInPercent = SlidersMaxValue - (double)numericUpDown.Value;
       }
       else if (numericUpDown == m_TopNUD)
       {
@@ -1165,7 +1165,7 @@ namespace RallaLia.PKM.Framework.UserInterface
       }
       else if (numericUpDown == m_BottomNUD)
       {
-        m_HeightDoubleSlider.RightSliderPositionInPercent = 100d - (double)numericUpDown.Value;
+        m_HeightDoubleSlider.RightSliderPositionInPercent = SlidersMaxValue - (double)numericUpDown.Value;
       }
       else if (numericUpDown == m_FrontNUD)
       {
@@ -1173,7 +1173,7 @@ namespace RallaLia.PKM.Framework.UserInterface
       }
       else if (numericUpDown == m_BackNUD)
       {
-        m_DepthDoubleSlider.RightSliderPositionInPercent = 100d - (double)numericUpDown.Value;
+        m_DepthDoubleSlider.RightSliderPositionInPercent = SlidersMaxValue - (double)numericUpDown.Value;
       }
     }
 
