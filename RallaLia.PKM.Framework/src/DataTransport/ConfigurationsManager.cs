@@ -597,12 +597,12 @@ namespace RallaLia.PKM.Framework.DataTransport
 			else
 			{
 				//Create a new data reference node.
-				var dataReferenceNode1 = configurationDocument.CreateElement(CONFIGURATION,
+				var newDataReferenceNode = configurationDocument.CreateElement(CONFIGURATION,
 					DATA_REFERENCE, CONFIGURATION_NAMESPACE_URI);
-				dataReferenceNode1.SetAttribute(TYPE, string.Empty, dataType);
-				dataReferenceNode1.SetAttribute(PATH, string.Empty, dataReferencePath);
+				newDataReferenceNode.SetAttribute(TYPE, string.Empty, dataType);
+				newDataReferenceNode.SetAttribute(PATH, string.Empty, dataReferencePath);
 				// New references are appended as the last child of the configuration root.
-				configurationDocument.DocumentElement.AppendChild(dataReferenceNode1);
+				configurationDocument.DocumentElement.AppendChild(newDataReferenceNode);
 
 				//Save the configuration file.
 				using (var configurationStream = new MemoryStream())

@@ -1013,17 +1013,17 @@ namespace RallaLia.PKM.Framework.ObjectManagement
 			ArrayList parts = new ArrayList(this.HierarchyRoot.Collect(NodeCollector.Selector.PartNodes).Values);
 			Invariant.Check(parts.Count > 0, "there must be at least one part in the hierarchy");
 
-			IHierarchyPartNode part1 = parts[0] as IHierarchyPartNode;
+			IHierarchyPartNode firstPart = parts[0] as IHierarchyPartNode;
 
 			if (parts.Count == 1)
 			{
-				return part1.Part;
+				return firstPart.Part;
 			}
 
-			IAttachRelationship ar = PrimaryAttachRelationships.GetPrimaryRelationshipByChild(part1.Part);
+			IAttachRelationship ar = PrimaryAttachRelationships.GetPrimaryRelationshipByChild(firstPart.Part);
 			if(ar == null)
 			{
-				return part1.Part;
+				return firstPart.Part;
 			}
 			
 			IWorkspaceObject basePart = ar.Parent;

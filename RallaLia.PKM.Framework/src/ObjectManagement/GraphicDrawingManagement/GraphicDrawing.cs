@@ -759,20 +759,20 @@ namespace RallaLia.PKM.Framework.ObjectManagement.GraphicDrawingManagement
 		{
 			GraphicsPath path = new GraphicsPath();
 			
-			Rectangle path1 = AbsoluteCustomRectangle;
+			Rectangle unrotatedBounds = AbsoluteCustomRectangle;
 			if (IsResizingHandleVisible)
 			{
-				path1 = new Rectangle(AbsoluteCustomRectangle.Left - DragHandle.Length, 
+				unrotatedBounds = new Rectangle(AbsoluteCustomRectangle.Left - DragHandle.Length, 
 									  AbsoluteCustomRectangle.Top - DragHandle.Length, 
 									  AbsoluteCustomRectangle.Width + ResizingBorderWidthOffset, 
 									  AbsoluteCustomRectangle.Height + ResizingBorderHeightOffset);
 			}
 			if (IsRotationHandleVisible)
 			{
-				path1.Location = new Point(path1.Left, path1.Top - RotateTitleHeight);
-				path1.Height += RotateTitleHeight;
+				unrotatedBounds.Location = new Point(unrotatedBounds.Left, unrotatedBounds.Top - RotateTitleHeight);
+				unrotatedBounds.Height += RotateTitleHeight;
 			}
-			path.AddRectangle(path1);
+			path.AddRectangle(unrotatedBounds);
 			path.Transform(GetAbsoluteRotationMatrix());
 			return Rectangle.Round(path.GetBounds());
 		}

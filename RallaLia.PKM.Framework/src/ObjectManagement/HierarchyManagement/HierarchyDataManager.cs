@@ -175,19 +175,19 @@ namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement
                                                            CleanMaterialAndHomeLocationTransform));
 
                 transformCollection.Add(cleanXmlTransform);
-                System.Xml.XPath.XPathDocument transformCollection2 =
+                System.Xml.XPath.XPathDocument hierarchy11_12Transform =
                     new System.Xml.XPath.XPathDocument(assembly.GetManifestResourceStream(
                                                            Hierarchy11_12_Transform));
 
-                transformCollection.Add(transformCollection2);
+                transformCollection.Add(hierarchy11_12Transform);
             }
 
             if (currentFileVersion < Version4_0 && outputFileVersion3_2 == false)
             {
-                System.Xml.XPath.XPathDocument transformCollection3 =
+                System.Xml.XPath.XPathDocument hierarchy4_0Transform =
                     new System.Xml.XPath.XPathDocument(assembly.GetManifestResourceStream(HierarchyTransform4_0));
 
-                transformCollection.Add(transformCollection3);
+                transformCollection.Add(hierarchy4_0Transform);
             }
 
             return transformCollection;

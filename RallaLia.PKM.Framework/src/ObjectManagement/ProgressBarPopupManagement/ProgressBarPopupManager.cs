@@ -74,16 +74,16 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ProgressBarPopupManagement {
         private void DrawPopup(string caption) {
             Graphics g = null;
             Font fnt = null;
-            SolidBrush sb1 = null;
-            SolidBrush sb2 = null;
+            SolidBrush textBrush = null;
+            SolidBrush backgroundBrush = null;
 
             try {
                 g = m_ParentControl.CreateGraphics();
                 fnt = new Font("Arial", 18, FontStyle.Bold);
                 // An alpha of 128 makes both the text and the box about half transparent over the
                 // control.
-                sb1 = new SolidBrush(Color.FromArgb(128, 255, 255, 255));
-                sb2 = new SolidBrush(Color.FromArgb(128, 128, 128, 128));
+                textBrush = new SolidBrush(Color.FromArgb(128, 255, 255, 255));
+                backgroundBrush = new SolidBrush(Color.FromArgb(128, 128, 128, 128));
 
                 g.CompositingMode = CompositingMode.SourceOver;
                 g.CompositingQuality = CompositingQuality.HighSpeed;
@@ -92,14 +92,14 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ProgressBarPopupManagement {
 
                 // The box's top-left corner is at the control's centre; for example, on an 800 x
                 // 600 control it spans from (400,300) to (575,375).
-                g.FillRectangle(sb2, m_ParentControl.Width / 2, m_ParentControl.Height / 2, 175, 75);
+                g.FillRectangle(backgroundBrush, m_ParentControl.Width / 2, m_ParentControl.Height / 2, 175, 75);
                 // The text is inset 25 pixels from the box's top-left corner.
-                g.DrawString(caption, fnt, sb1, m_ParentControl.Width / 2 + 25, m_ParentControl.Height / 2 + 25);
+                g.DrawString(caption, fnt, textBrush, m_ParentControl.Width / 2 + 25, m_ParentControl.Height / 2 + 25);
             }
             finally {
                 fnt.Dispose();
-                sb1.Dispose();
-                sb2.Dispose();
+                textBrush.Dispose();
+                backgroundBrush.Dispose();
                 g.Dispose();
             }
         }

@@ -107,7 +107,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ScreenTipManagement
 		/// </summary>
 		private void RepositionComponents()
 		{			
-			Point tempPoint = new Point(0, 0);
+			Point nextLocation = new Point(0, 0);
 			int excessWidth = 0;
 			int tempHeight = 0;
 			int finalWidth = 0;
@@ -143,21 +143,21 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ScreenTipManagement
 						{
 							indentionAmount = ScreenTipIndention;
 						}
-						this.Controls[i].Location = new Point(indentionAmount , tempPoint.Y);						
+						this.Controls[i].Location = new Point(indentionAmount , nextLocation.Y);						
 						if (this.Controls[i].Width > finalWidth)
 						{
 							finalWidth = this.Controls[i].Width;
 						}
 
-						tempPoint = new Point(tempPoint.X, tempPoint.Y + this.Controls[i].Height);
+						nextLocation = new Point(nextLocation.X, nextLocation.Y + this.Controls[i].Height);
 
 						i--;	
 					}
 					else if ((this.Controls[i].GetType() == typeof(System.Windows.Forms.Label)) && 
 						(this.Controls[i+1].GetType() == typeof(System.Windows.Forms.Label)))
 					{
-						this.Controls[i].Location = new Point(indentionAmount , tempPoint.Y);
-						Point tempPoint2 = new Point(indentionAmount + excessWidth, tempPoint.Y);
+						this.Controls[i].Location = new Point(indentionAmount , nextLocation.Y);
+						Point valueLocation = new Point(indentionAmount + excessWidth, nextLocation.Y);
 
 						if (this.Controls[i+1].Width > widthOfSecondSetOfLabels)
 						{
@@ -168,7 +168,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ScreenTipManagement
 							finalWidth = widthOfSecondSetOfLabels + excessWidth;
 						}
 
-						this.Controls[i+1].Location = tempPoint2;
+						this.Controls[i+1].Location = valueLocation;
 						tempHeight = 0;
 						if (this.Controls[i].Height > this.Controls[i+1].Height)
 						{
@@ -178,13 +178,13 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ScreenTipManagement
 						{
 							tempHeight = this.Controls[i+1].Height;
 						}
-						tempPoint = new Point(indentionAmount + excessWidth, tempPoint.Y + tempHeight);
+						nextLocation = new Point(indentionAmount + excessWidth, nextLocation.Y + tempHeight);
 					}
 				}
 			}
 			// Height is the sum of the row heights, and each row is as tall as the taller of its
 			// two labels. The border padding is added afterwards by CreateBacking.
-			this.Size = new Size(indentionAmount + finalWidth, tempPoint.Y);
+			this.Size = new Size(indentionAmount + finalWidth, nextLocation.Y);
 			this.CreateBacking();
 		}
 
@@ -279,22 +279,22 @@ namespace RallaLia.PKM.Framework.ObjectManagement.ScreenTipManagement
 
 							foreach (string labelName in labelNames)
 							{
-								Label label1 = new Label();
-								label1.Text = labelName + ":";
-								SizeF s = g.MeasureString(label1.Text, label1.Font, maxLabelWidth, StringFormat.GenericDefault);
+								Label nameLabel = new Label();
+								nameLabel.Text = labelName + ":";
+								SizeF nameSize = g.MeasureString(nameLabel.Text, nameLabel.Font, maxLabelWidth, StringFormat.GenericDefault);
 								// MeasureString returns fractional sizes, and truncating them to
 								// int could clip the text, so 1 pixel is added.
-								label1.Size = new Size((int)s.Width + 1, (int)s.Height + 1);
+								nameLabel.Size = new Size((int)nameSize.Width + 1, (int)nameSize.Height + 1);
 
-								Label label2 = new Label();                           
-								label2.Text = node.Details.Labels.GetByLabelName(labelName); 
-								SizeF s2 = g.MeasureString(label2.Text, label2.Font, ((int)(maxWidth - s.Width)), StringFormat.GenericDefault);
-								label2.Size = new Size((int)s2.Width + 1, (int)s2.Height + 1);
+								Label valueLabel = new Label();                           
+								valueLabel.Text = node.Details.Labels.GetByLabelName(labelName); 
+								SizeF valueSize = g.MeasureString(valueLabel.Text, valueLabel.Font, ((int)(maxWidth - nameSize.Width)), StringFormat.GenericDefault);
+								valueLabel.Size = new Size((int)valueSize.Width + 1, (int)valueSize.Height + 1);
 
-								if (label2.Text != string.Empty)
+								if (valueLabel.Text != string.Empty)
 								{
-									this.Controls.Add(label1);
-									this.Controls.Add(label2);
+									this.Controls.Add(nameLabel);
+									this.Controls.Add(valueLabel);
 								}
 							}
 						}

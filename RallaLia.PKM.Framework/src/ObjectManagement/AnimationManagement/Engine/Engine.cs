@@ -293,20 +293,20 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
                         // Interpolate clipping planes data if there are any.
                         if (startFrameEnumerator.Value.ClippingSets.Count > 0 || endFrameEnumerator.Value.ClippingSets.Count > 0)
                         {
-                            Command cmd1 = new Command(hub.Events[typeof(ClearClippingValues)],
+                            Command clearClippingCommand = new Command(hub.Events[typeof(ClearClippingValues)],
                                                        new ClearClippingValues.Arguments(
                                                            new ClearClippingValues.Arguments.Values()));
-                            interpolatedFrame.Commands.Add(cmd1);
+                            interpolatedFrame.Commands.Add(clearClippingCommand);
 
 
                             ArrayList clippingList = m_Context.ActiveConfiguration.ClippingDataManager.InterpolateClipping(startFrameEnumerator.Value.ClippingSets, endFrameEnumerator.Value.ClippingSets, interpolationRatio);
 
                             if (clippingList.Count > 0)
                             {
-                                Command cmd2 = new Command(hub.Events[typeof(SetWorldSpaceClipping)],
+                                Command setClippingCommand = new Command(hub.Events[typeof(SetWorldSpaceClipping)],
                                                            new SetWorldSpaceClipping.Arguments(
                                                                new SetWorldSpaceClipping.Arguments.Values(clippingList)));
-                                interpolatedFrame.Commands.Add(cmd2);
+                                interpolatedFrame.Commands.Add(setClippingCommand);
                             }
                         }
                     }

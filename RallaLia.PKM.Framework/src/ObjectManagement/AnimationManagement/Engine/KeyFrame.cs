@@ -1017,10 +1017,10 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
             }
             else
             {
-                var command1 = new Command(hub.Events[typeof(ChangeGraphicIndicator)],
+                var clearIndicatorCommand = new Command(hub.Events[typeof(ChangeGraphicIndicator)],
                     new ChangeGraphicIndicator.Arguments(
                         new ChangeGraphicIndicator.Arguments.Values(null)));
-                m_NonInterpolatedCommands.Add(command1);
+                m_NonInterpolatedCommands.Add(clearIndicatorCommand);
             }
 
             m_LineDrawingDetailLevel = context.PrimaryViewport.RenderViewport.ActiveCamera.OutlineSurfaceDetail;

@@ -229,19 +229,19 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Engine
           Invariant.ObjectNotNull(previousNodeState, "previousNodeState");
 
 
-          bool visibility = isVisible == previousNodeState.Visible;
-          bool transform = MathLibrary.IsMatrixSimilar(newWorldTransform, previousNodeState.WorldTransformation);
-          bool relativeTransform2 = MathLibrary.IsMatrixSimilar(relativeTransform, previousNodeState.RelativeTransformation);
+          bool isSameVisibility = isVisible == previousNodeState.Visible;
+          bool isSameWorldTransform = MathLibrary.IsMatrixSimilar(newWorldTransform, previousNodeState.WorldTransformation);
+          bool isSameRelativeTransform = MathLibrary.IsMatrixSimilar(relativeTransform, previousNodeState.RelativeTransformation);
 
-          if (!visibility || !transform || !relativeTransform2)
+          if (!isSameVisibility || !isSameWorldTransform || !isSameRelativeTransform)
           {
 
             // Preserve matrix references whenever possible.
             return new NodeState(
             partNode,
             isVisible,
-            transform ? previousNodeState.WorldTransformation : newWorldTransform,
-            relativeTransform2 ? previousNodeState.RelativeTransformation : relativeTransform
+            isSameWorldTransform ? previousNodeState.WorldTransformation : newWorldTransform,
+            isSameRelativeTransform ? previousNodeState.RelativeTransformation : relativeTransform
             );
           }
           else
