@@ -187,7 +187,7 @@ namespace RallaLia.PKM.Framework.Interaction
 				if ( CurrentContext.RenderCanvas.DragAttachEnabled && m_HasMouseMoved )
 				{
 					Invariant.ObjectNotNull(m_PartNodeUnderCursor, "m_PartNodeUnderCursor");
-					IHierarchyNode node = m_PartNodeUnderCursor as IHierarchyNode;
+					IHierarchyNode node = m_PartNodeUnderCursor;
 
 					IWorkspaceObject basePart = m_KnowledgeObjectContext.GetBasePart();
 
@@ -563,7 +563,7 @@ namespace RallaLia.PKM.Framework.Interaction
 			}
 			// A ratio of exactly DragToAttachRatio qualifies.
 			if (greatestRatio >= ManipulateTool.DragToAttachRatio)
-				return bestSnap as IAttachRelationship;
+				return bestSnap;
 			return null;
 		}
 
@@ -603,8 +603,7 @@ namespace RallaLia.PKM.Framework.Interaction
 			double overlapFraction = attachedBoundingRect.Width*attachedBoundingRect.Height;
 			double intersectionArea = intersection.Width*intersection.Height;
 			// The size of the part is measured as it would be when attached
-			double ratio = intersectionArea/overlapFraction;
-			return ratio;
+			return intersectionArea/overlapFraction;
 		}
 
 		private IRect2D FindPartProjectedRectangle(IHierarchyPartNode part)

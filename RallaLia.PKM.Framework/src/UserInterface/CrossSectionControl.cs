@@ -976,7 +976,7 @@ namespace RallaLia.PKM.Framework.UserInterface
         {
           // This is to keep track of what will be added to the selection
           // so we don't add the same part node multiple times.
-          ArrayList temp = new ArrayList();
+          ArrayList selectedNodes = new ArrayList();
 
           foreach (string partID in m_ExplicitPartsToClip)
           {
@@ -991,10 +991,10 @@ namespace RallaLia.PKM.Framework.UserInterface
 
             // Several captured parts can share one locked root, so each node is selected only
             // once.
-            if (!temp.Contains(nodeToSelect))
+            if (!selectedNodes.Contains(nodeToSelect))
             {
               m_KnowledgeObjectContext.SelectionController.SelectNode(nodeToSelect, true);
-              temp.Add(nodeToSelect);
+              selectedNodes.Add(nodeToSelect);
             }
           }
         }
@@ -1157,7 +1157,7 @@ namespace RallaLia.PKM.Framework.UserInterface
       }
       else if (numericUpDown == m_RightNUD)
       {
-        m_WidthDoubleSlider.RightSliderPositionInPercent = 100d - (double)numericUpDown.Value;
+        m_WidthDoubleSlider.RightSliderPositionInPercent = SlidersMaxValue - (double)numericUpDown.Value;
       }
       else if (numericUpDown == m_TopNUD)
       {
@@ -1165,7 +1165,7 @@ namespace RallaLia.PKM.Framework.UserInterface
       }
       else if (numericUpDown == m_BottomNUD)
       {
-        m_HeightDoubleSlider.RightSliderPositionInPercent = 100d - (double)numericUpDown.Value;
+        m_HeightDoubleSlider.RightSliderPositionInPercent = SlidersMaxValue - (double)numericUpDown.Value;
       }
       else if (numericUpDown == m_FrontNUD)
       {
@@ -1173,7 +1173,7 @@ namespace RallaLia.PKM.Framework.UserInterface
       }
       else if (numericUpDown == m_BackNUD)
       {
-        m_DepthDoubleSlider.RightSliderPositionInPercent = 100d - (double)numericUpDown.Value;
+        m_DepthDoubleSlider.RightSliderPositionInPercent = SlidersMaxValue - (double)numericUpDown.Value;
       }
     }
 

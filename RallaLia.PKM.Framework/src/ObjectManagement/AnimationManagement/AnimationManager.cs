@@ -138,7 +138,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement
         }
 
         /// <summary>
-        /// (CR_2008_03_05) handler for the KeyFrameIndicatorsSelected event.
+        /// Handler for the KeyFrameIndicatorsSelected event.
         /// </summary>
         /// <param name="sender">sender of the event</param>
         /// <param name="arguments">arguments of the event</param>
@@ -171,7 +171,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement
         }
 
         /// <summary>
-        /// (CR_2008_03_05) handler for the KeyFrameNodesSelected event.
+        /// Handler for the KeyFrameNodesSelected event.
         /// </summary>
         /// <param name="sender">sender of the event</param>
         /// <param name="arguments">arguments of the event</param>
@@ -284,9 +284,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement
                 {
                     throw new ObjectDisposedException(string.Empty);
                 }
-                // The cast always succeeds because the field is declared as this exact type;
-                // callers receive the live dictionary, not a copy.
-                return (Dictionary<string, ISoundManager>)this.m_SoundManagers;
+                // Callers receive the live dictionary, not a copy.
+                return this.m_SoundManagers;
             }
         }
 
@@ -473,17 +472,17 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement
                 return;
             }
 
-            string s = keyframedictionary.ID;
+            string animationId = keyframedictionary.ID;
 
             // One sound manager is kept per animation ID and reused, so sound data for an
             // animation survives reselection.
-            if (m_SoundManagers.ContainsKey(s))
+            if (m_SoundManagers.ContainsKey(animationId))
             {
-                m_CurrentSoundManager = m_SoundManagers[s];
+                m_CurrentSoundManager = m_SoundManagers[animationId];
             }
             else
             {
-                m_CurrentSoundManager = new SoundManager(s, this.m_IsAnimationDataReadOnly);
+                m_CurrentSoundManager = new SoundManager(animationId, this.m_IsAnimationDataReadOnly);
                 m_SoundManagers.Add(m_CurrentSoundManager.ID, m_CurrentSoundManager);
             }
 

@@ -180,7 +180,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement
 			{
 				foreach( HierarchyNodeBase node in uiMessageStructures )
 				{
-					OnChildrenModified( node as HierarchyNodeBase, false );
+					OnChildrenModified( node, false );
 				}
 			}
 		}
@@ -296,8 +296,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement
 		public virtual bool Contains( IHierarchyNode node )
 		{
 			Precondition.ArgumentNotNull( node, "node" );
-			bool contains = Contains( node.ID );
-			return contains;
+			return Contains( node.ID );
 		}
 
 		/// <summary>

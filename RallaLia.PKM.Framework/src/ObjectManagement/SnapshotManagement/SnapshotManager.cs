@@ -107,8 +107,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.SnapshotManagement
         /// </summary>
         internal static ArrayList PrepareTransformCollections(Version versionToBeLoaded)
         {
-            ArrayList TransformCollection = new ArrayList();
-            return TransformCollection;
+            return new ArrayList();
         }
 
         public static string GetBackgroundImageFileName
@@ -170,8 +169,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.SnapshotManagement
             {
                 return new List<ISnapshot>();
             }
-            ICollection<ISnapshot> allSnapshots = m_RootFolder.GetSnapshots();
-            return allSnapshots;
+            return m_RootFolder.GetSnapshots();
         }
 
         /// <summary>
@@ -184,7 +182,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.SnapshotManagement
             Precondition.ArgumentNotNull(snapshot, "snapshot");
             Precondition.ObjectNotNull(m_Context, "m_Context");
                         
-            EventHub eventHub = EventHubController.Instance[( object)EventHubKey];
+            EventHub eventHub = EventHubController.Instance[EventHubKey];
             Invariant.ObjectNotNull(eventHub, "event hub");
             // Part links are removed before callout references, both keyed by the snapshot ID.
             LinkDataManager.RemoveSnapshotFromPartLinks(((ISnapshotBase)snapshot).ID, m_Context,
