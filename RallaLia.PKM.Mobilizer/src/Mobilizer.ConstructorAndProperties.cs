@@ -124,7 +124,7 @@ namespace RallaLia.PKM.Mobilizer
             // These three styles together give flicker-free painting. AllPaintingInWmPaint skips
             // the separate background erase.
             SetStyle(ControlStyles.DoubleBuffer, true);
-            SetStyle(ControlStyles.AllPaintingInWmPaint, true);    //bug#: 1-DLT4WN
+            SetStyle(ControlStyles.AllPaintingInWmPaint, true);
             SetStyle(ControlStyles.UserPaint, true);
 
             InitializeAPIControllers();
@@ -896,7 +896,7 @@ namespace RallaLia.PKM.Mobilizer
         protected override void OnResize(EventArgs e)
         {
             Font currentFont = this.Font;
-			// bug#: 1-6XXQEE - limit the control size to the screen size.
+			// Limit the control size to the screen size.
             if (Width > SystemInformation.VirtualScreen.Width)
             {
                 Width = SystemInformation.VirtualScreen.Width;

@@ -406,7 +406,7 @@ namespace RallaLia.PKM.Mobilizer
             PauseTask(true);
 
             if ((m_TaskManager.ActiveTask != null) && (!IsAnimationStartingDueToUISelection() && !m_IsCurrentAnimationInLinkedAnimationChain))
-            {//TR#34510: Animation is canceled. Auto-play animation calls this method, causing TaskController to get confused
+            {//Animation is canceled. Auto-play animation calls this method, causing TaskController to get confused
                 m_TaskManager.Stop(false);
             }
 

@@ -41,7 +41,7 @@ namespace RallaLia.PKM.Mobilizer.FileLoading
 
         private static readonly string FileSystemCurrentDirectory = ".\\";
 
-        // bug 3709395: file format versions that support progressive loading of the model.
+        // File format versions that support progressive loading of the model.
         private static readonly Version OriginalProgressiveLoadingVersion = new Version("3.1");
         private static readonly Version CurrentProgressiveLoadingVersion = new Version("4.0");
 
@@ -445,7 +445,7 @@ namespace RallaLia.PKM.Mobilizer.FileLoading
 
                 context.SetRotateCameraMode();
 
-                // bug: 2089352 - change the render canvas display property, which is new in preview 2 of telesto sp3
+                // Change the render canvas display property, which is new in preview 2 of telesto sp3
                 if (retVal)
                 {
                     Invariant.Check(
@@ -488,7 +488,7 @@ namespace RallaLia.PKM.Mobilizer.FileLoading
                         fileVersion);
                 }
 
-                // bug 3818156 - we need to lock the display because in some cases, the metadata loading can trigger the update
+                // We need to lock the display because in some cases, the metadata loading can trigger the update
                 //   of the hierarchy tree, and that can cause a lot of exceptions.  this happens because the metadata 
                 //   load takes a long time to do and it can be interrupted by screen repaints.
                 hub.Events[typeof(LockDisplay)].Invoke(
@@ -561,7 +561,7 @@ namespace RallaLia.PKM.Mobilizer.FileLoading
                     retVal &= LoadSnapshotData(context, configuration, fileVersion);
                 }
 
-                // bug 3837480 - check again for a background image, but only when reloading.
+                // Check again for a background image, but only when reloading.
                 if (retVal)
                 {
                     if (isReload)
@@ -578,7 +578,7 @@ namespace RallaLia.PKM.Mobilizer.FileLoading
                 // the loading of the model...
                 if (retVal && !m_IsCanceled && !m_LoadingMonitor.IsCanceled())
                 {
-                    // bug 3675979 - don't rebuild face representation per-event because when large models are used, the face group
+                    // Don't rebuild face representation per-event because when large models are used, the face group
                     //  reclassification takes a long time and causes major delays in the opening or closing of folders in the hierarchy tree.
                     hub.Events[typeof(LockDisplay)].Invoke(
                         this,
@@ -828,7 +828,7 @@ namespace RallaLia.PKM.Mobilizer.FileLoading
             // Reported before the branch so both load paths announce the geometry stage.
             NotifyMetadataLoadStarting(KOFiles.VoxelGeometry);
 
-            // bug 3709395: use progressive loading engine for most files because
+            // Use progressive loading engine for most files because
             // loading hierarchy tree and econfig is slower than model load.
             if (m_FileType == KOFileTypes.m_SNAPSHOT ||
                configuration.Version >= OriginalProgressiveLoadingVersion)
@@ -1117,9 +1117,9 @@ namespace RallaLia.PKM.Mobilizer.FileLoading
             // Show hierarchy tree after loading all required metadata.
             this.LoadPreModelMetadata(context, fileVersion);
 
-            // In the 8.5 release, bug 3655473 set the viewpoint inside LoadPreModelMetadata function, this caused the 
-            // first frame scale incorrect, by post 8.5 release, bug 3810592 set the viewpoint via StartUp state and then 
-            // auto scale camera properly. This method is new added since this bug, so keep the order of SetConfiguration
+            // In the 8.5 release, the viewpoint was set inside LoadPreModelMetadata function, this caused the 
+            // first frame scale incorrect, by post 8.5 release, the viewpoint is set via StartUp state and then 
+            // auto scale camera properly. This method is new added since then, so keep the order of SetConfiguration
             // and AutoScaleCamera uncharged.
             // Auto scale the camera if user had it turned on
             if (m_UIController.AutoScaleEnabled)
@@ -1402,7 +1402,7 @@ namespace RallaLia.PKM.Mobilizer.FileLoading
                          pathName));
             }
 
-            // bug 2037838: don't eliminate the URL escapes because certain
+            // Don't eliminate the URL escapes because certain
             // characters like ' can be escaped for a valid reason (in this case
             // ' is the only valid single-quote in a http: type url only!)
             return (pathName);

@@ -829,7 +829,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
                 {
                     OnStepFailed(args.Parts[0]);
 
-                    // bug 67323 : it is defined in here, because an error will be issued after failing the step that
+                    // It is defined in here, because an error will be issued after failing the step that
                     // the PartsBinCanvas is null reference.
                     m_KnowledgeObjectContext.SelectionController.DeselectAll();
                     IViewerHost viewerHost = (IViewerHost)m_Host;
@@ -1035,7 +1035,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
                 RestoreMultipleSelection();
                 m_IsStepInProgress = false;
 
-                // Bug 133854 Task learn: user is allowed to continue working on the task even after a fail.
+                // Task learn: user is allowed to continue working on the task even after a fail.
                 UnregisterHandlers();
 
                 // For part ID P1 named Bolt on an attach step this gives "Part P1, Bolt Attached
