@@ -649,12 +649,12 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
                 partNodesAdded.Apply(NodeModifier.Modifier.ShowParts);
 
                 // Constraint handling stays suspended until after the active state of the
-                // constraints is refreshed below; the bug note that follows explains why.
+                // constraints is refreshed below; the note that follows explains why.
                 m_Context.ConstraintManager.SuspendConstraintHandling();
 
                 // Insert the selected part nodes to main viewport
                 //
-                // bug#1279: ot_InActiveHide constraint mode issue
+                // ot_InActiveHide constraint mode issue
                 // The issue is in the border case that the part has an ot_InAtiveHide constraint, such
                 // constraint mode will set the ot_Enabled|ot_UserUnenabled constraint mode. As there 
                 // are more than one ot_Enabled constraints with different mode, 
@@ -963,7 +963,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
                     DeactivateAssociatedConstraints(m_NodesAdded);
 
                     // To avoid the inconsistent between the visualbility of selected nodes and the associated constraints.
-                    // eg: some constraints which are active but not visible. See issue 1441 for more information.
+                    // eg: some constraints which are active but not visible.
                     m_Context.ConstraintManager.SuspendConstraintHandling();
                  
                     // Insert the selected part nodes to the parts bin viewport

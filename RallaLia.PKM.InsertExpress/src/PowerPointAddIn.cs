@@ -74,7 +74,6 @@ namespace RallaLia.PKM.InsertExpress
             // Copying the help document uses the clipboard, so its prior contents are saved here
             // and put back in the finally block.
             if (appendNotFoundMessage) {
-                // Work around for CF 532396
                 System.Windows.Forms.IDataObject oldContentsOfWordClipboard = System.Windows.Forms.Clipboard.GetDataObject();
                 try {
                     // Placed one point below the control with zero size; width and height are set

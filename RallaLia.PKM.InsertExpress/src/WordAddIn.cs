@@ -75,7 +75,6 @@ namespace RallaLia.PKM.InsertExpress
             }
 
             if (appendNotFoundMessage) {
-                // Work around for CF 532396
                 System.Windows.Forms.IDataObject oldContentsOfWordClipboard = System.Windows.Forms.Clipboard.GetDataObject();
                 try {
                     if (new System.Version(app.Application.Version).Major >= 10) {
