@@ -452,7 +452,7 @@ namespace RallaLia.PKM.Mobilizer.FileLoading
                         context.PrimaryCanvas is RenderCanvas,
                         "invalid render canvas");
 
-                    ((Control)(context.PrimaryCanvas as RenderCanvas)).Enabled = true;
+                    (context.PrimaryCanvas as RenderCanvas).Enabled = true;
                 }
 
                 // Do this separate of loading - it's an order of magnitude faster.

@@ -81,10 +81,10 @@ namespace RallaLia.PKM.Mobilizer.UserInterface
 		{
 			Precondition.ArgumentNotNull(explorer, "explorer to change visibility");
 			Precondition.Check(
-				explorer.Equals((Control)m_PartsExplorer) ||
-				explorer.Equals((Control)m_PropertiesExplorer) ||
-				explorer.Equals((Control)m_TaskExplorer) ||
-				explorer.Equals((Control)m_AnimationPlayer),
+				explorer.Equals(m_PartsExplorer) ||
+				explorer.Equals(m_PropertiesExplorer) ||
+				explorer.Equals(m_TaskExplorer) ||
+				explorer.Equals(m_AnimationPlayer),
 				"Specified explorer does not match any explorers in the side panel.");
 			// The panel is shown before the explorer because a child's Visible reads false while
 			// its parent is hidden. Showing the explorer first would leave the layout seeing no

@@ -262,7 +262,7 @@ namespace RallaLia.PKM.Mobilizer.API.Hierarchy
                 if (m_NodeType == HierarchyNodeType.Part)
                 {
                     Invariant.Check(m_Node is HierarchyPartNode, "Invalid node type");
-                    ((HierarchyPartNode)m_Node).Part.RelativeTransform = ((TransformationMatrix)value).ConvertToPixel3Matrix();
+                    ((HierarchyPartNode)m_Node).Part.RelativeTransform = value.ConvertToPixel3Matrix();
                     OnNodeTransformChanged();
                 }
             }

@@ -243,7 +243,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Explorers
             // selection is not echoed back.
             if (arguments.ValueObject.SelectedKeyFrameDictionary != null && !m_InAnimationTreeViewAfterSelect)
             {
-                string selectedID = ((KeyFrameDictionaryMetadata)arguments.ValueObject.SelectedKeyFrameDictionary).ID;
+                string selectedID = arguments.ValueObject.SelectedKeyFrameDictionary.ID;
                 // An empty ID matches no node, so the tree and slider are left alone.
                 if (!selectedID.Equals(string.Empty))
                 {

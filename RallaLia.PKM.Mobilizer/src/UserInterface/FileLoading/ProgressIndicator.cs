@@ -222,7 +222,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.FileLoading
 				// 40% gives 6 + 40*15/100 = 12.
 				m_ProgressText.Text = String.Format( GeometryProgress, percentComplete );
 				m_ProgressBar.Value = BarsBeforeModel
-					+ (int)( percentComplete * BarsDuringModel / 100 );
+					+ percentComplete * BarsDuringModel / 100;
 			}
 		}
 

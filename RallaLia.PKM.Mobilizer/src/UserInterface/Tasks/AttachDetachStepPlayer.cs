@@ -120,7 +120,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
 
                 m_Host = host;
 
-                m_KnowledgeObjectContext = m_Host.Context as IKnowledgeObjectContext;
+                m_KnowledgeObjectContext = m_Host.Context;
                 m_MainCanvas = m_KnowledgeObjectContext.RenderCanvas;
                 m_EventHubKey = (m_Host.Context as IEventAware).EventHubKey;
             }
@@ -986,7 +986,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
             /// <returns>The selected part node.</returns>
             private HierarchyNodeBase GetSelectedPartNode()
             {
-                ICollection selection = ((IHierarchyNodeCollection)m_KnowledgeObjectContext.HierarchyRoot.Collect(NodeCollector.Selector.PartNodes & NodeCollector.Selector.SelectedNodes)).Values;
+                ICollection selection = m_KnowledgeObjectContext.HierarchyRoot.Collect(NodeCollector.Selector.PartNodes & NodeCollector.Selector.SelectedNodes).Values;
 
                 if (selection.Count > 0)
                 {

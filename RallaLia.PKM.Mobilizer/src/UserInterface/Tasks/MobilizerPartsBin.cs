@@ -172,7 +172,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
             RenderCanvas rc = args.PartBinCanvas as RenderCanvas;
             Invariant.ObjectNotNull(rc, "bin canvas not render canvas");
 
-            ((Control)rc).MouseUp += OnPartBinCanvasMouseUp;
+            rc.MouseUp += OnPartBinCanvasMouseUp;
 
             base.OnPartBinAdded(args);
         }
