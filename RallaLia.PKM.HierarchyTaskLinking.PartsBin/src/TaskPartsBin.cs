@@ -170,7 +170,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
 
                     // Second, add all the parts in value.Parts and not in parts bin's m_Parts; and update all the parts in value.Parts and parts bin's m_parts.
                     // The second step should be executed after the removal of extraneous parts because of the potential name binding conflictions between the old parts and the new-added parts.
-                    IHierarchyNodeCollection allPartNodes = ((IHierarchyNodeCollect)m_Context.HierarchyRoot).Collect(!NodeCollector.Selector.Root);
+                    IHierarchyNodeCollection allPartNodes = m_Context.HierarchyRoot.Collect(!NodeCollector.Selector.Root);
 
                     // A saved key that no longer names a node in the hierarchy is skipped without
                     // notice, so a stale saved state restores only the parts that still exist.
@@ -364,10 +364,10 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
 
             m_Context.SelectionController.SelectionCompleted += new EventHandler(OnSelectionCompleted);
 
-            ((m_MainCanvas as RenderCanvas) as Control).MouseDown += new MouseEventHandler(OnMainCanvasMouseDown);
-            ((m_MainCanvas as RenderCanvas) as Control).DragDrop += new DragEventHandler(OnMainCanvasDragDrop);
-            ((m_MainCanvas as RenderCanvas) as Control).DragEnter += new DragEventHandler(OnMainCanvasDragEnter);
-            ((m_MainCanvas as RenderCanvas) as Control).DragOver += new DragEventHandler(OnMainCanvasDragOver);
+            (m_MainCanvas as RenderCanvas).MouseDown += new MouseEventHandler(OnMainCanvasMouseDown);
+            (m_MainCanvas as RenderCanvas).DragDrop += new DragEventHandler(OnMainCanvasDragDrop);
+            (m_MainCanvas as RenderCanvas).DragEnter += new DragEventHandler(OnMainCanvasDragEnter);
+            (m_MainCanvas as RenderCanvas).DragOver += new DragEventHandler(OnMainCanvasDragOver);
         } // RegisterForEventNotification(Object eventHubKey)
 
         ///<summary>
@@ -384,10 +384,10 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
 
             m_Context.SelectionController.SelectionCompleted -= new EventHandler(OnSelectionCompleted);
 
-            ((m_MainCanvas as RenderCanvas) as Control).MouseDown -= new MouseEventHandler(OnMainCanvasMouseDown);
-            ((m_MainCanvas as RenderCanvas) as Control).DragDrop -= new DragEventHandler(OnMainCanvasDragDrop);
-            ((m_MainCanvas as RenderCanvas) as Control).DragEnter -= new DragEventHandler(OnMainCanvasDragEnter);
-            ((m_MainCanvas as RenderCanvas) as Control).DragOver -= new DragEventHandler(OnMainCanvasDragOver);
+            (m_MainCanvas as RenderCanvas).MouseDown -= new MouseEventHandler(OnMainCanvasMouseDown);
+            (m_MainCanvas as RenderCanvas).DragDrop -= new DragEventHandler(OnMainCanvasDragDrop);
+            (m_MainCanvas as RenderCanvas).DragEnter -= new DragEventHandler(OnMainCanvasDragEnter);
+            (m_MainCanvas as RenderCanvas).DragOver -= new DragEventHandler(OnMainCanvasDragOver);
 
             UnRegisterForSelectionEvents();
         } // UnregisterForEventNotification(Object eventHubKey)
@@ -630,7 +630,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
             // Because we have a problem that protocluster controls enabled previously may be enabled again when dragged back from parts bin.
             // This should not happen because features must only be enabled after the node is attached to the main tree.
             // The following code is to correct the situation.
-            IHierarchyNodeCollection partNodesAdded = ((IHierarchyNodeCollect)m_Context.HierarchyRoot).
+            IHierarchyNodeCollection partNodesAdded = m_Context.HierarchyRoot.
                 Collect(NodeCollector.Selector.SelectedNodes & NodeCollector.Selector.PartNodes);
             // Runs only when the drag began in the bin (the context canvas is still the bin) and
             // some part is selected. Entering the main canvas from any other source does nothing
@@ -641,7 +641,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
                 PartsBinCanvas.Display.LockDisplay();
                 
                 // Hide the invisible nodes first.
-                IHierarchyNodeCollection invisibleNodes = ((IHierarchyNodeCollect)m_Context.HierarchyRoot).
+                IHierarchyNodeCollection invisibleNodes = m_Context.HierarchyRoot.
                     Collect(NodeCollector.Selector.VisibleNodes & NodeCollector.Selector.PartNodes & !NodeCollector.Selector.SelectedNodes);
                 invisibleNodes.Apply(NodeModifier.Modifier.HideParts);
 
@@ -936,7 +936,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
             // inside the bin just register events and invalidate.
             if (m_Context.RenderCanvas == m_MainCanvas)
             {
-                m_NodesAdded = ((IHierarchyNodeCollect)m_Context.HierarchyRoot).Collect(NodeCollector.Selector.PartNodes & NodeCollector.Selector.SelectedNodes);
+                m_NodesAdded = m_Context.HierarchyRoot.Collect(NodeCollector.Selector.PartNodes & NodeCollector.Selector.SelectedNodes);
                 if (m_NodesAdded.Count > 0)
                 {
                     Dictionary<IHierarchyPartNode, IMatrix4x4> removedItems = new Dictionary<IHierarchyPartNode, IMatrix4x4>(m_NodesAdded.Count);
@@ -952,7 +952,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
 
                     // Hide the invisible nodes first.
                     IHierarchyNodeCollection invisibleNodes = 
-                        ((IHierarchyNodeCollect)m_Context.HierarchyRoot).Collect(NodeCollector.Selector.VisibleNodes & NodeCollector.Selector.PartNodes);
+                        m_Context.HierarchyRoot.Collect(NodeCollector.Selector.VisibleNodes & NodeCollector.Selector.PartNodes);
                     invisibleNodes.Apply(NodeModifier.Modifier.HideParts);
 
                     // Show the part nodes first.
@@ -974,7 +974,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
                             controller.Tool.CacheInitialMouseState(mouseState);
                         });
 
-                    m_Context.RenderCanvas = (IRenderCanvas)PartsBinRenderCanvas;
+                    m_Context.RenderCanvas = PartsBinRenderCanvas;
                     // Kept opposite to m_SourceBin, so the bin's drop handler ignores drags that
                     // began in the bin.
                     m_FromMainCanvas = !m_SourceBin;
