@@ -452,35 +452,35 @@ namespace RallaLia.PKM.N3DServices.N3DProxies
 			// Each coordinate is Location minus or plus half the size, with W set to 0. If the
 			// size fields are integers, an odd size loses its half unit to integer division.
 			// Rotation and scaling are not applied.
-			cornerPoints[0] = (IVector4)N3DFactory.PrimitivesFactory.CreateVector4(
+			cornerPoints[0] = N3DFactory.PrimitivesFactory.CreateVector4(
 				m_WrappedObject.Location.X - m_WrappedObject.VSpaceGeometry.Size.Width / 2,
 				m_WrappedObject.Location.Y - m_WrappedObject.VSpaceGeometry.Size.Height / 2,
 				m_WrappedObject.Location.Z - m_WrappedObject.VSpaceGeometry.Size.Depth / 2, 0);
-			cornerPoints[1] = (IVector4)N3DFactory.PrimitivesFactory.CreateVector4(
+			cornerPoints[1] = N3DFactory.PrimitivesFactory.CreateVector4(
 				m_WrappedObject.Location.X + m_WrappedObject.VSpaceGeometry.Size.Width / 2,
 				m_WrappedObject.Location.Y - m_WrappedObject.VSpaceGeometry.Size.Height / 2,
 				m_WrappedObject.Location.Z - m_WrappedObject.VSpaceGeometry.Size.Depth / 2, 0);
-			cornerPoints[2] = (IVector4)N3DFactory.PrimitivesFactory.CreateVector4(
+			cornerPoints[2] = N3DFactory.PrimitivesFactory.CreateVector4(
 				m_WrappedObject.Location.X - m_WrappedObject.VSpaceGeometry.Size.Width / 2,
 				m_WrappedObject.Location.Y + m_WrappedObject.VSpaceGeometry.Size.Height / 2,
 				m_WrappedObject.Location.Z - m_WrappedObject.VSpaceGeometry.Size.Depth / 2, 0);
-			cornerPoints[3] = (IVector4)N3DFactory.PrimitivesFactory.CreateVector4(
+			cornerPoints[3] = N3DFactory.PrimitivesFactory.CreateVector4(
 				m_WrappedObject.Location.X + m_WrappedObject.VSpaceGeometry.Size.Width / 2,
 				m_WrappedObject.Location.Y + m_WrappedObject.VSpaceGeometry.Size.Height / 2,
 				m_WrappedObject.Location.Z - m_WrappedObject.VSpaceGeometry.Size.Depth / 2, 0);
-			cornerPoints[4] = (IVector4)N3DFactory.PrimitivesFactory.CreateVector4(
+			cornerPoints[4] = N3DFactory.PrimitivesFactory.CreateVector4(
 				m_WrappedObject.Location.X - m_WrappedObject.VSpaceGeometry.Size.Width / 2,
 				m_WrappedObject.Location.Y - m_WrappedObject.VSpaceGeometry.Size.Height / 2,
 				m_WrappedObject.Location.Z + m_WrappedObject.VSpaceGeometry.Size.Depth / 2, 0);
-			cornerPoints[5] = (IVector4)N3DFactory.PrimitivesFactory.CreateVector4(
+			cornerPoints[5] = N3DFactory.PrimitivesFactory.CreateVector4(
 				m_WrappedObject.Location.X + m_WrappedObject.VSpaceGeometry.Size.Width / 2,
 				m_WrappedObject.Location.Y - m_WrappedObject.VSpaceGeometry.Size.Height / 2,
 				m_WrappedObject.Location.Z + m_WrappedObject.VSpaceGeometry.Size.Depth / 2, 0);
-			cornerPoints[6] = (IVector4)N3DFactory.PrimitivesFactory.CreateVector4(
+			cornerPoints[6] = N3DFactory.PrimitivesFactory.CreateVector4(
 				m_WrappedObject.Location.X - m_WrappedObject.VSpaceGeometry.Size.Width / 2,
 				m_WrappedObject.Location.Y + m_WrappedObject.VSpaceGeometry.Size.Height / 2,
 				m_WrappedObject.Location.Z + m_WrappedObject.VSpaceGeometry.Size.Depth / 2, 0);
-			cornerPoints[7] = (IVector4)N3DFactory.PrimitivesFactory.CreateVector4(
+			cornerPoints[7] = N3DFactory.PrimitivesFactory.CreateVector4(
 				m_WrappedObject.Location.X + m_WrappedObject.VSpaceGeometry.Size.Width / 2,
 				m_WrappedObject.Location.Y + m_WrappedObject.VSpaceGeometry.Size.Height / 2,
 				m_WrappedObject.Location.Z + m_WrappedObject.VSpaceGeometry.Size.Depth / 2, 0);
