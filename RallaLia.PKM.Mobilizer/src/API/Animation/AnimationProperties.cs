@@ -207,8 +207,7 @@ namespace RallaLia.PKM.Mobilizer.API.Animation
             // gives 4.
             int roundSecondsInSixes = (int) Math.Round(secondsInSixes);
 
-            int roundedSixes = roundSecondsInSixes * 2;
-            return roundedSixes;
+            return roundSecondsInSixes * 2;
         }
     }
 }

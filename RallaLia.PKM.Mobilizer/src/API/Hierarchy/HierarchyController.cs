@@ -474,8 +474,7 @@ namespace RallaLia.PKM.Mobilizer.API.Hierarchy
                 Invariant.ObjectNotNull(node, "node");
 
                 // Get the presently rendered cube from the hierarchy.
-                Cube sceneCube = new Cube(node.BoundingBox);
-                return sceneCube;
+                return new Cube(node.BoundingBox);
             }
             return null;
 
@@ -659,8 +658,7 @@ namespace RallaLia.PKM.Mobilizer.API.Hierarchy
         {
             // Only descendants are collected, so the root itself never appears in NodeIDs, Nodes
             // or NodeCount. The root must not be null.
-            ArrayList flatList = new ArrayList(root.Collect(NodeCollector.Selector.DescendantNodesOnly).Values);
-            return flatList;
+            return new ArrayList(root.Collect(NodeCollector.Selector.DescendantNodesOnly).Values);
         }
 		#endregion
 

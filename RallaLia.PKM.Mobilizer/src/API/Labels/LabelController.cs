@@ -76,8 +76,7 @@ namespace RallaLia.PKM.Mobilizer.API.Labels
         {
             get
             {
-                XmlDocument xmlDocument = new XmlDocument();
-                return xmlDocument;
+                return new XmlDocument();
             }
         }
 
