@@ -787,8 +787,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
 
             // Get the relative transform of the two reference nodes which are actually the same one in the two different render canvases.
             IMatrix4x4 relativeTransform = MathLibrary.CalculateRelativeTransform(referenceNodeOriginalTransform, referenceNodeInsertTransform);
-            IMatrix4x4 newTransform = MathLibrary.CalculateWorldTransform(part.Part.WorldTransform, relativeTransform);
-            return newTransform;
+            return MathLibrary.CalculateWorldTransform(part.Part.WorldTransform, relativeTransform);
         } // ComputePartTransformWithReferenceNodeInMainCanvas(IMatrix4x4 referenceNodeOriginalTransform, IMatrix4x4 referenceNodeInsertTransform, IHierarchyPartNode part)
 
         /// <summary>

@@ -32,9 +32,7 @@ namespace RallaLia.PKM.InsertExpress
         {
             get
             {
-                object ApplicationObjectRet = default(object);
-                ApplicationObjectRet = m_ApplicationObject;
-                return ApplicationObjectRet;
+                return m_ApplicationObject;
             }
             set
             {

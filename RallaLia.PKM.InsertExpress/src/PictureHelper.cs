@@ -16,9 +16,7 @@ namespace RallaLia.PKM.InsertExpress
         // for normal Image files convert Image to OLE classes
         public static stdole.IPictureDisp ImageToIPictureDisp(ref System.Drawing.Image image)
         {
-            stdole.IPictureDisp tempPictureDisp = default(stdole.IPictureDisp);
-            tempPictureDisp = (stdole.IPictureDisp)GetIPictureDispFromPicture(image);
-            return tempPictureDisp;
+            return (stdole.IPictureDisp)GetIPictureDispFromPicture(image);
         }
 
 

@@ -125,8 +125,7 @@ namespace RallaLia.PKM.N3DServices
 
             // The returned stream deletes its file when disposed, so the caller must dispose it to
             // clean up.
-            Stream returnMe = new TemporaryFileStream(tempFile, FileMode.Open);
-            return returnMe;
+            return new TemporaryFileStream(tempFile, FileMode.Open);
         }
         /// <summary>
         /// Buffer of 65536 bytes used for each read and write in Copy.

@@ -215,8 +215,7 @@ namespace RallaLia.PKM.N3DServices.Factories
 			pickedObject.Set( ((ClientProxy) client).WrappedObject, x, y);
 
 			// Create the proxy object around the object that was got
-			PickedObjectProxy proxy = new PickedObjectProxy( pickedObject );
-			return proxy;
+			return new PickedObjectProxy( pickedObject );
 		}
 		
 				
