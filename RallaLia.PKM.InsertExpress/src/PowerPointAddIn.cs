@@ -33,7 +33,7 @@ namespace RallaLia.PKM.InsertExpress
                 DisplayError(ResourceKeys.NO_SLIDE_SELECTED);
                 return;
             }
-            object obj;
+            object mobilizerControl;
             try {
                 pptSlide = pptApp.ActivePresentation.Slides[slideIndex];
                 try {
@@ -53,13 +53,13 @@ namespace RallaLia.PKM.InsertExpress
                     return;
                 }
                 pptShape.Select(Microsoft.Office.Core.MsoTriState.msoTrue);
-                obj = pptShape.OLEFormat.Object;
-                NewLateBinding.LateSet(obj, null, "FileName", new object[] { fileName }, null, null);
-                NewLateBinding.LateSet(obj, null, "CurrentConfiguration", new object[] { configuration }, null, null);
+                mobilizerControl = pptShape.OLEFormat.Object;
+                NewLateBinding.LateSet(mobilizerControl, null, "FileName", new object[] { fileName }, null, null);
+                NewLateBinding.LateSet(mobilizerControl, null, "CurrentConfiguration", new object[] { configuration }, null, null);
                 try {
                     // Controls without a FileEmbedded property throw MissingMemberException; that
                     // is only reported when embedding was actually asked for.
-                    NewLateBinding.LateSet(obj, null, "FileEmbedded", new object[] { Embed3ko }, null, null);
+                    NewLateBinding.LateSet(mobilizerControl, null, "FileEmbedded", new object[] { Embed3ko }, null, null);
                 } catch (MissingMemberException ex1) {
                     if (Embed3ko) {
                         DisplayError(Conversions.ToString(ResourceKeys.ERROR_EMBED_NOT_SUPPORTED));
@@ -83,16 +83,16 @@ namespace RallaLia.PKM.InsertExpress
                     // Major version 10 and later get the formatted help document pasted in; older
                     // versions get plain HELP_TEXT.
                     if (new System.Version(pptApp.Version).Major >= 10) {
-                        string tempFilename = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), m_ResourceManager.GetString(ResourceKeys.MOBILIZER_NOT_FOUND_HELP));
+                        string helpFilename = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), m_ResourceManager.GetString(ResourceKeys.MOBILIZER_NOT_FOUND_HELP));
                         Microsoft.Office.Interop.Word.Document helpDocument = null;
                         // Opens a separate Word instance just to copy the help document; it is
                         // quit once the copy is done.
                         Microsoft.Office.Interop.Word.Application helpApplication = new Microsoft.Office.Interop.Word.ApplicationClass();
-                        if (System.IO.File.Exists(tempFilename)) {
-                            object helpFileObject = tempFilename;
+                        if (System.IO.File.Exists(helpFilename)) {
+                            object helpFileObject = helpFilename;
                             object visible = false;
                             helpDocument = helpApplication.Documents.Open(ref helpFileObject, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref visible, ref missing, ref missing, ref missing);
-                            tempFilename = Conversions.ToString(helpFileObject);
+                            helpFilename = Conversions.ToString(helpFileObject);
                         }
 
                         // When the help file is absent helpDocument is still null here, and the

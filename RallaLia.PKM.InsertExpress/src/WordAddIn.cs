@@ -51,13 +51,13 @@ namespace RallaLia.PKM.InsertExpress
                 // over it.
                 app.Selection.EndKey(ref missing, ref missing);
                 //Insert a Reference to the Mobilizer
-                object obj = inShape.OLEFormat.Object;
-                NewLateBinding.LateSet(obj, null, "FileName", new object[] { fileName }, null, null);
-                NewLateBinding.LateSet(obj, null, "CurrentConfiguration", new object[] { configuration }, null, null);
+                object mobilizerControl = inShape.OLEFormat.Object;
+                NewLateBinding.LateSet(mobilizerControl, null, "FileName", new object[] { fileName }, null, null);
+                NewLateBinding.LateSet(mobilizerControl, null, "CurrentConfiguration", new object[] { configuration }, null, null);
                 try {
                     // Only controls that have FileEmbedded accept it; a missing property is an
                     // error only when embedding was requested.
-                    NewLateBinding.LateSet(obj, null, "FileEmbedded", new object[] { Embed3ko }, null, null);
+                    NewLateBinding.LateSet(mobilizerControl, null, "FileEmbedded", new object[] { Embed3ko }, null, null);
                 }
                 catch (MissingMemberException ex) {
                     if (Embed3ko) {
@@ -78,15 +78,15 @@ namespace RallaLia.PKM.InsertExpress
                 System.Windows.Forms.IDataObject oldContentsOfWordClipboard = System.Windows.Forms.Clipboard.GetDataObject();
                 try {
                     if (new System.Version(app.Application.Version).Major >= 10) {
-                        string tempFilename = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), m_ResourceManager.GetString(ResourceKeys.MOBILIZER_NOT_FOUND_HELP));
+                        string helpFilename = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), m_ResourceManager.GetString(ResourceKeys.MOBILIZER_NOT_FOUND_HELP));
                         Microsoft.Office.Interop.Word.Document helpDocument = null;
-                        if (System.IO.File.Exists(tempFilename)) {
-                            object helpFileObject = tempFilename;
+                        if (System.IO.File.Exists(helpFilename)) {
+                            object helpFileObject = helpFilename;
                             object visible = false;
                             // Opened invisibly in the same Word instance and closed right after
                             // copying.
                             helpDocument = app.Documents.Open(ref helpFileObject, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref visible, ref missing, ref missing, ref missing);
-                            tempFilename = Conversions.ToString(helpFileObject);
+                            helpFilename = Conversions.ToString(helpFileObject);
                         }
 
                         // When the help file is absent helpDocument is still null here and the
