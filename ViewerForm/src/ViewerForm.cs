@@ -75,13 +75,13 @@ namespace ViewerForm
 
 				if (m_Mobilizer.Filename != string.Empty)
 				{
-					SelectConfiguration ecd = new SelectConfiguration(m_Mobilizer);
+					SelectConfiguration configurationDialog = new SelectConfiguration(m_Mobilizer);
 
-					if (DialogResult.OK == ecd.ShowDialog())
+					if (DialogResult.OK == configurationDialog.ShowDialog())
 					{
-						m_Mobilizer.CurrentConfiguration = ecd.SelectedConfiguration;
+						m_Mobilizer.CurrentConfiguration = configurationDialog.SelectedConfiguration;
 					}
-					ecd.Dispose();
+					configurationDialog.Dispose();
 				}
 			}
 		}
@@ -292,13 +292,13 @@ namespace ViewerForm
 					}
 					else
 					{
-						SelectConfiguration ecd = new SelectConfiguration(m_Mobilizer);
+						SelectConfiguration configurationDialog = new SelectConfiguration(m_Mobilizer);
 
-                        if (DialogResult.OK == ecd.ShowDialog())
+                        if (DialogResult.OK == configurationDialog.ShowDialog())
 						{
-							m_Mobilizer.CurrentConfiguration = ecd.SelectedConfiguration;
+							m_Mobilizer.CurrentConfiguration = configurationDialog.SelectedConfiguration;
 						}
-						ecd.Dispose();
+						configurationDialog.Dispose();
 					}
 				}
 			}
