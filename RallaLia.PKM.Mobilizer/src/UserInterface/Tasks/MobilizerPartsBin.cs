@@ -193,7 +193,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
 
             if (m_PartLayoutTable.ContainsKey(args.Bin))
             {
-                PartTransformMap bin = m_PartLayoutTable[args.Bin];
+                PartTransformMap map = m_PartLayoutTable[args.Bin];
 
                 if (events.CancelDrag)
                 {
@@ -207,7 +207,7 @@ namespace RallaLia.PKM.Mobilizer.UserInterface.Tasks
                 {
                     foreach (IHierarchyPartNode part in parts.Keys)
                     {
-                        bin.Remove(part);
+                        map.Remove(part);
                     }
                 }
             }
