@@ -1124,9 +1124,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
             IPoint3D point = PartsBinRenderCanvas.ActiveViewport.ActiveCamera.Transformation.MultiplyPoint(pointInCamera);
             // Re-bases the point from the camera location onto the camera target.
             point.Subtract(PartsBinRenderCanvas.ActiveViewport.ActiveCamera.Location);
-            IPoint3D worldPoint = point.Add(PartsBinRenderCanvas.ActiveViewport.ActiveCamera.Target);
-
-            return worldPoint;
+            return point.Add(PartsBinRenderCanvas.ActiveViewport.ActiveCamera.Target);
         } // ComputeWorldCoordinatesInBinCanvas(Point screenPoint)
 
         ///<summary>

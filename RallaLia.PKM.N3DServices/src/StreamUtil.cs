@@ -96,9 +96,7 @@ namespace RallaLia.PKM.N3DServices
             // needs a name.
             Precondition.ArgumentNotEmpty(innerFileName, "innerFileName");
 
-            Stream zippedStream = ZipFile.CompressSingleFileArchive(unzippedStream, innerFileName);
-
-            return zippedStream;
+            return ZipFile.CompressSingleFileArchive(unzippedStream, innerFileName);
         }
 
         /// <summary>

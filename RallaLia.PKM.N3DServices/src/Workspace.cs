@@ -810,9 +810,7 @@ namespace RallaLia.PKM.N3DServices
 						      , "Illegal to use a path with up directory sequence." );
 
 			// Removes every ".\" anywhere, so "a\.\b" becomes "a\b".
-			string newPath = path.Replace(DirectorySeparator, string.Empty );
-
-			return newPath;
+			return path.Replace(DirectorySeparator, string.Empty );
 		}
 
 		private void CopyStream( System.IO.Stream inputStream, Quaranor.DataProvider.OStream outputStream )

@@ -122,9 +122,7 @@ namespace RallaLia.PKM.Mobilizer.API.Labels
             // model.
             ICollection labelNames = Context.HierarchyRoot.Details.Labels.GetLabelNames();
 
-            ArrayList arrayList = new ArrayList(labelNames);
-
-            return arrayList;
+            return new ArrayList(labelNames);
         }
 
         /// <summary>
