@@ -170,7 +170,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
 
                     // Second, add all the parts in value.Parts and not in parts bin's m_Parts; and update all the parts in value.Parts and parts bin's m_parts.
                     // The second step should be executed after the removal of extraneous parts because of the potential name binding conflictions between the old parts and the new-added parts.
-                    IHierarchyNodeCollection allPartNodes = ((IHierarchyNodeCollect)m_Context.HierarchyRoot).Collect(!NodeCollector.Selector.Root);
+                    IHierarchyNodeCollection allPartNodes = m_Context.HierarchyRoot.Collect(!NodeCollector.Selector.Root);
 
                     // A saved key that no longer names a node in the hierarchy is skipped without
                     // notice, so a stale saved state restores only the parts that still exist.
@@ -364,10 +364,10 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
 
             m_Context.SelectionController.SelectionCompleted += new EventHandler(OnSelectionCompleted);
 
-            ((m_MainCanvas as RenderCanvas) as Control).MouseDown += new MouseEventHandler(OnMainCanvasMouseDown);
-            ((m_MainCanvas as RenderCanvas) as Control).DragDrop += new DragEventHandler(OnMainCanvasDragDrop);
-            ((m_MainCanvas as RenderCanvas) as Control).DragEnter += new DragEventHandler(OnMainCanvasDragEnter);
-            ((m_MainCanvas as RenderCanvas) as Control).DragOver += new DragEventHandler(OnMainCanvasDragOver);
+            (m_MainCanvas as RenderCanvas).MouseDown += new MouseEventHandler(OnMainCanvasMouseDown);
+            (m_MainCanvas as RenderCanvas).DragDrop += new DragEventHandler(OnMainCanvasDragDrop);
+            (m_MainCanvas as RenderCanvas).DragEnter += new DragEventHandler(OnMainCanvasDragEnter);
+            (m_MainCanvas as RenderCanvas).DragOver += new DragEventHandler(OnMainCanvasDragOver);
         } // RegisterForEventNotification(Object eventHubKey)
 
         ///<summary>
@@ -384,10 +384,10 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
 
             m_Context.SelectionController.SelectionCompleted -= new EventHandler(OnSelectionCompleted);
 
-            ((m_MainCanvas as RenderCanvas) as Control).MouseDown -= new MouseEventHandler(OnMainCanvasMouseDown);
-            ((m_MainCanvas as RenderCanvas) as Control).DragDrop -= new DragEventHandler(OnMainCanvasDragDrop);
-            ((m_MainCanvas as RenderCanvas) as Control).DragEnter -= new DragEventHandler(OnMainCanvasDragEnter);
-            ((m_MainCanvas as RenderCanvas) as Control).DragOver -= new DragEventHandler(OnMainCanvasDragOver);
+            (m_MainCanvas as RenderCanvas).MouseDown -= new MouseEventHandler(OnMainCanvasMouseDown);
+            (m_MainCanvas as RenderCanvas).DragDrop -= new DragEventHandler(OnMainCanvasDragDrop);
+            (m_MainCanvas as RenderCanvas).DragEnter -= new DragEventHandler(OnMainCanvasDragEnter);
+            (m_MainCanvas as RenderCanvas).DragOver -= new DragEventHandler(OnMainCanvasDragOver);
 
             UnRegisterForSelectionEvents();
         } // UnregisterForEventNotification(Object eventHubKey)
@@ -630,7 +630,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
             // Because we have a problem that protocluster controls enabled previously may be enabled again when dragged back from parts bin.
             // This should not happen because features must only be enabled after the node is attached to the main tree.
             // The following code is to correct the situation.
-            IHierarchyNodeCollection partNodesAdded = ((IHierarchyNodeCollect)m_Context.HierarchyRoot).
+            IHierarchyNodeCollection partNodesAdded = m_Context.HierarchyRoot.
                 Collect(NodeCollector.Selector.SelectedNodes & NodeCollector.Selector.PartNodes);
             // Runs only when the drag began in the bin (the context canvas is still the bin) and
             // some part is selected. Entering the main canvas from any other source does nothing
@@ -641,7 +641,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
                 PartsBinCanvas.Display.LockDisplay();
                 
                 // Hide the invisible nodes first.
-                IHierarchyNodeCollection invisibleNodes = ((IHierarchyNodeCollect)m_Context.HierarchyRoot).
+                IHierarchyNodeCollection invisibleNodes = m_Context.HierarchyRoot.
                     Collect(NodeCollector.Selector.VisibleNodes & NodeCollector.Selector.PartNodes & !NodeCollector.Selector.SelectedNodes);
                 invisibleNodes.Apply(NodeModifier.Modifier.HideParts);
 
@@ -649,12 +649,12 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
                 partNodesAdded.Apply(NodeModifier.Modifier.ShowParts);
 
                 // Constraint handling stays suspended until after the active state of the
-                // constraints is refreshed below; the bug note that follows explains why.
+                // constraints is refreshed below; the note that follows explains why.
                 m_Context.ConstraintManager.SuspendConstraintHandling();
 
                 // Insert the selected part nodes to main viewport
                 //
-                // bug#1279: ot_InActiveHide constraint mode issue
+                // ot_InActiveHide constraint mode issue
                 // The issue is in the border case that the part has an ot_InAtiveHide constraint, such
                 // constraint mode will set the ot_Enabled|ot_UserUnenabled constraint mode. As there 
                 // are more than one ot_Enabled constraints with different mode, 
@@ -787,8 +787,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
 
             // Get the relative transform of the two reference nodes which are actually the same one in the two different render canvases.
             IMatrix4x4 relativeTransform = MathLibrary.CalculateRelativeTransform(referenceNodeOriginalTransform, referenceNodeInsertTransform);
-            IMatrix4x4 newTransform = MathLibrary.CalculateWorldTransform(part.Part.WorldTransform, relativeTransform);
-            return newTransform;
+            return MathLibrary.CalculateWorldTransform(part.Part.WorldTransform, relativeTransform);
         } // ComputePartTransformWithReferenceNodeInMainCanvas(IMatrix4x4 referenceNodeOriginalTransform, IMatrix4x4 referenceNodeInsertTransform, IHierarchyPartNode part)
 
         /// <summary>
@@ -936,7 +935,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
             // inside the bin just register events and invalidate.
             if (m_Context.RenderCanvas == m_MainCanvas)
             {
-                m_NodesAdded = ((IHierarchyNodeCollect)m_Context.HierarchyRoot).Collect(NodeCollector.Selector.PartNodes & NodeCollector.Selector.SelectedNodes);
+                m_NodesAdded = m_Context.HierarchyRoot.Collect(NodeCollector.Selector.PartNodes & NodeCollector.Selector.SelectedNodes);
                 if (m_NodesAdded.Count > 0)
                 {
                     Dictionary<IHierarchyPartNode, IMatrix4x4> removedItems = new Dictionary<IHierarchyPartNode, IMatrix4x4>(m_NodesAdded.Count);
@@ -952,7 +951,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
 
                     // Hide the invisible nodes first.
                     IHierarchyNodeCollection invisibleNodes = 
-                        ((IHierarchyNodeCollect)m_Context.HierarchyRoot).Collect(NodeCollector.Selector.VisibleNodes & NodeCollector.Selector.PartNodes);
+                        m_Context.HierarchyRoot.Collect(NodeCollector.Selector.VisibleNodes & NodeCollector.Selector.PartNodes);
                     invisibleNodes.Apply(NodeModifier.Modifier.HideParts);
 
                     // Show the part nodes first.
@@ -963,7 +962,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
                     DeactivateAssociatedConstraints(m_NodesAdded);
 
                     // To avoid the inconsistent between the visualbility of selected nodes and the associated constraints.
-                    // eg: some constraints which are active but not visible. See issue 1441 for more information.
+                    // eg: some constraints which are active but not visible.
                     m_Context.ConstraintManager.SuspendConstraintHandling();
                  
                     // Insert the selected part nodes to the parts bin viewport
@@ -974,7 +973,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
                             controller.Tool.CacheInitialMouseState(mouseState);
                         });
 
-                    m_Context.RenderCanvas = (IRenderCanvas)PartsBinRenderCanvas;
+                    m_Context.RenderCanvas = PartsBinRenderCanvas;
                     // Kept opposite to m_SourceBin, so the bin's drop handler ignores drags that
                     // began in the bin.
                     m_FromMainCanvas = !m_SourceBin;
@@ -1125,9 +1124,7 @@ namespace RallaLia.PKM.HierarchyTaskLinking.PartsBin.GUI
             IPoint3D point = PartsBinRenderCanvas.ActiveViewport.ActiveCamera.Transformation.MultiplyPoint(pointInCamera);
             // Re-bases the point from the camera location onto the camera target.
             point.Subtract(PartsBinRenderCanvas.ActiveViewport.ActiveCamera.Location);
-            IPoint3D worldPoint = point.Add(PartsBinRenderCanvas.ActiveViewport.ActiveCamera.Target);
-
-            return worldPoint;
+            return point.Add(PartsBinRenderCanvas.ActiveViewport.ActiveCamera.Target);
         } // ComputeWorldCoordinatesInBinCanvas(Point screenPoint)
 
         ///<summary>

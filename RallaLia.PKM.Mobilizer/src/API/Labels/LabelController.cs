@@ -76,8 +76,7 @@ namespace RallaLia.PKM.Mobilizer.API.Labels
         {
             get
             {
-                XmlDocument xmlDocument = new XmlDocument();
-                return xmlDocument;
+                return new XmlDocument();
             }
         }
 
@@ -123,9 +122,7 @@ namespace RallaLia.PKM.Mobilizer.API.Labels
             // model.
             ICollection labelNames = Context.HierarchyRoot.Details.Labels.GetLabelNames();
 
-            ArrayList arrayList = new ArrayList(labelNames);
-
-            return arrayList;
+            return new ArrayList(labelNames);
         }
 
         /// <summary>
