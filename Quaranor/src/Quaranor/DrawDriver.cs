@@ -268,7 +268,7 @@ namespace Quaranor
 		}
 
 		/// Real destructor work
-		public void Finalizer([MarshalAs(UnmanagedType.U1)] bool A_0)
+		public void Finalizer([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			Invalidate();
 			// m_items must not be null here, and the same holds for IsSolid and Items_set.
@@ -296,9 +296,9 @@ namespace Quaranor
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{

@@ -145,9 +145,9 @@ namespace Quaranor
 		/// <summary>
 		/// Nothing owned is released. The source image belongs to the caller.
 		/// </summary>
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				Destruct();
 			}
@@ -155,7 +155,7 @@ namespace Quaranor
 
 		public void Dispose()
 		{
-			Dispose(A_0: true);
+			Dispose(disposing: true);
 			GC.SuppressFinalize(this);
 		}
 	}

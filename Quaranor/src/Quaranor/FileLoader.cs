@@ -70,7 +70,7 @@ namespace Quaranor
             VSpaceLoaderBase.ContinueLoadingVSpace(context, monitor);
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
         }
 

@@ -23,9 +23,9 @@ namespace Quaranor
                 m_dir.StartMassAccessForReading();
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 m_dir.StopMassAccess();
             }

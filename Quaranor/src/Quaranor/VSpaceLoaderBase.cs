@@ -14,9 +14,9 @@ namespace Quaranor
         /// </summary>
         [MarshalAs(UnmanagedType.U1)] bool m_sizeReported;
 
-        public VSpaceLoaderBase(Directory A_0)
+        public VSpaceLoaderBase(Directory rootDirectory)
         {
-            m_RootDirectory = A_0;
+            m_RootDirectory = rootDirectory;
             m_sizeReported = false;
         }
 
@@ -25,9 +25,9 @@ namespace Quaranor
             return m_RootDirectory;
         }
 
-        public void Directory_set(Quaranor.DataProvider.Directory A_0)
+        public void Directory_set(Quaranor.DataProvider.Directory value)
         {
-            m_RootDirectory = A_0;
+            m_RootDirectory = value;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -36,12 +36,12 @@ namespace Quaranor
             return m_sizeReported;
         }
 
-        public void SizeReported_set([MarshalAs(UnmanagedType.U1)] bool A_0)
+        public void SizeReported_set([MarshalAs(UnmanagedType.U1)] bool value)
         {
-            m_sizeReported = A_0;
+            m_sizeReported = value;
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
         }
 

@@ -39,7 +39,7 @@ namespace Quaranor
             return m_VSpaceGeometry;
         }
 
-        unsafe void Finalizer([MarshalAs(UnmanagedType.U1)] bool A_0)
+        unsafe void Finalizer([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             EmptyVSpace* em;
             em = m_emptyVSpace;
@@ -56,9 +56,9 @@ namespace Quaranor
         }
 
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 this.DisposeManaged();
                 return;

@@ -23,7 +23,7 @@ namespace Quaranor
 			return GetBackColor;
 		}
 
-		public void Finalizer([MarshalAs(UnmanagedType.U1)] bool A_0)
+		public void Finalizer([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 		}
 
@@ -35,13 +35,13 @@ namespace Quaranor
 		/// Holds no resources, so disposal has nothing to do.
 		/// </summary>
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 		}
 
 		public void Dispose()
 		{
-			Dispose(A_0: true);
+			Dispose(disposing: true);
 			GC.SuppressFinalize(this);
 		}
 	}

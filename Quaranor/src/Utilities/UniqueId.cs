@@ -42,14 +42,14 @@ namespace Utilities
 		/// <summary>
 		/// Copies only the string from the other id, so the two share the same text.
 		/// </summary>
-		public void Id_set(UniqueId A_0)
+		public void Id_set(UniqueId value)
 		{
-			this.m_Id = A_0.m_Id;
+			this.m_Id = value.m_Id;
 		}
 
-		public void Id_set(string A_0)
+		public void Id_set(string value)
 		{
-			this.m_Id = A_0;
+			this.m_Id = value;
 		}
 	}
 }
