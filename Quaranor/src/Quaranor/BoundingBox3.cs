@@ -60,25 +60,25 @@ namespace Quaranor
 		/// </summary>
 		public BoundingBox3 Intersection(ref BoundingBox3 other)
 		{
-			return Subtract(ref this, ref other);
+			return Intersect(ref this, ref other);
 		}
 
-		static BoundingBox3 Subtract(ref BoundingBox3 lhs, ref BoundingBox3 rhs)
+		static BoundingBox3 Intersect(ref BoundingBox3 lhs, ref BoundingBox3 rhs)
 		{
 			IntVector3 minPoint;
-			// y holds the Z values here and is reused for the maximum Z below.
-			int y = Math.Max(rhs.MinPoint.Z, lhs.MinPoint.Z);
+			// z holds the minimum Z here and is reused for the maximum Z below.
+			int z = Math.Max(rhs.MinPoint.Z, lhs.MinPoint.Z);
 			minPoint.X = Math.Max(rhs.MinPoint.X, lhs.MinPoint.X);
 			minPoint.Y = Math.Max(rhs.MinPoint.Y, lhs.MinPoint.Y);
-			minPoint.Z = y;
+			minPoint.Z = z;
 			// Overlap spans the larger minimum to the smaller maximum on each axis.
-			y = Math.Min(rhs.MaxPoint.Z, lhs.MaxPoint.Z);
-			int num2 = Math.Min(rhs.MaxPoint.Y, lhs.MaxPoint.Y);
-			int num3 = Math.Min(rhs.MaxPoint.X, lhs.MaxPoint.X);
+			z = Math.Min(rhs.MaxPoint.Z, lhs.MaxPoint.Z);
+			int maxY = Math.Min(rhs.MaxPoint.Y, lhs.MaxPoint.Y);
+			int maxX = Math.Min(rhs.MaxPoint.X, lhs.MaxPoint.X);
 			IntVector3 maxPoint;
-			maxPoint.X = num3;
-			maxPoint.Y = num2;
-			maxPoint.Z = y;
+			maxPoint.X = maxX;
+			maxPoint.Y = maxY;
+			maxPoint.Z = z;
 			BoundingBox3 box;
 			box.MinPoint = minPoint;
 			box.MaxPoint = maxPoint;

@@ -427,12 +427,12 @@ namespace Quaranor
         {
             Point3D P;
             Vector4 dir;
-            Vector4 vec2;
+            Vector4 localZ;
 
             // w is 0, so the translation in the matrix does not affect the result. Local +Z is
             // mapped to world space and then normalized.
-            vec2 = new Vector4(0, 0, 1, 0);
-            dir = (VectorOps.Multiply(ref m_Transform, ref vec2));
+            localZ = new Vector4(0, 0, 1, 0);
+            dir = (VectorOps.Multiply(ref m_Transform, ref localZ));
             dir.Normalize();
             P = new Point3D(dir.X, dir.Y, dir.Z);
             return P;
@@ -443,9 +443,9 @@ namespace Quaranor
             Vector4 dir;
             // Local +Y with w=0. Unlike Direction it is not normalized, so any scale in the
             // transform shows in its length.
-            Vector4 vec2 = new Vector4(0, 1, 0, 0);
+            Vector4 localY = new Vector4(0, 1, 0, 0);
 
-            dir = VectorOps.Multiply(ref m_Transform, ref vec2);
+            dir = VectorOps.Multiply(ref m_Transform, ref localY);
             P = new Point3D(dir.X, dir.Y, dir.Z);
 
             return P;
@@ -455,8 +455,8 @@ namespace Quaranor
             Point3D P;
             Vector4 dir;
             // Local +X with w=0. It is not normalized either, just like Up.
-            Vector4 vec2 = new Vector4(1, 0, 0, 0);
-            dir = VectorOps.Multiply(ref m_Transform, ref vec2);
+            Vector4 localX = new Vector4(1, 0, 0, 0);
+            dir = VectorOps.Multiply(ref m_Transform, ref localX);
             P = new Point3D(dir.X, dir.Y, dir.Z);
             return P;
         }

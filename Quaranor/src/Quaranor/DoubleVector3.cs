@@ -32,11 +32,12 @@ namespace Quaranor
 				var x = X;
 				var y = Y;
 				var z = Z;
-				// Example: (3, 0, 4) has length 5, so num is 0.2 and the result is (0.6, 0, 0.8).
-				double num = 1 / Math.Sqrt((y * y) + (x * x) + (z * z));
-				X = x * num;
-				Y = y * num;
-				Z = z * num;
+				// Example: (3, 0, 4) has length 5, so inverseLength is 0.2 and the result is (0.6, 0,
+				// 0.8).
+				double inverseLength = 1 / Math.Sqrt((y * y) + (x * x) + (z * z));
+				X = x * inverseLength;
+				Y = y * inverseLength;
+				Z = z * inverseLength;
 			}
 		}
 

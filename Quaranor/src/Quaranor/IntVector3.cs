@@ -34,10 +34,10 @@ namespace Quaranor
 				var z = Z;
 				// Example: (3, 0, 4) scales to (0.6, 0, 0.8), which truncates to (0, 0, 0); (0, 5,
 				// 0) becomes (0, 1, 0).
-				double num = 1 / Math.Sqrt((double)(y * y) + (double)(x * x) + (z * z));
-				X = (int)(x * num);
-				Y = (int)(y * num);
-				Z = (int)(z * num);
+				double inverseLength = 1 / Math.Sqrt((double)(y * y) + (double)(x * x) + (z * z));
+				X = (int)(x * inverseLength);
+				Y = (int)(y * inverseLength);
+				Z = (int)(z * inverseLength);
 			}
 		}
 

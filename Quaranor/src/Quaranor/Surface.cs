@@ -142,11 +142,11 @@ namespace Quaranor
 			ref Rect2D clipBounds = ref (m_states.Peek() as SurfaceState).ClipBounds;
 			if (0 < clipBounds.Width_get() && 0 < clipBounds.Height_get())
 			{
-				ScreenPoint screenPoint = Origin_get();
+				ScreenPoint origin = Origin_get();
 				Rect2D rect2D = newClipArea;
 				// The stored clip is in origin-applied coordinates, so the new area is offset by
 				// the origin before intersecting.
-				Rect2D translatedArea = rect2D.Translate(screenPoint);
+				Rect2D translatedArea = rect2D.Translate(origin);
 				Rect2D intersection = (m_states.Peek() as SurfaceState).ClipBounds.Intersection(translatedArea);
 				(m_states.Peek() as SurfaceState).ClipBounds = intersection;
 				ref Rect2D clipBounds2 = ref (m_states.Peek() as SurfaceState).ClipBounds;
@@ -217,18 +217,18 @@ namespace Quaranor
 
 		internal void ClipBounds_set(Rect2D value)
 		{
-			ScreenPoint screenPoint = Origin_get();
-			Rect2D translated = value.Translate(screenPoint);
+			ScreenPoint origin = Origin_get();
+			Rect2D translated = value.Translate(origin);
 			(m_states.Peek() as SurfaceState).ClipBounds = translated;
 		}
 
 		internal Rect2D ClipBounds_get()
 		{
-			ScreenPoint screenPoint = Origin_get();
+			ScreenPoint origin = Origin_get();
 			// Undo the origin offset so callers get the clip back in their own coordinates.
-			screenPoint.Negate();
+			origin.Negate();
 			Rect2D rect = (m_states.Peek() as SurfaceState).ClipBounds;
-			return rect.Translate(screenPoint);
+			return rect.Translate(origin);
 		}
 
 		internal Rect2D Bounds_get()

@@ -43,10 +43,10 @@ namespace Quaranor
 		public static Point3D Multiply(ref Matrix4x4 m1,ref Point3D p1)
 		{
 			Point3D ret;
-			Point3D p3D2 = p1;
-			Vector4 v4 = new Vector4(p3D2.X_get(), p3D2.Y_get(), p3D2.Z_get(), (double)1.0);
-			v4 = VectorOps.Multiply(ref m1, ref v4);
-			ret = new Point3D(v4.X, v4.Y, v4.Z);
+			Point3D point = p1;
+			Vector4 homogeneous = new Vector4(point.X_get(), point.Y_get(), point.Z_get(), (double)1.0);
+			homogeneous = VectorOps.Multiply(ref m1, ref homogeneous);
+			ret = new Point3D(homogeneous.X, homogeneous.Y, homogeneous.Z);
 			return ret;
 		}
 		// Multiply operator. Matrix4x4, Matrix4x4

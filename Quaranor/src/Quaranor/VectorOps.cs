@@ -126,22 +126,22 @@ public partial struct Matrix4x4 : ISerializable
 
     public static Matrix4x4 Translation3D(double x, double y, double z)
     {
-        Vector4 v = new Vector4(0.0, 0.0, 0.0, 1.0);
+        Vector4 rowW = new Vector4(0.0, 0.0, 0.0, 1.0);
         // The translation goes into the last column, one component per row. For example, (5, 6, 7)
         // gives the rows (1,0,0,5), (0,1,0,6), (0,0,1,7), (0,0,0,1).
-        Vector4 v2 = new Vector4(0.0, 0.0, 1.0, z);
-        Vector4 v3 = new Vector4(0.0, 1.0, 0.0, y);
-        Vector4 v4 = new Vector4(1.0, 0.0, 0.0, x);
-        return new Matrix4x4(v4, v3, v2, v);
+        Vector4 rowZ = new Vector4(0.0, 0.0, 1.0, z);
+        Vector4 rowY = new Vector4(0.0, 1.0, 0.0, y);
+        Vector4 rowX = new Vector4(1.0, 0.0, 0.0, x);
+        return new Matrix4x4(rowX, rowY, rowZ, rowW);
     }
 
     public static Matrix4x4 Scaling3D(double x, double y, double z)
     {
-        Vector4 v = new Vector4(0.0, 0.0, 0.0, 1.0);
-        Vector4 v2 = new Vector4(0.0, 0.0, z, 0.0);
-        Vector4 v3 = new Vector4(0.0, y, 0.0, 0.0);
-        Vector4 v4 = new Vector4(x, 0.0, 0.0, 0.0);
-        return new Matrix4x4(v4, v3, v2, v);
+        Vector4 rowW = new Vector4(0.0, 0.0, 0.0, 1.0);
+        Vector4 rowZ = new Vector4(0.0, 0.0, z, 0.0);
+        Vector4 rowY = new Vector4(0.0, y, 0.0, 0.0);
+        Vector4 rowX = new Vector4(x, 0.0, 0.0, 0.0);
+        return new Matrix4x4(rowX, rowY, rowZ, rowW);
     }
 
     /// <summary>

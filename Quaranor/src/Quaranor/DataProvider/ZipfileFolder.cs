@@ -109,11 +109,11 @@ namespace Quaranor.DataProvider
 			{
 				string filename = (string)files.Current;
 				bool excluded = false;
-				IEnumerator it2;
+				IEnumerator exclusions;
 				// check if excludeFile lists actually contains file
-				for (it2 = excludeFiles.GetEnumerator(); it2.MoveNext(); )
+				for (exclusions = excludeFiles.GetEnumerator(); exclusions.MoveNext(); )
 				{
-					string excludeFilename = (string)it2.Current;
+					string excludeFilename = (string)exclusions.Current;
 					// if so skip this file
 					if (String.Compare(filename, excludeFilename) == 0)
 					{
