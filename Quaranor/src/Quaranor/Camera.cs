@@ -151,7 +151,7 @@ namespace Quaranor
         {
             get
             {
-                return (float)m_NearClip;
+                return m_NearClip;
             }
             set
             {
@@ -164,7 +164,7 @@ namespace Quaranor
         {
             get
             {
-                return (float)m_FarClip;
+                return m_FarClip;
             }
             set
             {
@@ -177,7 +177,7 @@ namespace Quaranor
         {
             get
             {
-                return (float)m_aspectRatio;
+                return m_aspectRatio;
             }
         }
 
@@ -185,7 +185,7 @@ namespace Quaranor
         {
             get
             {
-                return (float)m_verticalFieldOfView;
+                return m_verticalFieldOfView;
             }
         }
 

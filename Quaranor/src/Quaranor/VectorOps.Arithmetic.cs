@@ -37,14 +37,14 @@ namespace Quaranor
 		// dot product operator
 		public static double Multiply(ref Vector4 v1,ref Vector4 v2)
 		{
-		  return (double)(v1.Y * v2.Y + v1.X * v2.X + v1.Z * v2.Z + v1.W * v2.W);
+		  return (v1.Y * v2.Y + v1.X * v2.X + v1.Z * v2.Z + v1.W * v2.W);
 		}
 		// Multiply operator. Point3D, Matrix4x4
 		public static Point3D Multiply(ref Matrix4x4 m1,ref Point3D p1)
 		{
 			Point3D ret;
 			Point3D point = p1;
-			Vector4 homogeneous = new Vector4(point.X_get(), point.Y_get(), point.Z_get(), (double)1.0);
+			Vector4 homogeneous = new Vector4(point.X_get(), point.Y_get(), point.Z_get(), 1.0);
 			homogeneous = VectorOps.Multiply(ref m1, ref homogeneous);
 			ret = new Point3D(homogeneous.X, homogeneous.Y, homogeneous.Z);
 			return ret;
@@ -71,7 +71,7 @@ namespace Quaranor
 		// Multiply operator. Vector4 * double
 		public static Vector4 Multiply(ref Vector4 v1,double d)
 		{
-			Vector4 ret = new Vector4(((double)v1.X * (double)d), ((double)v1.Y * (double)d), ((double)v1.Z * (double)d), ((double)v1.W * (double)d));
+			Vector4 ret = new Vector4((v1.X * d), (v1.Y * d), (v1.Z * d), (v1.W * d));
 			return ret;
 		}
 		//left side scale m is the Mod Matrix, not inverted
@@ -118,21 +118,21 @@ namespace Quaranor
 		//a vector product is the component-wise product of the vectors
 		public static Vector4 VectorProduct(ref Vector4 v1,ref Vector4 v2)
 		{
-			return (new Vector4((double)v1.X * (double)v2.X, (double)v1.Y * (double)v2.Y, (double)v1.Z * (double)v2.Z, (double)v1.W * (double)v2.W));
+			return (new Vector4(v1.X * v2.X, v1.Y * v2.Y, v1.Z * v2.Z, v1.W * v2.W));
 		}
 
 		
 		// Calculate the i element of m1 * v1 where i is [0-3] for the row.
 		public static double RowCol(ref Matrix4x4 m1,ref Vector4 v1,ulong i)
 		{
-			return (double)(m1[i][(ulong)0] * (double)v1[(ulong)0]) + (double)(m1[i][(ulong)1] * (double)v1[(ulong)1]) + (double)(m1[i][(ulong)2] * (double)v1[(ulong)2]) + (double)(m1[i][(ulong)3] * (double)v1[(ulong)3]);
+			return (m1[i][(ulong)0] * v1[(ulong)0]) + (m1[i][(ulong)1] * v1[(ulong)1]) + (m1[i][(ulong)2] * v1[(ulong)2]) + (m1[i][(ulong)3] * v1[(ulong)3]);
 		}
 		
 		
 		// Calculate the i * j element of m1 * m2 where i is [0-3] for the row and j is [0-3] for the column.
 		public static double RowCol(ref Matrix4x4 m1,ref Matrix4x4 m2,ulong i,ulong j)
 		{
-			return (double)(m1[i][(ulong)0] * (double)m2[(ulong)0][(ulong)j]) + (double)(m1[i][(ulong)1] * (double)m2[(ulong)1][(ulong)j]) + (double)(m1[i][(ulong)2] * (double)m2[(ulong)2][(ulong)j]) + (double)(m1[i][(ulong)3] * (double)m2[(ulong)3][(ulong)j]);
+			return (m1[i][(ulong)0] * m2[(ulong)0][j]) + (m1[i][(ulong)1] * m2[(ulong)1][j]) + (m1[i][(ulong)2] * m2[(ulong)2][j]) + (m1[i][(ulong)3] * m2[(ulong)3][j]);
 		}
 		
 		/// <summary>
@@ -140,7 +140,7 @@ namespace Quaranor
 		/// </summary>
 		public static Vector4 Division(ref Vector4 v1,double d)
 		{
-		  return VectorOps.Multiply(ref v1, ((double)1/(double)d));
+		  return VectorOps.Multiply(ref v1, ((double)1/d));
 		}
 		/// <summary>
 		/// v1 is copied before it is overwritten so that v2 can still receive its old value.
@@ -161,7 +161,7 @@ namespace Quaranor
 		// [i20 i21 i22]
 		public static double Determinant(double i00,double i01,double i02,double i10,double i11,double i12,double i20,double i21,double i22)
 		{
-			double det = i00 * (double)(i11 * (double)i22 - i12 * (double)i21) - i01 * (double)(i10 * (double)i22 - i12 * (double)i20) + i02 * (double)(i10 * (double)i21 - i11 * (double)i20);
+			double det = i00 * (i11 * i22 - i12 * i21) - i01 * (i10 * i22 - i12 * i20) + i02 * (i10 * i21 - i11 * i20);
 			return det;
 		}
 
@@ -175,13 +175,13 @@ namespace Quaranor
 			// v1..v6 are the 2x2 minors of the bottom two rows. Each is shared by two of the four
 			// 3x3 cofactors, so it is computed once. For the identity, v1 = 1, the rest are 0, and
 			// det = 1.
-			double v1 = i22 * (double)i33 - i23 * (double)i32;
-			double v2 = i21 * (double)i33 - i23 * (double)i31;
-			double v3 = i21 * (double)i32 - i22 * (double)i31;
-			double v4 = i20 * (double)i33 - i23 * (double)i30;
-			double v5 = i20 * (double)i32 - i22 * (double)i30;
-			double v6 = i20 * (double)i31 - i21 * (double)i30;
-			double det = i00 * (double)(v1 * (double)i11 - v2 * (double)i12 + v3 * (double)i13) - i01 * (double)(v1 * (double)i10 - v4 * (double)i12 + v5 * (double)i13) + i02 * (double)(v2 * (double)i10 - v4 * (double)i11 + v6 * (double)i13) - i03 * (double)(v3 * (double)i10 - v5 * (double)i11 + v6 * (double)i12);
+			double v1 = i22 * i33 - i23 * i32;
+			double v2 = i21 * i33 - i23 * i31;
+			double v3 = i21 * i32 - i22 * i31;
+			double v4 = i20 * i33 - i23 * i30;
+			double v5 = i20 * i32 - i22 * i30;
+			double v6 = i20 * i31 - i21 * i30;
+			double det = i00 * (v1 * i11 - v2 * i12 + v3 * i13) - i01 * (v1 * i10 - v4 * i12 + v5 * i13) + i02 * (v2 * i10 - v4 * i11 + v6 * i13) - i03 * (v3 * i10 - v5 * i11 + v6 * i12);
 			return det;
 		}
 
@@ -189,7 +189,7 @@ namespace Quaranor
 		//    [i10 i11]
 		public static double Determinant(double i00,double i01,double i10,double i11)
 		{
-			double det = (double)(i00 * (double)i11 - i01 * (double)i10);
+			double det = (i00 * i11 - i01 * i10);
 			return det;
 		}
 	}
