@@ -23,28 +23,24 @@ namespace Quaranor
 		{
 			m_data = null;
 			m_stride = 0;
-			Rect2D rect3D = new Rect2D(0, 0, 0, 0);
-			this.m_area = rect3D;
+			this.m_area = new Rect2D(0, 0, 0, 0);
 		}
 
 		public unsafe IntPtr Data
 		{
 			get
 			{
-				IntPtr intPtr = new IntPtr(m_data);
-				return intPtr;
+				return new IntPtr(m_data);
 			}
 			set
 			{
-				IntPtr intPtr = value;
-				m_data = (int*)intPtr.ToPointer();
+				m_data = (int*)value.ToPointer();
 			}
 		}
 
 		public unsafe IntPtr Data_get()
 		{
-			IntPtr intPtr = new IntPtr(m_data);
-			return intPtr;
+			return new IntPtr(m_data);
 		}
 
 		public unsafe void Data_set(IntPtr data)

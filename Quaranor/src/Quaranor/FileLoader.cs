@@ -29,8 +29,7 @@ namespace Quaranor
         /// </summary>
         VSpace LoadVSpace(string vspacePath, ProgressMonitor monitor, int reserve, [MarshalAs(UnmanagedType.U1)] bool skipSizeQuery)
         {
-            VSpace vspace = m_VSpaceLoader.LoadVSpace(vspacePath, monitor, reserve, skipSizeQuery);
-            return vspace;
+            return m_VSpaceLoader.LoadVSpace(vspacePath, monitor, reserve, skipSizeQuery);
         }
 
         public VSpace LoadVSpace(string vspacePath, ProgressMonitor monitor, int reserve)
@@ -58,8 +57,7 @@ namespace Quaranor
 
         public VSpaceLoadingContext BeginLoadingVSpace(ref string vspacePath, int reserve)
         {
-            VSpaceLoadingContext context = m_VSpaceLoader.BeginLoadingVSpace(ref vspacePath, reserve, false);
-            return context;
+            return m_VSpaceLoader.BeginLoadingVSpace(ref vspacePath, reserve, false);
         }
 
         /// <summary>

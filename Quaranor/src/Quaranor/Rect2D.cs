@@ -226,8 +226,7 @@ public partial struct Rect2D
 	}
 
 	internal ScreenPoint RightBottom_get () {
-		ScreenPoint result = new ScreenPoint (Right_get(), Bottom_get());
-		return result;
+		return new ScreenPoint (Right_get(), Bottom_get());
 	}
 
 	internal void RightBottom_set ( ScreenPoint value ) {

@@ -143,10 +143,9 @@ namespace Quaranor
 			if (0 < clipBounds.Width_get() && 0 < clipBounds.Height_get())
 			{
 				ScreenPoint origin = Origin_get();
-				Rect2D rect2D = newClipArea;
 				// The stored clip is in origin-applied coordinates, so the new area is offset by
 				// the origin before intersecting.
-				Rect2D translatedArea = rect2D.Translate(origin);
+				Rect2D translatedArea = newClipArea.Translate(origin);
 				Rect2D intersection = (m_states.Peek() as SurfaceState).ClipBounds.Intersection(translatedArea);
 				(m_states.Peek() as SurfaceState).ClipBounds = intersection;
 				ref Rect2D clipBounds2 = ref (m_states.Peek() as SurfaceState).ClipBounds;
@@ -236,8 +235,7 @@ namespace Quaranor
 			// Spans from the current origin to the fixed m_corner.
 			ScreenPoint origin = (m_states.Peek() as SurfaceState).Origin;
 			ScreenPoint corner = m_corner;
-			Rect2D result = new Rect2D(origin, corner);
-			return result;
+			return new Rect2D(origin, corner);
 		}
 
 		private void FinalizeInstance()

@@ -397,8 +397,7 @@ namespace Quaranor
         /// </summary>
         internal Point3D LocalScale_get()
         {
-            Point3D scale = new Point3D(m_ScalingFactor.X, m_ScalingFactor.Y, m_ScalingFactor.Z);
-            return scale;
+            return new Point3D(m_ScalingFactor.X, m_ScalingFactor.Y, m_ScalingFactor.Z);
         }
 
         internal string Id_get()

@@ -17,22 +17,19 @@ namespace Quaranor
 		// Negate operator
 		public static Vector4 Negate(ref Vector4 v1)
 		{
-			Vector4 ret = new Vector4((-v1.X), (-v1.Y), (-v1.Z), (-v1.W));
-			return ret;
+			return new Vector4((-v1.X), (-v1.Y), (-v1.Z), (-v1.W));
 		}
 
 		// Addition operator
 		public static Vector4 Addition(ref Vector4 v1, ref Vector4 v2)
 		{
-			Vector4 ret = new Vector4((v1.X + v2.X), (v1.Y + v2.Y), (v1.Z + v2.Z), (v1.W + v2.W));
-			return ret;
+			return new Vector4((v1.X + v2.X), (v1.Y + v2.Y), (v1.Z + v2.Z), (v1.W + v2.W));
 		}
 
 		// Substraction operator
 		public static Vector4 Substraction(ref Vector4 v1, ref Vector4 v2)
 		{
-			Vector4 ret = new Vector4((v1.X - v2.X), (v1.Y - v2.Y), (v1.Z - v2.Z), (v1.W - v2.W));
-			return ret;
+			return new Vector4((v1.X - v2.X), (v1.Y - v2.Y), (v1.Z - v2.Z), (v1.W - v2.W));
 		}
 		// dot product operator
 		public static double Multiply(ref Vector4 v1,ref Vector4 v2)
@@ -65,14 +62,12 @@ namespace Quaranor
 		// Multiply operator. Matrix4x4, Vector4
 		public static Vector4 Multiply(ref Matrix4x4 m1,ref Vector4 v1)
 		{
-			Vector4 ret = new Vector4(VectorOps.RowCol(ref m1, ref v1, (ulong)0), VectorOps.RowCol(ref m1, ref v1, (ulong)1), VectorOps.RowCol(ref m1, ref v1, (ulong)2), VectorOps.RowCol(ref m1, ref v1, (ulong)3));
-			return ret;
+			return new Vector4(VectorOps.RowCol(ref m1, ref v1, (ulong)0), VectorOps.RowCol(ref m1, ref v1, (ulong)1), VectorOps.RowCol(ref m1, ref v1, (ulong)2), VectorOps.RowCol(ref m1, ref v1, (ulong)3));
 		}
 		// Multiply operator. Vector4 * double
 		public static Vector4 Multiply(ref Vector4 v1,double d)
 		{
-			Vector4 ret = new Vector4((v1.X * d), (v1.Y * d), (v1.Z * d), (v1.W * d));
-			return ret;
+			return new Vector4((v1.X * d), (v1.Y * d), (v1.Z * d), (v1.W * d));
 		}
 		//left side scale m is the Mod Matrix, not inverted
 		public static Matrix4x4 MultScaleMatrixRight(ref Matrix4x4 m,double scaleX,double scaleY,double scaleZ)
@@ -161,8 +156,7 @@ namespace Quaranor
 		// [i20 i21 i22]
 		public static double Determinant(double i00,double i01,double i02,double i10,double i11,double i12,double i20,double i21,double i22)
 		{
-			double det = i00 * (i11 * i22 - i12 * i21) - i01 * (i10 * i22 - i12 * i20) + i02 * (i10 * i21 - i11 * i20);
-			return det;
+			return i00 * (i11 * i22 - i12 * i21) - i01 * (i10 * i22 - i12 * i20) + i02 * (i10 * i21 - i11 * i20);
 		}
 
 		// Cofactor expansion
@@ -181,16 +175,14 @@ namespace Quaranor
 			double v4 = i20 * i33 - i23 * i30;
 			double v5 = i20 * i32 - i22 * i30;
 			double v6 = i20 * i31 - i21 * i30;
-			double det = i00 * (v1 * i11 - v2 * i12 + v3 * i13) - i01 * (v1 * i10 - v4 * i12 + v5 * i13) + i02 * (v2 * i10 - v4 * i11 + v6 * i13) - i03 * (v3 * i10 - v5 * i11 + v6 * i12);
-			return det;
+			return i00 * (v1 * i11 - v2 * i12 + v3 * i13) - i01 * (v1 * i10 - v4 * i12 + v5 * i13) + i02 * (v2 * i10 - v4 * i11 + v6 * i13) - i03 * (v3 * i10 - v5 * i11 + v6 * i12);
 		}
 
 		// det[i00 i01]
 		//    [i10 i11]
 		public static double Determinant(double i00,double i01,double i10,double i11)
 		{
-			double det = (i00 * i11 - i01 * i10);
-			return det;
+			return (i00 * i11 - i01 * i10);
 		}
 	}
 }

@@ -19,8 +19,7 @@ namespace Quaranor
 		/// </summary>
 		internal virtual Color GetBackColor()
 		{
-			Color GetBackColor = default(Color);
-			return GetBackColor;
+			return default(Color);
 		}
 
 		public void Finalizer([MarshalAs(UnmanagedType.U1)] bool disposing)

@@ -119,8 +119,7 @@ namespace Quaranor.Manipulators
 		{
 			get
 			{
-				float res = m_byX;
-				return res;
+				return m_byX;
 			}
 			set
 			{
@@ -139,8 +138,7 @@ namespace Quaranor.Manipulators
 		{
 			get
 			{
-				float res = m_byY;
-				return res;
+				return m_byY;
 			}
 			set
 			{
