@@ -9,7 +9,7 @@ namespace Quaranor
 	/// </summary>
 	public class AlphaMask : ImageBackground
 	{
-		unsafe internal AlphaMask(Client owner, Transparent* __unnamed001) : base (owner)
+		unsafe internal AlphaMask(Client owner, Transparent* tag) : base (owner)
 		{
 		}
 
@@ -17,7 +17,7 @@ namespace Quaranor
 		/// Magenta (full alpha, red and blue at maximum); if setting it throws, the half-built
 		/// control is disposed before the exception propagates.
 		/// </summary>
-		unsafe internal AlphaMask(Client owner, Opaque* __unnamed001) : base (owner)
+		unsafe internal AlphaMask(Client owner, Opaque* tag) : base (owner)
 		{
 			bool constructed = false;
 			try

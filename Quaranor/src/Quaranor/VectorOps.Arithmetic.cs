@@ -50,13 +50,13 @@ namespace Quaranor
 		public static Matrix4x4 Multiply(ref Matrix4x4 m1,ref Matrix4x4 m2)
 		{
 			Matrix4x4 ret;
-			Vector4 r0 = new Vector4(VectorOps.RowCol(ref m1, ref m2, (ulong)3, (ulong)0), VectorOps.RowCol(ref m1, ref m2, (ulong)3, (ulong)1), VectorOps.RowCol(ref m1, ref m2, (ulong)3, (ulong)2), VectorOps.RowCol(ref m1, ref m2, (ulong)3, (ulong)3));
-			Vector4 r1 = new Vector4(VectorOps.RowCol(ref m1, ref m2, (ulong)2, (ulong)0), VectorOps.RowCol(ref m1, ref m2, (ulong)2, (ulong)1), VectorOps.RowCol(ref m1, ref m2, (ulong)2, (ulong)2), VectorOps.RowCol(ref m1, ref m2, (ulong)2, (ulong)3));
-			Vector4 r2 = new Vector4(VectorOps.RowCol(ref m1, ref m2, (ulong)1, (ulong)0), VectorOps.RowCol(ref m1, ref m2, (ulong)1, (ulong)1), VectorOps.RowCol(ref m1, ref m2, (ulong)1, (ulong)2), VectorOps.RowCol(ref m1, ref m2, (ulong)1, (ulong)3));
-			Vector4 r3 = new Vector4(VectorOps.RowCol(ref m1, ref m2, (ulong)0, (ulong)0), VectorOps.RowCol(ref m1, ref m2, (ulong)0, (ulong)1), VectorOps.RowCol(ref m1, ref m2, (ulong)0, (ulong)2), VectorOps.RowCol(ref m1, ref m2, (ulong)0, (ulong)3));
+			Vector4 rowW = new Vector4(VectorOps.RowCol(ref m1, ref m2, (ulong)3, (ulong)0), VectorOps.RowCol(ref m1, ref m2, (ulong)3, (ulong)1), VectorOps.RowCol(ref m1, ref m2, (ulong)3, (ulong)2), VectorOps.RowCol(ref m1, ref m2, (ulong)3, (ulong)3));
+			Vector4 rowZ = new Vector4(VectorOps.RowCol(ref m1, ref m2, (ulong)2, (ulong)0), VectorOps.RowCol(ref m1, ref m2, (ulong)2, (ulong)1), VectorOps.RowCol(ref m1, ref m2, (ulong)2, (ulong)2), VectorOps.RowCol(ref m1, ref m2, (ulong)2, (ulong)3));
+			Vector4 rowY = new Vector4(VectorOps.RowCol(ref m1, ref m2, (ulong)1, (ulong)0), VectorOps.RowCol(ref m1, ref m2, (ulong)1, (ulong)1), VectorOps.RowCol(ref m1, ref m2, (ulong)1, (ulong)2), VectorOps.RowCol(ref m1, ref m2, (ulong)1, (ulong)3));
+			Vector4 rowX = new Vector4(VectorOps.RowCol(ref m1, ref m2, (ulong)0, (ulong)0), VectorOps.RowCol(ref m1, ref m2, (ulong)0, (ulong)1), VectorOps.RowCol(ref m1, ref m2, (ulong)0, (ulong)2), VectorOps.RowCol(ref m1, ref m2, (ulong)0, (ulong)3));
 			// Each element (i, j) is row i of m1 dotted with column j of m2, so the result is m1 *
 			// m2.
-			ret = new Matrix4x4(r3, r2, r1, r0);
+			ret = new Matrix4x4(rowX, rowY, rowZ, rowW);
 			return ret;
 		}
 		// Multiply operator. Matrix4x4, Vector4
