@@ -170,48 +170,47 @@ namespace Quaranor
 
 		bool FindHitForViewport(Viewport viewport, int x, int y)
 		{
-			var const_size = viewport.Size_get();
-			var const_cam = viewport.ActiveCamera_get();
-			Point3D vn;
+			var size = viewport.Size_get();
+			var camera = viewport.ActiveCamera_get();
+			Point3D direction;
 
-			Point3D invCamScale = const_cam.Scale_get();
+			Point3D invCamScale = camera.Scale_get();
 			this.m_InvCamScale = invCamScale;
 			// Stores the reciprocal of the camera scale; e.g. scale (2, 4, 1) becomes (0.5, 0.25,
 			// 1).
 			m_InvCamScale.Set(1.0 / m_InvCamScale.X_get(), 1.0 / m_InvCamScale.Y_get(), 1.0 / m_InvCamScale.Z_get());
 			var loc = new Point3D();
-			var size = const_size;
 			// Screen point relative to the viewport centre with y flipped upward, at the
 			// projection plane depth; e.g. (110, 40) in a 200x100 viewport gives (10, 10).
-			var p = new Point3D((double)x - (double)(size.Width_get()) * 0.5, (double)(size.Height_get()) * 0.5 - (double)(y), (double)(const_cam.ProjectionPlane_get()));
+			var p = new Point3D((double)x - (double)(size.Width_get()) * 0.5, (double)(size.Height_get()) * 0.5 - (double)(y), (double)(camera.ProjectionPlane_get()));
 
-			var mat = const_cam.TransformationMatrix_get();
+			var mat = camera.TransformationMatrix_get();
 			Point3D view = mat.Multiply(p);
-			switch (const_cam.CameraType_get())
+			switch (camera.CameraType_get())
 			{
 			case CameraProjectionType.ORTHOGRAPHIC:
 				// Orthographic rays start at the transformed point and all share the camera
 				// direction.
 				loc = view;
-				vn = const_cam.Direction_get();
+				direction = camera.Direction_get();
 				break;
 			case CameraProjectionType.PERSPECTIVE:
 				{
 					// Perspective rays start at the camera and pass through the transformed screen
 					// point.
-					var camloc = const_cam.Location_get();
+					var camloc = camera.Location_get();
 					loc = camloc;
-					vn = view - camloc;
-					vn.Normalize();
+					direction = view - camloc;
+					direction.Normalize();
 				}
 				break;
 			default:
 				// An unknown projection type gives a zero direction.
-				vn = new Point3D(0.0, 0.0, 0.0);
+				direction = new Point3D(0.0, 0.0, 0.0);
 				break;
 			}
 
-			TransformableVisitor hitvisitor = new FindHitVpcVisitor(this, loc, vn);
+			TransformableVisitor hitvisitor = new FindHitVpcVisitor(this, loc, direction);
 			viewport.RenderScene_get().accept(hitvisitor);
 			return PointsToAVoxel();
 		}
