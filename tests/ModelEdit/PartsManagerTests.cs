@@ -12,6 +12,7 @@ using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.Producer.UndoActions;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Extension.ModelEdit;
+using RallaLia.PKM.Extension.ModelEdit.GUI;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.FileManagement;
 using KnowledgeObjectContext = RallaLia.PKM.Framework.ObjectManagement.KnowledgeObjectContext;
@@ -231,6 +232,34 @@ namespace RallaLia.Tests.ModelEdit
             }
         }
 
+        [Fact]
+        public void ClosingTheInsertPaletteWithoutOkEndsTheMarkedUndoMode()
+        {
+            string ko = Sample((name, xml) => xml);
+            using (var mobilizer = new MobilizerControl())
+            {
+                KnowledgeObjectContext context = Open(mobilizer, ko);
+                var stack = new UndoStack();
+                var host = new ProducerHost { Context = context, UndoRedoStack = stack };
+                using (var manager = new PartsManager(host))
+                using (var commands = new CommandsList(host, null))
+                using (var palette = new Insert3KOPalette(context, manager, ko))
+                {
+                    // The state the insert command leaves while its palette is open.
+                    host.ModelWindow.BeginModelEdit();
+                    stack.BeginMarkedMode();
+                    const BindingFlags member = BindingFlags.Instance | BindingFlags.NonPublic;
+                    typeof(CommandsList).GetField("m_Insert3KOPalette", member).SetValue(commands, palette);
+
+                    // The user closes the palette without OK.
+                    typeof(CommandsList).GetMethod("OnInsertPartPaletteClosed", member)
+                        .Invoke(commands, new object[] { palette, new FormClosedEventArgs(CloseReason.UserClosing) });
+                    Assert.False(stack.InMarkedMode);
+                    Assert.False(host.ModelWindow.IsModelInEdit);
+                }
+            }
+        }
+
         // The session's undo stack as far as the plug-in uses it.
         private class UndoStack : IUndoStack
         {
@@ -249,8 +278,9 @@ namespace RallaLia.Tests.ModelEdit
             public void EndBatchAction() { }
             public ReadOnlyCollection<IAtomicAction> GetUndoStack() { return m_Undo.AsReadOnly(); }
             public ReadOnlyCollection<IAtomicAction> GetRedoStack() { return m_Redo.AsReadOnly(); }
-            public void BeginMarkedMode() { }
-            public void EndMarkedMode() { }
+            public bool InMarkedMode { get; private set; }
+            public void BeginMarkedMode() { InMarkedMode = true; }
+            public void EndMarkedMode() { InMarkedMode = false; }
         }
     }
 }

@@ -282,9 +282,9 @@ namespace RallaLia.PKM.Extension.ModelEdit.GUI
                     "model should be in edit mode before the palette is fully closed.");
 
                 m_Insert3KOPalette.FormClosed -= new System.Windows.Forms.FormClosedEventHandler(OnInsertPartPaletteClosed);
+                m_ProducerHost.CurrentSession.UndoRedoStack.EndMarkedMode();
                 if (m_Insert3KOPalette.DialogResult == System.Windows.Forms.DialogResult.OK)
                 {
-                    m_ProducerHost.CurrentSession.UndoRedoStack.EndMarkedMode();
                     m_PartsManager.InsertParts(m_Insert3KOPalette.InsertNodeCollection, m_Insert3KOPalette.InsertNodeAttachments);
                 }
 
