@@ -84,6 +84,23 @@ namespace RallaLia.Tests.Controls
         }
 
         [Fact]
+        public void AlignmentGridSetsTheImageAlignmentOnceAndReportsOneChange()
+        {
+            var strip = new ImageFormattingToolStrip();
+            var editor = new RichTextEditor();
+            int propertyChanges = 0;
+            strip.EditorPropertyChanged += delegate { propertyChanges++; };
+            strip.Editors = new List<IRichTextEditor> { editor };
+
+            ToolStripDropDownButton alignmentButton = strip.Items.OfType<ToolStripDropDownButton>().Single();
+            var grid = (ImageAlignmentToolStripButtonGrid)((ToolStripControlHost)alignmentButton.DropDown.Items[0]).Control;
+            grid.Controls.OfType<ToolStrip>().Single().Items.Cast<ToolStripButton>()
+                .First(b => b.Tag.ToString() == "BottomRight").PerformClick();
+            Assert.Equal(ContentAlignment.BottomRight, editor.ImageAlignment);
+            Assert.Equal(1, propertyChanges);
+        }
+
+        [Fact]
         public void QuestionDialogShowsTheFeedbackItsModesAskFor()
         {
             var answers = new List<IMultipleChoiceAnswer> { new Answer(true, "Bolt", "Right."), new Answer(false, "Hinge", null) };

@@ -21,8 +21,6 @@ namespace RallaLia.PKM.UserInterface.Controls.ToolStrips
 
             ImageAlignmentButtonGrid.AttachToToolStripDropDownButton(
                 ImageAlignmentDropDownButton);
-            ImageAlignmentButtonGrid.AlignmentButtonClicked +=
-                OnImageAlignmentButtonClicked;
         }
 
         #endregion
