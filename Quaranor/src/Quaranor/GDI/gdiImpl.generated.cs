@@ -205,11 +205,11 @@ namespace Quaranor.GDI
                                 {
                                     // Pitch is in bytes; shifting by 2 gives the row stride in
                                     // 32-bit pixels.
-                                    Module1.FillRectangle32((uint*)m_image.GetBits(), m_image.GetPitch() >> 2, intersect.Left, intersect.Top, intersect.Width, intersect.Height, Color.PackA8R8G8B8(ref color), (uint*)m_currAlphaMask.GetBits(), m_currAlphaMask.GetPitch() >> 2, intersect.Left - state.AmOrigin.X, intersect.Top - state.AmOrigin.Y, m_image.Height, m_currAlphaMask.Height);
+                                    Module1.BlendRectangleAlpha((uint*)m_image.GetBits(), m_image.GetPitch() >> 2, intersect.Left, intersect.Top, intersect.Width, intersect.Height, Color.PackA8R8G8B8(ref color), (uint*)m_currAlphaMask.GetBits(), m_currAlphaMask.GetPitch() >> 2, intersect.Left - state.AmOrigin.X, intersect.Top - state.AmOrigin.Y, m_image.Height, m_currAlphaMask.Height);
                                 }
                                 else
                                 {
-                                    Module1.BlendRectangleAlpha((uint*)m_image.GetBits(), m_image.GetPitch() >> 2, intersect.Left, intersect.Top, intersect.Width, intersect.Height, Color.PackA8R8G8B8(ref color), (uint*)m_currAlphaMask.GetBits(), m_currAlphaMask.GetPitch() >> 2, intersect.Left - state.AmOrigin.X, intersect.Top - state.AmOrigin.Y, m_image.Height, m_currAlphaMask.Height);
+                                    Module1.FillRectangle32((uint*)m_image.GetBits(), m_image.GetPitch() >> 2, intersect.Left, intersect.Top, intersect.Width, intersect.Height, Color.PackA8R8G8B8(ref color), (uint*)m_currAlphaMask.GetBits(), m_currAlphaMask.GetPitch() >> 2, intersect.Left - state.AmOrigin.X, intersect.Top - state.AmOrigin.Y, m_image.Height, m_currAlphaMask.Height);
                                 }
                             }
                         }
