@@ -217,7 +217,7 @@ namespace Quaranor.GDI
                         {
                             if (alphaBlended)
                             {
-                                Module1.FillRectangle32((uint*)m_image.GetBits(), m_image.GetPitch() >> 2, intersect.Left, intersect.Top, intersect.Width, intersect.Height, Color.PackA8R8G8B8(ref color), m_image.Height);
+                                Module1.BlendRectangleAlpha((uint*)m_image.GetBits(), m_image.GetPitch() >> 2, intersect.Left, intersect.Top, intersect.Width, intersect.Height, Color.PackA8R8G8B8(ref color), m_image.Height);
                             }
                             else
                             {
@@ -228,7 +228,7 @@ namespace Quaranor.GDI
                                 
                                 if (tmpInfo45.BitDepth == 32)
                                 {
-                                    Module1.BlendRectangleAlpha((uint*)m_image.GetBits(), m_image.GetPitch() >> 2, intersect.Left, intersect.Top, intersect.Width, intersect.Height, Color.PackA8R8G8B8(ref color), m_image.Height);
+                                    Module1.FillRectangle32((uint*)m_image.GetBits(), m_image.GetPitch() >> 2, intersect.Left, intersect.Top, intersect.Width, intersect.Height, Color.PackA8R8G8B8(ref color), m_image.Height);
                                 }
                                 else
                                 {
