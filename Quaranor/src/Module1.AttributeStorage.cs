@@ -570,7 +570,7 @@ internal unsafe partial class Module1
 
     internal static unsafe NativeInterop.NativeTreeNodeRef* TreeBegin(NativeInterop.NativeTreeHead* _This, NativeInterop.NativeTreeNodeRef* result)
     {
-        *(void**)result = *(void**)_This;
+        *(void**)result = **(void***)_This;
         return result;
     }
 
