@@ -55,6 +55,14 @@ namespace RallaLia.Tests.N3DServices
         }
 
         [Fact]
+        public void EngineMatrixCastToItsProxyKeepsItsValues()
+        {
+            var cast = typeof(N3DFactory).Assembly.GetType("RallaLia.PKM.N3DServices.N3DProxies.Matrix4x4Proxy").GetMethod("op_Explicit");
+            var proxy = (IMatrix4x4)cast.Invoke(null, new object[] { global::Quaranor.Matrix4x4.Translation3D(1, 2, 3) });
+            Assert.Equal(new[] { 1d, 2d, 3d }, proxy.Translation.ToArray());
+        }
+
+        [Fact]
         public void ContainerModuleRegistersTheFactories()
         {
             ContainerConfiguration configuration = new ContainerConfiguration();

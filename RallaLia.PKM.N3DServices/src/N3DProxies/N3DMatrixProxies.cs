@@ -257,12 +257,10 @@ namespace RallaLia.PKM.N3DServices.N3DProxies
 		#region operator Matrix4x4Proxy
 
 		/// <summary>
-		/// The argument is ignored. This always returns a new proxy around an identity matrix, not
-		/// a wrapper for the value passed in.
+		/// Returns a new proxy around the matrix passed in.
 		/// </summary>
 		public static explicit operator Matrix4x4Proxy(Matrix4x4 matrix)
 		{
-			matrix = new Matrix4x4(Identity.identity);
 			return new Matrix4x4Proxy(matrix);
 		}
 
