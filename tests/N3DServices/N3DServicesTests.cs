@@ -55,6 +55,19 @@ namespace RallaLia.Tests.N3DServices
         }
 
         [Fact]
+        public void ViewportsCompareByTheirZOrder()
+        {
+            using (IClient client = CreateClient())
+            {
+                IViewport back = client.CreateViewport(Primitives.CreateRect2D(0, 0, 320, 240));
+                IViewport front = client.CreateViewport(Primitives.CreateRect2D(0, 0, 320, 240));
+                back.Z = 1;
+                front.Z = 2;
+                Assert.Equal(-1, back.CompareTo(front));
+            }
+        }
+
+        [Fact]
         public void EngineMatrixCastToItsProxyKeepsItsValues()
         {
             var cast = typeof(N3DFactory).Assembly.GetType("RallaLia.PKM.N3DServices.N3DProxies.Matrix4x4Proxy").GetMethod("op_Explicit");

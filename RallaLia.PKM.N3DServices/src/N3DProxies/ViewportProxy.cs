@@ -422,9 +422,7 @@ namespace RallaLia.PKM.N3DServices.N3DProxies
 		/// obj is greater than this object.</returns>
 		public int CompareTo(object obj)
 		{
-			// The argument goes to the engine unchanged, so passing a ViewportProxy compares
-			// against the proxy, not the engine viewport it wraps.
-			return m_WrappedObject.CompareTo(obj);
+			return m_WrappedObject.CompareTo((obj as ViewportProxy).WrappedObject);
 		}
 
 		#endregion
