@@ -205,6 +205,19 @@ namespace RallaLia.Tests.N3DServices
         }
 
         [Fact]
+        public void SavingFromAStreamThatCannotSeekKeepsTheOldFile()
+        {
+            File.WriteAllText(Path.Combine(m_Dir, "About.xml"), "<about/>");
+            File.WriteAllText(Path.Combine(m_Dir, "Other.xml"), "<other/>");
+            KnowledgeFolder folder = new KnowledgeFolder(m_Dir, KnowledgeFolder.FolderType.WindowsFolder, null);
+            using (Stream source = folder.OpenFile("Other.xml"))
+            {
+                Assert.Throws<NotSupportedException>(() => folder.SaveFile("About.xml", source));
+            }
+            Assert.Equal("<about/>", File.ReadAllText(Path.Combine(m_Dir, "About.xml")));
+        }
+
+        [Fact]
         public void DownloadCachesOnTheSameFolderKeepEachOthersFiles()
         {
             string folder = Path.Combine(m_Dir, "cache") + Path.DirectorySeparatorChar;

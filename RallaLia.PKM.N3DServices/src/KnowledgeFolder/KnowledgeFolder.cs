@@ -169,16 +169,15 @@ namespace RallaLia.PKM.N3DServices.KnowledgeFolder {
 		{
 			if( subPath.StartsWith( CurrentDirectoryFolderPrefix ) )
 				subPath = subPath.Substring(2);
+			// Rewinding copies the whole stream wherever the caller left it. A stream that
+			// cannot seek throws here, before the old file is touched.
+			streamToSave.Position = 0;
 			// An existing file is deleted before a new one is created at the same subpath.
 			if ( m_Directory.IsFile( subPath ) ) {
 				m_Directory.Delete( subPath );
 			}
 			// The using block closes the Quaranor output stream even if the copy throws.
 			using ( OutputStreamAdapter newFile = new OutputStreamAdapter( m_Directory.NewFile( subPath ) ) ) {
-				// Rewinding copies the whole stream wherever the caller left it. A stream that
-				// cannot seek throws here, after the old file has been deleted and the new one
-				// created.
-				streamToSave.Position = 0;
 				StreamUtil.Copy( streamToSave, newFile );
 			}
 		}
