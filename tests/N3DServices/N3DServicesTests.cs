@@ -55,6 +55,27 @@ namespace RallaLia.Tests.N3DServices
         }
 
         [Fact]
+        public void ViewportsCompareByTheirZOrder()
+        {
+            using (IClient client = CreateClient())
+            {
+                IViewport back = client.CreateViewport(Primitives.CreateRect2D(0, 0, 320, 240));
+                IViewport front = client.CreateViewport(Primitives.CreateRect2D(0, 0, 320, 240));
+                back.Z = 1;
+                front.Z = 2;
+                Assert.Equal(-1, back.CompareTo(front));
+            }
+        }
+
+        [Fact]
+        public void EngineMatrixCastToItsProxyKeepsItsValues()
+        {
+            var cast = typeof(N3DFactory).Assembly.GetType("RallaLia.PKM.N3DServices.N3DProxies.Matrix4x4Proxy").GetMethod("op_Explicit");
+            var proxy = (IMatrix4x4)cast.Invoke(null, new object[] { global::Quaranor.Matrix4x4.Translation3D(1, 2, 3) });
+            Assert.Equal(new[] { 1d, 2d, 3d }, proxy.Translation.ToArray());
+        }
+
+        [Fact]
         public void ContainerModuleRegistersTheFactories()
         {
             ContainerConfiguration configuration = new ContainerConfiguration();
@@ -181,6 +202,19 @@ namespace RallaLia.Tests.N3DServices
                     Assert.Equal("<about/>", reader.ReadToEnd());
                 }
             }
+        }
+
+        [Fact]
+        public void SavingFromAStreamThatCannotSeekKeepsTheOldFile()
+        {
+            File.WriteAllText(Path.Combine(m_Dir, "About.xml"), "<about/>");
+            File.WriteAllText(Path.Combine(m_Dir, "Other.xml"), "<other/>");
+            KnowledgeFolder folder = new KnowledgeFolder(m_Dir, KnowledgeFolder.FolderType.WindowsFolder, null);
+            using (Stream source = folder.OpenFile("Other.xml"))
+            {
+                Assert.Throws<NotSupportedException>(() => folder.SaveFile("About.xml", source));
+            }
+            Assert.Equal("<about/>", File.ReadAllText(Path.Combine(m_Dir, "About.xml")));
         }
 
         [Fact]
