@@ -1,13 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using RallaLia.Extensibility.KnowledgeObject;
+using RallaLia.Extensibility.KnowledgeObject.Animations;
+using RallaLia.Extensibility.KnowledgeObject.Configuration;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Tasks;
 using RallaLia.PKM.Events;
+using RallaLia.PKM.Framework;
 using RallaLia.PKM.Framework.DataTransport;
 using RallaLia.PKM.Framework.Events;
+using RallaLia.Extensibility.Producer;
 using RallaLia.Extensibility.Producer.Tasks;
 using RallaLia.PKM.Framework.Extensibility.Plugins;
 using RallaLia.PKM.Framework.Extensibility.Plugins.Tasks;
@@ -16,7 +21,9 @@ using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.Selection;
 using RallaLia.PKM.HierarchyTaskLinking.Task.GUI;
+using RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StepProperties;
 using RallaLia.PKM.N3DServices;
+using RallaLia.Tests.FlowsCore;
 using Xunit;
 
 namespace RallaLia.Tests.Tasks
@@ -116,6 +123,28 @@ namespace RallaLia.Tests.Tasks
             Assert.Contains("NoActionProperties", pages);
             Assert.Contains("MessageBoxActionProperties", pages);
             Assert.Contains("GoToActionProperties", pages);
+        }
+
+        [Fact]
+        public void ThePlayAnimationPageLetsGoOfItsActionWhileAnAnimationIsSelected()
+        {
+            IKeyFrameDictionary open = Fake<IKeyFrameDictionary>.Create((name, args) => name == "get_ID" ? "open" : name == "get_Name" ? "Open" : null);
+            var animations = new ReadonlyDictionary<string, IKeyFrameDictionary>(new Dictionary<string, IKeyFrameDictionary> { { "open", open } });
+            IAnimationManager manager = Fake<IAnimationManager>.Create((name, args) => name == "get_KeyFrameDictionaries" ? animations : null);
+            IKnowledgeObjectConfiguration configuration = Fake<IKnowledgeObjectConfiguration>.Create((name, args) => name == "get_AnimationManager" ? manager : null);
+            IKnowledgeObjectContext context = Fake<IKnowledgeObjectContext>.Create((name, args) => name == "get_ActiveConfiguration" ? configuration : null);
+            ISession session = Fake<ISession>.Create((name, args) => name == "get_Context" ? context : null);
+            using (var page = new AnimationActionProperties())
+            {
+                // With its window made, the page's list reports selection changes, as on screen.
+                page.CreateControl();
+                page.Initialize(Fake<IProducerHost>.Create((name, args) => name == "get_CurrentSession" ? session : null));
+                page.Initialize(Question("first"));
+                Assert.False(string.IsNullOrEmpty(((PlayAnimationAction)page.Action).AnimationID));
+
+                page.Action = null;
+                Assert.Null(page.Action);
+            }
         }
 
         private InputQuestionStep Question(string question)

@@ -166,10 +166,10 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StepProperties
         private void AnimationSelectionChanged(object sender, EventArgs e)
         {
             Precondition.ObjectNotNull(m_AnimationListView, "m_AnimationListView");
-            Precondition.ObjectNotNull(m_Action, "m_Action");
 
             if (m_UpdateAction)
             {
+                Precondition.ObjectNotNull(m_Action, "m_Action");
                 m_Action.AnimationID = String.Empty;
                 ListView.SelectedListViewItemCollection items = m_AnimationListView.SelectedItems;
 
