@@ -4,6 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using RallaLia.Extensibility.KnowledgeObject.Constraint;
+using RallaLia.PKM.Framework.ObjectManagement;
+using RallaLia.PKM.Mobilizer.API.Constraints;
+using RallaLia.Tests.FlowsCore;
 using Xunit;
 using MobilizerControl = RallaLia.PKM.Mobilizer.Mobilizer;
 
@@ -59,6 +63,26 @@ namespace RallaLia.Tests.Mobilizer
                 string cover = mobilizer.HierarchyController.NodeIDs.Cast<string>()
                     .Single(id => mobilizer.HierarchyController.GetNodeProperties(id).Name == SampleKnowledgeObject.PartNames[1]);
                 Assert.False(mobilizer.HierarchyController.GetNodeProperties(cover).Visible);
+            }
+        }
+
+        [Fact]
+        public void AnAnimatedConstraintIsFoundByItsNameAsInTheConstraintList()
+        {
+            string sample = Path.Combine(m_Folder, "sample.3ko");
+            SampleKnowledgeObject.Create(sample);
+            using (var mobilizer = new MobilizerControl())
+            {
+                mobilizer.Filename = sample;
+                mobilizer.CurrentConfiguration = SampleKnowledgeObject.FirstConfiguration;
+                var context = (KnowledgeObjectContext)typeof(MobilizerControl).GetProperty("KnowledgeObjectContext",
+                    BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mobilizer, null);
+                context.ConstraintManager.AddConstraint(Fake<IAnimatedConstraint>.Create((name, args) =>
+                    name == "get_ID" ? "lift" : name == "get_Name" ? "Cover lifts" : name == "get_Type" ? (object)ConstraintType.Animated : null));
+
+                Assert.Equal(new[] { "Cover lifts" }, mobilizer.ConstraintController.Constraints.Cast<ConstraintProperties>().Select(c => c.Name));
+                ConstraintProperties found = mobilizer.ConstraintController.GetConstraint("Cover lifts");
+                Assert.Equal(ConstraintType.Animated, found.Type);
             }
         }
 

@@ -82,11 +82,10 @@ namespace RallaLia.PKM.Mobilizer.API.Constraints
 			if (this.ConstraintManager != null && name != null && name != String.Empty)
 			{
 				IConstraint constraint = this.ConstraintManager.GetConstraintByName(name);
-				// Only physical constraints are returned here. A name that resolves to any other
-				// kind of constraint still yields null, even though Constraints lists it.
-				if (constraint != null && constraint is IPhysicalConstraint)
+				// Any kind of constraint is returned, as Constraints lists them all.
+				if (constraint != null)
 				{
-					return new ConstraintProperties(constraint as IPhysicalConstraint, m_Mobilizer);
+					return new ConstraintProperties(constraint, m_Mobilizer);
 				}
 			}
 
