@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using RallaLia.Extensibility.KnowledgeObject;
 using RallaLia.Extensibility.KnowledgeObject.Animations;
 using RallaLia.Extensibility.KnowledgeObject.Configuration;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Tasks;
+using RallaLia.Extensibility.Plugins.Tasks;
 using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework;
 using RallaLia.PKM.Framework.DataTransport;
@@ -24,7 +26,10 @@ using RallaLia.PKM.HierarchyTaskLinking.Task.GUI;
 using RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StepProperties;
 using RallaLia.PKM.N3DServices;
 using RallaLia.Tests.FlowsCore;
+using RallaLia.Tests.Mobilizer;
 using Xunit;
+using MobilizerControl = RallaLia.PKM.Mobilizer.Mobilizer;
+using Task = RallaLia.PKM.Framework.ObjectManagement.TaskManagement.Task;
 
 namespace RallaLia.Tests.Tasks
 {
@@ -144,6 +149,41 @@ namespace RallaLia.Tests.Tasks
 
                 page.Action = null;
                 Assert.Null(page.Action);
+            }
+        }
+
+        [Fact]
+        public void RecapturingTheStartStateKeepsThePartsBinAsArrangedNow()
+        {
+            IDisplayContext display = Fake<IDisplayContext>.Create();
+            ITaskPartsBin bin = Fake<ITaskPartsBin>.Create((name, args) => name == "get_BinName" ? "Bin"
+                : name == "get_PartsBinCanvas" ? Fake<IRenderCanvas>.Create((member, values) => member == "get_Display" ? display : null) : null);
+            ISession session = Fake<ISession>.Create((name, args) => name == "get_PartBins" ? new List<ITaskPartsBin> { bin } : null);
+            string sample = Path.Combine(m_Folder, "sample.3ko");
+            SampleKnowledgeObject.Create(sample);
+            using (var mobilizer = new MobilizerControl())
+            {
+                mobilizer.Filename = sample;
+                mobilizer.CurrentConfiguration = SampleKnowledgeObject.FirstConfiguration;
+                // The sample's scene in the Producer's hands: the context's host is the Producer.
+                var context = (KnowledgeObjectContext)typeof(MobilizerControl).GetProperty("KnowledgeObjectContext",
+                    BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mobilizer, null);
+                typeof(KnowledgeObjectContext).GetField("m_Host", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .SetValue(context, Fake<IProducerHost>.Create((name, args) => name == "get_CurrentSession" ? session : null));
+                ITask task = new Task(context, "Task 1");
+                task.InitialPartsBinState = new List<ITaskPartsBinData> { Fake<ITaskPartsBinData>.Create((name, args) => name == "get_Name" ? "Bin" : null) };
+                Type tileType = typeof(TaskViewPanel).Assembly.GetType("RallaLia.PKM.HierarchyTaskLinking.Task.GUI.TaskStartState");
+                var tile = (Control)Activator.CreateInstance(tileType);
+                tileType.GetMethod("Initialize").Invoke(tile, new object[] { context, task });
+
+                // The user rearranges the bin, then recaptures the start state.
+                ITaskPartsBinData arranged = Fake<ITaskPartsBinData>.Create((name, args) => name == "get_Name" ? "Bin" : null);
+                bin.CurrentState = arranged;
+                tileType.GetMethod("UpdateItemFromWorkspace").Invoke(tile, null);
+
+                Assert.Same(arranged, task.InitialPartsBinState.Single());
+                Assert.Same(arranged, bin.CurrentState);
+                tile.Dispose();
             }
         }
 

@@ -153,12 +153,6 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI
             // Make a new viewpoint and attachment-points-as-used markup db. We set the state below
             m_Task.StartState = GetWorkspaceKeyFrame();
 
-            // The image is taken here, before InitialPartsBinState is reassigned below, so the
-            // restore inside CreateImage uses the parts bin state that the task held before this
-            // call.
-            CreateImage(false);
-            RedrawThumb();
-
             // Capture the parts bin state
             IProducerHost host = m_Context.Host as IProducerHost;
             ICollection<ITaskPartsBin> bins = host.CurrentSession.PartBins;
@@ -181,6 +175,11 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task.GUI
                 assembliesLocked.Add(ht.ID);
             }
             m_Task.InitialLockedAssemblies = assembliesLocked;
+
+            // The image is taken last, so the restore inside CreateImage uses the parts bin state
+            // just captured.
+            CreateImage(false);
+            RedrawThumb();
         }
 
         /// <summary>
