@@ -180,8 +180,9 @@ namespace RallaLia.PKM.HierarchyTaskLinking.Task
 				}
 
 				// In a switch, the callout id and the step are kept so BeginFloatingCalloutAction
-				// can turn this same callout into a floater.
-				if (!m_SwitchToFloatingCallout)				
+				// can turn this same callout into a floater; the second End, on that floater,
+				// finishes it like any other.
+				if (!m_SwitchToFloatingCallout || callout.IsFloatingCallout)				
 				{			
 					callout.IsVisible = false;
 					callout.CalloutBox.ApplyChanges();
