@@ -1,13 +1,20 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using RallaLia.Extensibility.KnowledgeObject;
+using RallaLia.Extensibility.KnowledgeObject.Animations;
+using RallaLia.Extensibility.KnowledgeObject.Configuration;
 using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Tasks;
+using RallaLia.Extensibility.Plugins.Tasks;
 using RallaLia.PKM.Events;
+using RallaLia.PKM.Framework;
 using RallaLia.PKM.Framework.DataTransport;
 using RallaLia.PKM.Framework.Events;
+using RallaLia.Extensibility.Producer;
 using RallaLia.Extensibility.Producer.Tasks;
 using RallaLia.PKM.Framework.Extensibility.Plugins;
 using RallaLia.PKM.Framework.Extensibility.Plugins.Tasks;
@@ -16,8 +23,13 @@ using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.Selection;
 using RallaLia.PKM.HierarchyTaskLinking.Task.GUI;
+using RallaLia.PKM.HierarchyTaskLinking.Task.GUI.StepProperties;
 using RallaLia.PKM.N3DServices;
+using RallaLia.Tests.FlowsCore;
+using RallaLia.Tests.Mobilizer;
 using Xunit;
+using MobilizerControl = RallaLia.PKM.Mobilizer.Mobilizer;
+using Task = RallaLia.PKM.Framework.ObjectManagement.TaskManagement.Task;
 
 namespace RallaLia.Tests.Tasks
 {
@@ -116,6 +128,63 @@ namespace RallaLia.Tests.Tasks
             Assert.Contains("NoActionProperties", pages);
             Assert.Contains("MessageBoxActionProperties", pages);
             Assert.Contains("GoToActionProperties", pages);
+        }
+
+        [Fact]
+        public void ThePlayAnimationPageLetsGoOfItsActionWhileAnAnimationIsSelected()
+        {
+            IKeyFrameDictionary open = Fake<IKeyFrameDictionary>.Create((name, args) => name == "get_ID" ? "open" : name == "get_Name" ? "Open" : null);
+            var animations = new ReadonlyDictionary<string, IKeyFrameDictionary>(new Dictionary<string, IKeyFrameDictionary> { { "open", open } });
+            IAnimationManager manager = Fake<IAnimationManager>.Create((name, args) => name == "get_KeyFrameDictionaries" ? animations : null);
+            IKnowledgeObjectConfiguration configuration = Fake<IKnowledgeObjectConfiguration>.Create((name, args) => name == "get_AnimationManager" ? manager : null);
+            IKnowledgeObjectContext context = Fake<IKnowledgeObjectContext>.Create((name, args) => name == "get_ActiveConfiguration" ? configuration : null);
+            ISession session = Fake<ISession>.Create((name, args) => name == "get_Context" ? context : null);
+            using (var page = new AnimationActionProperties())
+            {
+                // With its window made, the page's list reports selection changes, as on screen.
+                page.CreateControl();
+                page.Initialize(Fake<IProducerHost>.Create((name, args) => name == "get_CurrentSession" ? session : null));
+                page.Initialize(Question("first"));
+                Assert.False(string.IsNullOrEmpty(((PlayAnimationAction)page.Action).AnimationID));
+
+                page.Action = null;
+                Assert.Null(page.Action);
+            }
+        }
+
+        [Fact]
+        public void RecapturingTheStartStateKeepsThePartsBinAsArrangedNow()
+        {
+            IDisplayContext display = Fake<IDisplayContext>.Create();
+            ITaskPartsBin bin = Fake<ITaskPartsBin>.Create((name, args) => name == "get_BinName" ? "Bin"
+                : name == "get_PartsBinCanvas" ? Fake<IRenderCanvas>.Create((member, values) => member == "get_Display" ? display : null) : null);
+            ISession session = Fake<ISession>.Create((name, args) => name == "get_PartBins" ? new List<ITaskPartsBin> { bin } : null);
+            string sample = Path.Combine(m_Folder, "sample.3ko");
+            SampleKnowledgeObject.Create(sample);
+            using (var mobilizer = new MobilizerControl())
+            {
+                mobilizer.Filename = sample;
+                mobilizer.CurrentConfiguration = SampleKnowledgeObject.FirstConfiguration;
+                // The sample's scene in the Producer's hands: the context's host is the Producer.
+                var context = (KnowledgeObjectContext)typeof(MobilizerControl).GetProperty("KnowledgeObjectContext",
+                    BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mobilizer, null);
+                typeof(KnowledgeObjectContext).GetField("m_Host", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .SetValue(context, Fake<IProducerHost>.Create((name, args) => name == "get_CurrentSession" ? session : null));
+                ITask task = new Task(context, "Task 1");
+                task.InitialPartsBinState = new List<ITaskPartsBinData> { Fake<ITaskPartsBinData>.Create((name, args) => name == "get_Name" ? "Bin" : null) };
+                Type tileType = typeof(TaskViewPanel).Assembly.GetType("RallaLia.PKM.HierarchyTaskLinking.Task.GUI.TaskStartState");
+                var tile = (Control)Activator.CreateInstance(tileType);
+                tileType.GetMethod("Initialize").Invoke(tile, new object[] { context, task });
+
+                // The user rearranges the bin, then recaptures the start state.
+                ITaskPartsBinData arranged = Fake<ITaskPartsBinData>.Create((name, args) => name == "get_Name" ? "Bin" : null);
+                bin.CurrentState = arranged;
+                tileType.GetMethod("UpdateItemFromWorkspace").Invoke(tile, null);
+
+                Assert.Same(arranged, task.InitialPartsBinState.Single());
+                Assert.Same(arranged, bin.CurrentState);
+                tile.Dispose();
+            }
         }
 
         private InputQuestionStep Question(string question)
