@@ -35,6 +35,35 @@ namespace RallaLia.Tests.Producer
         }
 
         [Fact]
+        public void AVisibleHingeStaysVisibleAfterItsEditIsConfirmedOrCancelled()
+        {
+            Assert.Equal("confirmed True; cancelled True", Run(EditVisibleHinge)["visible"]);
+        }
+
+        // The hinge of FinishHinge, shown, then the constraints panel's Edit on it, Finish in the wizard; again, Cancel.
+        private static void EditVisibleHinge()
+        {
+            FinishHinge();
+            IConstraint hinge = s_Session.Context.ConstraintManager.AvailableConstraints.Single();
+            object panel = Get(Get(s_Producer, "m_ModelForm"), "m_ConstraintsPanel");
+            var tree = (TreeView)Get(panel, "m_ConstraintsTreeView");
+            string visible = "";
+            foreach (bool confirm in new[] { true, false })
+            {
+                hinge.Visible = true;
+                Call(tree, "SelectNode", tree.Nodes[0]);
+                Call(panel, "OnEditMenuItemClick", null, EventArgs.Empty);
+                Form wizard = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "HingeWizard");
+                if (confirm)
+                    Call(wizard, "OnWizardFinished", null, EventArgs.Empty);
+                else
+                    ((Button)Get(wizard, "CancelWizardButton")).PerformClick();
+                visible += (visible.Length > 0 ? "; cancelled " : "confirmed ") + hinge.Visible;
+            }
+            Report("visible", visible);
+        }
+
+        [Fact]
         public void ACustomConstraintMadeWithThePaletteIsEditedAgain()
         {
             var results = Run(MakeAndEditCustomConstraint);

@@ -774,6 +774,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints
                 // The edit uses the tree's SelectedNode. RefreshContextMenu only enables Edit when
                 // exactly one node is selected.
                 m_ConstraintInEdit = TreeNodeToConstraint(m_ConstraintsTreeView.SelectedNode);
+                m_EditingPreviousVisibility = m_ConstraintInEdit.Visible;
                 m_ConstraintInEdit.Visible = false;
                 if (m_ConstraintInEdit is IPhysicalConstraint)
                 {
@@ -807,9 +808,6 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components.Constraints
             editConstraint.StaticPart.Part.ActiveConstraint = editConstraint.Active ? editConstraint : null;
             editConstraint.Visible = true;
             m_EventFiringManager.LockDisplay();
-            // This visibility is read after line 693 has already set Visible to false, so the
-            // value restored on close is always false.
-            m_EditingPreviousVisibility = m_ConstraintInEdit.Visible;
             m_ConstraintInEdit.Visible = false;
             m_Context.SelectionController.DeselectAll();
 
