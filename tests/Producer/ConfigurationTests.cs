@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using RallaLia.PKM.Framework.DataTransport;
 using RallaLia.PKM.Framework.FileManagement;
 using RallaLia.PKM.Framework.ObjectManagement;
+using RallaLia.PKM.MobilizerTemplate;
 using Xunit;
 
 namespace RallaLia.Tests.Producer
@@ -34,6 +35,23 @@ namespace RallaLia.Tests.Producer
                 switched += (switched.Length > 0 ? ", " : "") + context.ActiveConfiguration.Name;
             }
             Report("switched", switched);
+        }
+
+        [Fact]
+        public void AViewerTemplateWithASidePanelTooNarrowForTheSettingsGivesWayToTheDefault()
+        {
+            Assert.Equal("230", Run(LoadTemplateWithNarrowSidePanel)["width"]);
+        }
+
+        // The viewer settings of the open file load its template again, now with a side panel width below the width box's range.
+        private static void LoadTemplateWithNarrowSidePanel()
+        {
+            Open("sample.3ko");
+            object settings = Get(Get(s_Producer, "m_ConfigurationForm"), "m_MobilizerTemplateExplorer");
+            var template = (Template)Get(settings, "m_MobilizerTemplate");
+            template.DisplaySettings.RightColumnWidth = 10;
+            Call(settings, "LoadTemplate", template);
+            Report("width", ((NumericUpDown)Get(settings, "m_SidePanelWidthUpDown")).Value.ToString());
         }
     }
 }

@@ -574,8 +574,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             try
             {
                 Template template = TemplateFactory.GenerateDefaultTemplate();
-                LoadTemplate( template );
                 m_MobilizerTemplate = template;
+                LoadTemplate( template );
             }
             catch ( ApplicationException exception )
             {
