@@ -323,7 +323,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
                 {
                     // The first lookup reads the path value directly from the key under the local
                     // machine.
-                    msInfoPath = resultKey.GetValue(Juliet.GetString(PathKeyword)).ToString();
+                    msInfoPath = resultKey.GetValue(Juliet.GetString(PathKeyword), string.Empty).ToString();
                 }
 
                 // The shared tools key gives a folder, not a program path, so the application name
