@@ -16,7 +16,10 @@ using RallaLia.Extensibility.KnowledgeObject.Hierarchy;
 using RallaLia.Extensibility.KnowledgeObject.Parts;
 using RallaLia.Extensibility.KnowledgeObject.Tasks;
 using RallaLia.Extensibility.N3D;
+using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.DataTransport;
+using RallaLia.PKM.Framework.Events;
+using RallaLia.PKM.Framework.Extensibility.Plugins.Tasks;
 using RallaLia.PKM.Framework.FileManagement;
 using RallaLia.PKM.Framework.FileManagement.FileSaving;
 using RallaLia.PKM.Framework.ObjectManagement;
@@ -26,6 +29,7 @@ using RallaLia.PKM.Framework.ObjectManagement.CameraManagement;
 using RallaLia.PKM.Framework.ObjectManagement.ConstraintManagement;
 using RallaLia.PKM.Framework.ObjectManagement.HierarchyManagement;
 using RallaLia.PKM.Framework.ObjectManagement.LinkManagement;
+using RallaLia.PKM.Framework.ObjectManagement.TaskManagement;
 using RallaLia.PKM.N3DServices;
 using Xunit;
 using ZipFile = System.IO.Compression.ZipFile;
@@ -257,6 +261,41 @@ namespace RallaLia.Tests.Framework
             {
                 var tilted = (CameraViewProperties)((CameraDataManager)Open(mobilizer, saved).ActiveConfiguration.CameraDataManager).AllCustomViews["Tilted"];
                 Assert.Equal(new[] { 12.5, 1.5, 0.25 }, new[] { tilted.latitude, tilted.zoom, tilted.target.X });
+            }
+        }
+
+        [Fact]
+        public void AStepDurationIsReadBackUnchangedWhereTheDecimalSeparatorIsAComma()
+        {
+            string folder = Path.Combine(m_Folder, "ko");
+            ZipFile.ExtractToDirectory(Sample, folder);
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            using (var mobilizer = new MobilizerControl())
+            {
+                KnowledgeObjectContext context = Open(mobilizer, Sample);
+                var configuration = context.ActiveConfiguration;
+                var task = configuration.TaskDataManager.CreateTask();
+                task.StartState = new KeyFrame(context, context.EventHubKey);
+                task.AddStep(new InputQuestionStep(context) { Question = "Which?", Answer = "This", AutomaticAnimationDuration = 2.5 });
+                var finder = new FileFinder(Path.Combine(folder, "model.dko"), null);
+                ConfigurationProperties properties = ConfigurationsListDataLoader.GetConfigurationProperties(finder, configuration.ID);
+                finder.SetConfiguration(properties);
+                var saved = new MemoryStream();
+                new TaskDataSaver(context.EventHubKey, context).SaveData(saved, finder);
+                saved.Position = 0;
+
+                TaskCollection loaded = null;
+                DataReferenceLoaded.Delegate listener = (sender, arguments) => loaded = arguments.ValueObject.LoadedData as TaskCollection;
+                EventHubController.Instance[context.EventHubKey].RegisterAsListenerForEvent(typeof(DataReferenceLoaded), listener);
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    new TaskDataLoader(context.EventHubKey, context).LoadData(saved, configuration, properties, "tasks.zmd", finder);
+                }
+                finally { Thread.CurrentThread.CurrentCulture = culture; }
+
+                ITask loadedTask = loaded.Values.Cast<ITask>().Single(t => t.ID == task.ID);
+                Assert.Equal(2.5, loadedTask.StepList.Cast<ITaskStep>().Single().AutomaticAnimationDuration);
             }
         }
 

@@ -533,9 +533,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.TaskManagement
 				XPathNavigator automaticAnimationDurationNode = stepNode.SelectSingleNode(string.Format(System.Globalization.CultureInfo.InvariantCulture, TaskXmlConstants.ChildNodeNameBasedSearchString, TaskXmlConstants.AutomaticAnimationDurationName));
 				if (automaticAnimationDurationNode != null)
 				{
-					// Double.Parse uses the current culture. A value written with a different
-					// decimal separator may misparse or throw.
-					step.AutomaticAnimationDuration = Double.Parse(automaticAnimationDurationNode.Value);
+					// The saver writes the value in the invariant culture.
+					step.AutomaticAnimationDuration = Double.Parse(automaticAnimationDurationNode.Value, System.Globalization.CultureInfo.InvariantCulture);
 				}
 			}
 
@@ -668,10 +667,10 @@ namespace RallaLia.PKM.Framework.ObjectManagement.TaskManagement
 				int row = 0;
 				while (vectorNode.MoveNext())
 				{
-					mat.Set(row, TaskDataSaver.VectorXIndex, Convert.ToDouble(vectorNode.Current.GetAttribute(TaskDataSaver.VectorXId, string.Empty)));
-					mat.Set(row, TaskDataSaver.VectorYIndex, Convert.ToDouble(vectorNode.Current.GetAttribute(TaskDataSaver.VectorYId, string.Empty)));
-					mat.Set(row, TaskDataSaver.VectorZIndex, Convert.ToDouble(vectorNode.Current.GetAttribute(TaskDataSaver.VectorZId, string.Empty)));
-					mat.Set(row, TaskDataSaver.VectorWIndex, Convert.ToDouble(vectorNode.Current.GetAttribute(TaskDataSaver.VectorWId, string.Empty)));
+					mat.Set(row, TaskDataSaver.VectorXIndex, Convert.ToDouble(vectorNode.Current.GetAttribute(TaskDataSaver.VectorXId, string.Empty), System.Globalization.CultureInfo.InvariantCulture));
+					mat.Set(row, TaskDataSaver.VectorYIndex, Convert.ToDouble(vectorNode.Current.GetAttribute(TaskDataSaver.VectorYId, string.Empty), System.Globalization.CultureInfo.InvariantCulture));
+					mat.Set(row, TaskDataSaver.VectorZIndex, Convert.ToDouble(vectorNode.Current.GetAttribute(TaskDataSaver.VectorZId, string.Empty), System.Globalization.CultureInfo.InvariantCulture));
+					mat.Set(row, TaskDataSaver.VectorWIndex, Convert.ToDouble(vectorNode.Current.GetAttribute(TaskDataSaver.VectorWId, string.Empty), System.Globalization.CultureInfo.InvariantCulture));
 					++row;
 				}
 			}

@@ -442,7 +442,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.TaskManagement
 
             // <AutomaticAnimationDuration />
             XmlElement durationElement = taskDocument.CreateElement(TaskNamespacePrefix, TaskXmlConstants.AutomaticAnimationDurationName, TaskNamespaceUri);
-            durationElement.InnerText = taskStep.AutomaticAnimationDuration.ToString();
+            durationElement.InnerText = taskStep.AutomaticAnimationDuration.ToString(System.Globalization.CultureInfo.InvariantCulture);
             stepNode.AppendChild(durationElement);
 
             // save any additional data
@@ -736,10 +736,10 @@ namespace RallaLia.PKM.Framework.ObjectManagement.TaskManagement
                 // to 3 as x, y, z and w, so 16 values are written in all.
                 XmlElement vectorElement = document.CreateElement(TaskDataSaver.TaskNamespacePrefix, TaskDataSaver.TransformVectorName,
                                                                   TaskDataSaver.TaskNamespaceUri);
-                vectorElement.SetAttribute(TaskDataSaver.VectorXId, transform.Get(i, TaskDataSaver.VectorXIndex).ToString());
-                vectorElement.SetAttribute(TaskDataSaver.VectorYId, transform.Get(i, TaskDataSaver.VectorYIndex).ToString());
-                vectorElement.SetAttribute(TaskDataSaver.VectorZId, transform.Get(i, TaskDataSaver.VectorZIndex).ToString());
-                vectorElement.SetAttribute(TaskDataSaver.VectorWId, transform.Get(i, TaskDataSaver.VectorWIndex).ToString());
+                vectorElement.SetAttribute(TaskDataSaver.VectorXId, transform.Get(i, TaskDataSaver.VectorXIndex).ToString(System.Globalization.CultureInfo.InvariantCulture));
+                vectorElement.SetAttribute(TaskDataSaver.VectorYId, transform.Get(i, TaskDataSaver.VectorYIndex).ToString(System.Globalization.CultureInfo.InvariantCulture));
+                vectorElement.SetAttribute(TaskDataSaver.VectorZId, transform.Get(i, TaskDataSaver.VectorZIndex).ToString(System.Globalization.CultureInfo.InvariantCulture));
+                vectorElement.SetAttribute(TaskDataSaver.VectorWId, transform.Get(i, TaskDataSaver.VectorWIndex).ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                 parentNode.AppendChild(vectorElement);
             }
