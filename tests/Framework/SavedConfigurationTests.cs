@@ -300,6 +300,27 @@ namespace RallaLia.Tests.Framework
         }
 
         [Fact]
+        public void PlayingAnAnimationLiftsTheZoomLimitsUntilItStops()
+        {
+            using (var mobilizer = new MobilizerControl())
+            {
+                KnowledgeObjectContext context = Open(mobilizer, Sample);
+                var camera = context.ActiveViewport.ActiveCamera;
+                camera.MaximumZoom = 200;
+                camera.MinimumZoom = 50;
+                var animations = context.ActiveConfiguration.AnimationManager;
+                ((Engine)animations.Engine).SetKeyFrameDictionary(animations.KeyFrameDictionaries.Values.Single());
+
+                animations.Player.Play();
+                double[] whilePlaying = { camera.MinimumZoom, camera.MaximumZoom };
+                animations.Player.Stop();
+
+                Assert.Equal(new[] { 1.0, 30000 }, whilePlaying);
+                Assert.Equal(new[] { 50.0, 200 }, new[] { camera.MinimumZoom, camera.MaximumZoom });
+            }
+        }
+
+        [Fact]
         public void AStartUpStateSavedInNormalViewLeavesTheLineDrawingView()
         {
             using (var mobilizer = new MobilizerControl())

@@ -54,8 +54,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CameraManagement
         private static readonly double DefaultZoom = 100.0;
         private static readonly double DefaultRotation = 0.0;
 
-        private static readonly double MaxZoom = 30000;
-        private static readonly double MinZoom = 1;
+        internal static readonly double MaxZoom = 30000;
+        internal static readonly double MinZoom = 1;
         private static readonly double Epsilon = 0.0000001;
 
         // Camera quality coef

@@ -1154,6 +1154,8 @@ namespace RallaLia.PKM.Framework.ObjectManagement.AnimationManagement.Player
             // Remove Zoom Limits
             m_OriginalMaximumZoom = m_Context.ActiveViewport.ActiveCamera.MaximumZoom;
             m_OriginalMinimumZoom = m_Context.ActiveViewport.ActiveCamera.MinimumZoom;
+            m_Context.ActiveViewport.ActiveCamera.MaximumZoom = CameraManagement.Camera.MaxZoom;
+            m_Context.ActiveViewport.ActiveCamera.MinimumZoom = CameraManagement.Camera.MinZoom;
         }
 
         #endregion // Zoom Limit Helpers  
