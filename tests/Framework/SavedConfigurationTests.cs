@@ -321,6 +321,24 @@ namespace RallaLia.Tests.Framework
         }
 
         [Fact]
+        public void ALockedCalloutStaysShownWhenAskedToHide()
+        {
+            using (var mobilizer = new MobilizerControl())
+            {
+                KnowledgeObjectContext context = Open(mobilizer, Sample);
+                IHierarchyPartNode cover = Cover(context);
+                ICallout callout = context.CalloutManager.GetCallout(context.CalloutManager.CreateNewCallout(mobilizer, cover,
+                    N3DFactory.PrimitivesFactory.CreatePoint3D(4, 4, 4), new System.Drawing.Size(-1, -1), new System.Drawing.Point(20, 20), null, "Lid", cover.Part));
+                callout.IsVisible = true;
+                callout.IsVisibilityLocked = true;
+
+                callout.IsVisible = false;
+
+                Assert.Equal(new[] { true, true }, new[] { callout.IsVisible, callout.CalloutBox.Visible });
+            }
+        }
+
+        [Fact]
         public void AStartUpStateSavedInNormalViewLeavesTheLineDrawingView()
         {
             using (var mobilizer = new MobilizerControl())

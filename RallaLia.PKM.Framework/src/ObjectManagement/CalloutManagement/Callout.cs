@@ -1257,7 +1257,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.CalloutManagement
         // once the count returns to zero.
         if (m_HandlingLockCount == 0)
         {
-          if (value)
+          if (m_BoxVisible)
           {
             SetCalloutBoxVisibility(true);
             SetCalloutConnectorVisibility(true);
