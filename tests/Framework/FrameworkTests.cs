@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.IO;
 using System.IO.Compression;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Xml;
 using RallaLia.Extensibility.KnowledgeObject;
@@ -11,6 +13,8 @@ using RallaLia.PKM.Events;
 using RallaLia.PKM.Framework.Events;
 using RallaLia.PKM.Framework.ObjectManagement;
 using RallaLia.PKM.Framework.ObjectManagement.CameraManagement;
+using RallaLia.PKM.Framework.ObjectManagement.SecurityManagement;
+using RallaLia.PKM.Framework.ObjectManagement.SecurityManagement.DataTransport;
 using RallaLia.PKM.Framework.Selection;
 using RallaLia.PKM.N3DServices;
 using RallaLia.PKM.Framework.DataTransport;
@@ -189,6 +193,23 @@ namespace RallaLia.Tests.Framework
                 Assert.Equal(new[] { 10.0, 20, 30, 2 }, new[] { front.longitude, front.latitude, front.rotation, front.zoom });
                 Assert.Equal(3, front.target.Z);
             }
+        }
+
+        [Fact]
+        public void SecurityInformationIsReadBackAndAFileHoldingAnotherTypeIsRefused()
+        {
+            File.WriteAllText(Path.Combine(m_Folder, "configurationsList.xml"), EmptyList);
+            FileFinder finder = new FileFinder(Path.Combine(m_Folder, "model.dko"), null);
+            SecurityInfo info = new SecurityInfo { Is3koLocked = true, Password = "secret" };
+            SecurityDataSaver.SaveSecurityInformation(finder, info);
+            Assert.Equal(info.Password, SecurityDataLoader.GetSecurityInformation(finder, new Version(8, 0)).Password);
+
+            using (MemoryStream other = new MemoryStream())
+            {
+                new BinaryFormatter().Serialize(other, new ArrayList { "secret" });
+                finder.SaveStream(RallaLia.Extensibility.N3DServices.KOFiles.SecurityInformationFile, other);
+            }
+            Assert.Throws<SerializationException>(() => SecurityDataLoader.GetSecurityInformation(finder, new Version(8, 0)));
         }
 
         // Opens a context for an empty document in the test folder, as the programs do.

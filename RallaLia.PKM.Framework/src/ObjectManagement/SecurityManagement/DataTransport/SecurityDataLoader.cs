@@ -39,6 +39,7 @@ namespace RallaLia.PKM.Framework.ObjectManagement.SecurityManagement.DataTranspo
                 BinaryFormatter formatter = new BinaryFormatter(
                     null,
                     new StreamingContext(StreamingContextStates.All, currentVersion));
+                formatter.Binder = new SecurityInfoBinder();
 
                 securityInfo = formatter.Deserialize(stream) as SecurityInfo;
             }
@@ -60,6 +61,22 @@ namespace RallaLia.PKM.Framework.ObjectManagement.SecurityManagement.DataTranspo
             }
 
             return securityInfo;
+        }
+
+        /// <summary>
+        /// Only allows the security information type, the one the saver writes, to be created
+        /// when deserializing the security file.
+        /// </summary>
+        private sealed class SecurityInfoBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                if (typeName != typeof(SecurityInfo).FullName)
+                {
+                    throw new SerializationException("Unexpected type in security information: " + typeName);
+                }
+                return typeof(SecurityInfo);
+            }
         }
     }
 }
