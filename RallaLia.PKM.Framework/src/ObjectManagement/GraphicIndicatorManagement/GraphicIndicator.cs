@@ -125,13 +125,13 @@ namespace RallaLia.PKM.Framework.ObjectManagement.GraphicIndicatorManagement
             using (MemoryStream memStream = new MemoryStream(imageData))
             {
                 Bitmap bmpIn = new Bitmap(memStream);
-                memStream.Close();
                 this.m_Snapshot = new Bitmap(bmpIn.Width, bmpIn.Height, SNAPSHOT_PIXEL_FORMAT);
                 this.m_Graphics = Graphics.FromImage(this.m_Snapshot);
                 // With SourceCopy, transparent pixels of the loaded image are copied as they are
                 // rather than blended.
                 this.m_Graphics.CompositingMode = CompositingMode.SourceCopy;
                 this.m_Graphics.DrawImage(bmpIn, 0, 0);
+                memStream.Close();
             }
 
             this.AssertInvariants();
