@@ -9,18 +9,14 @@ namespace Quaranor.DataProvider
 		}
 
 		/// <summary>
-		/// True releases managed state; false is the finalizer path, which chains to the base
-		/// finalizer.
+		/// True releases managed state; false is the finalizer path, where the runtime runs the base
+		/// finalizer itself.
 		/// </summary>
 		protected virtual void Dispose(bool A_0)
 		{
 			if (A_0)
 			{
 				this.ReleaseManaged();
-			}
-			else
-			{
-				base.Finalize();
 			}
 		}
 

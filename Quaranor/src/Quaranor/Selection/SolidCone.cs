@@ -76,15 +76,8 @@ namespace Quaranor.Selection
 			}
 			else
 			{
-				// On the finalizer path the base finalizer runs even if native cleanup throws.
-				try
-				{
-					this.Finalizer(true);
-				}
-				finally
-				{
-					base.Finalize();
-				}
+				// The runtime runs the base finalizer after this class's own; C# doesn't let it be called here.
+				this.Finalizer(true);
 			}
 		}
 

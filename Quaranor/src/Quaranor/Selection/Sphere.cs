@@ -64,16 +64,8 @@ namespace Quaranor.Selection
 			}
 			else
 			{
-				// On the finalizer path, try/finally runs the base finalizer even if native
-				// cleanup throws.
-				try
-				{
-					this.Finalizer(true);
-				}
-				finally
-				{
-					base.Finalize();
-				}
+				// The runtime runs the base finalizer after this class's own; C# doesn't let it be called here.
+				this.Finalizer(true);
 			}
 		}
 
