@@ -109,22 +109,19 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.Constraints
 		/// <param name="args">The event argument.</param>
 		protected override void OnTransformsUpdated(EventArgs args)
 		{
-			// The parent's transforms and screen size are pushed down before the base raises its
-			// own notification.
+			// The parent's camera transform and screen size are pushed down before the base raises
+			// its own notification; each part keeps the object transform computed for it on the guide.
 			IMatrix4x4 cameraTransform = this.CameraTransform;
-			IMatrix4x4 objectTransform = this.ObjectTransform;
 
 			if (m_DiskGizmo != null)
 			{
 				m_DiskGizmo.CameraTransform = cameraTransform;
-				m_DiskGizmo.ObjectTransform = objectTransform;
 				m_DiskGizmo.ScreenSize = ScreenSize;
 			}
 
 			if (m_EndPointGizmo != null)
 			{
 				m_EndPointGizmo.CameraTransform = cameraTransform;
-				m_EndPointGizmo.ObjectTransform = objectTransform;
 				m_EndPointGizmo.ScreenSize = ScreenSize;
 			}
 
