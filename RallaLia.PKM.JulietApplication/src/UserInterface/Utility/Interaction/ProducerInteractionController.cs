@@ -74,9 +74,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Utility.Interaction
 				}
 			}
 
-			// The base is always asked with grouped-part selection enabled, whatever value was
-			// passed in.
-			var tool = base.GetNewInteractionTool( oldState, true );
+			var tool = base.GetNewInteractionTool( oldState, explicitGroupedPartsSelectionEnabled );
 			if ( tool != null )
 			{
 				return tool;
