@@ -68,6 +68,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
         private Label m_WarningLabel;
         private Label m_ApplicationVersionLabel;
         private Label ISBNLabel;
+        // The ISBN label's text from the resources, which the ISBN follows.
+        private string m_IsbnPrefix;
 
         #endregion
 
@@ -83,6 +85,7 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
         public AboutScreen(MainFormBase parentForm, bool isProducerFree)
         {
             InitializeComponent();
+            m_IsbnPrefix = ISBNLabel.Text;
 
             // This has to come after InitializeComponent, which sets the default background image;
             // otherwise it would be overwritten.
@@ -380,9 +383,8 @@ namespace RallaLia.PKM.JulietApplication.UserInterface.Components
             ProductIsbnAttribute isbnNumber = currentAssembly.GetCustomAttributes(typeof(ProductIsbnAttribute), false).GetValue(0) 
                 as ProductIsbnAttribute;
 
-            // The ISBN is appended to the label's existing text, so the text from the resources
-            // serves as its prefix.
-            ISBNLabel.Text = ISBNLabel.Text + isbnNumber.IsbnText;
+            // The text from the resources serves as the ISBN's prefix, however often the labels are filled.
+            ISBNLabel.Text = m_IsbnPrefix + isbnNumber.IsbnText;
 
         }
     }
